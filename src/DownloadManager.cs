@@ -1,0 +1,107 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+/// <summary>
+/// Process-wide singleton that keeps downloaded sprites by URL so later requests can reuse them.
+/// </summary>
+public class DownloadManager : ElneRo.MonoBehaviourSingleton<DownloadManager>
+{
+    private Dictionary<string, Sprite> mSpriteCachedDic = new Dictionary<string, Sprite>();
+
+    protected override void OnAwake()
+    {
+        DontDestroyOnLoad(gameObject);
+    }
+
+    /// <summary>
+    /// Routes to the coroutine that caches in this manager's own dictionary, but only when
+    /// use_cached is true.
+    /// </summary>
+    public void DownloadPictureAsSpriteFromUrl(string url, Image displayedImage, bool use_cached, UnityAction action = null)
+    {
+        StartCoroutine(downloadPicture(url, displayedImage, action, use_cached));
+    }
+
+    /// <summary>
+    /// With a dictionary given, the caller owns the cache and new sprites are stored there,
+    /// otherwise nothing is cached.
+    /// </summary>
+    public void DownloadPictureAsSpriteFromUrl(string url, Image displayedImage, UnityAction action = null, Dictionary<string, Sprite> mDic = null)
+    {
+        if (mDic != null)
+        {
+            StartCoroutine(downloadPicture(url, displayedImage, mDic, action));
+        }
+        else
+        {
+            StartCoroutine(downloadPicture(url, displayedImage, action));
+        }
+    }
+
+    private IEnumerator downloadPicture(string url, Image displayedImage, UnityAction action = null, bool use_cached = false)
+    {
+        // A key holding a null sprite counts as a miss, so the picture is fetched again and the
+        // entry is overwritten below.
+        if (use_cached && mSpriteCachedDic.ContainsKey(url))
+        {
+            if (mSpriteCachedDic[url] != null)
+            {
+                displayedImage.sprite = mSpriteCachedDic[url];
+                action?.Invoke();
+                yield break;
+            }
+        }
+        var www = new WWW(url);
+        yield return www;
+        // The texture takes the downloaded size, and LoadImageIntoTexture then fills it with the
+        // decoded image.
+        var texture = new Texture2D(www.texture.width, www.texture.height, TextureFormat.DXT1, false);
+        www.LoadImageIntoTexture(texture);
+        var rec = new Rect(0, 0, texture.width, texture.height);
+        // Pivot at the centre and 100 pixels per unit, so a 200x100 picture spans 2x1 world units.
+        var spriteToUse = Sprite.Create(texture, rec, new Vector2(0.5f, 0.5f), 100);
+        displayedImage.sprite = spriteToUse;
+        if (use_cached)
+        {
+            if (mSpriteCachedDic.ContainsKey(url))
+            {
+                mSpriteCachedDic[url] = spriteToUse;
+            }
+            else
+            {
+                mSpriteCachedDic.Add(url, spriteToUse);
+            }
+        }
+
+        www.Dispose();
+        www = null;
+        action?.Invoke();
+    }
+
+    /// <summary>
+    /// This overload never reads from mDic and always downloads, only adding the result when the
+    /// URL is absent.
+    /// </summary>
+    private IEnumerator downloadPicture(string url, Image displayedImage, Dictionary<string, Sprite> mDic, UnityAction action = null)
+    {
+        var www = new WWW(url);
+        yield return www;
+        var texture = new Texture2D(www.texture.width, www.texture.height, TextureFormat.DXT1, false);
+        www.LoadImageIntoTexture(texture);
+        var rec = new Rect(0, 0, texture.width, texture.height);
+        var spriteToUse = Sprite.Create(texture, rec, new Vector2(0.5f, 0.5f), 100);
+        displayedImage.sprite = spriteToUse;
+        // An existing entry for the URL is kept, so the new sprite is shown but not stored.
+        if (!mDic.ContainsKey(url))
+        {
+            mDic.Add(url, spriteToUse);
+        }
+
+        www.Dispose();
+        www = null;
+        action?.Invoke();
+    }
+}
