@@ -1,0 +1,10 @@
+namespace Game.Tests;
+
+public class BuildTests
+{
+    [Fact]
+    public void GameAssemblyLoads()
+    {
+        Assert.Equal("Game", System.Reflection.Assembly.Load("Game").GetName().Name);
+    }
+}
