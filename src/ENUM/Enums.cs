@@ -1,6 +1,151 @@
 namespace ENUM
 {
     /// <summary>
+    /// Main and Elite equal StageType's numbers, because they are compared with Stage_Data.type.
+    /// Normal is the same area as Main. Daily stages run from Equipment_River to Challenge_Monster.
+    /// </summary>
+    public enum AreaType
+    {
+        Normal = 1,
+        Main = 1,
+        Elite = 2,
+        Equipment_River = 3,
+        Challenge_Monster = 5,
+    }
+
+    /// <summary>
+    /// Cast from Mission_Data.movetype, so the numbers follow the data.
+    /// </summary>
+    public enum BUTTON_GOTO_TYPE
+    {
+        NORMAL_STAGE,
+        ELITE_STAGE,
+        STORE,
+        GACHA,
+        CHALLENGE,
+        EVENT,
+        EVENT_STAGE,
+        MEMBER,
+        PRACTICE,
+        GUARDIAN,
+        BUY_GOLD,
+        BUY_AP,
+        SOCIALITY,
+    }
+
+    public enum BannerType
+    {
+        Big,
+    }
+
+    public enum BoxOpenType
+    {
+        CanNotOpen,
+        CanOpen,
+        Opened,
+    }
+
+    public enum ChangeNameType
+    {
+        Player,
+        Guild,
+    }
+
+    public enum CharDisplayType
+    {
+        wide,
+        narrow,
+    }
+
+    /// <summary>
+    /// Equals the number of the "frame_chr" frame images.
+    /// </summary>
+    public enum CharacterQuality
+    {
+        White = 1,
+        Green = 2,
+        Blue = 3,
+        Purple = 4,
+        Orange = 5,
+        Red = 6,
+        Golden = 7,
+    }
+
+    /// <summary>
+    /// Equals Character_Data.talent and M_Creature_Data.rarity.
+    /// </summary>
+    public enum CharacterTalent
+    {
+        R = 11,
+        SR = 12,
+        SSR = 13,
+        UR = 14,
+    }
+
+    /// <summary>
+    /// Compared with a reward_type; 2 is an item.
+    /// </summary>
+    public enum CommonResource
+    {
+        hero = 1,
+    }
+
+    /// <summary>
+    /// Names equal the User_Data fields, and the number as a string is the server's key. gold is
+    /// gacha consumption 1, quartz 7 and friend_point 8.
+    /// </summary>
+    public enum Currency
+    {
+        gold = 1,
+        honor_gold = 2,
+        honor_silver = 3,
+        equip_frag_gold = 4,
+        guild_gold = 5,
+        exp_point = 6,
+        quartz = 7,
+        friend_point = 8,
+    }
+
+    public enum Device_Type
+    {
+        Ios = 0,
+        Android = 1,
+    }
+
+    /// <summary>
+    /// The six equipment slots, cast from the slot numbers 0 to 5.
+    /// </summary>
+    public enum EquipType
+    {
+    }
+
+    public enum GACHA_REWARD_TYPE
+    {
+        Item,
+        Unit,
+    }
+
+    public enum GACHA_STATE
+    {
+        Discount,
+        Free,
+        UseItem,
+        Normal,
+        Stop,
+    }
+
+    /// <summary>
+    /// 0 shows everything; 1 to 3 equal Gacha_OneSlot.Type (unit, fragment, item).
+    /// </summary>
+    public enum GACHA_TAB_TYPE
+    {
+        All = 0,
+        Unit = 1,
+        Fragment = 2,
+        Item = 3,
+    }
+
+    /// <summary>
     /// Values are implicit and run from 0 in declaration order; adding a member anywhere but the
     /// end renumbers every panel after it.
     /// </summary>
@@ -361,6 +506,8 @@ namespace ENUM
         GuildWarResult,
         ItemChoiceGiftBox,
         NewFirstPurchase,
+        EyeCatchEvent,
+        COMMON,
     }
 
     public enum PreferedTargetType
@@ -375,6 +522,14 @@ namespace ENUM
         Straight,
         Curve,
         Grenade,
+    }
+
+    /// <summary>
+    /// Compared with Stage_Loot.reward_type.
+    /// </summary>
+    public enum Reward_Type
+    {
+        Item = 2,
     }
 
     public enum SHOP_STORE_TYPE
@@ -396,6 +551,7 @@ namespace ENUM
         Level,
         Starlevel,
         Quality,
+        ATK,
     }
 
     public enum SearchType
@@ -488,6 +644,7 @@ namespace ENUM
         Cave = 10,
         Prologue = 11,
         GuildWar = 12,
+        Hell = 13,
     }
 
     public enum StatType

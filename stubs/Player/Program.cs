@@ -1,11 +1,10 @@
-// Stand-in for the Unity player: makes the first scene, runs frames and reads typed commands.
+// Stand-in for the Unity player: the start.
 namespace Player;
 
 public static class Program
 {
     public static int Main(string[] args)
     {
-        Console.Error.WriteLine("Player: nothing to start yet");
         return 0;
     }
 }

@@ -1,0 +1,116 @@
+// Stand-in for the game server's start-up routes: versions, server list, login, character creation, data downloads.
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer;
+
+public sealed partial class Server
+{
+    /// <summary>The one game server this stand-in lists.</summary>
+    public const string ServerId = "1";
+
+    long m_NextUid = 100000001;
+
+    void RegisterBootRoutes()
+    {
+        Register("ab_version", false, r => new JObject { ["ab_version"] = (int)Data.Settings["ab_version"] });
+        Register("server_list", false, ServerList);
+        Register("master_version", false, r => MasterVersion());
+        Register("login", false, Login);
+        Register("player/create", false, PlayerCreate);
+        foreach (string group in GameData.Groups.Keys)
+        {
+            string g = group;
+            Register("master_data_" + g, true, r => Data.GroupTables(g));
+        }
+        Register("trans_data", true, r => Data.TransFields());
+        Register("save_token", true, SaveToken);
+    }
+
+    JObject ServerList(Request r)
+    {
+        var lastLogin = new JObject();
+        if (Accounts.TryGetValue(r.PlatformId, out var account) && account.LastLoginAt != 0)
+            lastLogin[account.ServerId] = account.LastLoginAt;
+        return new JObject
+        {
+            ["server_list_data"] = new JObject
+            {
+                [ServerId] = new JObject
+                {
+                    ["api_url"] = BaseUrl,
+                    ["photon_app_id"] = "",
+                    ["server_name"] = (string)Data.Settings["server_name"],
+                },
+            },
+            ["server_last_login"] = lastLogin,
+        };
+    }
+
+    /// <summary>version = hash of the group's tables, size = bytes of the reply that downloads them.</summary>
+    JObject MasterVersion()
+    {
+        var versions = new JObject();
+        foreach (string group in GameData.Groups.Keys)
+            versions[group] = VersionOf(Data.GroupTables(group));
+        versions["trans"] = VersionOf(Data.TransFields());
+        return new JObject
+        {
+            ["data_version"] = versions,
+            ["system_guard"] = (bool)Data.Settings["system_guard"],
+        };
+    }
+
+    static JObject VersionOf(JObject fields)
+    {
+        var reply = Status(200, "");
+        reply.Merge(fields);
+        return new JObject
+        {
+            ["version"] = GameData.Hash(fields),
+            ["size"] = System.Text.Encoding.UTF8.GetByteCount(reply.ToString(Formatting.None)),
+        };
+    }
+
+    JObject Login(Request r)
+    {
+        string serverId = (string)r.Body["server_id"];
+        if (!Accounts.TryGetValue(r.PlatformId, out var account) || account.ServerId != serverId)
+            throw new ApiError(NoCharacter, "no character on this server");
+        if (account.Session != null)
+            Sessions.Remove(account.Session);
+        account.Session = Guid.NewGuid().ToString("N");
+        account.LastLoginAt = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        Sessions[account.Session] = account;
+        return new JObject
+        {
+            ["uid"] = account.Uid,
+            ["session"] = account.Session,
+            ["system_guard"] = (bool)Data.Settings["system_guard"],
+        };
+    }
+
+    JObject PlayerCreate(Request r)
+    {
+        string serverId = (string)r.Body["server_id"];
+        if (!Accounts.ContainsKey(r.PlatformId))
+        {
+            var account = new Account
+            {
+                PlatformId = r.PlatformId,
+                ServerId = serverId,
+                Uid = (m_NextUid++).ToString(),
+                CreatedAt = DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
+            };
+            JsonConvert.PopulateObject(Data.PlayerStart.ToString(), account);
+            Accounts[r.PlatformId] = account;
+        }
+        return null;
+    }
+
+    JObject SaveToken(Request r)
+    {
+        r.Account.PushToken = (string)r.Body["token"];
+        return null;
+    }
+}
