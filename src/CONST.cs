@@ -168,6 +168,7 @@ public class CONST
 	/// the score per star rely on this count.
 	/// </summary>
 	public static readonly int MAX_STAGE_STAR_COUNT = 3;
+	public static readonly int ONE_DAY_SECONDS = 86400;
 	public static readonly string EXPLORE_LV_UP_ITEM_ID = "explore_lvup_item";
 	public static readonly string SOUL_MINE_ITME_KEY  = "practice_item_1";
 

@@ -6,6 +6,11 @@ using System.Security.Cryptography.X509Certificates;
 using System;
 using System.Security.Cryptography;
 using APIClass;
+using System.Collections;
+using System.Reflection;
+using System.Text;
+using UnityEngine.Networking;
+using Newtonsoft.Json;
 
 public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>{
   /// <summary>
@@ -520,5 +525,1448 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>{
   /// </summary>
   public void SetToken(string token) {
     m_Token = token;
+  }
+
+  /// <summary>
+  /// Guild war stages as System_Corps_War_City_List.stage gives them.
+  /// </summary>
+  public enum SystemStage{
+    Ongoing = 3,
+    Count = 4
+  }
+
+  /// <summary>
+  /// Server address used until SetURL, read from GAME_SERVER_URL.
+  /// </summary>
+  private static readonly string DEFAULT_URL = "http://127.0.0.1:8580/";
+
+  public OnError onError;
+  public NotificationDelegate onNotification;
+  /// <summary>
+  /// Store licence key for the billing SDK. No store key is kept, so it is empty.
+  /// </summary>
+  public string PUBLICKEY = string.Empty;
+
+  private Dictionary<int, ListenPack> listenPackPool = new Dictionary<int, ListenPack>();
+  private int m_LastPackID = 0;
+  private string m_URL = null;
+  private string m_Session = string.Empty;
+  private Dictionary<MasterType, string> m_Versions = new Dictionary<MasterType, string>();
+  private int m_AssetBundleVersion = 0;
+  /// <summary>
+  /// Requests held between SetStart and Execute; null outside a batch.
+  /// </summary>
+  private List<IEnumerator> m_Batch = null;
+  private int m_LockCount = 0;
+  private UnityWebRequest m_Request = null;
+
+  protected override void OnAwake(){
+    DontDestroyOnLoad(gameObject);
+  }
+
+  /// <summary>
+  /// True while a request sent with lockButton is waiting for its reply.
+  /// </summary>
+  public bool IsQuerying{
+    get { return m_LockCount > 0; }
+  }
+
+  /// <summary>
+  /// 0 while the latest request is in flight, 1 once its reply is in.
+  /// </summary>
+  public double SingleProgress{
+    get { return m_Request != null && m_Request.isDone ? 1d : 0d; }
+  }
+
+  public void SetURL(string url){
+    m_URL = url;
+  }
+
+  public void SetSession(string session){
+    m_Session = session;
+  }
+
+  public void SetVersion(MasterType type, string version){
+    m_Versions[type] = version;
+  }
+
+  public void SetAssetBundleVersion(int version){
+    m_AssetBundleVersion = version;
+  }
+
+  /// <summary>
+  /// Requests made after this call wait for Execute.
+  /// </summary>
+  public void SetStart(){
+    if (m_Batch == null){
+      m_Batch = new List<IEnumerator>();
+    }
+  }
+
+  /// <summary>
+  /// Sends the batch one request after another, so the callbacks run in the order of the requests.
+  /// </summary>
+  public void Execute(){
+    if (m_Batch == null){
+      return;
+    }
+    List<IEnumerator> batch = m_Batch;
+    m_Batch = null;
+    StartCoroutine(SendInOrder(batch));
+  }
+
+  /// <summary>
+  /// Forgets the session, the URL, the cached replies and any request not yet answered.
+  /// </summary>
+  public void Clear(){
+    StopAllCoroutines();
+    m_URL = null;
+    m_Session = string.Empty;
+    m_Batch = null;
+    m_LockCount = 0;
+    m_Request = null;
+    m_Versions.Clear();
+    listenPackPool.Clear();
+    foreach (FieldInfo field in typeof(GameAPI).GetFields(BindingFlags.Instance | BindingFlags.NonPublic)){
+      if (field.FieldType.Namespace != null && field.FieldType.Namespace.StartsWith("APIClass")){
+        field.SetValue(this, null);
+      }
+    }
+  }
+
+  private ListenPack createListenPack(OnReceive receiveback, OnCallback callback, object userData){
+    ListenPack pack = new ListenPack();
+    pack.packID = ++m_LastPackID;
+    pack.receiveback = receiveback;
+    pack.callback = callback;
+    pack.userData = userData;
+    listenPackPool.Add(pack.packID, pack);
+    return pack;
+  }
+
+  /// <summary>
+  /// Every request is a POST of a JSON object to URL + "api/" + action; a request without data sends {}.
+  /// </summary>
+  private void HttpRequestToServer(string action, Dictionary<string, object> dataDic, RequestType type, ListenPack pack, bool lockButton){
+    string body = JsonConvert.SerializeObject(dataDic != null ? dataDic : new Dictionary<string, object>());
+    IEnumerator request = Send(action, body, pack, lockButton);
+    if (m_Batch != null){
+      m_Batch.Add(request);
+    } else {
+      StartCoroutine(request);
+    }
+  }
+
+  private IEnumerator SendInOrder(List<IEnumerator> batch){
+    foreach (IEnumerator request in batch){
+      while (request.MoveNext()){
+        yield return request.Current;
+      }
+    }
+  }
+
+  private IEnumerator Send(string action, string body, ListenPack pack, bool lockButton){
+    if (m_URL == null){
+      string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+      m_URL = string.IsNullOrEmpty(url) ? DEFAULT_URL : url;
+    }
+    UnityWebRequest request = new UnityWebRequest((m_URL.EndsWith("/") ? m_URL : m_URL + "/") + BASE + "/" + action, "POST");
+    request.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(body));
+    request.downloadHandler = new DownloadHandlerBuffer();
+    request.SetRequestHeader("Content-Type", "application/json; charset=utf-8");
+    request.SetRequestHeader("X-Platform-Id", m_PlatformID != null ? m_PlatformID : string.Empty);
+    request.SetRequestHeader("X-Token", m_Token != null ? m_Token : string.Empty);
+    request.SetRequestHeader("X-Session", m_Session != null ? m_Session : string.Empty);
+    request.SetRequestHeader("X-App-Version", APPVERSION);
+    request.timeout = TIME_OUT;
+    m_Request = request;
+
+    if (lockButton){
+      m_LockCount++;
+    }
+    yield return request.SendWebRequest();
+    if (lockButton){
+      m_LockCount--;
+    }
+
+    string text = request.downloadHandler.text;
+    request.Dispose();
+    // Transport failures carry the codes GameManager.ServerErrorCallBack knows: 100 no network,
+    // 110 time-out, 120 server busy, 130 a reply that is not the expected JSON.
+    if (request.isNetworkError){
+      pack.callFailed(request.error == "Request timeout" ? 110 : 100, request.error);
+      yield break;
+    }
+    if (request.isHttpError){
+      pack.callFailed(request.responseCode >= 500 ? 120 : (int)request.responseCode, request.error);
+      yield break;
+    }
+    Dictionary<string, object> data = Json.Deserialize(text) as Dictionary<string, object>;
+    if (data == null || !data.ContainsKey(KEY_STATUS) || !(data[KEY_STATUS] is long)){
+      pack.callFailed(130, text);
+      yield break;
+    }
+
+    if (onNotification != null){
+      onNotification(text);
+    }
+    DataPack dataPack = new DataPack();
+    dataPack.httpResult = true;
+    dataPack.errorCode = (int)(long)data[KEY_STATUS];
+    dataPack.apiResult = dataPack.errorCode == 200;
+    dataPack.message = data.ContainsKey(KEY_MESSAGE) && data[KEY_MESSAGE] != null ? data[KEY_MESSAGE].ToString() : string.Empty;
+    dataPack.apiText = text;
+    dataPack.apiData = data;
+    pack.callAction(dataPack);
+  }
+
+  // Boot, login, master data
+
+  public void Ab_Version(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnAb_Version), callback, userData);
+
+    HttpRequestToServer(ACTION_AB_VERSION, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.Ab_Version mAb_Version = null;
+  private void OnAb_Version(DataPack pack){
+    mAb_Version = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Ab_Version>(pack.apiText, typeof(APIClass.Ab_Version), null) as APIClass.Ab_Version;
+  }
+  public APIClass.Ab_Version GetAb_Version(){
+    return mAb_Version;
+  }
+
+  public void Master_Version(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnMaster_Version), callback, userData);
+
+    HttpRequestToServer(ACTION_MASTER_VERSION, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.Master_Version mMaster_Version = null;
+  private void OnMaster_Version(DataPack pack){
+    mMaster_Version = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Master_Version>(pack.apiText, typeof(APIClass.Master_Version), null) as APIClass.Master_Version;
+  }
+  public APIClass.Master_Version GetMaster_Version(){
+    return mMaster_Version;
+  }
+
+  public void Server_List(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnServer_List), callback, userData);
+
+    HttpRequestToServer(ACTION_SERVER_LIST, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.Server_List mServer_List = null;
+  private void OnServer_List(DataPack pack){
+    mServer_List = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Server_List>(pack.apiText, typeof(APIClass.Server_List), null) as APIClass.Server_List;
+  }
+  public APIClass.Server_List GetServer_List(){
+    return mServer_List;
+  }
+
+  public void Login(string server_id, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnLogin), callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("server_id", server_id);
+
+    HttpRequestToServer(ACTION_LOGIN, dataDic, RequestType.POST, pack, lockButton);
+  }
+  private APIClass.Login mLogin = null;
+  private void OnLogin(DataPack pack){
+    mLogin = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Login>(pack.apiText, typeof(APIClass.Login), null) as APIClass.Login;
+  }
+  public APIClass.Login GetLogin(){
+    return mLogin;
+  }
+
+  public void Player_Create(string server_id, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("server_id", server_id);
+
+    HttpRequestToServer(ACTION_PLAYER_CREATE, dataDic, RequestType.POST, pack, lockButton);
+  }
+
+  public void Master_Data_Sometimes(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnMaster_Data_Sometimes), callback, userData);
+
+    HttpRequestToServer(ACTION_MASTER_DATA_SOMETIMES, null, RequestType.GET, pack, lockButton);
+  }
+  private void OnMaster_Data_Sometimes(DataPack pack){
+    if (Utility.StringCheck(pack.apiText)){
+      MonoBehaviourSingleton<GameManager>.Instance.SaveFile(pack.apiText, CONST.MASTER_DATA_SOMETIMES);
+    }
+  }
+
+  public void Master_Data_Month(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnMaster_Data_Month), callback, userData);
+
+    HttpRequestToServer(ACTION_MASTER_DATA_MONTH, null, RequestType.GET, pack, lockButton);
+  }
+  private void OnMaster_Data_Month(DataPack pack){
+    if (Utility.StringCheck(pack.apiText)){
+      MonoBehaviourSingleton<GameManager>.Instance.SaveFile(pack.apiText, CONST.MASTER_DATA_MONTH);
+    }
+  }
+
+  public void Master_Data_Daily(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnMaster_Data_Daily), callback, userData);
+
+    HttpRequestToServer(ACTION_MASTER_DATA_DAILY, null, RequestType.GET, pack, lockButton);
+  }
+  private void OnMaster_Data_Daily(DataPack pack){
+    if (Utility.StringCheck(pack.apiText)){
+      MonoBehaviourSingleton<GameManager>.Instance.SaveFile(pack.apiText, CONST.MASTER_DATA_DAILY);
+    }
+  }
+
+  public void Master_Data_Idle(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnMaster_Data_Idle), callback, userData);
+
+    HttpRequestToServer(ACTION_MASTER_DATA_IDLE, null, RequestType.GET, pack, lockButton);
+  }
+  private void OnMaster_Data_Idle(DataPack pack){
+    if (Utility.StringCheck(pack.apiText)){
+      MonoBehaviourSingleton<GameManager>.Instance.SaveFile(pack.apiText, CONST.MASTER_DATA_IDLE);
+    }
+  }
+
+  public void Master_Data_Char(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnMaster_Data_Char), callback, userData);
+
+    HttpRequestToServer(ACTION_MASTER_DATA_CHAR, null, RequestType.GET, pack, lockButton);
+  }
+  private void OnMaster_Data_Char(DataPack pack){
+    if (Utility.StringCheck(pack.apiText)){
+      MonoBehaviourSingleton<GameManager>.Instance.SaveFile(pack.apiText, CONST.MASTER_DATA_CHAR);
+    }
+  }
+
+  public void Master_Data_Seldom(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnMaster_Data_Seldom), callback, userData);
+
+    HttpRequestToServer(ACTION_MASTER_DATA_SELDOM, null, RequestType.GET, pack, lockButton);
+  }
+  private void OnMaster_Data_Seldom(DataPack pack){
+    if (Utility.StringCheck(pack.apiText)){
+      MonoBehaviourSingleton<GameManager>.Instance.SaveFile(pack.apiText, CONST.MASTER_DATA_SELDOM);
+    }
+  }
+
+  public void Save_Token(string token, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("token", token);
+
+    HttpRequestToServer(ACTION_SAVE_TOKEN, dataDic, RequestType.POST, pack, lockButton);
+  }
+
+  // Player
+
+  public void Player_Me(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnPlayer_Me), callback, userData);
+
+    HttpRequestToServer(ACTION_PLAYER_ME, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.Player_Me mPlayer_Me = null;
+  private void OnPlayer_Me(DataPack pack){
+    mPlayer_Me = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Player_Me>(pack.apiText, typeof(APIClass.Player_Me), null) as APIClass.Player_Me;
+  }
+  public APIClass.Player_Me GetPlayer_Me(){
+    return mPlayer_Me;
+  }
+
+  public void Player_User_Info(string uid, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnPlayer_User_Info), callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("uid", uid);
+
+    HttpRequestToServer(ACTION_PLAYER_USER_INFO, dataDic, RequestType.POST, pack, lockButton);
+  }
+  private APIClass.Player_User_Info mPlayer_User_Info = null;
+  private void OnPlayer_User_Info(DataPack pack){
+    mPlayer_User_Info = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Player_User_Info>(pack.apiText, typeof(APIClass.Player_User_Info), null) as APIClass.Player_User_Info;
+  }
+  public APIClass.Player_User_Info GetPlayer_User_Info(){
+    return mPlayer_User_Info;
+  }
+
+  public void Player_User_Teaminfo(string uid, int team_id, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnPlayer_User_Teaminfo), callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("uid", uid);
+    dataDic.Add("team_id", team_id);
+
+    HttpRequestToServer(ACTION_PLAYER_USER_TEAMINFO, dataDic, RequestType.POST, pack, lockButton);
+  }
+  private APIClass.Player_User_Teaminfo mPlayer_User_Teaminfo = null;
+  private void OnPlayer_User_Teaminfo(DataPack pack){
+    mPlayer_User_Teaminfo = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Player_User_Teaminfo>(pack.apiText, typeof(APIClass.Player_User_Teaminfo), null) as APIClass.Player_User_Teaminfo;
+  }
+  public APIClass.Player_User_Teaminfo GetPlayer_User_Teaminfo(){
+    return mPlayer_User_Teaminfo;
+  }
+
+  public void Player_Unit(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnPlayer_Unit), callback, userData);
+
+    HttpRequestToServer(ACTION_PLAYER_UNIT, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.Player_Unit mPlayer_Unit = null;
+  private void OnPlayer_Unit(DataPack pack){
+    mPlayer_Unit = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Player_Unit>(pack.apiText, typeof(APIClass.Player_Unit), null) as APIClass.Player_Unit;
+  }
+  public APIClass.Player_Unit GetPlayer_Unit(){
+    return mPlayer_Unit;
+  }
+
+  public void Player_Party(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnPlayer_Party), callback, userData);
+
+    HttpRequestToServer(ACTION_PLAYER_PARTY, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.Player_Party mPlayer_Party = null;
+  private void OnPlayer_Party(DataPack pack){
+    mPlayer_Party = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Player_Party>(pack.apiText, typeof(APIClass.Player_Party), null) as APIClass.Player_Party;
+  }
+  public APIClass.Player_Party GetPlayer_Party(){
+    return mPlayer_Party;
+  }
+
+  public void Player_Set_Party_All(Dictionary<string, int[]> party_data, int use_party, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("party_data", party_data);
+    dataDic.Add("use_party", use_party);
+
+    HttpRequestToServer(ACTION_PLAYER_SET_PARTY_ALL, dataDic, RequestType.POST, pack, lockButton);
+  }
+
+  public void Player_Set_Party(int party_id, int[] unit_list, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("party_id", party_id);
+    dataDic.Add("unit_list", unit_list);
+
+    HttpRequestToServer(ACTION_PLAYER_SET_PARTY, dataDic, RequestType.POST, pack, lockButton);
+  }
+
+  public void Player_Set_Leader(int unit_id, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("unit_id", unit_id);
+
+    HttpRequestToServer(ACTION_PLAYER_SET_LEADER, dataDic, RequestType.POST, pack, lockButton);
+  }
+
+  public void Player_Set_Signature(string signature, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("signature", signature);
+
+    HttpRequestToServer(ACTION_PLAYER_SET_SIGNATURE, dataDic, RequestType.POST, pack, lockButton);
+  }
+
+  public void Player_Modify_Nickname(string nickname, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("nickname", nickname);
+
+    HttpRequestToServer(ACTION_PLAYER_MODIFY_NICKNAME, dataDic, RequestType.POST, pack, lockButton);
+  }
+
+  public void Player_Item(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnPlayer_Item), callback, userData);
+
+    HttpRequestToServer(ACTION_PLAYER_ITEM, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.Player_Item mPlayer_Item = null;
+  private void OnPlayer_Item(DataPack pack){
+    mPlayer_Item = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Player_Item>(pack.apiText, typeof(APIClass.Player_Item), null) as APIClass.Player_Item;
+  }
+  public APIClass.Player_Item GetPlayer_Item(){
+    return mPlayer_Item;
+  }
+
+  public void Player_Guardian(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnPlayer_Guardian), callback, userData);
+
+    HttpRequestToServer(ACTION_PLAYER_GUARDIAN, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.Player_Guardian mPlayer_Guardian = null;
+  private void OnPlayer_Guardian(DataPack pack){
+    mPlayer_Guardian = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Player_Guardian>(pack.apiText, typeof(APIClass.Player_Guardian), null) as APIClass.Player_Guardian;
+  }
+  public APIClass.Player_Guardian GetPlayer_Guardian(){
+    return mPlayer_Guardian;
+  }
+
+  public void Player_Beast_List(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnPlayer_Beast_List), callback, userData);
+
+    HttpRequestToServer(ACTION_PLAYER_BEAST_LIST, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.Player_Beast_List mPlayer_Beast_List = null;
+  private void OnPlayer_Beast_List(DataPack pack){
+    mPlayer_Beast_List = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Player_Beast_List>(pack.apiText, typeof(APIClass.Player_Beast_List), null) as APIClass.Player_Beast_List;
+  }
+  public APIClass.Player_Beast_List GetPlayer_Beast_List(){
+    return mPlayer_Beast_List;
+  }
+
+  public void Player_Get_Soul_List(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    HttpRequestToServer(ACTION_PLAYER_GET_SOUL_LIST, null, RequestType.GET, pack, lockButton);
+  }
+
+  public void Player_Get_Lng_List(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    HttpRequestToServer(ACTION_PLAYER_GET_LNG_LIST, null, RequestType.GET, pack, lockButton);
+  }
+
+  public void Player_Blacklist(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    HttpRequestToServer(ACTION_PLAYER_BLACKLIST, null, RequestType.GET, pack, lockButton);
+  }
+
+  public void Player_Practice_Query(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnPlayer_Practice_Query), callback, userData);
+
+    HttpRequestToServer(ACTION_PLAYER_PRACTICE_QUERY, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.Player_Practice_Query mPlayer_Practice_Query = null;
+  private void OnPlayer_Practice_Query(DataPack pack){
+    mPlayer_Practice_Query = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Player_Practice_Query>(pack.apiText, typeof(APIClass.Player_Practice_Query), null) as APIClass.Player_Practice_Query;
+  }
+  public APIClass.Player_Practice_Query GetPlayer_Practice_Query(){
+    return mPlayer_Practice_Query;
+  }
+
+  public void Player_Practice_Lv_Up(int unit_id, int practice_type, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("unit_id", unit_id);
+    dataDic.Add("practice_type", practice_type);
+
+    HttpRequestToServer(ACTION_PLAYER_PRACTICE_LV_UP, dataDic, RequestType.POST, pack, lockButton);
+  }
+
+  public void Player_Unit_Intimacy_Up(int unit_id, int gift_index, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnPlayer_Unit_Intimacy_Up), callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("unit_id", unit_id);
+    dataDic.Add("gift_index", gift_index);
+
+    HttpRequestToServer(ACTION_PLAYER_UNIT_INTIMACY_UP, dataDic, RequestType.POST, pack, lockButton);
+  }
+  private APIClass.Player_Unit_Intimacy_Up mPlayer_Unit_Intimacy_Up = null;
+  private void OnPlayer_Unit_Intimacy_Up(DataPack pack){
+    mPlayer_Unit_Intimacy_Up = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Player_Unit_Intimacy_Up>(pack.apiText, typeof(APIClass.Player_Unit_Intimacy_Up), null) as APIClass.Player_Unit_Intimacy_Up;
+  }
+  public APIClass.Player_Unit_Intimacy_Up GetPlayer_Unit_Intimacy_Up(){
+    return mPlayer_Unit_Intimacy_Up;
+  }
+
+  public void Player_Unit_Intimacy_Batch_Up(int unit_id, int[] gift_nums, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnPlayer_Unit_Intimacy_Batch_Up), callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("unit_id", unit_id);
+    dataDic.Add("gift_nums", gift_nums);
+
+    HttpRequestToServer(ACTION_PLAYER_UNIT_INTIMACY_BATCH_UP, dataDic, RequestType.POST, pack, lockButton);
+  }
+  private APIClass.Player_Unit_Intimacy_Batch_Up mPlayer_Unit_Intimacy_Batch_Up = null;
+  private void OnPlayer_Unit_Intimacy_Batch_Up(DataPack pack){
+    mPlayer_Unit_Intimacy_Batch_Up = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Player_Unit_Intimacy_Batch_Up>(pack.apiText, typeof(APIClass.Player_Unit_Intimacy_Batch_Up), null) as APIClass.Player_Unit_Intimacy_Batch_Up;
+  }
+  public APIClass.Player_Unit_Intimacy_Batch_Up GetPlayer_Unit_Intimacy_Batch_Up(){
+    return mPlayer_Unit_Intimacy_Batch_Up;
+  }
+
+  public void Player_Vip_Status(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnPlayer_Vip_Status), callback, userData);
+
+    HttpRequestToServer(ACTION_PLAYER_VIP_STATUS, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.Player_Vip_Status mPlayer_Vip_Status = null;
+  private void OnPlayer_Vip_Status(DataPack pack){
+    mPlayer_Vip_Status = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Player_Vip_Status>(pack.apiText, typeof(APIClass.Player_Vip_Status), null) as APIClass.Player_Vip_Status;
+  }
+  public APIClass.Player_Vip_Status GetPlayer_Vip_Status(){
+    return mPlayer_Vip_Status;
+  }
+
+  public void Player_Query_Quartz(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnPlayer_Query_Quartz), callback, userData);
+
+    HttpRequestToServer(ACTION_PLAYER_QUERY_QUARTZ, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.Player_Query_Quartz mPlayer_Query_Quartz = null;
+  private void OnPlayer_Query_Quartz(DataPack pack){
+    mPlayer_Query_Quartz = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Player_Query_Quartz>(pack.apiText, typeof(APIClass.Player_Query_Quartz), null) as APIClass.Player_Query_Quartz;
+  }
+  public APIClass.Player_Query_Quartz GetPlayer_Query_Quartz(){
+    return mPlayer_Query_Quartz;
+  }
+
+  public void Player_Buy_Quartz_List(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    HttpRequestToServer(ACTION_PLAYER_BUY_QUARTZ_LIST, null, RequestType.GET, pack, lockButton);
+  }
+
+  public void Player_Buy_Quartz_Order(string product_serial_number, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnPlayer_Buy_Quartz_Order), callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("product_serial_number", product_serial_number);
+
+    HttpRequestToServer(ACTION_PLAYER_BUY_QUARTZ_ORDER, dataDic, RequestType.POST, pack, lockButton);
+  }
+  private APIClass.Player_Buy_Quartz_Order mPlayer_Buy_Quartz_Order = null;
+  private void OnPlayer_Buy_Quartz_Order(DataPack pack){
+    mPlayer_Buy_Quartz_Order = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Player_Buy_Quartz_Order>(pack.apiText, typeof(APIClass.Player_Buy_Quartz_Order), null) as APIClass.Player_Buy_Quartz_Order;
+  }
+  public APIClass.Player_Buy_Quartz_Order GetPlayer_Buy_Quartz_Order(){
+    return mPlayer_Buy_Quartz_Order;
+  }
+
+  public void Player_Buy_Quartz_Result(string game_order, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnPlayer_Buy_Quartz_Result), callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("game_order", game_order);
+
+    HttpRequestToServer(ACTION_PLAYER_BUY_QUARTZ_RESULT, dataDic, RequestType.POST, pack, lockButton);
+  }
+  private APIClass.Player_Buy_Quartz_Result mPlayer_Buy_Quartz_Result = null;
+  private void OnPlayer_Buy_Quartz_Result(DataPack pack){
+    mPlayer_Buy_Quartz_Result = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Player_Buy_Quartz_Result>(pack.apiText, typeof(APIClass.Player_Buy_Quartz_Result), null) as APIClass.Player_Buy_Quartz_Result;
+  }
+  public APIClass.Player_Buy_Quartz_Result GetPlayer_Buy_Quartz_Result(){
+    return mPlayer_Buy_Quartz_Result;
+  }
+
+  public void Player_Shop_Info(int[] shop_types, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnPlayer_Shop_Info), callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("shop_types", shop_types);
+
+    HttpRequestToServer(ACTION_PLAYER_SHOP_INFO, dataDic, RequestType.POST, pack, lockButton);
+  }
+  private APIClass.Player_Shop_Info mPlayer_Shop_Info = null;
+  private void OnPlayer_Shop_Info(DataPack pack){
+    mPlayer_Shop_Info = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Player_Shop_Info>(pack.apiText, typeof(APIClass.Player_Shop_Info), null) as APIClass.Player_Shop_Info;
+  }
+  public APIClass.Player_Shop_Info GetPlayer_Shop_Info(){
+    return mPlayer_Shop_Info;
+  }
+
+  public void Player_Refresh_Ranking_Realtime_List(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    HttpRequestToServer(ACTION_PLAYER_REFRESH_RANKING_REALTIME_LIST, null, RequestType.GET, pack, lockButton);
+  }
+
+  public void Player_Ranking_Realtime_Challengeresult(bool is_victory, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("is_victory", is_victory);
+
+    HttpRequestToServer(ACTION_PLAYER_RANKING_REALTIME_CHALLENGERESULT, dataDic, RequestType.POST, pack, lockButton);
+  }
+
+  // Stages, dungeon, cave
+
+  public void Player_Stage(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnPlayer_Stage), callback, userData);
+
+    HttpRequestToServer(ACTION_PLAYER_STAGE, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.Player_Stage mPlayer_Stage = null;
+  private void OnPlayer_Stage(DataPack pack){
+    mPlayer_Stage = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Player_Stage>(pack.apiText, typeof(APIClass.Player_Stage), null) as APIClass.Player_Stage;
+  }
+  public APIClass.Player_Stage GetPlayer_Stage(){
+    return mPlayer_Stage;
+  }
+
+  public void Player_Event_Stage(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnPlayer_Event_Stage), callback, userData);
+
+    HttpRequestToServer(ACTION_PLAYER_EVENT_STAGE, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.Player_Event_Stage mPlayer_Event_Stage = null;
+  private void OnPlayer_Event_Stage(DataPack pack){
+    mPlayer_Event_Stage = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Player_Event_Stage>(pack.apiText, typeof(APIClass.Player_Event_Stage), null) as APIClass.Player_Event_Stage;
+  }
+  public APIClass.Player_Event_Stage GetPlayer_Event_Stage(){
+    return mPlayer_Event_Stage;
+  }
+
+  public void Player_Stage_Treasure_Info(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnPlayer_Stage_Treasure_Info), callback, userData);
+
+    HttpRequestToServer(ACTION_PLAYER_STAGE_TREASURE_INFO, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.Player_Stage_Treasure_Info mPlayer_Stage_Treasure_Info = null;
+  private void OnPlayer_Stage_Treasure_Info(DataPack pack){
+    mPlayer_Stage_Treasure_Info = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Player_Stage_Treasure_Info>(pack.apiText, typeof(APIClass.Player_Stage_Treasure_Info), null) as APIClass.Player_Stage_Treasure_Info;
+  }
+  public APIClass.Player_Stage_Treasure_Info GetPlayer_Stage_Treasure_Info(){
+    return mPlayer_Stage_Treasure_Info;
+  }
+
+  public void Player_Accept_Stage_Treasure(string box_key, ENUM.TreasureBoxType box_type, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("box_key", box_key);
+    dataDic.Add("box_type", (int)box_type);
+
+    HttpRequestToServer(ACTION_PLAYER_ACCEPT_STAGE_TREASURE, dataDic, RequestType.POST, pack, lockButton);
+  }
+
+  public void Player_Stage_Support(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnPlayer_Stage_Support), callback, userData);
+
+    HttpRequestToServer(ACTION_PLAYER_STAGE_SUPPORT, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.Player_Stage_Support mPlayer_Stage_Support = null;
+  private void OnPlayer_Stage_Support(DataPack pack){
+    mPlayer_Stage_Support = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Player_Stage_Support>(pack.apiText, typeof(APIClass.Player_Stage_Support), null) as APIClass.Player_Stage_Support;
+  }
+  public APIClass.Player_Stage_Support GetPlayer_Stage_Support(){
+    return mPlayer_Stage_Support;
+  }
+
+  public void Player_Enter_Stage(string stage_id, int party_id, string support_uid, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnPlayer_Enter_Stage), callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("stage_id", stage_id);
+    dataDic.Add("party_id", party_id);
+    dataDic.Add("support_uid", support_uid);
+
+    HttpRequestToServer(ACTION_PLAYER_ENTER_STAGE, dataDic, RequestType.POST, pack, lockButton);
+  }
+  private APIClass.Player_Enter_Stage mPlayer_Enter_Stage = null;
+  private void OnPlayer_Enter_Stage(DataPack pack){
+    mPlayer_Enter_Stage = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Player_Enter_Stage>(pack.apiText, typeof(APIClass.Player_Enter_Stage), null) as APIClass.Player_Enter_Stage;
+  }
+  public APIClass.Player_Enter_Stage GetPlayer_Enter_Stage(){
+    return mPlayer_Enter_Stage;
+  }
+
+  public void Player_Stage_Victory(int[] evaluate, int score, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnPlayer_Stage_Victory), callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("evaluate", evaluate);
+    dataDic.Add("score", score);
+
+    HttpRequestToServer(ACTION_PLAYER_STAGE_VICTORY, dataDic, RequestType.POST, pack, lockButton);
+  }
+  private APIClass.Player_Stage_Victory mPlayer_Stage_Victory = null;
+  private void OnPlayer_Stage_Victory(DataPack pack){
+    mPlayer_Stage_Victory = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Player_Stage_Victory>(pack.apiText, typeof(APIClass.Player_Stage_Victory), null) as APIClass.Player_Stage_Victory;
+  }
+  public APIClass.Player_Stage_Victory GetPlayer_Stage_Victory(){
+    return mPlayer_Stage_Victory;
+  }
+
+  public void Player_Stage_Sweep(string stage_id, int count, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnPlayer_Stage_Sweep), callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("stage_id", stage_id);
+    dataDic.Add("count", count);
+
+    HttpRequestToServer(ACTION_PLAYER_STAGE_SWEEP, dataDic, RequestType.POST, pack, lockButton);
+  }
+  private APIClass.Player_Stage_Sweep mPlayer_Stage_Sweep = null;
+  private void OnPlayer_Stage_Sweep(DataPack pack){
+    mPlayer_Stage_Sweep = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Player_Stage_Sweep>(pack.apiText, typeof(APIClass.Player_Stage_Sweep), null) as APIClass.Player_Stage_Sweep;
+  }
+  public APIClass.Player_Stage_Sweep GetPlayer_Stage_Sweep(){
+    return mPlayer_Stage_Sweep;
+  }
+
+  public void Player_Stage_Charge_Sweep_Count(string stage_id, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnPlayer_Stage_Charge_Sweep_Count), callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("stage_id", stage_id);
+
+    HttpRequestToServer(ACTION_PLAYER_STAGE_CHARGE_SWEEP_COUNT, dataDic, RequestType.POST, pack, lockButton);
+  }
+  private APIClass.Player_Stage_Charge_Sweep_Count mPlayer_Stage_Charge_Sweep_Count = null;
+  private void OnPlayer_Stage_Charge_Sweep_Count(DataPack pack){
+    mPlayer_Stage_Charge_Sweep_Count = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Player_Stage_Charge_Sweep_Count>(pack.apiText, typeof(APIClass.Player_Stage_Charge_Sweep_Count), null) as APIClass.Player_Stage_Charge_Sweep_Count;
+  }
+  public APIClass.Player_Stage_Charge_Sweep_Count GetPlayer_Stage_Charge_Sweep_Count(){
+    return mPlayer_Stage_Charge_Sweep_Count;
+  }
+
+  public void Dungeon_List(int dungeon_type, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnDungeon_List), callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("dungeon_type", dungeon_type);
+
+    HttpRequestToServer(ACTION_DUNGEON_LIST, dataDic, RequestType.POST, pack, lockButton);
+  }
+  private APIClass.Dungeon_List mDungeon_List = null;
+  private void OnDungeon_List(DataPack pack){
+    mDungeon_List = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Dungeon_List>(pack.apiText, typeof(APIClass.Dungeon_List), null) as APIClass.Dungeon_List;
+  }
+  public APIClass.Dungeon_List GetDungeon_List(){
+    return mDungeon_List;
+  }
+
+  public void Dungeon_Fight_Start(int dungeon_type, int difficulty, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("dungeon_type", dungeon_type);
+    dataDic.Add("difficulty", difficulty);
+
+    HttpRequestToServer(ACTION_DUNGEON_FIGHT_START, dataDic, RequestType.POST, pack, lockButton);
+  }
+
+  public void Dungeon_Sweep(int dungeon_type, int difficulty, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnDungeon_Sweep), callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("dungeon_type", dungeon_type);
+    dataDic.Add("difficulty", difficulty);
+
+    HttpRequestToServer(ACTION_DUNGEON_SWEEP, dataDic, RequestType.POST, pack, lockButton);
+  }
+  private APIClass.Dungeon_Sweep mDungeon_Sweep = null;
+  private void OnDungeon_Sweep(DataPack pack){
+    mDungeon_Sweep = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Dungeon_Sweep>(pack.apiText, typeof(APIClass.Dungeon_Sweep), null) as APIClass.Dungeon_Sweep;
+  }
+  public APIClass.Dungeon_Sweep GetDungeon_Sweep(){
+    return mDungeon_Sweep;
+  }
+
+  public void Dungeon_Fight_Victory(int score, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("score", score);
+
+    HttpRequestToServer(ACTION_DUNGEON_FIGHT_VICTORY, dataDic, RequestType.POST, pack, lockButton);
+  }
+
+  public void Cave_Current(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnCave_Current), callback, userData);
+
+    HttpRequestToServer(ACTION_CAVE_CURRENT, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.Cave_Current mCave_Current = null;
+  private void OnCave_Current(DataPack pack){
+    mCave_Current = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Cave_Current>(pack.apiText, typeof(APIClass.Cave_Current), null) as APIClass.Cave_Current;
+  }
+  public APIClass.Cave_Current GetCave_Current(){
+    return mCave_Current;
+  }
+
+  public void Cave_Special_Fight_Start(int stage, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("stage", stage);
+
+    HttpRequestToServer(ACTION_CAVE_SPECIAL_FIGHT_START, dataDic, RequestType.POST, pack, lockButton);
+  }
+
+  public void Cave_Fight_End(int is_finish, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("is_finish", is_finish);
+
+    HttpRequestToServer(ACTION_CAVE_FIGHT_END, dataDic, RequestType.POST, pack, lockButton);
+  }
+
+  // Gacha, missions, mail, friends, events
+
+  public void Gacha_List(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnGacha_List), callback, userData);
+
+    HttpRequestToServer(ACTION_GACHA_LIST, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.Gacha_List mGacha_List = null;
+  private void OnGacha_List(DataPack pack){
+    mGacha_List = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Gacha_List>(pack.apiText, typeof(APIClass.Gacha_List), null) as APIClass.Gacha_List;
+  }
+  public APIClass.Gacha_List GetGacha_List(){
+    return mGacha_List;
+  }
+
+  public void Gacha_Draw(string gacha_series_id, string gacha_id, int option, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnGacha_Draw), callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("gacha_series_id", gacha_series_id);
+    dataDic.Add("gacha_id", gacha_id);
+    dataDic.Add("option", option);
+
+    HttpRequestToServer(ACTION_GACHA_DRAW, dataDic, RequestType.POST, pack, lockButton);
+  }
+  private APIClass.Gacha_Draw mGacha_Draw = null;
+  private void OnGacha_Draw(DataPack pack){
+    mGacha_Draw = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Gacha_Draw>(pack.apiText, typeof(APIClass.Gacha_Draw), null) as APIClass.Gacha_Draw;
+  }
+  public APIClass.Gacha_Draw GetGacha_Draw(){
+    return mGacha_Draw;
+  }
+
+  public void Mission_List(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnMission_List), callback, userData);
+
+    HttpRequestToServer(ACTION_MISSION_LIST, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.Mission_List mMission_List = null;
+  private void OnMission_List(DataPack pack){
+    mMission_List = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Mission_List>(pack.apiText, typeof(APIClass.Mission_List), null) as APIClass.Mission_List;
+  }
+  public APIClass.Mission_List GetMission_List(){
+    return mMission_List;
+  }
+
+  public void Mission_Complete(string mission_id, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnMission_Complete), callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("mission_id", mission_id);
+
+    HttpRequestToServer(ACTION_MISSION_COMPLETE, dataDic, RequestType.POST, pack, lockButton);
+  }
+  private APIClass.Mission_Complete mMission_Complete = null;
+  private void OnMission_Complete(DataPack pack){
+    mMission_Complete = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Mission_Complete>(pack.apiText, typeof(APIClass.Mission_Complete), null) as APIClass.Mission_Complete;
+  }
+  public APIClass.Mission_Complete GetMission_Complete(){
+    return mMission_Complete;
+  }
+
+  public void Mission_Daily_Claim_All(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnMission_Daily_Claim_All), callback, userData);
+
+    HttpRequestToServer(ACTION_MISSION_DAILY_CLAIM_ALL, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.Mission_Daily_Claim_All mMission_Daily_Claim_All = null;
+  private void OnMission_Daily_Claim_All(DataPack pack){
+    mMission_Daily_Claim_All = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Mission_Daily_Claim_All>(pack.apiText, typeof(APIClass.Mission_Daily_Claim_All), null) as APIClass.Mission_Daily_Claim_All;
+  }
+  public APIClass.Mission_Daily_Claim_All GetMission_Daily_Claim_All(){
+    return mMission_Daily_Claim_All;
+  }
+
+  public void Mission_Achievement_Claim_All(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnMission_Achievement_Claim_All), callback, userData);
+
+    HttpRequestToServer(ACTION_MISSION_ACHIEVEMENT_CLAIM_ALL, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.Mission_Achievement_Claim_All mMission_Achievement_Claim_All = null;
+  private void OnMission_Achievement_Claim_All(DataPack pack){
+    mMission_Achievement_Claim_All = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Mission_Achievement_Claim_All>(pack.apiText, typeof(APIClass.Mission_Achievement_Claim_All), null) as APIClass.Mission_Achievement_Claim_All;
+  }
+  public APIClass.Mission_Achievement_Claim_All GetMission_Achievement_Claim_All(){
+    return mMission_Achievement_Claim_All;
+  }
+
+  public void Mail_List(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnMail_List), callback, userData);
+
+    HttpRequestToServer(ACTION_MAIL_LIST, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.Mail_List mMail_List = null;
+  private void OnMail_List(DataPack pack){
+    mMail_List = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Mail_List>(pack.apiText, typeof(APIClass.Mail_List), null) as APIClass.Mail_List;
+  }
+  public APIClass.Mail_List GetMail_List(){
+    return mMail_List;
+  }
+
+  public void Friend_List(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    HttpRequestToServer(ACTION_FRIEND_LIST, null, RequestType.GET, pack, lockButton);
+  }
+
+  public void Friend_Receiveap(string uid, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("uid", uid);
+
+    HttpRequestToServer(ACTION_FRIEND_RECEIVEAP, dataDic, RequestType.POST, pack, lockButton);
+  }
+
+  public void Event_First_Transaction(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnEvent_First_Transaction), callback, userData);
+
+    HttpRequestToServer(ACTION_EVENT_FIRST_TRANSACTION, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.Event_First_Transaction mEvent_First_Transaction = null;
+  private void OnEvent_First_Transaction(DataPack pack){
+    mEvent_First_Transaction = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Event_First_Transaction>(pack.apiText, typeof(APIClass.Event_First_Transaction), null) as APIClass.Event_First_Transaction;
+  }
+  public APIClass.Event_First_Transaction GetEvent_First_Transaction(){
+    return mEvent_First_Transaction;
+  }
+
+  public void Event_Firstv2_Transaction(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnEvent_Firstv2_Transaction), callback, userData);
+
+    HttpRequestToServer(ACTION_EVENT_FIRSTV2_TRANSACTION, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.Event_Firstv2_Transaction mEvent_Firstv2_Transaction = null;
+  private void OnEvent_Firstv2_Transaction(DataPack pack){
+    mEvent_Firstv2_Transaction = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Event_Firstv2_Transaction>(pack.apiText, typeof(APIClass.Event_Firstv2_Transaction), null) as APIClass.Event_Firstv2_Transaction;
+  }
+  public APIClass.Event_Firstv2_Transaction GetEvent_Firstv2_Transaction(){
+    return mEvent_Firstv2_Transaction;
+  }
+
+  public void Event_Get_Activity_Sevenday_List(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnEvent_Get_Activity_Sevenday_List), callback, userData);
+
+    HttpRequestToServer(ACTION_EVENT_GET_ACTIVITY_SEVENDAY_LIST, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.Event_Get_Activity_Sevenday_List mEvent_Get_Activity_Sevenday_List = null;
+  private void OnEvent_Get_Activity_Sevenday_List(DataPack pack){
+    mEvent_Get_Activity_Sevenday_List = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Event_Get_Activity_Sevenday_List>(pack.apiText, typeof(APIClass.Event_Get_Activity_Sevenday_List), null) as APIClass.Event_Get_Activity_Sevenday_List;
+  }
+  public APIClass.Event_Get_Activity_Sevenday_List GetEvent_Get_Activity_Sevenday_List(){
+    return mEvent_Get_Activity_Sevenday_List;
+  }
+
+  public void Event_Get_Iap_List(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnEvent_Get_Iap_List), callback, userData);
+
+    HttpRequestToServer(ACTION_EVENT_GET_IAP_LIST, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.Event_Get_Iap_List mEvent_Get_Iap_List = null;
+  private void OnEvent_Get_Iap_List(DataPack pack){
+    mEvent_Get_Iap_List = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Event_Get_Iap_List>(pack.apiText, typeof(APIClass.Event_Get_Iap_List), null) as APIClass.Event_Get_Iap_List;
+  }
+  public APIClass.Event_Get_Iap_List GetEvent_Get_Iap_List(){
+    return mEvent_Get_Iap_List;
+  }
+
+  public void Event_Get_Push_At(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnEvent_Get_Push_At), callback, userData);
+
+    HttpRequestToServer(ACTION_EVENT_GET_PUSH_AT, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.Event_Get_Push_At mEvent_Get_Push_At = null;
+  private void OnEvent_Get_Push_At(DataPack pack){
+    mEvent_Get_Push_At = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Event_Get_Push_At>(pack.apiText, typeof(APIClass.Event_Get_Push_At), null) as APIClass.Event_Get_Push_At;
+  }
+  public APIClass.Event_Get_Push_At GetEvent_Get_Push_At(){
+    return mEvent_Get_Push_At;
+  }
+
+  public void Event_Get_Sign_In_Form(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnEvent_Get_Sign_In_Form), callback, userData);
+
+    HttpRequestToServer(ACTION_EVENT_GET_SIGN_IN_FORM, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.Event_Get_Sign_In_Form mEvent_Get_Sign_In_Form = null;
+  private void OnEvent_Get_Sign_In_Form(DataPack pack){
+    mEvent_Get_Sign_In_Form = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Event_Get_Sign_In_Form>(pack.apiText, typeof(APIClass.Event_Get_Sign_In_Form), null) as APIClass.Event_Get_Sign_In_Form;
+  }
+  public APIClass.Event_Get_Sign_In_Form GetEvent_Get_Sign_In_Form(){
+    return mEvent_Get_Sign_In_Form;
+  }
+
+  // System and guild (corps)
+
+  public void System_Get_Banner(int banner_type, string language, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnSystem_Get_Banner), callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("banner_type", banner_type);
+    dataDic.Add("language", language);
+
+    HttpRequestToServer(ACTION_SYSTEM_GET_BANNER, dataDic, RequestType.POST, pack, lockButton);
+  }
+  private APIClass.System_Get_Banner mSystem_Get_Banner = null;
+  private void OnSystem_Get_Banner(DataPack pack){
+    mSystem_Get_Banner = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.System_Get_Banner>(pack.apiText, typeof(APIClass.System_Get_Banner), null) as APIClass.System_Get_Banner;
+  }
+  public APIClass.System_Get_Banner GetSystem_Get_Banner(){
+    return mSystem_Get_Banner;
+  }
+
+  public void System_Receive_Systemreward(string reward_key, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnSystem_Receive_Systemreward), callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("reward_key", reward_key);
+
+    HttpRequestToServer(ACTION_SYSTEM_RECEIVE_SYSTEMREWARD, dataDic, RequestType.POST, pack, lockButton);
+  }
+  private APIClass.System_Receive_Systemreward mSystem_Receive_Systemreward = null;
+  private void OnSystem_Receive_Systemreward(DataPack pack){
+    mSystem_Receive_Systemreward = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.System_Receive_Systemreward>(pack.apiText, typeof(APIClass.System_Receive_Systemreward), null) as APIClass.System_Receive_Systemreward;
+  }
+  public APIClass.System_Receive_Systemreward GetSystem_Receive_Systemreward(){
+    return mSystem_Receive_Systemreward;
+  }
+
+  public void System_Collect_Info(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnSystem_Collect_Info), callback, userData);
+
+    HttpRequestToServer(ACTION_SYSTEM_COLLECT_INFO, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.System_Collect_Info mSystem_Collect_Info = null;
+  private void OnSystem_Collect_Info(DataPack pack){
+    mSystem_Collect_Info = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.System_Collect_Info>(pack.apiText, typeof(APIClass.System_Collect_Info), null) as APIClass.System_Collect_Info;
+  }
+  public APIClass.System_Collect_Info Get_System_Collect_Info(){
+    return mSystem_Collect_Info;
+  }
+
+  /// <summary>
+  /// Sends the notification setting that GameManager keeps.
+  /// </summary>
+  public void System_Set_Setting(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("notification", MonoBehaviourSingleton<GameManager>.Instance.IsNotificationOn);
+
+    HttpRequestToServer(ACTION_SYSTEM_SET_SETTING, dataDic, RequestType.POST, pack, lockButton);
+  }
+
+  public void System_Attack_Building(string city_id, string building_key, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnSystem_Attack_Building), callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("city_id", city_id);
+    dataDic.Add("building_key", building_key);
+
+    HttpRequestToServer(ACTION_SYSTEM_ATTACK_BUILDING, dataDic, RequestType.POST, pack, lockButton);
+  }
+  private APIClass.System_Attack_Building mSystem_Attack_Building = null;
+  private void OnSystem_Attack_Building(DataPack pack){
+    mSystem_Attack_Building = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.System_Attack_Building>(pack.apiText, typeof(APIClass.System_Attack_Building), null) as APIClass.System_Attack_Building;
+  }
+  public APIClass.System_Attack_Building GetSystem_Attack_Building(){
+    return mSystem_Attack_Building;
+  }
+
+  public void System_Mend_Building(string city_id, string building_key, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("city_id", city_id);
+    dataDic.Add("building_key", building_key);
+
+    HttpRequestToServer(ACTION_SYSTEM_MEND_BUILDING, dataDic, RequestType.POST, pack, lockButton);
+  }
+
+  public void System_Corps_War_Defense_Jobs(string city_id, string building_id, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("city_id", city_id);
+    dataDic.Add("building_id", building_id);
+
+    HttpRequestToServer(ACTION_SYSTEM_CORPS_WAR_DEFENSE_JOBS, dataDic, RequestType.POST, pack, lockButton);
+  }
+
+  public void System_Corps_Query(string search_type, string keyword, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnSystem_Corps_Query), callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("search_type", search_type);
+    dataDic.Add("keyword", keyword);
+
+    HttpRequestToServer(ACTION_SYSTEM_CORPS_QUERY, dataDic, RequestType.POST, pack, lockButton);
+  }
+  private APIClass.System_Corps_Query mSystem_Corps_Query = null;
+  private void OnSystem_Corps_Query(DataPack pack){
+    mSystem_Corps_Query = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.System_Corps_Query>(pack.apiText, typeof(APIClass.System_Corps_Query), null) as APIClass.System_Corps_Query;
+  }
+  public APIClass.System_Corps_Query GetSystem_Corps_Query(){
+    return mSystem_Corps_Query;
+  }
+
+  public void System_Corps_Query_Member(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnSystem_Corps_Query_Member), callback, userData);
+
+    HttpRequestToServer(ACTION_SYSTEM_CORPS_QUERY_MEMBER, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.System_Corps_Query_Member mSystem_Corps_Query_Member = null;
+  private void OnSystem_Corps_Query_Member(DataPack pack){
+    mSystem_Corps_Query_Member = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.System_Corps_Query_Member>(pack.apiText, typeof(APIClass.System_Corps_Query_Member), null) as APIClass.System_Corps_Query_Member;
+  }
+  public APIClass.System_Corps_Query_Member GetSystem_Corps_Query_Member(){
+    return mSystem_Corps_Query_Member;
+  }
+
+  public void System_Corps_Application(string corps_id, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("corps_id", corps_id);
+
+    HttpRequestToServer(ACTION_SYSTEM_CORPS_APPLICATION, dataDic, RequestType.POST, pack, lockButton);
+  }
+
+  public void System_Corps_Application_Cancel(string corps_id, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("corps_id", corps_id);
+
+    HttpRequestToServer(ACTION_SYSTEM_CORPS_APPLICATION_CANCEL, dataDic, RequestType.POST, pack, lockButton);
+  }
+
+  public void System_Corps_Application_Query(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnSystem_Corps_Application_Query), callback, userData);
+
+    HttpRequestToServer(ACTION_SYSTEM_CORPS_APPLICATION_QUERY, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.System_Corps_Application_Query mSystem_Corps_Application_Query = null;
+  private void OnSystem_Corps_Application_Query(DataPack pack){
+    mSystem_Corps_Application_Query = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.System_Corps_Application_Query>(pack.apiText, typeof(APIClass.System_Corps_Application_Query), null) as APIClass.System_Corps_Application_Query;
+  }
+  public APIClass.System_Corps_Application_Query GetSystem_Corps_Application_Query(){
+    return mSystem_Corps_Application_Query;
+  }
+
+  public void System_Corps_Approved_All(int type, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("type", type);
+
+    HttpRequestToServer(ACTION_SYSTEM_CORPS_APPROVED_ALL, dataDic, RequestType.POST, pack, lockButton);
+  }
+
+  public void System_Corps_Join_Quickly(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnSystem_Corps_Join_Quickly), callback, userData);
+
+    HttpRequestToServer(ACTION_SYSTEM_CORPS_JOIN_QUICKLY, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.System_Corps_Join_Quickly mSystem_Corps_Join_Quickly = null;
+  private void OnSystem_Corps_Join_Quickly(DataPack pack){
+    mSystem_Corps_Join_Quickly = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.System_Corps_Join_Quickly>(pack.apiText, typeof(APIClass.System_Corps_Join_Quickly), null) as APIClass.System_Corps_Join_Quickly;
+  }
+  public APIClass.System_Corps_Join_Quickly GetSystem_Corps_Join_Quickly(){
+    return mSystem_Corps_Join_Quickly;
+  }
+
+  public void System_Corps_Create(string corps_name, string icon_id, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("corps_name", corps_name);
+    dataDic.Add("icon_id", icon_id);
+
+    HttpRequestToServer(ACTION_SYSTEM_CORPS_CREATE, dataDic, RequestType.POST, pack, lockButton);
+  }
+
+  public void System_Corps_Create_Check(string corps_name, string icon_id, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("corps_name", corps_name);
+    dataDic.Add("icon_id", icon_id);
+
+    HttpRequestToServer(ACTION_SYSTEM_CORPS_CREATE_CHECK, dataDic, RequestType.POST, pack, lockButton);
+  }
+
+  public void System_Corps_Edit(string corps_name, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("corps_name", corps_name);
+
+    HttpRequestToServer(ACTION_SYSTEM_CORPS_EDIT, dataDic, RequestType.POST, pack, lockButton);
+  }
+
+  public void System_Corps_Info_Setting(string corps_info, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("corps_info", corps_info);
+
+    HttpRequestToServer(ACTION_SYSTEM_CORPS_INFO_SETTING, dataDic, RequestType.POST, pack, lockButton);
+  }
+
+  public void System_Corps_Exit(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    HttpRequestToServer(ACTION_SYSTEM_CORPS_EXIT, null, RequestType.GET, pack, lockButton);
+  }
+
+  public void System_Corps_Get_Message(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnSystem_Corps_Get_Message), callback, userData);
+
+    HttpRequestToServer(ACTION_SYSTEM_CORPS_GET_MESSAGE, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.System_Corps_Get_Message mSystem_Corps_Get_Message = null;
+  private void OnSystem_Corps_Get_Message(DataPack pack){
+    mSystem_Corps_Get_Message = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.System_Corps_Get_Message>(pack.apiText, typeof(APIClass.System_Corps_Get_Message), null) as APIClass.System_Corps_Get_Message;
+  }
+  public APIClass.System_Corps_Get_Message GetSystem_Corps_Get_Message(){
+    return mSystem_Corps_Get_Message;
+  }
+
+  public void System_Corps_Send_Message(string message, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("message", message);
+
+    HttpRequestToServer(ACTION_SYSTEM_CORPS_SEND_MESSAGE, dataDic, RequestType.POST, pack, lockButton);
+  }
+
+  public void System_Corps_Building_List(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnSystem_Corps_Building_List), callback, userData);
+
+    HttpRequestToServer(ACTION_SYSTEM_CORPS_BUILDING_LIST, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.System_Corps_Building_List mSystem_Corps_Building_List = null;
+  private void OnSystem_Corps_Building_List(DataPack pack){
+    mSystem_Corps_Building_List = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.System_Corps_Building_List>(pack.apiText, typeof(APIClass.System_Corps_Building_List), null) as APIClass.System_Corps_Building_List;
+  }
+  public APIClass.System_Corps_Building_List GetSystem_Corps_Building_List(){
+    return mSystem_Corps_Building_List;
+  }
+
+  public void System_Corps_War_City_List(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnSystem_Corps_War_City_List), callback, userData);
+
+    HttpRequestToServer(ACTION_SYSTEM_CORPS_WAR_CITY_LIST, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.System_Corps_War_City_List.System_Corps_War_City_List mSystem_Corps_War_City_List = null;
+  private void OnSystem_Corps_War_City_List(DataPack pack){
+    mSystem_Corps_War_City_List = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.System_Corps_War_City_List.System_Corps_War_City_List>(pack.apiText, typeof(APIClass.System_Corps_War_City_List.System_Corps_War_City_List), null) as APIClass.System_Corps_War_City_List.System_Corps_War_City_List;
+  }
+  public APIClass.System_Corps_War_City_List.System_Corps_War_City_List GetSystem_Corps_War_City_List(){
+    return mSystem_Corps_War_City_List;
+  }
+
+  public void System_Corps_War_Register(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    HttpRequestToServer(ACTION_SYSTEM_CORPS_WAR_REGISTER, null, RequestType.GET, pack, lockButton);
+  }
+
+  public void System_Corps_War_Atk_Result(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnSystem_Corps_War_Atk_Result), callback, userData);
+
+    HttpRequestToServer(ACTION_SYSTEM_CORPS_WAR_ATK_RESULT, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.System_Corps_War_Atk_Result mSystem_Corps_War_Atk_Result = null;
+  private void OnSystem_Corps_War_Atk_Result(DataPack pack){
+    mSystem_Corps_War_Atk_Result = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.System_Corps_War_Atk_Result>(pack.apiText, typeof(APIClass.System_Corps_War_Atk_Result), null) as APIClass.System_Corps_War_Atk_Result;
+  }
+  public APIClass.System_Corps_War_Atk_Result GetSystem_Corps_War_Atk_Result(){
+    return mSystem_Corps_War_Atk_Result;
+  }
+
+  public void System_Corps_War_Def_Result(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnSystem_Corps_War_Def_Result), callback, userData);
+
+    HttpRequestToServer(ACTION_SYSTEM_CORPS_WAR_DEF_RESULT, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.System_Corps_War_Def_Result mSystem_Corps_War_Def_Result = null;
+  private void OnSystem_Corps_War_Def_Result(DataPack pack){
+    mSystem_Corps_War_Def_Result = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.System_Corps_War_Def_Result>(pack.apiText, typeof(APIClass.System_Corps_War_Def_Result), null) as APIClass.System_Corps_War_Def_Result;
+  }
+  public APIClass.System_Corps_War_Def_Result GetSystem_Corps_War_Def_Result(){
+    return mSystem_Corps_War_Def_Result;
+  }
+
+  // Story
+  public void Story_List(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnStory_List), callback, userData);
+
+    HttpRequestToServer(ACTION_STORY_LIST, null, RequestType.GET, pack, lockButton);
+  }
+  private APIClass.Story_List mStory_List = null;
+  private void OnStory_List(DataPack pack){
+    mStory_List = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Story_List>(pack.apiText, typeof(APIClass.Story_List), null) as APIClass.Story_List;
+  }
+  public APIClass.Story_List GetStory_List(){
+    return mStory_List;
+  }
+
+  // The reply is the list of finished check points, kept as Story_List.
+  public void Story_Check_Point(string check_point, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnStory_List), callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("check_point", check_point);
+
+    HttpRequestToServer(ACTION_STORY_CHECK_POINT, dataDic, RequestType.POST, pack, lockButton);
+  }
+
+  // Replies whose request is not sent from the code yet
+
+  private APIClass.Cave_Sweep mCave_Sweep = null;
+  private void OnCave_Sweep(DataPack pack){
+    mCave_Sweep = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Cave_Sweep>(pack.apiText, typeof(APIClass.Cave_Sweep), null) as APIClass.Cave_Sweep;
+  }
+  public APIClass.Cave_Sweep GetCave_Sweep(){
+    return mCave_Sweep;
+  }
+
+  private APIClass.Explore_Get_Explore_List mExplore_Get_Explore_List = null;
+  private void OnExplore_Get_Explore_List(DataPack pack){
+    mExplore_Get_Explore_List = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Explore_Get_Explore_List>(pack.apiText, typeof(APIClass.Explore_Get_Explore_List), null) as APIClass.Explore_Get_Explore_List;
+  }
+  public APIClass.Explore_Get_Explore_List GetExplore_Get_Explore_List(){
+    return mExplore_Get_Explore_List;
+  }
+
+  private APIClass.System_Corps_Building_Fund mSystem_Corps_Building_Fund = null;
+  private void OnSystem_Corps_Building_Fund(DataPack pack){
+    mSystem_Corps_Building_Fund = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.System_Corps_Building_Fund>(pack.apiText, typeof(APIClass.System_Corps_Building_Fund), null) as APIClass.System_Corps_Building_Fund;
+  }
+  public APIClass.System_Corps_Building_Fund GetSystem_Corps_Building_Fund(){
+    return mSystem_Corps_Building_Fund;
+  }
+
+  private APIClass.System_Corps_War_Atk_City_Info mSystem_Corps_War_Atk_City_Info = null;
+  private void OnSystem_Corps_War_Atk_City_Info(DataPack pack){
+    mSystem_Corps_War_Atk_City_Info = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.System_Corps_War_Atk_City_Info>(pack.apiText, typeof(APIClass.System_Corps_War_Atk_City_Info), null) as APIClass.System_Corps_War_Atk_City_Info;
+  }
+  public APIClass.System_Corps_War_Atk_City_Info GetSystem_Corps_War_Atk_City_Info(){
+    return mSystem_Corps_War_Atk_City_Info;
+  }
+
+  private APIClass.System_Corps_War_Def_City_Info mSystem_Corps_War_Def_City_Info = null;
+  private void OnSystem_Corps_War_Def_City_Info(DataPack pack){
+    mSystem_Corps_War_Def_City_Info = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.System_Corps_War_Def_City_Info>(pack.apiText, typeof(APIClass.System_Corps_War_Def_City_Info), null) as APIClass.System_Corps_War_Def_City_Info;
+  }
+  public APIClass.System_Corps_War_Def_City_Info GetSystem_Corps_War_Def_City_Info(){
+    return mSystem_Corps_War_Def_City_Info;
   }
 }

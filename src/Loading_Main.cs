@@ -7,7 +7,6 @@ using UnityEngine.UI;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Spine.Unity;
 using DG.Tweening;
-using GameDataEditor;
 using ElneRo;
 using ENUM;
 using CLASS;

@@ -1,4 +1,3 @@
-using Facebook.Unity;
 using MasterClass;
 using ElneRo;
 using System;

@@ -36,9 +36,77 @@ public sealed class Account
     /// <summary>Party id ("1".."6") → 5 unit ids, 0 = empty.</summary>
     [JsonProperty("party")] public Dictionary<string, int[]> Party = new Dictionary<string, int[]>();
     [JsonProperty("use_party")] public int UseParty;
+
+    /// <summary>False once the player has chosen a name.</summary>
+    [JsonProperty("nickname_is_default")] public bool NicknameIsDefault;
+    /// <summary>Free renames left.</summary>
+    [JsonProperty("nickname_free")] public int NicknameFree;
+    [JsonProperty("signature")] public string Signature = "";
+    [JsonProperty("guild_name")] public string GuildName = "";
+    [JsonProperty("skill_point")] public int SkillPoint;
+    /// <summary>Unlocked guardians: guardian id (guardian_data key) → level.</summary>
+    [JsonProperty("guardians")] public Dictionary<string, int> Guardians = new Dictionary<string, int>();
+    /// <summary>Mails by id.</summary>
+    [JsonProperty("mails")] public Dictionary<string, Mail> Mails = new Dictionary<string, Mail>();
+
+    /// <summary>Unix seconds from which AP regenerates (the last point's due time); 0 = not yet set.</summary>
+    public long ApAt;
+    /// <summary>Stage progress by stage id (stage_data key).</summary>
+    public Dictionary<string, StageProgress> Stages = new Dictionary<string, StageProgress>();
+    /// <summary>Finished story checkpoints → unix seconds when recorded.</summary>
+    public Dictionary<string, long> Story = new Dictionary<string, long>();
+    /// <summary>Training levels: unit id → stat type → level.</summary>
+    public Dictionary<string, Dictionary<string, int>> Practice = new Dictionary<string, Dictionary<string, int>>();
+    /// <summary>Treasure box keys already received.</summary>
+    public List<string> Treasures = new List<string>();
+    /// <summary>Collection (illustration) rewards already received.</summary>
+    public List<string> CollectRewards = new List<string>();
+    /// <summary>Claimed missions: mission id → the day (yyyy-MM-dd) it was claimed.</summary>
+    public Dictionary<string, string> MissionsClaimed = new Dictionary<string, string>();
+    /// <summary>First-purchase offer: 0 not bought, 1 bought, 2 reward received.</summary>
+    public int FirstTransactionStatus;
+    /// <summary>Second first-purchase offer: 0 not bought, 1 bought.</summary>
+    public int Firstv2Status;
+    /// <summary>Day (yyyy-MM-dd) of the last daily sign-in reward; null = never.</summary>
+    public string LastSignInDay;
+    /// <summary>Unix seconds until which the mystic shop is open; 0 = none.</summary>
+    public long ShopMysticExpiredAt;
+    /// <summary>Values last told to the client (player/me); the next reply pushes what changed since.</summary>
+    public Dictionary<string, long> Reported;
 }
 
 public sealed class Unit
 {
     [JsonProperty("lv")] public int Lv;
+    [JsonProperty("star_lv")] public int StarLv = 1;
+    [JsonProperty("quality_lv")] public int QualityLv = 1;
+    [JsonProperty("favorite_lv")] public int FavoriteLv;
+    [JsonProperty("favorite_exp")] public int FavoriteExp;
+    /// <summary>Skill levels by skill index; 0 = not learned.</summary>
+    [JsonProperty("skill_info")] public int[] SkillInfo = { 1, 0, 0, 0, 0 };
+    /// <summary>Six equipment slots, each [level, quality, rarity].</summary>
+    [JsonProperty("equip_info")] public int[][] EquipInfo =
+    {
+        new[] { 1, 1, 1 }, new[] { 1, 1, 1 }, new[] { 1, 1, 1 },
+        new[] { 1, 1, 1 }, new[] { 1, 1, 1 }, new[] { 1, 1, 1 },
+    };
+}
+
+public sealed class StageProgress
+{
+    public bool IsFinished;
+    /// <summary>Best stars (0..3).</summary>
+    public int Star;
+    public int SweepCount;
+    public int ChargeSweepCount;
+}
+
+public sealed class Mail
+{
+    [JsonProperty("title")] public string Title;
+    [JsonProperty("content")] public string Content;
+    /// <summary>0 unread, 1 read.</summary>
+    [JsonProperty("state")] public int State;
+    /// <summary>Unix seconds; 0 in player_start.json means "when the character was made".</summary>
+    [JsonProperty("created_at")] public long CreatedAt;
 }

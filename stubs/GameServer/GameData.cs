@@ -53,6 +53,8 @@ public sealed class GameData
     public JObject Settings { get; }
     /// <summary>A new character's state (data/player_start.json), in Account's JSON names.</summary>
     public JObject PlayerStart { get; }
+    /// <summary>Server-side event and offer settings (data/events.json): first purchase, seven-day, push times, banners.</summary>
+    public JObject Events { get; }
 
     public GameData(string dir)
     {
@@ -67,7 +69,14 @@ public sealed class GameData
         Trans = JObject.Parse(File.ReadAllText(Path.Combine(dir, "trans.json")));
         Settings = JObject.Parse(File.ReadAllText(Path.Combine(dir, "server.json")));
         PlayerStart = JObject.Parse(File.ReadAllText(Path.Combine(dir, "player_start.json")));
+        Events = JObject.Parse(File.ReadAllText(Path.Combine(dir, "events.json")));
     }
+
+    /// <summary>A dictionary-shaped master table (id → row); empty when the table has no file.</summary>
+    public JObject Table(string name) => Tables.TryGetValue(name, out var t) && t is JObject o ? o : new JObject();
+
+    /// <summary>One row of a dictionary-shaped master table, or null.</summary>
+    public JObject Row(string table, string id) => Table(table)[id] as JObject;
 
     /// <summary>The tables of one group, one key per table, as master_data_&lt;group&gt; serves them.</summary>
     public JObject GroupTables(string group)

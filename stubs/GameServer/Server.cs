@@ -67,6 +67,9 @@ public sealed partial class Server : IDisposable
         Port = port != 0 ? port : FreePort();
         Data = new GameData(dataDir ?? Path.Combine(AppContext.BaseDirectory, "data"));
         RegisterBootRoutes();
+        RegisterPlayerRoutes();
+        RegisterStoryRoutes();
+        RegisterLobbyRoutes();
     }
 
     /// <summary>Adds a route; needsSession makes the dispatcher find the account by X-Session (602 if none).</summary>

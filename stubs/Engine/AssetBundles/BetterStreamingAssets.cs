@@ -4,5 +4,5 @@ using UnityEngine;
 
 public static class BetterStreamingAssets
 {
-    public static StreamReader OpenText(string path) => new StreamReader(Path.Combine(Application.streamingAssetsPath, path));
+    public static StreamReader OpenText(string path) => new StreamReader(Path.Combine(Application.streamingAssetsPath, path.TrimStart('/')));
 }

@@ -126,17 +126,15 @@ namespace DG.Tweening
             if (isComplete) active = false;
         }
 
-        public void Kill(bool complete = false)
+        internal void DoKill(bool complete)
         {
             if (!active || isNested) return;
-            if (complete) Complete();
+            if (complete) DoComplete(false);
             active = false;
         }
 
-        public void Complete() => Complete(false);
-
         // Sends the tween to its end (nothing for endless loops); sequence callbacks fire only withCallbacks.
-        public void Complete(bool withCallbacks)
+        internal void DoComplete(bool withCallbacks)
         {
             if (!active || isNested || loops < 0 || inGoto) return;
             position = FullDuration;
@@ -144,7 +142,7 @@ namespace DG.Tweening
             active = false;
         }
 
-        public bool IsPlaying() => active && playing && !isComplete;
+        internal bool DoIsPlaying() => active && playing && !isComplete;
     }
 
     public class Tweener : Tween

@@ -34,8 +34,23 @@ namespace DG.Tweening
         }
     }
 
+    // Like DOTween's, these take a null tween quietly.
     public static class TweenExtensions
     {
+        public static void Kill(this Tween t, bool complete = false)
+        {
+            if (t != null) t.DoKill(complete);
+        }
+
+        public static void Complete(this Tween t) => Complete(t, false);
+
+        public static void Complete(this Tween t, bool withCallbacks)
+        {
+            if (t != null) t.DoComplete(withCallbacks);
+        }
+
+        public static bool IsPlaying(this Tween t) => t != null && t.DoIsPlaying();
+
         public static T Pause<T>(this T t) where T : Tween
         {
             if (t != null && t.active && !t.isNested) t.playing = false;

@@ -46,7 +46,7 @@ namespace DG.Tweening
             foreach (Tween t in tweens.ToArray())
             {
                 if (!t.active || t.isNested || !ReferenceEquals(t.target, target)) continue;
-                t.Kill(complete);
+                t.DoKill(complete);
                 count++;
             }
             return count;

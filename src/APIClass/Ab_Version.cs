@@ -1,0 +1,5 @@
+namespace APIClass{
+  public class Ab_Version{
+    public int ab_version;
+  }
+}

@@ -1,0 +1,5 @@
+namespace APIClass{
+  public class Event_Get_Push_At{
+    public long[] time;
+  }
+}

@@ -1,0 +1,5 @@
+namespace APIClass{
+  public class Explore_Get_Explore_List{
+    public string[] unit_id_list;
+  }
+}

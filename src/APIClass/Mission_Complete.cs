@@ -1,0 +1,12 @@
+namespace APIClass{
+  public class Mission_Complete{
+    public Receive_List[] receive_list;
+
+    public class Receive_List{
+      public string reward_id;
+      public int reward_type;
+      public int quantity;
+      public int reward_lv;
+    }
+  }
+}

@@ -1,0 +1,6 @@
+namespace APIClass{
+  public class Player_Unit_Intimacy_Up{
+    public int favorite_lv;
+    public int favorite_exp;
+  }
+}

@@ -1,0 +1,5 @@
+namespace APIClass{
+  public class Story_List{
+    public string[] check_point;
+  }
+}

@@ -1,0 +1,5 @@
+namespace APIClass{
+  public class System_Collect_Info{
+    public string[] collect_reward_receive;
+  }
+}

@@ -1,0 +1,5 @@
+namespace APIClass{
+  public class System_Corps_Join_Quickly{
+    public string guild_name;
+  }
+}

@@ -1,0 +1,355 @@
+using CLASS;
+using APIClass;
+using UnityEngine;
+using ElneRo;
+using ENUM;
+using MasterClass;
+using System.Collections.Generic;
+using CodeStage.AntiCheat.ObscuredTypes;
+
+/// <summary>
+/// Player-data helpers over the replies that GameAPI keeps (Player_Unit, Player_Item, Player_Stage)
+/// and the master tables, plus the small state that lives between scenes: the stage to load next,
+/// the last entered stage, the server logged in to and a few lobby flags.
+/// </summary>
+public class DataManager : MonoBehaviourSingleton<DataManager>
+{
+	/// <summary>
+	/// The stage the player last went into and its kind, kept for the result screen and the way
+	/// back.
+	/// </summary>
+	public class LastEnteredStageInfo
+	{
+		public string stageId;
+		public StageType type;
+	}
+
+	#region Normal Variable
+
+	/// <summary>
+	/// Server id chosen on the title screen when the login request is sent.
+	/// </summary>
+	public string NowLoginServerId;
+
+	/// <summary>
+	/// Set when a stage reply says the travel shop is open: the lobby fetches the shop data, and
+	/// the hint is shown once.
+	/// </summary>
+	public bool shouldGetTravelShopDataInGameLobby = false;
+	public bool showTravelShopHint = false;
+
+	/// <summary>
+	/// Items shown by the CommonObtain popup.
+	/// </summary>
+	public ItemInfo[] commonObtainItemInfoArray = new ItemInfo[0];
+
+	/// <summary>
+	/// Stars of an area (by area id) before a battle, to compare with afterwards.
+	/// </summary>
+	public Dictionary<string, int> oldAreaStarDic = new Dictionary<string, int>();
+
+	/// <summary>
+	/// Friends whose stamina gift has been received, by uid.
+	/// </summary>
+	public HashSet<string> apReceivedFriendUids = new HashSet<string>();
+
+	/// <summary>
+	/// The last big-banner reply, kept for the banner popup.
+	/// </summary>
+	public System_Get_Banner BigBannerData { get; private set; }
+
+	private string m_CurrentStageID = string.Empty;
+	/// <summary>
+	/// The stage the next battle scene loads, set by SetStageID.
+	/// </summary>
+	public string CurrentStageID { get { return m_CurrentStageID; } }
+
+	private LastEnteredStageInfo m_LastEnteredStageInfo = null;
+
+	#endregion
+
+	protected override void OnAwake()
+	{
+		// The stage chosen before a scene change is read after it.
+		DontDestroyOnLoad(gameObject);
+	}
+
+	#region Player Item
+
+	/// <summary>
+	/// Adds to the count in the cached Player_Item reply. Nothing is cached before the first reply.
+	/// </summary>
+	public void AddPlayerItem(string itemId, int quantity)
+	{
+		Player_Item playerItem = GameAPI.Instance.GetPlayer_Item();
+		if (playerItem == null || playerItem.item_data == null)
+		{
+			return;
+		}
+
+		int count = 0;
+		playerItem.item_data.TryGetValue(itemId, out count);
+		playerItem.item_data[itemId] = count + quantity;
+	}
+
+	/// <summary>
+	/// Asks the server for the shop info of every store type given.
+	/// </summary>
+	public void Player_Shop_Info(int[] storeTypes)
+	{
+		GameAPI.Instance.Player_Shop_Info(storeTypes);
+	}
+
+	#endregion
+
+	#region Unit
+
+	public bool CheckHaveUnit(string charId)
+	{
+		Player_Unit playerUnit = GameAPI.Instance.GetPlayer_Unit();
+		return playerUnit != null && playerUnit.unit_data != null && playerUnit.unit_data.ContainsKey(charId);
+	}
+
+	/// <summary>
+	/// The owned unit's record, or null when the player does not have it.
+	/// </summary>
+	public Player_Unit.Unit_Data GetUnitData(string unitId)
+	{
+		return CheckHaveUnit(unitId) ? GameAPI.Instance.GetPlayer_Unit().unit_data[unitId] : null;
+	}
+
+	/// <summary>
+	/// Rarity of a character from character_data (talent 11 R .. 14 UR).
+	/// </summary>
+	public CharacterTalent GetCharacterTalent(string charId)
+	{
+		Dictionary<string, Character_Data> characterData = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, Character_Data>>(MasterData.character_data);
+		return (CharacterTalent)characterData[charId].talent;
+	}
+
+	#endregion
+
+	#region Stage
+
+	public void SetStageID(string stageId)
+	{
+		m_CurrentStageID = stageId;
+	}
+
+	public void SetLastEnteredStageInfo(string stageId, StageType type)
+	{
+		m_LastEnteredStageInfo = new LastEnteredStageInfo();
+		m_LastEnteredStageInfo.stageId = stageId;
+		m_LastEnteredStageInfo.type = type;
+	}
+
+	public LastEnteredStageInfo GetLastEnteredStageInfo()
+	{
+		return m_LastEnteredStageInfo;
+	}
+
+	/// <summary>
+	/// The stage's area kind is its stage_data type (1 main, 2 elite, ...).
+	/// </summary>
+	public AreaType GetStageAreaType(string stageId)
+	{
+		Dictionary<string, Stage_Data> stageData = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, Stage_Data>>(MasterData.stage_data);
+		return (AreaType)stageData[stageId].type;
+	}
+
+	/// <summary>
+	/// Stars (0..3) earned on a stage, from the cached Player_Stage reply; 0 for a stage never
+	/// played.
+	/// </summary>
+	public int GetStageStarCount(string stageId)
+	{
+		Player_Stage playerStage = GameAPI.Instance.GetPlayer_Stage();
+		if (playerStage == null || playerStage.stage_data == null)
+		{
+			return 0;
+		}
+
+		Dictionary<string, Stage_Data> stageData = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, Stage_Data>>(MasterData.stage_data);
+		if (!stageData.ContainsKey(stageId))
+		{
+			return 0;
+		}
+
+		string typeStr = stageData[stageId].type.ToString();
+		if (!playerStage.stage_data.ContainsKey(typeStr) || !playerStage.stage_data[typeStr].stage.ContainsKey(stageId))
+		{
+			return 0;
+		}
+		return playerStage.stage_data[typeStr].stage[stageId].star;
+	}
+
+	/// <summary>
+	/// Sum of the stars of every stage of an area.
+	/// </summary>
+	public int GetAreaStarCount(string areaId)
+	{
+		Area_Data areaData = MasterDataManager.Instance.GetMaster_Data<Area_Data>(MasterData.area_data);
+		int sumStar = 0;
+		foreach (string stageId in areaData.area[areaId].stages.Keys)
+		{
+			sumStar += GetStageStarCount(stageId);
+		}
+		return sumStar;
+	}
+
+	#endregion
+
+	#region Battle
+
+	/// <summary>
+	/// The character's row of character_data.
+	/// </summary>
+	public Character_Data GetCharacterData(string charId)
+	{
+		Dictionary<string, Character_Data> characterData = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, Character_Data>>(MasterData.character_data);
+		return characterData[charId];
+	}
+
+	/// <summary>
+	/// The skill ids of a character by skill index, from char_skill_data; none when it has no row.
+	/// </summary>
+	public string[] GetCharacterSkill(string charId)
+	{
+		Dictionary<string, Char_Skill_Data> charSkillData = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, Char_Skill_Data>>(MasterData.char_skill_data);
+		if (charSkillData == null || !charSkillData.ContainsKey(charId) || charSkillData[charId].skill == null)
+		{
+			return new string[0];
+		}
+		return charSkillData[charId].skill;
+	}
+
+	/// <summary>
+	/// Level of the owned unit's skill at the index (Player_Unit skill_info); 0 means not learned.
+	/// </summary>
+	public int GetCharacterSkillLevel(string charId, int skillIndex)
+	{
+		Player_Unit.Unit_Data unit = GetUnitData(charId);
+		if (unit == null || unit.skill_info == null || skillIndex >= unit.skill_info.Length)
+		{
+			return 0;
+		}
+		return unit.skill_info[skillIndex];
+	}
+
+	public Skill_Data GetSkillData(string skillId)
+	{
+		Dictionary<string, Skill_Data> skillData = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, Skill_Data>>(MasterData.skill_data);
+		return skillData[skillId];
+	}
+
+	/// <summary>
+	/// The guardian that fights beside the party: the highest-level unlocked one of the cached
+	/// Player_Guardian reply; "" when none is unlocked.
+	/// </summary>
+	public string GetUsingGuardian()
+	{
+		Player_Guardian playerGuardian = GameAPI.Instance.GetPlayer_Guardian();
+		string usingGuardian = string.Empty;
+		if (playerGuardian == null || playerGuardian.guardian_data == null)
+		{
+			return usingGuardian;
+		}
+
+		int usingLv = 0;
+		foreach (KeyValuePair<string, Player_Guardian.Guardian_Data> pair in playerGuardian.guardian_data)
+		{
+			if (pair.Value.guardian_unlock == 1 && pair.Value.guardian_lv > usingLv)
+			{
+				usingGuardian = pair.Key;
+				usingLv = pair.Value.guardian_lv;
+			}
+		}
+		return usingGuardian;
+	}
+
+	/// <summary>
+	/// The player's record of a stage in the cached Player_Stage reply; a new record is added for a
+	/// stage never played.
+	/// </summary>
+	public Player_Stage.Stage_State GetPlayerStageData(string stageId)
+	{
+		Player_Stage playerStage = GameAPI.Instance.GetPlayer_Stage();
+		Dictionary<string, Stage_Data> stageData = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, Stage_Data>>(MasterData.stage_data);
+		string typeStr = stageData[stageId].type.ToString();
+		if (playerStage.stage_data == null)
+		{
+			playerStage.stage_data = new Dictionary<string, Player_Stage.Stage_Type_Data>();
+		}
+		if (!playerStage.stage_data.ContainsKey(typeStr))
+		{
+			playerStage.stage_data[typeStr] = new Player_Stage.Stage_Type_Data();
+			playerStage.stage_data[typeStr].stage = new Dictionary<string, Player_Stage.Stage_State>();
+		}
+		if (!playerStage.stage_data[typeStr].stage.ContainsKey(stageId))
+		{
+			playerStage.stage_data[typeStr].stage[stageId] = new Player_Stage.Stage_State();
+		}
+		return playerStage.stage_data[typeStr].stage[stageId];
+	}
+
+	/// <summary>
+	/// 100 points for each finish condition met (1 each) plus a time bonus of 100 minus the
+	/// seconds taken, never below 0. Example: conditions 1, 1, 0 in 45 s give 200 + 55 = 255.
+	/// </summary>
+	public int CalculateStageScore(int[] finishConditions, int seconds)
+	{
+		int score = 0;
+		for (int i = 0; i < finishConditions.Length; i++)
+		{
+			score += finishConditions[i] * 100;
+		}
+		return score + System.Math.Max(0, 100 - seconds);
+	}
+
+	/// <summary>
+	/// sss from 300 (every condition met), then every 50 points less one rank down to c.
+	/// </summary>
+	public StageRank CalculateRanKByStageScore(int score)
+	{
+		int rank = Mathf.Clamp((349 - score) / 50, 0, (int)StageRank.c);
+		return (StageRank)rank;
+	}
+
+	#endregion
+
+	#region Friend
+
+	public void SuccessReceiveApFromFriendPage(string[] uids)
+	{
+		for (int i = 0; i < uids.Length; i++)
+		{
+			apReceivedFriendUids.Add(uids[i]);
+		}
+	}
+
+	#endregion
+
+	#region Banner
+
+	/// <summary>
+	/// Saves the ids of the current big banners per player. When they differ from the saved ones,
+	/// the "skip big banner" choice is cleared so the new banners are shown.
+	/// </summary>
+	public void CheckSaveBigBannerId(List<string> bannerIds)
+	{
+		string ids = string.Join(",", bannerIds);
+		string idsKey = CONST.Player_Perfs_Key_BigBannerIds + CONST.Player_Uid;
+		if (ObscuredPrefs.GetString(idsKey, string.Empty) != ids)
+		{
+			ObscuredPrefs.SetString(idsKey, ids);
+			ObscuredPrefs.SetBool(CONST.Player_Perfs_Key_SkipBigBanner + CONST.Player_Uid, false);
+		}
+	}
+
+	public void SaveBigBannerData(System_Get_Banner banners)
+	{
+		BigBannerData = banners;
+	}
+
+	#endregion
+}

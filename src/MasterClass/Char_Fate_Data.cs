@@ -1,0 +1,6 @@
+namespace MasterClass
+{
+	public class Char_Fate_Data
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace MasterClass
+{
+	public class Equip_Level_Data
+	{
+		public int gold_cost;
+	}
+}

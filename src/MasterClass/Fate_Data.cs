@@ -1,0 +1,6 @@
+namespace MasterClass
+{
+	public class Fate_Data
+	{
+	}
+}

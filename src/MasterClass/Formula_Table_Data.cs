@@ -1,0 +1,7 @@
+namespace MasterClass
+{
+	public class Formula_Table_Data
+	{
+		public float formula_value;
+	}
+}

@@ -1,0 +1,7 @@
+namespace MasterClass
+{
+	public class Guild_Castle_Data
+	{
+		public int defence;
+	}
+}

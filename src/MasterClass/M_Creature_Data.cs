@@ -1,0 +1,7 @@
+namespace MasterClass
+{
+	public class M_Creature_Data
+	{
+		public int rarity;
+	}
+}

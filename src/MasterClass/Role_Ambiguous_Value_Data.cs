@@ -1,0 +1,6 @@
+namespace MasterClass
+{
+	public class Role_Ambiguous_Value_Data
+	{
+	}
+}

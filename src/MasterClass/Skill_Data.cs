@@ -1,0 +1,8 @@
+namespace MasterClass
+{
+	public class Skill_Data
+	{
+		public string skill_icon;
+		public string name;
+	}
+}

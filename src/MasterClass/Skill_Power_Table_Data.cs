@@ -1,0 +1,6 @@
+namespace MasterClass
+{
+	public class Skill_Power_Table_Data
+	{
+	}
+}

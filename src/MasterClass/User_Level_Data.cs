@@ -1,0 +1,7 @@
+namespace MasterClass
+{
+	public class User_Level_Data
+	{
+		public int exp;
+	}
+}

@@ -1,0 +1,130 @@
+// Stand-in for the game server's lobby routes: banners, offers, sign-in, seven-day event, push times, missions, mail, collection, guild war state.
+using Newtonsoft.Json.Linq;
+
+namespace GameServer;
+
+public sealed partial class Server
+{
+    void RegisterLobbyRoutes()
+    {
+        Player("system/get_banner", GetBanner);
+        Player("system/collect_info", r => new JObject { ["collect_reward_receive"] = new JArray(r.Account.CollectRewards) });
+        // Guilds come with the guild screens; until then nobody is in one.
+        Player("system/corps_building_list", r => throw new ApiError(NotInGuild, "not in a guild"));
+        Player("system/corps_war_city_list", r => throw new ApiError(NotInGuild, "not in a guild"));
+        Player("event/first_transaction", FirstTransaction);
+        Player("event/firstv2_transaction", Firstv2Transaction);
+        Player("event/get_push_at", GetPushAt);
+        Player("event/get_sign_in_form", r => new JObject
+        {
+            ["daily_reward_data"] = new JObject { ["today_sign_in"] = r.Account.LastSignInDay == Today() },
+        });
+        Player("event/get_activity_sevenday_list", r => new JObject
+        {
+            ["activity_receiving_end_at"] = r.Account.CreatedAt + (long)Data.Events["sevenday"]["receiving_days"] * 86400,
+        });
+        Player("mission/list", MissionList);
+        Player("mail/list", MailList);
+    }
+
+    /// <summary>Body banner_type (int, 0 = big), language: the banners of that type showing now (data/events.json).</summary>
+    JObject GetBanner(Request r)
+    {
+        int type = (int)NeedArg(r, "banner_type", "type");
+        long now = Now();
+        var list = new JObject();
+        foreach (var b in (Data.Events["banners"] as JObject ?? new JObject()).Properties())
+            if ((int)b.Value["type"] == type && now >= ((long?)b.Value["start_at"] ?? 0) && now <= ((long?)b.Value["end_at"] ?? long.MaxValue))
+                list[b.Name] = b.Value.DeepClone();
+        return new JObject { ["banner_data"] = list };
+    }
+
+    JObject FirstTransaction(Request r)
+    {
+        JToken e = Data.Events["first_transaction"];
+        return new JObject
+        {
+            ["received_status"] = r.Account.FirstTransactionStatus,
+            ["bubble_text"] = e["bubble_text"],
+            ["icon"] = e["icon"],
+            ["icon_text"] = e["icon_text"],
+        };
+    }
+
+    /// <summary>Offered for duration_sec from the character's creation until bought; activity_end_at = seconds left.</summary>
+    JObject Firstv2Transaction(Request r)
+    {
+        JToken e = Data.Events["firstv2_transaction"];
+        long left = Math.Max(0, r.Account.CreatedAt + (long)e["duration_sec"] - Now());
+        return new JObject
+        {
+            ["view_status"] = r.Account.Firstv2Status == 0 && left > 0,
+            ["icon"] = e["icon"],
+            ["icon_text"] = e["icon_text"],
+            ["activity_end_at"] = left,
+        };
+    }
+
+    /// <summary>time: the coming event-AP hand-out times (push_hours, local time) of the next 7 days.</summary>
+    JObject GetPushAt(Request r)
+    {
+        var times = new JArray();
+        DateTime today = DateTime.Now.Date;
+        long now = Now();
+        for (int day = 0; day < 7; day++)
+            foreach (int hour in Data.Events["push_hours"].Values<int>())
+            {
+                long at = new DateTimeOffset(today.AddDays(day).AddHours(hour)).ToUnixTimeSeconds();
+                if (at > now)
+                    times.Add(at);
+            }
+        return new JObject { ["time"] = times };
+    }
+
+    /// <summary>
+    /// refresh_type "1" (daily) / "2" (achievement) → mission_data: each mission_data row with its
+    /// status: 1 claimable, 2 in progress, 3 claimed (daily missions: claimed today), and progress
+    /// towards its count (condition_type login / player_level / stage_clear of condition_stage).
+    /// </summary>
+    JObject MissionList(Request r)
+    {
+        Account a = r.Account;
+        var groups = new JObject();
+        foreach (var m in Data.Table("mission_data").Properties())
+        {
+            string type = ((int)m.Value["refresh_type"]).ToString();
+            int progress = (string)m.Value["condition_type"] switch
+            {
+                "login" => 1,
+                "player_level" => a.Level,
+                "stage_clear" => a.Stages.TryGetValue((string)m.Value["condition_stage"] ?? "", out var p) && p.IsFinished ? 1 : 0,
+                _ => 0,
+            };
+            int goal = (int?)m.Value["count"] ?? 1;
+            bool claimed = a.MissionsClaimed.TryGetValue(m.Name, out string day) && (type != "1" || day == Today());
+            if (groups[type] is not JObject group)
+                groups[type] = group = new JObject { ["mission_data"] = new JObject() };
+            group["mission_data"][m.Name] = new JObject
+            {
+                ["status"] = claimed ? 3 : progress >= goal ? 1 : 2,
+                ["progress"] = Math.Min(progress, goal),
+            };
+        }
+        return new JObject { ["refresh_type"] = groups };
+    }
+
+    JObject MailList(Request r)
+    {
+        Account a = r.Account;
+        var list = new JObject();
+        foreach (var (id, mail) in a.Mails)
+            list[id] = new JObject
+            {
+                ["state"] = mail.State,
+                ["title"] = mail.Title,
+                ["content"] = mail.Content,
+                ["created_at"] = mail.CreatedAt != 0 ? mail.CreatedAt : a.CreatedAt,
+            };
+        return new JObject { ["mail_list_data"] = list };
+    }
+}
