@@ -794,6 +794,7 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>{
   private void OnMaster_Data_Sometimes(DataPack pack){
     if (Utility.StringCheck(pack.apiText)){
       MonoBehaviourSingleton<GameManager>.Instance.SaveFile(pack.apiText, CONST.MASTER_DATA_SOMETIMES);
+      MonoBehaviourSingleton<MasterDataManager>.Instance.SplitData(pack.apiText);
     }
   }
 
@@ -805,6 +806,7 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>{
   private void OnMaster_Data_Month(DataPack pack){
     if (Utility.StringCheck(pack.apiText)){
       MonoBehaviourSingleton<GameManager>.Instance.SaveFile(pack.apiText, CONST.MASTER_DATA_MONTH);
+      MonoBehaviourSingleton<MasterDataManager>.Instance.SplitData(pack.apiText);
     }
   }
 
@@ -816,6 +818,7 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>{
   private void OnMaster_Data_Daily(DataPack pack){
     if (Utility.StringCheck(pack.apiText)){
       MonoBehaviourSingleton<GameManager>.Instance.SaveFile(pack.apiText, CONST.MASTER_DATA_DAILY);
+      MonoBehaviourSingleton<MasterDataManager>.Instance.SplitData(pack.apiText);
     }
   }
 
@@ -827,6 +830,7 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>{
   private void OnMaster_Data_Idle(DataPack pack){
     if (Utility.StringCheck(pack.apiText)){
       MonoBehaviourSingleton<GameManager>.Instance.SaveFile(pack.apiText, CONST.MASTER_DATA_IDLE);
+      MonoBehaviourSingleton<MasterDataManager>.Instance.SplitData(pack.apiText);
     }
   }
 
@@ -838,6 +842,7 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>{
   private void OnMaster_Data_Char(DataPack pack){
     if (Utility.StringCheck(pack.apiText)){
       MonoBehaviourSingleton<GameManager>.Instance.SaveFile(pack.apiText, CONST.MASTER_DATA_CHAR);
+      MonoBehaviourSingleton<MasterDataManager>.Instance.SplitData(pack.apiText);
     }
   }
 
@@ -849,6 +854,7 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>{
   private void OnMaster_Data_Seldom(DataPack pack){
     if (Utility.StringCheck(pack.apiText)){
       MonoBehaviourSingleton<GameManager>.Instance.SaveFile(pack.apiText, CONST.MASTER_DATA_SELDOM);
+      MonoBehaviourSingleton<MasterDataManager>.Instance.SplitData(pack.apiText);
     }
   }
 

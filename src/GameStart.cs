@@ -2,11 +2,13 @@ using ElneRo;
 using ENUM;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 /// <summary>
 /// Sits in the first scene and does what the logo and title scene scripts do: touching GameManager
 /// signs in and loads the logo scene, the logo scene starts Firebase, the scene listener and the
-/// title scene, and the title scene shows the Loading panel, which shows the Title panel.
+/// title scene, the title scene shows the Loading panel, which shows the Title panel, and the
+/// battle scenes get their camera rig.
 /// </summary>
 public class GameStart : MonoBehaviour
 {
@@ -45,6 +47,19 @@ public class GameStart : MonoBehaviour
 				break;
 			case "Title":
 				PanelManager.Instance.ShowPanel(GamePanelType.Loading, 0f);
+				break;
+			case "Gameplay":
+			case "GameplayPrologue":
+				// The battle scenes hold the camera rig that GameplayManager finds by path.
+				Transform camera = new GameObject("MainCamera").transform;
+				Transform canvas = new GameObject("Gameplay_Canvas", typeof(RectTransform)).transform;
+				canvas.SetParent(camera);
+				foreach (string name in new string[] { "Player_Character", "Enemy_Character", "GameplayCamera", "Mask" })
+				{
+					new GameObject(name, typeof(RectTransform)).transform.SetParent(canvas);
+				}
+				new GameObject("Black", typeof(RectTransform), typeof(Image)).transform.SetParent(canvas);
+				new GameObject("Background_Canvas", typeof(RectTransform)).transform.SetParent(camera);
 				break;
 		}
 	}

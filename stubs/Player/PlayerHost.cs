@@ -38,17 +38,24 @@ public sealed class PlayerHost
         }
     }
 
-    /// <summary>Runs frames until no request is pending, then one more simulated second.</summary>
+    /// <summary>Runs frames until no request is pending, then one more simulated second (waiting again for any request sent in it).</summary>
     public void Settle()
     {
-        var limit = DateTime.UtcNow.AddSeconds(30);
-        do
+        var limit = DateTime.UtcNow.AddSeconds(60);
+        float quiet = 0f;
+        while (quiet < 1f && DateTime.UtcNow < limit)
         {
             EngineLoop.Frame();
-            if (UnityWebRequest.PendingCount > 0) Thread.Sleep(2);
+            if (UnityWebRequest.PendingCount > 0)
+            {
+                quiet = 0f;
+                Thread.Sleep(1);
+            }
+            else
+            {
+                quiet += EngineLoop.FrameTime;
+            }
         }
-        while (UnityWebRequest.PendingCount > 0 && DateTime.UtcNow < limit);
-        EngineLoop.Run(1f);
     }
 
     public void RunAll(IEnumerable<string> lines)
@@ -86,7 +93,7 @@ public sealed class PlayerHost
                 break;
             case "wait":
                 EngineLoop.Run(arg != null ? float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture) : 1f);
-                return;
+                break;
             case "focus":
                 EngineLoop.SetFocus(arg == "on");
                 break;
@@ -95,7 +102,7 @@ public sealed class PlayerHost
                 break;
             case "show":
                 m_Out.Write(Show());
-                return;
+                break;
             case "quit":
                 EngineLoop.Quit();
                 Quitted = true;
