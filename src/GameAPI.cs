@@ -557,6 +557,10 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>{
   /// Requests held between SetStart and Execute; null outside a batch.
   /// </summary>
   private List<IEnumerator> m_Batch = null;
+  /// <summary>
+  /// Requests whose transport failed; their packs stay in the pool until RetryApi sends them again.
+  /// </summary>
+  private List<Func<IEnumerator>> m_Failed = new List<Func<IEnumerator>>();
   private int m_LockCount = 0;
   private UnityWebRequest m_Request = null;
 
@@ -623,6 +627,7 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>{
     m_URL = null;
     m_Session = string.Empty;
     m_Batch = null;
+    m_Failed.Clear();
     m_LockCount = 0;
     m_Request = null;
     m_Versions.Clear();
@@ -632,6 +637,18 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>{
         field.SetValue(this, null);
       }
     }
+  }
+
+  /// <summary>
+  /// Sends the failed requests again, in their order.
+  /// </summary>
+  public void RetryApi(){
+    List<IEnumerator> failed = new List<IEnumerator>();
+    foreach (Func<IEnumerator> request in m_Failed){
+      failed.Add(request());
+    }
+    m_Failed.Clear();
+    StartCoroutine(SendInOrder(failed));
   }
 
   private ListenPack createListenPack(OnReceive receiveback, OnCallback callback, object userData){
@@ -694,10 +711,12 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>{
     // Transport failures carry the codes GameManager.ServerErrorCallBack knows: 100 no network,
     // 110 time-out, 120 server busy, 130 a reply that is not the expected JSON.
     if (request.isNetworkError){
+      m_Failed.Add(() => Send(action, body, pack, lockButton));
       pack.callFailed(request.error == "Request timeout" ? 110 : 100, request.error);
       yield break;
     }
     if (request.isHttpError){
+      m_Failed.Add(() => Send(action, body, pack, lockButton));
       pack.callFailed(request.responseCode >= 500 ? 120 : (int)request.responseCode, request.error);
       yield break;
     }

@@ -505,12 +505,13 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
 			case MessageType.ExitGame:
 				Application.Quit();
 				break;
+			case MessageType.RetryApi:
+				MonoBehaviourSingleton<GameAPI>.Instance.RetryApi();
+				break;
 			case MessageType.RestartGame:
 			case MessageType.AssetUpdate:
-			case MessageType.RetryApi:
 				// As clearing the save does: the game starts over from the first scene, which
-				// downloads what has changed. GameAPI keeps no failed request to send again, so a
-				// retry also starts over, which sends the requests of the start again.
+				// downloads what has changed.
 				MonoBehaviourSingleton<GameAPI>.Instance.Clear();
 				SceneManager.LoadSceneAsync(FIRST_SCENE);
 				break;

@@ -25,6 +25,13 @@ public sealed class GameSession : IDisposable
         if (boot) Player.Boot();
     }
 
+    /// <summary>Starts the player again on the same data folder and server.</summary>
+    public void Restart()
+    {
+        EngineLoop.Reset();
+        Player.Boot();
+    }
+
     /// <summary>Plays the commands and answers what `show` prints afterwards.</summary>
     public string Run(params string[] commands)
     {
