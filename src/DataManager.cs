@@ -317,6 +317,107 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
 
 	#endregion
 
+	#region Lobby
+
+	/// <summary>
+	/// Count of an item in the cached Player_Item reply; 0 when the player has none.
+	/// </summary>
+	public int GetPlayerItem(string itemId)
+	{
+		Player_Item playerItem = GameAPI.Instance.GetPlayer_Item();
+		int count = 0;
+		if (playerItem != null && playerItem.item_data != null && itemId != null)
+		{
+			playerItem.item_data.TryGetValue(itemId, out count);
+		}
+		return count;
+	}
+
+	/// <summary>
+	/// Premium currency: the sum of every kind in the cached Player_Query_Quartz reply.
+	/// </summary>
+	public int GetPlayerTotalQuartz()
+	{
+		Player_Query_Quartz queryQuartz = GameAPI.Instance.GetPlayer_Query_Quartz();
+		int total = 0;
+		if (queryQuartz != null && queryQuartz.quartz_data != null)
+		{
+			foreach (int quartz in queryQuartz.quartz_data.Values)
+			{
+				total += quartz;
+			}
+		}
+		return total;
+	}
+
+	public string GetPlayerNickname()
+	{
+		return GetNickName(GameAPI.Instance.GetPlayer_Me().user_data.nickname);
+	}
+
+	/// <summary>
+	/// The name to show for a nickname from a server reply.
+	/// </summary>
+	public string GetNickName(Nickname nickname)
+	{
+		return nickname == null || nickname.str == null ? string.Empty : nickname.str;
+	}
+
+	/// <summary>
+	/// Power of the party in use: the sum of its owned units' power.
+	/// </summary>
+	public int GetPartyPower()
+	{
+		Player_Party playerParty = GameAPI.Instance.GetPlayer_Party();
+		int[] party;
+		if (playerParty == null || playerParty.party_data == null || !playerParty.party_data.TryGetValue(playerParty.use_party.ToString(), out party))
+		{
+			return 0;
+		}
+
+		int power = 0;
+		foreach (int unitId in party)
+		{
+			if (CheckHaveUnit(unitId.ToString()))
+			{
+				power += CharacterStatManager.Instance.GetPower(unitId.ToString());
+			}
+		}
+		return power;
+	}
+
+	public Quality_Disp_Data GetQualityDispData(int qualityLv)
+	{
+		Dictionary<string, Quality_Disp_Data> qualityDispData = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, Quality_Disp_Data>>(MasterData.quality_disp_data);
+		return qualityDispData[qualityLv.ToString()];
+	}
+
+	/// <summary>
+	/// The equip_data key of a unit's equipment in a slot at a rarity: "unit_slot_rarity", e.g.
+	/// "1001_0_1" for unit 1001's first slot at rarity 1.
+	/// </summary>
+	public string GetEquipName(string unitId, EquipType slot, int rarity)
+	{
+		return unitId + "_" + (int)slot + "_" + rarity;
+	}
+
+	/// <summary>
+	/// True when the player owns every unit of a collection.
+	/// </summary>
+	public bool CheckCollectionComplete(string[] units)
+	{
+		foreach (string unitId in units)
+		{
+			if (!CheckHaveUnit(unitId))
+			{
+				return false;
+			}
+		}
+		return true;
+	}
+
+	#endregion
+
 	#region Friend
 
 	public void SuccessReceiveApFromFriendPage(string[] uids)

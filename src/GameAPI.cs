@@ -814,6 +814,7 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>{
     if (Utility.StringCheck(pack.apiText)){
       MonoBehaviourSingleton<GameManager>.Instance.SaveFile(pack.apiText, CONST.MASTER_DATA_SOMETIMES);
       MonoBehaviourSingleton<MasterDataManager>.Instance.SplitData(pack.apiText);
+      MonoBehaviourSingleton<MasterDataManager>.Instance.ClearMasterData();
     }
   }
 
@@ -826,6 +827,7 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>{
     if (Utility.StringCheck(pack.apiText)){
       MonoBehaviourSingleton<GameManager>.Instance.SaveFile(pack.apiText, CONST.MASTER_DATA_MONTH);
       MonoBehaviourSingleton<MasterDataManager>.Instance.SplitData(pack.apiText);
+      MonoBehaviourSingleton<MasterDataManager>.Instance.ClearMasterData();
     }
   }
 
@@ -838,6 +840,7 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>{
     if (Utility.StringCheck(pack.apiText)){
       MonoBehaviourSingleton<GameManager>.Instance.SaveFile(pack.apiText, CONST.MASTER_DATA_DAILY);
       MonoBehaviourSingleton<MasterDataManager>.Instance.SplitData(pack.apiText);
+      MonoBehaviourSingleton<MasterDataManager>.Instance.ClearMasterData();
     }
   }
 
@@ -850,6 +853,7 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>{
     if (Utility.StringCheck(pack.apiText)){
       MonoBehaviourSingleton<GameManager>.Instance.SaveFile(pack.apiText, CONST.MASTER_DATA_IDLE);
       MonoBehaviourSingleton<MasterDataManager>.Instance.SplitData(pack.apiText);
+      MonoBehaviourSingleton<MasterDataManager>.Instance.ClearMasterData();
     }
   }
 
@@ -862,6 +866,7 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>{
     if (Utility.StringCheck(pack.apiText)){
       MonoBehaviourSingleton<GameManager>.Instance.SaveFile(pack.apiText, CONST.MASTER_DATA_CHAR);
       MonoBehaviourSingleton<MasterDataManager>.Instance.SplitData(pack.apiText);
+      MonoBehaviourSingleton<MasterDataManager>.Instance.ClearMasterData();
     }
   }
 
@@ -874,6 +879,7 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>{
     if (Utility.StringCheck(pack.apiText)){
       MonoBehaviourSingleton<GameManager>.Instance.SaveFile(pack.apiText, CONST.MASTER_DATA_SELDOM);
       MonoBehaviourSingleton<MasterDataManager>.Instance.SplitData(pack.apiText);
+      MonoBehaviourSingleton<MasterDataManager>.Instance.ClearMasterData();
     }
   }
 

@@ -6,7 +6,6 @@ using APIClass.Event_Purchase;
 using APIClass.Event_Sevenday_Transaction;
 using APIClass.System_Corps_War_City_List;
 using APIClass.System_Corps_War_City_Status;
-using APIClass.System_Spot_List;
 using CLASS;
 using CodeStage.AntiCheat.ObscuredTypes;
 using DG.Tweening;

@@ -7,6 +7,7 @@ using UnityEngine.UI;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Spine.Unity;
 using DG.Tweening;
+using GameDataEditor;
 using ElneRo;
 using ENUM;
 using CLASS;

@@ -71,6 +71,7 @@ public class Popup_PlayerInfo : GamePanel
 		EventListener.Get(back_btn).onClick 		    += OnClickFunction;
 		EventListener.Get(changeName_btn).onClick 	    += OnClickFunction;
 		EventListener.Get(changeLeader_btn).onClick		+= OnClickFunction;
+		signature_text.onEndEdit.AddListener(delegate (string text) { SendSignature(signature_text.textComponent); });
 	}
 	#endregion
 	

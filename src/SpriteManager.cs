@@ -1,3 +1,4 @@
+using Facebook.Unity;
 using MasterClass;
 using ElneRo;
 using System;

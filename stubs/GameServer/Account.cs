@@ -53,6 +53,13 @@ public sealed class Account
     public long ApAt;
     /// <summary>Stage progress by stage id (stage_data key).</summary>
     public Dictionary<string, StageProgress> Stages = new Dictionary<string, StageProgress>();
+    /// <summary>The stage of the battle the player went into (player/enter_stage), until its result is in; null = none.</summary>
+    public string EnteredStage;
+    /// <summary>Today's cave floor (cave_data key); cave/fight_end moves it on when the floor is finished.</summary>
+    public int CaveFloor = 1;
+    /// <summary>Arena challenges won and lost (player/ranking_realtime_challengeresult).</summary>
+    public int ArenaWins;
+    public int ArenaLosses;
     /// <summary>Finished story checkpoints → unix seconds when recorded.</summary>
     public Dictionary<string, long> Story = new Dictionary<string, long>();
     /// <summary>Training levels: unit id → stat type → level.</summary>

@@ -9,6 +9,22 @@ namespace UnityEngine.UI
 		public class OnChangeEvent : UnityEvent<string> { }
 
 		string m_Text = string.Empty;
+		Text m_TextComponent;
+
+		// The label that shows the text: a child made on first use, kept in step with text.
+		public Text textComponent
+		{
+			get
+			{
+				if (m_TextComponent == null)
+				{
+					m_TextComponent = new GameObject("Text").AddComponent<Text>();
+					m_TextComponent.transform.SetParent(transform);
+					m_TextComponent.text = m_Text;
+				}
+				return m_TextComponent;
+			}
+		}
 
 		public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
 		public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
@@ -22,6 +38,7 @@ namespace UnityEngine.UI
 				value = value ?? string.Empty;
 				if (m_Text == value) return;
 				m_Text = value;
+				if (m_TextComponent != null) m_TextComponent.text = value;
 				onValueChanged.Invoke(m_Text);
 			}
 		}

@@ -1,0 +1,7 @@
+/// <summary>
+/// A component beside a CharacterFrame that shows the unit's soul rarity.
+/// </summary>
+public interface ISoulRarity
+{
+	void SetAdditionalInfo();
+}
