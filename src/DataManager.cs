@@ -352,4 +352,21 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
 	}
 
 	#endregion
+
+	#region Missions
+
+	/// <summary>
+	/// The item_data type of an item; 0 when the item is not in the table.
+	/// </summary>
+	public int GetItemType(string itemId)
+	{
+		Item_Data itemData;
+		if (MasterDataManager.Instance.GetMaster_Data<Dictionary<string, Item_Data>>(MasterData.item_data).TryGetValue(itemId, out itemData))
+		{
+			return itemData.type;
+		}
+		return 0;
+	}
+
+	#endregion
 }

@@ -63,6 +63,8 @@ public sealed class Account
     public List<string> CollectRewards = new List<string>();
     /// <summary>Claimed missions: mission id → the day (yyyy-MM-dd) it was claimed.</summary>
     public Dictionary<string, string> MissionsClaimed = new Dictionary<string, string>();
+    /// <summary>What was done, counted per day: day (yyyy-MM-dd) → kind (login, gacha_draw, battle) → count.</summary>
+    public Dictionary<string, Dictionary<string, int>> Done = new Dictionary<string, Dictionary<string, int>>();
     /// <summary>First-purchase offer: 0 not bought, 1 bought, 2 reward received.</summary>
     public int FirstTransactionStatus;
     /// <summary>Second first-purchase offer: 0 not bought, 1 bought.</summary>

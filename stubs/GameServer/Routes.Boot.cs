@@ -82,6 +82,7 @@ public sealed partial class Server
         account.Session = Guid.NewGuid().ToString("N");
         account.LastLoginAt = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         Sessions[account.Session] = account;
+        RecordDone(account, DoneLogin);
         return new JObject
         {
             ["uid"] = account.Uid,

@@ -83,8 +83,7 @@ public sealed partial class Server
 
     /// <summary>
     /// refresh_type "1" (daily) / "2" (achievement) → mission_data: each mission_data row with its
-    /// status: 1 claimable, 2 in progress, 3 claimed (daily missions: claimed today), and progress
-    /// towards its count (condition_type login / player_level / stage_clear of condition_stage).
+    /// status (1 claimable, 2 in progress, 3 claimed) and progress towards its count (Routes.Mission.cs).
     /// </summary>
     JObject MissionList(Request r)
     {
@@ -92,22 +91,14 @@ public sealed partial class Server
         var groups = new JObject();
         foreach (var m in Data.Table("mission_data").Properties())
         {
-            string type = ((int)m.Value["refresh_type"]).ToString();
-            int progress = (string)m.Value["condition_type"] switch
-            {
-                "login" => 1,
-                "player_level" => a.Level,
-                "stage_clear" => a.Stages.TryGetValue((string)m.Value["condition_stage"] ?? "", out var p) && p.IsFinished ? 1 : 0,
-                _ => 0,
-            };
-            int goal = (int?)m.Value["count"] ?? 1;
-            bool claimed = a.MissionsClaimed.TryGetValue(m.Name, out string day) && (type != "1" || day == Today());
+            var row = (JObject)m.Value;
+            string type = ((int)row["refresh_type"]).ToString();
             if (groups[type] is not JObject group)
                 groups[type] = group = new JObject { ["mission_data"] = new JObject() };
             group["mission_data"][m.Name] = new JObject
             {
-                ["status"] = claimed ? 3 : progress >= goal ? 1 : 2,
-                ["progress"] = Math.Min(progress, goal),
+                ["status"] = MissionStatus(a, m.Name, row),
+                ["progress"] = Math.Min(MissionProgress(a, row), (int?)row["count"] ?? 1),
             };
         }
         return new JObject { ["refresh_type"] = groups };
