@@ -73,6 +73,7 @@ public sealed partial class Server
             a.Stages[id] = progress = new StageProgress();
         progress.IsFinished = true;
         progress.Star = Math.Max(progress.Star, Math.Clamp(stars, 0, 3));
+        RecordDone(a, DoneBattle);
         if ((int?)row["type"] == EliteStageType)
             progress.SweepCount++;
         a.Currencies["gold"] = Currency(a, "gold") + ((int?)row["gold"] ?? 0);

@@ -71,6 +71,7 @@ public sealed partial class Server : IDisposable
         RegisterStoryRoutes();
         RegisterLobbyRoutes();
         RegisterBattleRoutes();
+        RegisterMissionRoutes();
     }
 
     /// <summary>Adds a route; needsSession makes the dispatcher find the account by X-Session (602 if none).</summary>
