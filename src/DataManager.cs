@@ -352,4 +352,66 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
 	}
 
 	#endregion
+
+	#region Profile
+
+	/// <summary>
+	/// The owned unit ids in the order of a sort button of the unit picker (ENUM.SORT_TYPE values):
+	/// 1 the units of the party in use first, in their places, 2 power, 3 rarity, 4 level, 5 stars,
+	/// 6 quality, 7 the units of the PvP defence team (party 6) first. Higher values come first; ties
+	/// go by power, then by id.
+	/// </summary>
+	public List<string> SortUnitByType(int typeId)
+	{
+		Dictionary<string, Player_Unit.Unit_Data> units = GameAPI.Instance.GetPlayer_Unit().unit_data;
+		int[] party = null;
+		Player_Party playerParty = GameAPI.Instance.GetPlayer_Party();
+		if (playerParty != null && playerParty.party_data != null)
+		{
+			string partyKey = typeId == 7 ? "6" : playerParty.use_party.ToString();
+			playerParty.party_data.TryGetValue(partyKey, out party);
+		}
+
+		List<string> ids = new List<string>(units.Keys);
+		ids.Sort((a, b) =>
+		{
+			int compare = 0;
+			switch (typeId)
+			{
+				case 1:
+				case 7:
+					compare = PartyPlace(party, a).CompareTo(PartyPlace(party, b));
+					break;
+				case 3:
+					compare = ((int)GetCharacterTalent(b)).CompareTo((int)GetCharacterTalent(a));
+					break;
+				case 4:
+					compare = units[b].lv.CompareTo(units[a].lv);
+					break;
+				case 5:
+					compare = units[b].star_lv.CompareTo(units[a].star_lv);
+					break;
+				case 6:
+					compare = units[b].quality_lv.CompareTo(units[a].quality_lv);
+					break;
+			}
+			if (compare == 0)
+			{
+				compare = units[b].power.CompareTo(units[a].power);
+			}
+			return compare != 0 ? compare : string.CompareOrdinal(a, b);
+		});
+		return ids;
+	}
+
+	/// <summary>
+	/// The unit's place in the party, or 5 (after every place) when it is not in it.
+	/// </summary>
+	private int PartyPlace(int[] party, string unitId)
+	{
+		int index = party == null ? -1 : System.Array.IndexOf(party, int.Parse(unitId));
+		return index < 0 ? 5 : index;
+	}
+
+	#endregion
 }

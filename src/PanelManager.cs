@@ -569,6 +569,7 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
 		GameObject go = Instantiate(Resources.Load<GameObject>(path), parent);
 		go.name = name;
 		go.SetActive(false);
+		PanelLayout.Build(go);
 		return go.GetComponent<GamePanel>();
 	}
 

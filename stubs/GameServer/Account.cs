@@ -71,6 +71,8 @@ public sealed class Account
     public string LastSignInDay;
     /// <summary>Unix seconds until which the mystic shop is open; 0 = none.</summary>
     public long ShopMysticExpiredAt;
+    /// <summary>Local notifications wanted (system/set_setting).</summary>
+    public bool Notification = true;
     /// <summary>Values last told to the client (player/me); the next reply pushes what changed since.</summary>
     public Dictionary<string, long> Reported;
 }

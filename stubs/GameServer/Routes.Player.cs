@@ -282,7 +282,7 @@ public sealed partial class Server
                 ["leader_unit_star_lv"] = leader.StarLv,
                 ["leader_unit_quality_lv"] = leader.QualityLv,
                 ["unit_list"] = new JArray(PartyOf(a, a.UseParty)),
-                ["rename_cost"] = a.NicknameFree > 0 ? 0 : Setting("nickname_change_cost", 0),
+                ["rename_cost"] = Setting("nickname_change_cost", 0),
                 ["used_team_id"] = a.UseParty.ToString(),
             },
         };

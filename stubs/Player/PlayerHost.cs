@@ -98,7 +98,7 @@ public sealed class PlayerHost
                 EngineLoop.SetFocus(arg == "on");
                 break;
             case "open":
-                Open(arg, words.Skip(2).Cast<object>().ToArray());
+                Open(arg, words.Skip(2).Select(OpenArg).ToArray());
                 break;
             case "show":
                 m_Out.Write(Show());
@@ -130,6 +130,19 @@ public sealed class PlayerHost
         {
             m_Out.WriteLine("no panel " + name);
         }
+    }
+
+    /// <summary>An argument of `open`: a whole number as an int, ENUMTYPE.MEMBER as that enum value (as a caller would pass), else the text.</summary>
+    private static object OpenArg(string word)
+    {
+        if (int.TryParse(word, out int number) && number.ToString() == word) return number;
+        int dot = word.LastIndexOf('.');
+        if (dot > 0)
+        {
+            Type type = typeof(GamePanel).Assembly.GetTypes().FirstOrDefault(t => t.IsEnum && t.Name == word.Substring(0, dot));
+            if (type != null && Enum.TryParse(type, word.Substring(dot + 1), out object value)) return value;
+        }
+        return word;
     }
 
     /// <summary>Active objects in tree order.</summary>

@@ -1,0 +1,16 @@
+using ElneRo;
+
+/// <summary>
+/// The guild-war screen. Its screen is not among these files: it keeps the party it shows, read
+/// again from the party data after the unit picker saved it.
+/// </summary>
+public class GuildWar_Main : GamePanel
+{
+	private int[] m_Party = new int[5];
+
+	public void SetPartyInfo()
+	{
+		APIClass.Player_Party playerParty = MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Party();
+		m_Party = playerParty.party_data[playerParty.use_party.ToString()];
+	}
+}
