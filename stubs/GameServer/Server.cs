@@ -72,6 +72,7 @@ public sealed partial class Server : IDisposable
         RegisterLobbyRoutes();
         RegisterBattleRoutes();
         RegisterMissionRoutes();
+        RegisterProfileRoutes();
     }
 
     /// <summary>Adds a route; needsSession makes the dispatcher find the account by X-Session (602 if none).</summary>
