@@ -352,4 +352,77 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
 	}
 
 	#endregion
+
+	#region Guild
+
+	/// <summary>
+	/// The name to show for a nickname from the server; empty when there is none.
+	/// </summary>
+	public string GetNickName(Nickname nickname)
+	{
+		return nickname == null || nickname.str == null ? string.Empty : nickname.str;
+	}
+
+	/// <summary>
+	/// The player's premium currency (quartz) as the last player reply or push told it.
+	/// </summary>
+	public int GetPlayerTotalQuartz()
+	{
+		Player_Me playerMe = GameAPI.Instance.GetPlayer_Me();
+		return playerMe == null || playerMe.user_data == null ? 0 : playerMe.user_data.quartz;
+	}
+
+	/// <summary>
+	/// Guild buildings raise every unit's stats, so every owned unit's power is computed again
+	/// when next asked.
+	/// </summary>
+	public void CheckSetRecheckCharacterPower()
+	{
+		Player_Unit playerUnit = GameAPI.Instance.GetPlayer_Unit();
+		if (playerUnit == null || playerUnit.unit_data == null)
+		{
+			return;
+		}
+		foreach (string unitId in playerUnit.unit_data.Keys)
+		{
+			CharacterStatManager.Instance.ShouldCheckPower(unitId);
+		}
+	}
+
+	/// <summary>
+	/// The name of a stat (a StatType number).
+	/// </summary>
+	public string GetValueTypeString(int valueType)
+	{
+		return Localization.GetString("stat_" + ((StatType)valueType).ToString());
+	}
+
+	/// <summary>
+	/// A stat value as shown: rates (StatType names ending in "_rate") with a percent sign; with
+	/// showDecimal one decimal place, else rounded to a whole number.
+	/// </summary>
+	public string GetValueString(int valueType, float value, bool showDecimal = true)
+	{
+		string text = showDecimal ? value.ToString("0.#") : Mathf.RoundToInt(value).ToString();
+		return ((StatType)valueType).ToString().EndsWith("_rate") ? text + "%" : text;
+	}
+
+	/// <summary>
+	/// What a guild building adds to its stat (GuildBuildingInfo): its level in the last building
+	/// list times the building's value per level in formula_table_data (keyed by building name).
+	/// </summary>
+	public float SetGuildBuildingStat(string buildingName)
+	{
+		System_Corps_Building_List buildingList = GameAPI.Instance.GetSystem_Corps_Building_List();
+		if (buildingList == null || buildingList.corps_building_list == null || !buildingList.corps_building_list.ContainsKey(buildingName))
+		{
+			return 0f;
+		}
+
+		Dictionary<string, Formula_Table_Data> formulaTableData = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, Formula_Table_Data>>(MasterData.formula_table_data);
+		float valuePerLevel = formulaTableData != null && formulaTableData.ContainsKey(buildingName) ? formulaTableData[buildingName].formula_value : 0f;
+		return buildingList.corps_building_list[buildingName].level * valuePerLevel;
+	}
+
+	#endregion
 }

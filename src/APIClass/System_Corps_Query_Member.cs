@@ -6,6 +6,9 @@ namespace APIClass{
 
     public class Corps_Member{
       public int position;
+      public Nickname nickname;
+      public int lv;
+      public long login_at;
     }
   }
 }

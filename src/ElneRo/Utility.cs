@@ -128,7 +128,7 @@ namespace ElneRo
 			return double.TryParse(value.ToString(), NumberStyles.Float, CultureInfo.InvariantCulture, out result);
 		}
 
-		public static bool StringCheck(string s)
+		public static bool StringCheck(this string s)
 		{
 			return !string.IsNullOrEmpty(s);
 		}
