@@ -1,4 +1,4 @@
-// Stand-in for the game server's lobby routes: banners, offers, sign-in, seven-day event, push times, missions, mail, collection, guild war state.
+// Stand-in for the game server's lobby routes: banners, offers, sign-in, seven-day event, push times, missions, mail, collection.
 using Newtonsoft.Json.Linq;
 
 namespace GameServer;
@@ -9,9 +9,6 @@ public sealed partial class Server
     {
         Player("system/get_banner", GetBanner);
         Player("system/collect_info", r => new JObject { ["collect_reward_receive"] = new JArray(r.Account.CollectRewards) });
-        // Guilds come with the guild screens; until then nobody is in one.
-        Player("system/corps_building_list", r => throw new ApiError(NotInGuild, "not in a guild"));
-        Player("system/corps_war_city_list", r => throw new ApiError(NotInGuild, "not in a guild"));
         Player("event/first_transaction", FirstTransaction);
         Player("event/firstv2_transaction", Firstv2Transaction);
         Player("event/get_push_at", GetPushAt);
