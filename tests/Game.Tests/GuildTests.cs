@@ -1,0 +1,384 @@
+using System.Net.Http;
+using System.Text;
+using GameServer;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+
+namespace Game.Tests;
+
+public class GuildTests
+{
+    /// <summary>An account that plays through direct route calls (the second player of a test).</summary>
+    private sealed class Remote
+    {
+        private static readonly HttpClient s_Http = new HttpClient();
+        private readonly Server m_Server;
+        public readonly string PlatformId = Guid.NewGuid().ToString("N");
+        public string Session = "";
+
+        public Remote(Server server) { m_Server = server; }
+
+        public JObject Call(string route, object body = null)
+        {
+            var request = new HttpRequestMessage(HttpMethod.Post, m_Server.BaseUrl + "api/" + route)
+            {
+                Content = new StringContent(JObject.FromObject(body ?? new { }).ToString(), Encoding.UTF8, "application/json"),
+            };
+            request.Headers.Add("X-Platform-Id", PlatformId);
+            request.Headers.Add("X-Token", "token");
+            request.Headers.Add("X-Session", Session);
+            request.Headers.Add("X-App-Version", Server.AppVersion);
+            return JObject.Parse(s_Http.Send(request).Content.ReadAsStringAsync().Result);
+        }
+
+        /// <summary>Makes the character, logs in and records the prologue as played.</summary>
+        public Remote Create(int level)
+        {
+            Call("player/create", new { server_id = Server.ServerId });
+            Session = (string)Call("login", new { server_id = Server.ServerId })["session"];
+            Call("story/check_point", new { check_point = Server.PrologueCheckPoint });
+            lock (m_Server.Sync)
+            {
+                Account a = m_Server.Accounts[PlatformId];
+                a.Level = level;
+                a.Reported = null;
+            }
+            return this;
+        }
+
+        public Account Account()
+        {
+            lock (m_Server.Sync) return m_Server.Accounts[PlatformId];
+        }
+    }
+
+    /// <summary>
+    /// A player of the given level in the lobby: the account (prologue played) is made through the
+    /// routes with the platform account of the player's data folder, then the player starts.
+    /// </summary>
+    private static GameSession Lobby(int level = 20)
+    {
+        var game = new GameSession(boot: false);
+        var me = new Remote(game.Server);
+        Directory.CreateDirectory(Application.persistentDataPath);
+        File.WriteAllLines(Path.Combine(Application.persistentDataPath, "PlatformAccount.txt"), new[] { me.PlatformId, "token" });
+        me.Create(level);
+        game.Player.Boot();
+        game.Run("wait 15", "tap touchButton_Obj", "tap OK_Button", "wait 30");
+        return game;
+    }
+
+    /// <summary>A guild made by a second account (its leader), reviewed (corps_type 2) unless changed.</summary>
+    private static Remote LeaderOf(GameSession game, string name, int type = Guild.Reviewed)
+    {
+        Remote leader = new Remote(game.Server).Create(20);
+        Assert.Equal(200, (int)leader.Call("system/corps_create", new { corps_name = name, icon_id = "2" })["status"]);
+        lock (game.Server.Sync) game.Server.GuildOf(leader.Account()).Type = type;
+        return leader;
+    }
+
+    private static Guild GuildNamed(GameSession game, string name)
+    {
+        lock (game.Server.Sync) return game.Server.Guilds.Values.FirstOrDefault(g => g.Name == name);
+    }
+
+    /// <summary>The player founds "Moonlight" and opens the guild island.</summary>
+    private static string Island(GameSession game)
+    {
+        game.Run("open ALLGuildList", "tap createGuild_tabBtn", "type create_input Moonlight", "tap create_btn", "tap OK_Button", "tap OK_Button");
+        return game.Run("wait 7");
+    }
+
+    // 62
+    [Fact]
+    public void TheGuildIslandShowsTheGuild()
+    {
+        using var game = Lobby();
+        string shown = Island(game);
+        Assert.Contains("[GuildIsland_Main]", shown);
+        Assert.Contains("guild_title_text: Moonlight", shown);
+        Assert.Contains("gem_text: 200", shown);
+    }
+
+    // 66
+    [Fact]
+    public void TheCastleOpensTheGuildHall()
+    {
+        using var game = Lobby();
+        Island(game);
+        string shown = game.Run("tap castle");
+        Assert.Contains("[Popup_GuildLobby]", shown);
+        Assert.Contains("0/position_text: Leader", shown);
+        Assert.Contains("memberCount_obj/Value_Text: 1/30", shown);
+    }
+
+    // 67
+    [Fact]
+    public void TheDailyTreasureIsGivenOnceADay()
+    {
+        using var game = Lobby();
+        Island(game);
+        lock (game.Server.Sync) GuildNamed(game, "Moonlight").Castles.Add("1");
+        game.Run("open GuildIsland", "wait 2");
+
+        Assert.Contains("[Popup_CommonObtain]", game.Run("tap guild_gift"));
+        Assert.Equal(100, game.Account().Currencies["guild_gold"]);
+        Assert.Contains("You already received today's treasure.", game.Run("tap guild_gift"));
+        Assert.Equal(100, game.Account().Currencies["guild_gold"]);
+    }
+
+    // 68
+    [Fact]
+    public void IslandHelpOpensAndBackReturnsToTheLobby()
+    {
+        using var game = Lobby();
+        Island(game);
+        Assert.Contains("[Popup_Information]", game.Run("tap question_btn"));
+        string shown = game.Run("back", "tap back_btn", "wait 2");
+        Assert.DoesNotContain("[GuildIsland_Main]", shown);
+        Assert.Contains("[GameLobby_Main]", shown);
+    }
+
+    // 69
+    [Fact]
+    public void TheListShowsEveryGuildAndItsDetails()
+    {
+        using var game = Lobby();
+        Assert.Contains("listMsg_text: There are no guilds.", game.Run("open ALLGuildList"));
+
+        LeaderOf(game, "Starfall");
+        string shown = game.Run("tap close_btn", "open ALLGuildList", "tap 0");
+        Assert.Contains("0/name_text: Starfall", shown);
+        Assert.Contains("0/state_text: Review", shown);
+        Assert.Contains("guild_view/member_obj/Value_Text: 1/30", shown);
+        Assert.Contains("guild_view/join_btn/Btn_Text: Join", shown);
+    }
+
+    // 70
+    [Fact]
+    public void ApplyingToAReviewedGuildWaitsAndToAFreeOneJoins()
+    {
+        using var game = Lobby(1);
+        LeaderOf(game, "Starfall");
+        string shown = game.Run("open ALLGuildList", "tap 0", "tap join_btn");
+        Assert.Contains("Application sent.", shown);
+        Assert.Contains("0/state_text: Waiting", shown);
+        Assert.Contains(game.Account().Uid, GuildNamed(game, "Starfall").Applicants);
+
+        lock (game.Server.Sync) GuildNamed(game, "Starfall").Type = Guild.Free;
+        shown = game.Run("tap OK_Button", "tap close_btn", "open ALLGuildList", "tap waitJoinList_tabBtn", "tap 0", "tap cancel_btn", "tap OK_Button", "tap OK_Button",
+            "tap allList_tabBtn", "tap 0", "tap join_btn");
+        Assert.Contains("You joined Starfall!", shown);
+        Assert.Equal("Starfall", game.Account().GuildName);
+    }
+
+    // 71
+    [Fact]
+    public void QuickJoinJoinsAGuildTheServerPicks()
+    {
+        using var game = Lobby(1);
+        LeaderOf(game, "Starfall");
+        string shown = game.Run("open ALLGuildList", "tap 0", "tap fastJoin_btn");
+        Assert.Contains("You joined Starfall!", shown);
+        Assert.Equal(2, GuildNamed(game, "Starfall").Members.Count);
+    }
+
+    // 72
+    [Fact]
+    public void AnApplicationCanBeWithdrawn()
+    {
+        using var game = Lobby(1);
+        LeaderOf(game, "Starfall");
+        game.Run("open ALLGuildList", "tap 0", "tap join_btn", "tap OK_Button", "tap 0");
+        Assert.Contains("Withdraw your application to Starfall?", game.Run("tap cancel_btn"));
+        string shown = game.Run("tap OK_Button");
+        Assert.Contains("Your application was withdrawn.", shown);
+        Assert.Contains("0/state_text: Review", shown);
+        Assert.Empty(GuildNamed(game, "Starfall").Applicants);
+    }
+
+    // 73
+    [Fact]
+    public void CreatingNeedsTheLevelANameAndTheQuartz()
+    {
+        using (var low = Lobby(1))
+        {
+            string shown = low.Run("open ALLGuildList", "tap createGuild_tabBtn", "type create_input Moonlight", "tap create_btn");
+            Assert.Contains("Message_Text: Your level is too low to found a guild.", shown);
+            Assert.Empty(low.Server.Guilds);
+        }
+
+        using var game = Lobby();
+        Assert.Contains("Message_Text: Enter a name.", game.Run("open ALLGuildList", "tap createGuild_tabBtn", "type create_input    ", "tap create_btn"));
+        Assert.Contains("Found the guild \"Moonlight\"?", game.Run("tap OK_Button", "type create_input Moonlight", "tap create_btn"));
+        Assert.Contains("Your guild was founded!", game.Run("tap OK_Button"));
+        Assert.Equal(1, GuildNamed(game, "Moonlight").Members[game.Account().Uid]);
+        Assert.Equal(200, game.Account().Currencies["quartz"]);
+    }
+
+    // 74
+    [Fact]
+    public void SearchingFindsGuildsByName()
+    {
+        using var game = Lobby();
+        LeaderOf(game, "Starfall");
+        game.Run("open ALLGuildList", "tap searchGuild_tabBtn");
+        Assert.Contains("listMsg_text: No guild found by that name.", game.Run("type search_input Nobody", "tap searchGuild_btn"));
+        string shown = game.Run("type search_input star", "tap searchGuild_btn");
+        Assert.DoesNotContain("listMsg_text", shown);
+        Assert.Contains("0/name_text: Starfall", shown);
+    }
+
+    // 75
+    [Fact]
+    public void TheAppliedTabListsMyApplications()
+    {
+        using var game = Lobby(1);
+        LeaderOf(game, "Starfall");
+        LeaderOf(game, "Moonlight");
+        game.Run("open ALLGuildList", "tap 0", "tap join_btn", "tap OK_Button");
+        string shown = game.Run("tap waitJoinList_tabBtn");
+        Assert.Contains("0/name_text: Starfall", shown);
+        Assert.DoesNotContain("1/name_text", shown);
+        Assert.Contains("listMsg_text: No guild found by that name.", game.Run("type search_input Moonlight", "tap searchGuild_btn"));
+    }
+
+    // 76
+    [Fact]
+    public void GuildListHelpAndClose()
+    {
+        using var game = Lobby();
+        Assert.Contains("[Popup_Information]", game.Run("open ALLGuildList", "tap help_btn"));
+        Assert.DoesNotContain("[Popup_ALLGuildList]", game.Run("back", "tap close_btn"));
+    }
+
+    // 77
+    [Fact]
+    public void TheHallListsTheMembers()
+    {
+        using var game = Lobby();
+        Island(game);
+        Remote member = new Remote(game.Server).Create(3);
+        member.Call("system/corps_join_quickly");
+        string shown = game.Run("tap castle");
+        Assert.Contains("memberCount_obj/Value_Text: 2/30", shown);
+        Assert.Contains("1/position_text: Member", shown);
+        Assert.Contains("1/level_text: 3", shown);
+    }
+
+    // 78
+    [Fact]
+    public void TheLeaderEditsTheDescription()
+    {
+        using var game = Lobby();
+        Island(game);
+        game.Run("tap castle");
+        Assert.Contains("The description was saved.", game.Run("type guild_view/info_input We meet on Sundays."));
+        Assert.Equal("We meet on Sundays.", GuildNamed(game, "Moonlight").Info);
+
+        string shown = game.Run("tap OK_Button", "type guild_view/info_input " + new string('x', 211));
+        Assert.Contains("The text is too long.", shown);
+        Assert.Contains("[input] guild_view/info_input = \"We meet on Sundays.\"", shown);
+        Assert.Equal("We meet on Sundays.", GuildNamed(game, "Moonlight").Info);
+    }
+
+    // 79
+    [Fact]
+    public void TheLeaderOpensTheIconPicker()
+    {
+        using var game = Lobby();
+        Island(game);
+        Assert.Contains("[Popup_SetGuildIcon]", game.Run("tap castle", "tap guild_view/icon_image"));
+    }
+
+    // 80
+    [Fact]
+    public void LeavingTheGuildGoesBackToTheLobby()
+    {
+        using var game = Lobby();
+        Island(game);
+        Remote member = new Remote(game.Server).Create(3);
+        member.Call("system/corps_join_quickly");
+        Assert.Contains("Leave Moonlight?", game.Run("tap castle", "tap leave_btn"));
+        Assert.Contains("You left Moonlight.", game.Run("tap OK_Button"));
+        string shown = game.Run("tap OK_Button");
+        Assert.Contains("[GameLobby_Main]", shown);
+        Assert.Equal("", game.Account().GuildName);
+        Assert.Equal(Guild.Leader, GuildNamed(game, "Moonlight").Members[member.Account().Uid]);
+    }
+
+    // 81
+    [Fact]
+    public void TheBoardTakesMessagesOfTheRightLength()
+    {
+        using var game = Lobby();
+        Island(game);
+        Remote member = new Remote(game.Server).Create(3);
+        member.Call("system/corps_join_quickly");
+        member.Call("system/corps_send_message", new { message = "Hi all" });
+
+        game.Run("tap castle");
+        string shown = game.Run("tap msgBoardTab_btn");
+        Assert.Contains("playerMsg_oneSlot(Clone): Hi all", shown);
+        Assert.Contains("Message_Text: Write a message.", game.Run("tap sendMsg_btn"));
+        Assert.Contains("Message_Text: The text is too long.", game.Run("tap OK_Button", "type message_input " + new string('x', 136)));
+        Assert.Contains("Message_Text: The text is too long.", game.Run("tap OK_Button", "tap sendMsg_btn"));
+        shown = game.Run("tap OK_Button", "type message_input Hello guild", "tap sendMsg_btn");
+        Assert.Contains("playerMsg_oneSlot(Clone): Hello guild", shown);
+        Assert.Contains("[input] message_input = \"\"", shown);
+        Assert.Equal(new[] { "Hi all", "Hello guild" }, GuildNamed(game, "Moonlight").Messages.Select(m => m.Text));
+    }
+
+    // 82
+    [Fact]
+    public void TheLeaderAcceptsOrRefusesApplicants()
+    {
+        using var game = Lobby();
+        Island(game);
+        string guildId = GuildNamed(game, "Moonlight").Id;
+        Remote first = new Remote(game.Server).Create(3);
+        first.Call("system/corps_application", new { corps_id = guildId });
+
+        game.Run("tap castle");
+        Assert.Contains("0/power_text:", game.Run("tap settingTab_btn"));
+        string shown = game.Run("tap allOK_btn");
+        Assert.Contains("All applicants were accepted.", shown);
+        Assert.Contains("memberCount_obj/Value_Text: 2/30", shown);
+        Assert.Equal("Moonlight", first.Account().GuildName);
+
+        Remote second = new Remote(game.Server).Create(3);
+        second.Call("system/corps_application", new { corps_id = guildId });
+        game.Run("tap OK_Button", "wait 11", "tap refreshList_btn");
+        Assert.Contains("All applications were refused.", game.Run("tap allCancel_btn"));
+        Assert.Contains("There are no applications.", game.Run("tap OK_Button", "tap allCancel_btn"));
+        Assert.Empty(GuildNamed(game, "Moonlight").Applicants);
+        Assert.Equal("", second.Account().GuildName);
+    }
+
+    // 83
+    [Fact]
+    public void TheGuildSignsUpForTheWarAndReadsItsReports()
+    {
+        using var game = Lobby();
+        Island(game);
+        string shown = game.Run("tap castle", "tap guildBattleTab_btn");
+        Assert.Contains("castle_oneSlot(Clone)/state_text: Open for sign-up", shown);
+        Assert.Contains("guild_view/registerBattle_btn/Btn_Text: Sign Up", shown);
+        shown = game.Run("tap registerBattle_btn");
+        Assert.Contains("guild_view/registerBattle_btn/Btn_Text: Signed Up", shown);
+        Assert.True(GuildNamed(game, "Moonlight").WarRegistered);
+
+        lock (game.Server.Sync) game.Server.WarStage = 4;
+        Assert.Contains("There are no war reports.", game.Run("tap memberListTab_btn", "tap guildBattleTab_btn"));
+    }
+
+    // 84
+    [Fact]
+    public void HallHelpAndClose()
+    {
+        using var game = Lobby();
+        Island(game);
+        Assert.Contains("[Popup_Information]", game.Run("tap castle", "tap help_btn"));
+        Assert.DoesNotContain("[Popup_GuildLobby]", game.Run("back", "tap close_btn"));
+    }
+}
