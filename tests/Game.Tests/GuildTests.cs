@@ -64,7 +64,10 @@ public class GuildTests
         File.WriteAllLines(Path.Combine(Application.persistentDataPath, "PlatformAccount.txt"), new[] { me.PlatformId, "token" });
         me.Create(level);
         game.Player.Boot();
-        game.Run("wait 15", "tap touchButton_Obj", "tap OK_Button", "wait 30");
+        string shown = game.Run("wait 15", "tap touchButton_Obj", "tap OK_Button", "wait 30");
+        for (int i = 0; i < 10 && !shown.Contains("[GameLobby_Main]"); i++)
+            shown = game.Run("wait 5");
+        Assert.Contains("[GameLobby_Main]", shown);
         return game;
     }
 
@@ -134,7 +137,8 @@ public class GuildTests
         using var game = Lobby();
         Island(game);
         Assert.Contains("[Popup_Information]", game.Run("tap question_btn"));
-        string shown = game.Run("back", "tap back_btn", "wait 2");
+        // The first back closes the building menu (open in a blank prefab), the second leaves.
+        string shown = game.Run("back", "tap back_btn", "wait 2", "tap back_btn", "wait 2");
         Assert.DoesNotContain("[GuildIsland_Main]", shown);
         Assert.Contains("[GameLobby_Main]", shown);
     }
@@ -260,7 +264,7 @@ public class GuildTests
         Island(game);
         Remote member = new Remote(game.Server).Create(3);
         member.Call("system/corps_join_quickly");
-        string shown = game.Run("tap castle");
+        string shown = game.Run("open GuildIsland", "wait 2", "tap castle");
         Assert.Contains("memberCount_obj/Value_Text: 2/30", shown);
         Assert.Contains("1/position_text: Member", shown);
         Assert.Contains("1/level_text: 3", shown);
