@@ -2,40 +2,30 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 /// <summary>
-/// Shrinks the button a little while it is pressed. Turned off (enabled = false) where a button
-/// is shown but not usable.
+/// Shrinks the button a little while it is pressed; does nothing while disabled.
 /// </summary>
 public class ButtonScale : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 {
-	/// <summary> Scale while pressed, relative to the scale before the press </summary>
-	public float pressScale = 0.9f;
+	private const float PRESSED_SCALE = 0.9f;
 
-	private Vector3 m_Scale;
-	private bool m_Pressed = false;
+	private Vector3 normalScale = Vector3.one;
 
 	public void OnPointerDown(PointerEventData eventData)
 	{
-		if (!enabled || m_Pressed)
+		if (!enabled)
 		{
 			return;
 		}
-		m_Pressed = true;
-		m_Scale = transform.localScale;
-		transform.localScale = m_Scale * pressScale;
+		normalScale = transform.localScale;
+		transform.localScale = normalScale * PRESSED_SCALE;
 	}
 
 	public void OnPointerUp(PointerEventData eventData)
 	{
-		if (!m_Pressed)
+		if (!enabled)
 		{
 			return;
 		}
-		m_Pressed = false;
-		transform.localScale = m_Scale;
-	}
-
-	private void OnDisable()
-	{
-		OnPointerUp(null);
+		transform.localScale = normalScale;
 	}
 }

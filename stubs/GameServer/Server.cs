@@ -73,6 +73,7 @@ public sealed partial class Server : IDisposable
         RegisterBattleRoutes();
         RegisterMissionRoutes();
         RegisterProfileRoutes();
+        RegisterGuildRoutes();
     }
 
     /// <summary>Adds a route; needsSession makes the dispatcher find the account by X-Session (602 if none).</summary>

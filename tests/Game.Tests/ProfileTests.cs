@@ -75,7 +75,7 @@ public class ProfileTests
         string s = game.Run("open ChangeName ChangeNameType.Player", "type name_text", "tap ok_btn", "show");
         Assert.Contains("Enter a name.", s);
         s = game.Run("tap OK_Button", "type name_text ABCDEFGHIJKLMNOPQRSTUVWXY", "tap ok_btn", "tap OK_Button", "show");
-        Assert.Contains("The name is too long.", s);
+        Assert.Contains("The text is too long.", s);
         s = game.Run("tap OK_Button", "type name_text Admin", "tap ok_btn", "tap OK_Button", "show");
         Assert.Contains("The text contains a word that is not allowed.", s);
         Assert.Equal(("Player", 1), Read(game, a => (a.Nickname, a.NicknameFree)));
