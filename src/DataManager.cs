@@ -352,4 +352,35 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
 	}
 
 	#endregion
+
+	#region Equip
+
+	/// <summary>
+	/// The equipment's row of equip_data.
+	/// </summary>
+	public Equip_Data GetEquipData(string equipId)
+	{
+		Dictionary<string, Equip_Data> equipData = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, Equip_Data>>(MasterData.equip_data);
+		return equipData[equipId];
+	}
+
+	/// <summary>
+	/// The growth row of an equipment rarity (star level) in equip_rarity_data.
+	/// </summary>
+	public Equip_Rarity_Data GetEquipRarityData(int starLv)
+	{
+		Dictionary<string, Equip_Rarity_Data> rarityData = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, Equip_Rarity_Data>>(MasterData.equip_rarity_data);
+		return rarityData[starLv.ToString()];
+	}
+
+	/// <summary>
+	/// The growth row of an equipment quality level in equip_quality_data.
+	/// </summary>
+	public Equip_Quality_Data GetEquipQualityData(int qualityLv)
+	{
+		Dictionary<string, Equip_Quality_Data> qualityData = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, Equip_Quality_Data>>(MasterData.equip_quality_data);
+		return qualityData[qualityLv.ToString()];
+	}
+
+	#endregion
 }

@@ -70,6 +70,7 @@ public sealed partial class Server : IDisposable
         RegisterPlayerRoutes();
         RegisterStoryRoutes();
         RegisterLobbyRoutes();
+        RegisterPurchaseRoutes();
     }
 
     /// <summary>Adds a route; needsSession makes the dispatcher find the account by X-Session (602 if none).</summary>
