@@ -74,6 +74,7 @@ public sealed partial class Server : IDisposable
         RegisterMissionRoutes();
         RegisterProfileRoutes();
         RegisterGuildRoutes();
+        RegisterPurchaseRoutes();
     }
 
     /// <summary>Adds a route; needsSession makes the dispatcher find the account by X-Session (602 if none).</summary>
