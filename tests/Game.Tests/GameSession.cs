@@ -32,6 +32,26 @@ public sealed class GameSession : IDisposable
         Player.Boot();
     }
 
+    /// <summary>
+    /// Logs the booted player in as a new account whose prologue is recorded (with change made to it before its
+    /// data loads) and waits until the lobby is open.
+    /// </summary>
+    public string IntoLobby(Action<GameServer.Account> change = null)
+    {
+        Run("wait 15", "tap touchButton_Obj");
+        lock (Server.Sync)
+        {
+            GameServer.Account account = Account();
+            account.Story[GameServer.Server.PrologueCheckPoint] = GameServer.Server.Now();
+            change?.Invoke(account);
+        }
+        string shown = Run("tap OK_Button");
+        for (int i = 0; i < 60 && GamePanelManager.Instance.CurrentPanel?.type != ENUM.GamePanelType.GameLobby; i++)
+            shown = Run("wait 1");
+        Assert.Equal(ENUM.GamePanelType.GameLobby, GamePanelManager.Instance.CurrentPanel?.type);
+        return shown;
+    }
+
     /// <summary>Plays the commands and answers what `show` prints afterwards.</summary>
     public string Run(params string[] commands)
     {

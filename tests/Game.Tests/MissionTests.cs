@@ -6,9 +6,7 @@ public class MissionTests
     /// <summary>A new account past its prologue, in the lobby, with the missions screen open on the daily tab.</summary>
     private static string OpenMissions(GameSession s)
     {
-        s.Run("wait 15", "tap touchButton_Obj");
-        lock (s.Server.Sync) s.Account().Story[GameServer.Server.PrologueCheckPoint] = GameServer.Server.Now();
-        s.Run("tap OK_Button", "wait 30");
+        s.IntoLobby();
         return s.Run("open Mission");
     }
 

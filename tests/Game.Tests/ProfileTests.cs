@@ -13,16 +13,12 @@ public class ProfileTests
     static GameSession Lobby(Action<GameServer.Account> change = null, params string[] units)
     {
         var game = new GameSession();
-        game.Run("wait 15", "tap touchButton_Obj");
-        lock (game.Server.Sync)
+        game.IntoLobby(a =>
         {
-            GameServer.Account a = game.Server.Accounts.Values.First();
-            a.Story[GameServer.Server.PrologueCheckPoint] = GameServer.Server.Now();
             foreach (string id in units)
                 a.Units[id] = new GameServer.Unit { Lv = 1 };
             change?.Invoke(a);
-        }
-        game.Run("tap OK_Button", "wait 10", "wait 5");
+        });
         return game;
     }
 

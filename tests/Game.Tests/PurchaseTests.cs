@@ -6,23 +6,12 @@ public class PurchaseTests
 {
     private const string Failure = "The purchase could not be completed.";
 
-    /// <summary>A new account whose prologue is recorded, logged in and carried into the lobby with its data loaded.</summary>
-    private static void IntoLobby(GameSession game)
-    {
-        game.Run("wait 15", "tap touchButton_Obj");
-        lock (game.Server.Sync) game.Account().Story[GameServer.Server.PrologueCheckPoint] = GameServer.Server.Now();
-        game.Run("tap OK_Button");
-        for (int i = 0; i < 60 && GamePanelManager.Instance.CurrentPanel?.type != GamePanelType.GameLobby; i++)
-            game.Run("wait 1");
-        Assert.Equal(GamePanelType.GameLobby, GamePanelManager.Instance.CurrentPanel?.type);
-    }
-
     // The IAP screen is not among the files: the test calls GameManager as its product button would.
     [Fact]
     public void BuyingGemsEndsInTheFailureMessageAndTheServerGrantsNothing()
     {
         using var game = new GameSession();
-        IntoLobby(game);
+        game.IntoLobby();
         int quartz;
         lock (game.Server.Sync) quartz = game.Account().Currencies["quartz"];
         bool queried = false, bought = false;
@@ -47,7 +36,7 @@ public class PurchaseTests
     public void LosingFocusRegistersNotificationsAndGettingItBackClearsThem()
     {
         using var game = new GameSession();
-        IntoLobby(game);
+        game.IntoLobby();
 
         game.Run("focus off");
         Assert.Contains(ElneRo.API.LocalNotifications, n => n.title == "Event stamina" && n.delaySeconds > 0);
