@@ -44,6 +44,7 @@ public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
 	private Dictionary<string, Dictionary<string, float>> m_StatusData = null;
 	private Dictionary<string, float> m_PowerTableData = null;
 	private Dictionary<string, Effect_Data> m_EffectData = null;
+	private Dictionary<string, Practice_Data> m_PracticeData = null;
 
 	/// <summary>
 	/// Power by unit id, computed once until ShouldCheckPower drops it.
@@ -76,6 +77,7 @@ public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
 		m_StatusData = null;
 		m_PowerTableData = null;
 		m_EffectData = null;
+		m_PracticeData = null;
 	}
 
 	private void LoadMasterData()
@@ -91,6 +93,10 @@ public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
 		if (m_EffectData == null)
 		{
 			m_EffectData = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, Effect_Data>>(MasterData.effect_data, m_ResetList);
+		}
+		if (m_PracticeData == null)
+		{
+			m_PracticeData = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, Practice_Data>>(MasterData.practice_data, m_ResetList);
 		}
 	}
 
@@ -130,6 +136,10 @@ public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
 			value *= 1f + data.quality_lv * GetStatus(status, name + QUALITY_GROW) * 0.01f;
 			data.stat[type] = value;
 		}
+		if (unit == DataManager.Instance.GetUnitData(unitId))
+		{
+			AddTrainingBonus(data);
+		}
 		return data;
 	}
 
@@ -153,6 +163,34 @@ public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
 		unit.star_lv = member.star_lv;
 		unit.quality_lv = member.quality_lv;
 		return ConvertToData(member.unit_id, unit);
+	}
+
+	/// <summary>
+	/// What the player's own unit gained by training and bond: each trained attribute adds its
+	/// level times practice_data lv_value_addition; the bond adds DataManager's state values.
+	/// </summary>
+	private void AddTrainingBonus(Data data)
+	{
+		Player_Practice_Query practiceQuery = GameAPI.Instance.GetPlayer_Practice_Query();
+		if (m_PracticeData != null && m_PracticeData.ContainsKey(data.id) && practiceQuery != null && practiceQuery.practice_data != null && practiceQuery.practice_data.ContainsKey(data.id))
+		{
+			foreach (KeyValuePair<string, int> pair in practiceQuery.practice_data[data.id])
+			{
+				Practice_Data.Value_Type valueType;
+				if (m_PracticeData[data.id].value_type.TryGetValue(pair.Key, out valueType))
+				{
+					StatType type = (StatType)Utility.LoadInt(pair.Key);
+					data.stat[type] = data.GetStat(type) + pair.Value * valueType.lv_value_addition;
+				}
+			}
+		}
+
+		DataManager.Instance.SetRelationshipStateValue(data.id);
+		foreach (KeyValuePair<float, float> pair in DataManager.Instance.state_dic)
+		{
+			StatType type = (StatType)(int)pair.Key;
+			data.stat[type] = data.GetStat(type) + pair.Value;
+		}
 	}
 
 	private float GetStatus(Dictionary<string, float> status, string key)

@@ -553,20 +553,26 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
 	}
 
 	/// <summary>
-	/// The name of a stat (a StatType number).
+	/// Prefix of the stat name keys; the stat type follows as two digits, so type 3 gives "037000003".
+	/// </summary>
+	private const string VALUE_TYPE_HEAD_STR = "0370000";
+
+	/// <summary>
+	/// Name of a stat type (ENUM.StatType number).
 	/// </summary>
 	public string GetValueTypeString(int valueType)
 	{
-		return Localization.GetString("stat_" + ((StatType)valueType).ToString());
+		return Localization.GetString(VALUE_TYPE_HEAD_STR + valueType.ToString("00"));
 	}
 
 	/// <summary>
-	/// A stat value as shown: rates (StatType names ending in "_rate") with a percent sign; with
-	/// showDecimal one decimal place, else rounded to a whole number.
+	/// A stat value as shown: rate stats (names ending in "_rate") are percents and get "%".
+	/// isRound shows a whole number (totals); false keeps one decimal (one step's or one
+	/// building's gain), so 0.5 shows "0.5" and 12 shows "12".
 	/// </summary>
-	public string GetValueString(int valueType, float value, bool showDecimal = true)
+	public string GetValueString(int valueType, float value, bool isRound = true)
 	{
-		string text = showDecimal ? value.ToString("0.#") : Mathf.RoundToInt(value).ToString();
+		string text = isRound ? Mathf.RoundToInt(value).ToString() : System.Math.Round(value, 1).ToString();
 		return ((StatType)valueType).ToString().EndsWith("_rate") ? text + "%" : text;
 	}
 
@@ -616,6 +622,44 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
 	{
 		Dictionary<string, Equip_Quality_Data> qualityData = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, Equip_Quality_Data>>(MasterData.equip_quality_data);
 		return qualityData[qualityLv.ToString()];
+	}
+
+	#endregion
+
+	#region Training
+
+	/// <summary>
+	/// Bond bonuses of the unit last given to SetRelationshipStateValue: stat type number → value.
+	/// </summary>
+	public Dictionary<float, float> state_dic = new Dictionary<float, float>();
+
+	/// <summary>
+	/// Takes from the count in the cached Player_Item reply (after the server has taken it); never
+	/// below 0.
+	/// </summary>
+	public void DeductPlayerItem(string itemId, int quantity)
+	{
+		AddPlayerItem(itemId, -System.Math.Min(quantity, GetPlayerItem(itemId)));
+	}
+
+	/// <summary>
+	/// Fills state_dic with the unit's bond bonuses: its bond level times each value of its
+	/// role_ambiguous_value_data row. Empty for a unit the player does not have or at level 0.
+	/// </summary>
+	public void SetRelationshipStateValue(string unitId)
+	{
+		state_dic.Clear();
+		Player_Unit.Unit_Data unit = GetUnitData(unitId);
+		Dictionary<string, Role_Ambiguous_Value_Data> roleAmbiguousValueData = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, Role_Ambiguous_Value_Data>>(MasterData.role_ambiguous_value_data);
+		if (unit == null || unit.favorite_lv <= 0 || roleAmbiguousValueData == null || !roleAmbiguousValueData.ContainsKey(unitId))
+		{
+			return;
+		}
+
+		foreach (KeyValuePair<string, float> pair in roleAmbiguousValueData[unitId].value_type)
+		{
+			state_dic[Utility.LoadInt(pair.Key)] = unit.favorite_lv * pair.Value;
+		}
 	}
 
 	#endregion

@@ -1034,7 +1034,7 @@ public class Popup_Relationship : GamePanel
 		int power2 = MonoBehaviourSingleton<CharacterStatManager>.Instance.GetPower(unit_id);
 		if (power2 > power)
 		{
-			power_show_obj.GetComponent<PowerUpShow>().ShowPower(power, power2 - power, isOverwriteText: false);
+			power_show_obj.GetComponent<PowerUpShow>().ShowPower(power, power2 - power);
 		}
 	}
 

@@ -177,24 +177,28 @@ public sealed partial class Server
     /// <summary>
     /// Combat power, as CharacterStatManager.GetPower counts it: each stat of the unit's status_data
     /// row is (stat + (lv - 1) * stat_grow + star_lv * stat_star_grow) * (1 + quality_lv *
-    /// stat_quality_grow / 100), times its power_table_data weight; the sum rounded.
+    /// stat_quality_grow / 100), times its power_table_data weight; the sum rounded. With the
+    /// owner's account, what training and bond added counts too.
     /// </summary>
-    public int Power(string unitId, Unit u)
+    public int Power(string unitId, Unit u, Account owner = null)
     {
         JObject status = Data.Row("status_data", unitId);
         if (status == null)
             return 0;
         float Get(string key) => status[key] != null ? (float)status[key] : 0f;
-        float power = 0f;
+        var stats = owner != null ? TrainingBonus(owner, unitId, u) : new Dictionary<string, float>();
         foreach (var stat in status.Properties())
         {
-            JToken weight = Data.Table("power_table_data")[stat.Name];
-            if (stat.Name.EndsWith("_grow") || weight == null)
+            if (stat.Name.EndsWith("_grow"))
                 continue;
             float value = (float)stat.Value + (u.Lv - 1) * Get(stat.Name + "_grow") + u.StarLv * Get(stat.Name + "_star_grow");
             value *= 1f + u.QualityLv * Get(stat.Name + "_quality_grow") * 0.01f;
-            power += value * (float)weight;
+            stats[stat.Name] = value + (stats.TryGetValue(stat.Name, out float bonus) ? bonus : 0f);
         }
+        float power = 0f;
+        foreach (var (name, value) in stats)
+            if (Data.Table("power_table_data")[name] is JToken weight)
+                power += value * (float)weight;
         return (int)MathF.Round(power);
     }
 
@@ -203,7 +207,7 @@ public sealed partial class Server
 
     int PartyPower(Account a, int partyId) =>
         PartyOf(a, partyId).Where(id => id != 0 && a.Units.ContainsKey(id.ToString()))
-            .Sum(id => Power(id.ToString(), a.Units[id.ToString()]));
+            .Sum(id => Power(id.ToString(), a.Units[id.ToString()], a));
 
     Account AccountByUid(string uid) =>
         Accounts.Values.FirstOrDefault(a => a.Uid == uid) ?? throw new ApiError(NoSuchPlayer, "no such player");
@@ -242,7 +246,7 @@ public sealed partial class Server
                 ["lv"] = u.Lv,
                 ["star_lv"] = u.StarLv,
                 ["quality_lv"] = u.QualityLv,
-                ["power"] = Power(id, u),
+                ["power"] = Power(id, u, a),
                 ["favorite_lv"] = u.FavoriteLv,
                 ["favorite_exp"] = u.FavoriteExp,
                 ["skill_info"] = new JArray(u.SkillInfo),
