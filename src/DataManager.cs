@@ -634,8 +634,7 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
 	public Dictionary<float, float> state_dic = new Dictionary<float, float>();
 
 	/// <summary>
-	/// Takes from the count in the cached Player_Item reply (after the server has taken it); never
-	/// below 0.
+	/// Takes from the count in the cached Player_Item reply; never below 0.
 	/// </summary>
 	public void DeductPlayerItem(string itemId, int quantity)
 	{
