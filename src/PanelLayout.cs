@@ -19,6 +19,12 @@ public static class PanelLayout
 	private const int PARTY_SLOTS = 5;
 	private const float PARTY_PAGE_WIDTH = 600f;
 
+	/// <summary> Attribute buttons of Practice_Main (the attributes of a unit in practice_data) </summary>
+	private const int PRACTICE_STATES = 3;
+
+	/// <summary> Gift buttons of Popup_Relationship (the gifts of a unit's material_list) </summary>
+	private const int RELATIONSHIP_GIFTS = 3;
+
 	public static void Build(GameObject panel)
 	{
 		// GetComponents, because GetComponent on a blank prefab copy would add the component.
@@ -29,6 +35,14 @@ public static class PanelLayout
 		foreach (Popup_SelectUnit selectUnit in panel.GetComponents<Popup_SelectUnit>())
 		{
 			BuildSelectUnit(selectUnit);
+		}
+		foreach (Practice_Main practice in panel.GetComponents<Practice_Main>())
+		{
+			BuildPractice(practice);
+		}
+		foreach (Popup_Relationship relationship in panel.GetComponents<Popup_Relationship>())
+		{
+			BuildRelationship(relationship);
 		}
 	}
 
@@ -74,5 +88,44 @@ public static class PanelLayout
 		scroll.haveLRButton = true;
 		scroll.isCanScrol = true;
 		scroll.item_width = PARTY_PAGE_WIDTH;
+	}
+
+	/// <summary>
+	/// The attribute buttons sit in a parent named "State" (Practice_Main tells them from its other
+	/// buttons by that name), each with its title and icon.
+	/// </summary>
+	private static void BuildPractice(Practice_Main practice)
+	{
+		GameObject state = new GameObject("State", typeof(RectTransform));
+		state.transform.SetParent(practice.transform, false);
+		practice.stateBtnObjArray = new GameObject[PRACTICE_STATES];
+		for (int i = 0; i < PRACTICE_STATES; i++)
+		{
+			GameObject button = new GameObject("State_Button" + i, typeof(RectTransform));
+			button.transform.SetParent(state.transform, false);
+			new GameObject("Title_Text", typeof(RectTransform), typeof(Text)).transform.SetParent(button.transform, false);
+			new GameObject("Image", typeof(RectTransform), typeof(Image)).transform.SetParent(button.transform, false);
+			practice.stateBtnObjArray[i] = button;
+		}
+	}
+
+	/// <summary>
+	/// The gift buttons sit on the bond tab; each is an item slot with the text of the bond exp
+	/// its gift gives.
+	/// </summary>
+	private static void BuildRelationship(Popup_Relationship relationship)
+	{
+		relationship.relationship_obj = new GameObject[RELATIONSHIP_GIFTS];
+		relationship.gift_exp_text = new Text[RELATIONSHIP_GIFTS];
+		for (int i = 0; i < RELATIONSHIP_GIFTS; i++)
+		{
+			GameObject gift = new GameObject("relationship_obj" + i, typeof(RectTransform));
+			gift.transform.SetParent(relationship.relationship_panel.transform, false);
+			gift.AddComponent<Item_OneSlot>();
+			GameObject expText = new GameObject("Exp_Text", typeof(RectTransform), typeof(Text));
+			expText.transform.SetParent(gift.transform, false);
+			relationship.relationship_obj[i] = gift;
+			relationship.gift_exp_text[i] = expText.GetComponent<Text>();
+		}
 	}
 }

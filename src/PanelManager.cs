@@ -563,14 +563,20 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
 
 	/// <summary>
 	/// A prefab instance under parent, hidden, named like the prefab; a prefab without a panel
-	/// class gets a plain GamePanel.
+	/// class gets a plain GamePanel. The copy is made inactive so that its prefab contents
+	/// (PanelLayout) are in place before its Awake, as they are in a prefab file.
 	/// </summary>
 	private GamePanel Create(string path, string name, Transform parent)
 	{
-		GameObject go = Instantiate(Resources.Load<GameObject>(path), parent);
+		GameObject prefab = Resources.Load<GameObject>(path);
+		bool prefabActive = prefab.activeSelf;
+		prefab.SetActive(false);
+		GameObject go = Instantiate(prefab, parent);
+		prefab.SetActive(prefabActive);
 		go.name = name;
-		go.SetActive(false);
 		PanelLayout.Build(go);
+		go.SetActive(true);
+		go.SetActive(false);
 		return go.GetComponent<GamePanel>();
 	}
 

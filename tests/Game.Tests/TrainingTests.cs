@@ -13,20 +13,13 @@ public class TrainingTests
     private static GameSession InLobby(Action<GameServer.Account> change, params (string item, int count)[] items)
     {
         var game = new GameSession();
-        game.Run("wait 15", "tap touchButton_Obj");
-        lock (game.Server.Sync)
+        game.IntoLobby(account =>
         {
-            var account = game.Account();
-            account.Story[GameServer.Server.PrologueCheckPoint] = GameServer.Server.Now();
             account.Units["1002"] = new GameServer.Unit { Lv = 1 };
             foreach (var (item, count) in items)
                 account.Items[item] = count;
             change?.Invoke(account);
-        }
-        game.Run("tap OK_Button", "wait 15");
-        // The first start in a process can take longer to reach the lobby.
-        for (int i = 0; i < 6 && GameAPI.Instance.GetPlayer_Party() == null; i++)
-            game.Run("wait 5");
+        });
         return game;
     }
 
@@ -46,11 +39,6 @@ public class TrainingTests
         Assert.Contains("stateTitleText: Physical attack", shown);
         Assert.Contains("practiceLvText: Level 0 / 10", shown);
 
-        // The prefab keeps the attribute buttons under "State"; the blank one has them under the panel.
-        var state = new GameObject("State");
-        state.transform.SetParent(PlayerHost.FindActive("Practice_Main").transform, false);
-        foreach (string key in new[] { "1", "3", "4" })
-            PlayerHost.FindActive("Practice_Main/" + key).transform.SetParent(state.transform, false);
         shown = game.Run("tap 3");
         Assert.Contains("stateTitleText: HP", shown);
         Assert.Contains("practiceValueText: Bonus 0<color=#91ff5d> +50</color>", shown);
@@ -71,11 +59,7 @@ public class TrainingTests
         Assert.Contains("[Popup_ItemGetWay]", game.Run("tap practiceBtnObj"));
         Assert.Equal((1, 15), Locked(game, a => (a.Practice["1001"]["1"], a.Items["practice_item_1"])));
 
-        game.Run("open Practice 1001");
-        var state = new GameObject("State");
-        state.transform.SetParent(PlayerHost.FindActive("Practice_Main").transform, false);
-        PlayerHost.FindActive("Practice_Main/3").transform.SetParent(state.transform, false);
-        shown = game.Run("tap 3", "tap practiceBtnObj");
+        shown = game.Run("open Practice 1001", "tap 3", "tap practiceBtnObj");
         Assert.Contains("maxPracticeLvText: MAX", shown);
         Assert.Contains("This attribute is at the highest level.", shown);
         Assert.Equal((10, 15), Locked(game, a => (a.Practice["1001"]["3"], a.Items["practice_item_1"])));
