@@ -619,4 +619,16 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
 	}
 
 	#endregion
+
+	#region Dungeon
+
+	/// <summary>
+	/// One difficulty row of the last Dungeon_List, by difficulty key ("1".."6").
+	/// </summary>
+	public APIClass.Dungeon_List.Stage_List GetDungeonData(string difficultyId)
+	{
+		return GameAPI.Instance.GetDungeon_List().stage_list[difficultyId];
+	}
+
+	#endregion
 }

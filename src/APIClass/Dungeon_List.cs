@@ -9,6 +9,8 @@ namespace APIClass{
       public string stage_id;
       public int state;
       public int got_star;
+      public string enemy_group;
+      public string boss_tag_img;
     }
   }
 }
