@@ -54,10 +54,11 @@ public class GameStart : MonoBehaviour
 				Transform camera = new GameObject("MainCamera").transform;
 				Transform canvas = new GameObject("Gameplay_Canvas", typeof(RectTransform)).transform;
 				canvas.SetParent(camera);
-				foreach (string name in new string[] { "Player_Character", "Enemy_Character", "GameplayCamera", "Mask" })
+				foreach (string name in new string[] { "Player_Character", "Enemy_Character", "Mask" })
 				{
 					new GameObject(name, typeof(RectTransform)).transform.SetParent(canvas);
 				}
+				new GameObject("GameplayCamera", typeof(RectTransform), typeof(Camera)).transform.SetParent(canvas);
 				new GameObject("Black", typeof(RectTransform), typeof(Image)).transform.SetParent(canvas);
 				new GameObject("Background_Canvas", typeof(RectTransform)).transform.SetParent(camera);
 				break;

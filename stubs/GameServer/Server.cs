@@ -76,6 +76,7 @@ public sealed partial class Server : IDisposable
         RegisterGuildRoutes();
         RegisterPurchaseRoutes();
         RegisterTrainingRoutes();
+        RegisterDungeonRoutes();
     }
 
     /// <summary>Adds a route; needsSession makes the dispatcher find the account by X-Session (602 if none).</summary>
