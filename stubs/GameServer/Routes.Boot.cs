@@ -82,6 +82,8 @@ public sealed partial class Server
         account.Session = Guid.NewGuid().ToString("N");
         account.LastLoginAt = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         Sessions[account.Session] = account;
+        // The new login's client has no player/me yet: nothing is pushed until it has.
+        account.Reported = null;
         RecordDone(account, DoneLogin);
         return new JObject
         {
