@@ -88,6 +88,8 @@ public class LobbyTests
         string s = game.Run("type signature_text " + new string('A', 91));
         Assert.Contains("The signature is too long.", s);
         Assert.Equal("Hello there", Read(game, a => a.Signature));
+        s = game.Run("back", "back", "tap playerInfo_btn");
+        Assert.Contains("[input] signature_text = \"Hello there\"", s);
     }
 
     [Fact]
