@@ -619,4 +619,176 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
 	}
 
 	#endregion
+
+	#region Stage Entry
+
+	/// <summary> Sweeps at once on a normal stage, and sweeps a day on an elite stage </summary>
+	private const int NORMAL_STAGE_SWEEP_MAX = 10;
+	private const int ELITE_STAGE_SWEEP_MAX = 3;
+
+	/// <summary>
+	/// Sweeps of one Sweep-many tap on a normal stage; on an elite stage also the sweeps (and
+	/// battles) allowed a day.
+	/// </summary>
+	public int GetStageMaxSweepCount(string stageId)
+	{
+		return GetStageAreaType(stageId) == AreaType.Elite ? ELITE_STAGE_SWEEP_MAX : NORMAL_STAGE_SWEEP_MAX;
+	}
+
+	/// <summary>
+	/// Sweeps and battles of the stage today (counted on elite stages).
+	/// </summary>
+	public int GetStageAreadySweepTimes(string stageId)
+	{
+		return GetPlayerStageData(stageId).sweep_count;
+	}
+
+	public int GetStageApCost(string stageId)
+	{
+		Dictionary<string, Stage_Data> stageData = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, Stage_Data>>(MasterData.stage_data);
+		return stageData[stageId].ap_cost;
+	}
+
+	/// <summary>
+	/// How many of the wanted sweeps can be made now: no more than an elite stage has left today
+	/// and the AP pays for. -1 when not one can: a toast says the elite tries are used up, or the
+	/// BuyAp popup opens when the AP is short.
+	/// </summary>
+	public int GetPlayerCouldSweepCount(string stageId, int wanted)
+	{
+		int count = wanted;
+		if (GetStageAreaType(stageId) == AreaType.Elite)
+		{
+			count = System.Math.Min(count, GetStageMaxSweepCount(stageId) - GetStageAreadySweepTimes(stageId));
+			if (count <= 0)
+			{
+				Player_Vip_Status vipStatus = GameAPI.Instance.GetPlayer_Vip_Status();
+				bool canRefresh = vipStatus != null && GetPlayerStageData(stageId).charge_sweep_count < vipStatus.vip_status.max_buy_elite_stage_count;
+				PanelManager.Instance.ShowToastMessage(canRefresh ? "015000067" : "015000066", 1f);
+				return -1;
+			}
+		}
+
+		int apCost = GetStageApCost(stageId);
+		if (apCost > 0)
+		{
+			count = System.Math.Min(count, GameAPI.Instance.GetPlayer_Me().user_data.ap / apCost);
+		}
+		if (count <= 0)
+		{
+			PanelManager.Instance.ShowPopPanel(PopPanelType.BuyAp);
+			return -1;
+		}
+		return count;
+	}
+
+	/// <summary>
+	/// The best rank follows the best stars: 3 sss, 2 ss, 1 s; a stage without stars is c.
+	/// </summary>
+	public StageRank GetStageRank(string stageId)
+	{
+		int star = GetStageStarCount(stageId);
+		return star > 0 ? (StageRank)(3 - star) : StageRank.c;
+	}
+
+	/// <summary>
+	/// The SSS reward is given with the first three-star clear.
+	/// </summary>
+	public bool SSSRewardGot(string stageId)
+	{
+		return GetStageStarCount(stageId) == 3;
+	}
+
+	/// <summary>
+	/// Name of a stage; for an area id, of the area's last stage (clearing it clears the area).
+	/// </summary>
+	public string GetStageName(string stageOrAreaId)
+	{
+		return Localization.GetString(GetStageOrAreaLastStage(stageOrAreaId).name);
+	}
+
+	public string GetStageSubTitle(string stageOrAreaId)
+	{
+		return Localization.GetString(GetStageOrAreaLastStage(stageOrAreaId).sub_title);
+	}
+
+	private Stage_Data GetStageOrAreaLastStage(string stageOrAreaId)
+	{
+		Dictionary<string, Stage_Data> stageData = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, Stage_Data>>(MasterData.stage_data);
+		if (stageData.ContainsKey(stageOrAreaId))
+		{
+			return stageData[stageOrAreaId];
+		}
+		string lastStageId = null;
+		foreach (string stageId in MasterDataManager.Instance.GetMaster_Data<Area_Data>(MasterData.area_data).area[stageOrAreaId].stages.Keys)
+		{
+			lastStageId = stageId;
+		}
+		return stageData[lastStageId];
+	}
+
+	/// <summary>
+	/// A key of area_box_data is an area chest, any other key a star chest (star_box_data).
+	/// </summary>
+	public TreasureBoxType GetTreasureBoxType(string boxKey)
+	{
+		Dictionary<string, Area_Box_Data> areaBoxData = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, Area_Box_Data>>(MasterData.area_box_data);
+		return areaBoxData != null && areaBoxData.ContainsKey(boxKey) ? TreasureBoxType.Area : TreasureBoxType.Star;
+	}
+
+	/// <summary>
+	/// Opened once the key is in the cached treasure list. An area chest opens when every stage of
+	/// its area (conditions) is finished; a star chest when its area has star_cost stars.
+	/// </summary>
+	public BoxOpenType GetBoxOpenType(string boxKey)
+	{
+		Player_Stage_Treasure_Info treasureInfo = GameAPI.Instance.GetPlayer_Stage_Treasure_Info();
+		if (treasureInfo != null && treasureInfo.treasure_data != null && System.Array.IndexOf(treasureInfo.treasure_data, boxKey) >= 0)
+		{
+			return BoxOpenType.Opened;
+		}
+
+		bool canOpen;
+		if (GetTreasureBoxType(boxKey) == TreasureBoxType.Area)
+		{
+			Area_Data areaData = MasterDataManager.Instance.GetMaster_Data<Area_Data>(MasterData.area_data);
+			string areaId = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, Area_Box_Data>>(MasterData.area_box_data)[boxKey].conditions;
+			canOpen = true;
+			foreach (string stageId in areaData.area[areaId].stages.Keys)
+			{
+				canOpen &= IsStageFinished(stageId);
+			}
+		}
+		else
+		{
+			Star_Box_Data starBox = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, Star_Box_Data>>(MasterData.star_box_data)[boxKey];
+			canOpen = GetAreaStarCount(starBox.area) >= starBox.star_cost;
+		}
+		return canOpen ? BoxOpenType.CanOpen : BoxOpenType.CanNotOpen;
+	}
+
+	private bool IsStageFinished(string stageId)
+	{
+		Player_Stage playerStage = GameAPI.Instance.GetPlayer_Stage();
+		Dictionary<string, Stage_Data> stageData = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, Stage_Data>>(MasterData.stage_data);
+		Player_Stage.Stage_Type_Data typeData;
+		Player_Stage.Stage_State state;
+		return playerStage != null && playerStage.stage_data != null
+			&& playerStage.stage_data.TryGetValue(stageData[stageId].type.ToString(), out typeData)
+			&& typeData.stage.TryGetValue(stageId, out state) && state.is_finished;
+	}
+
+	/// <summary>
+	/// Once after a stage reply said the travel shop is open, a toast tells the player.
+	/// </summary>
+	public void CheckShowTravelShopHint()
+	{
+		if (shouldGetTravelShopDataInGameLobby && showTravelShopHint)
+		{
+			showTravelShopHint = false;
+			PanelManager.Instance.ShowToastMessage("travel_shop_hint");
+		}
+	}
+
+	#endregion
 }

@@ -68,9 +68,27 @@ public class Item_OneSlot : MonoBehaviour, IReset
 		return this;
 	}
 
+	/// <summary>
+	/// Hides the count until the slot is reset.
+	/// </summary>
+	public Item_OneSlot HideCountText()
+	{
+		count_Text.gameObject.SetActive(false);
+		return this;
+	}
+
+	/// <summary>
+	/// This slot sets no alpha when it wakes, so there is nothing to turn off.
+	/// </summary>
+	public Item_OneSlot DisableSetAlphaInAwake()
+	{
+		return this;
+	}
+
 	public void Reset()
 	{
 		m_IsLongPressEnabled = false;
+		count_Text.gameObject.SetActive(true);
 		OnPress(gameObject, false);
 		item_RawImage.texture = null;
 		currency_Image.sprite = null;

@@ -1,5 +1,5 @@
-// Namespaces that GameLobby_Bottom imports; no type of theirs is used (the extension methods it
-// calls are in ElneRo.Utility), so they are declared empty.
+// Namespaces that GameLobby_Bottom (NP*) and Popup_EnterStageConfirm (GameCore) import; no type of
+// theirs is used (the extension methods they call are in ElneRo.Utility), so they are declared empty.
 namespace NPDefine
 {
 }
@@ -9,5 +9,9 @@ namespace NPFunction
 }
 
 namespace NPUIControls
+{
+}
+
+namespace GameCore
 {
 }

@@ -19,6 +19,9 @@ public static class PanelLayout
 	private const int PARTY_SLOTS = 5;
 	private const float PARTY_PAGE_WIDTH = 600f;
 
+	/// <summary> Stars and rank icons of Popup_EnterStageConfirm </summary>
+	private const int STAGE_STARS = 3;
+
 	public static void Build(GameObject panel)
 	{
 		// GetComponents, because GetComponent on a blank prefab copy would add the component.
@@ -29,6 +32,22 @@ public static class PanelLayout
 		foreach (Popup_SelectUnit selectUnit in panel.GetComponents<Popup_SelectUnit>())
 		{
 			BuildSelectUnit(selectUnit);
+		}
+		foreach (Popup_EnterStageConfirm enterStage in panel.GetComponents<Popup_EnterStageConfirm>())
+		{
+			BuildEnterStageConfirm(enterStage);
+		}
+		foreach (Popup_SelectedFriendSupport friendSupport in panel.GetComponents<Popup_SelectedFriendSupport>())
+		{
+			BuildSelectedFriendSupport(friendSupport);
+		}
+		foreach (Popup_StageSweepResult sweepResult in panel.GetComponents<Popup_StageSweepResult>())
+		{
+			BuildStageSweepResult(sweepResult);
+		}
+		foreach (Popup_TreasureBoxConfirm treasureBox in panel.GetComponents<Popup_TreasureBoxConfirm>())
+		{
+			BuildPages(treasureBox.itemSnap, treasureBox.itemLayoutObj, treasureBox.itemObj);
 		}
 	}
 
@@ -74,5 +93,73 @@ public static class PanelLayout
 		scroll.haveLRButton = true;
 		scroll.isCanScrol = true;
 		scroll.item_width = PARTY_PAGE_WIDTH;
+	}
+
+	/// <summary>
+	/// Three stars in the title and three rank icons in its rank row; the boss text and the sweep
+	/// buttons each sit in a group that the popup shows or hides; the drop rows are pages of its
+	/// scroll view.
+	/// </summary>
+	private static void BuildEnterStageConfirm(Popup_EnterStageConfirm enterStage)
+	{
+		enterStage.starImageArray = new Image[STAGE_STARS];
+		enterStage.rankImageArray = new Image[STAGE_STARS];
+		for (int i = 0; i < STAGE_STARS; i++)
+		{
+			enterStage.starImageArray[i] = NewChild<Image>("Star" + i, enterStage.stageNameLabel.transform.parent);
+			enterStage.rankImageArray[i] = NewChild<Image>("Rank" + i, enterStage.rankObj.transform);
+		}
+		PutInGroup("BossInfo", enterStage.leftCharacterDescriptionText.transform);
+		PutInGroup("Sweep", enterStage.sweepBtnNodeObj.transform);
+		BuildPages(enterStage.scrollSnap, enterStage.itemLayoutObj, enterStage.itemObj);
+	}
+
+	/// <summary>
+	/// The helper card is a SelectedFriend_OneSlot whose "used today" mark is its OutOfTimes child
+	/// (the one the popup labels); the cards are in pages of the snap scroll.
+	/// </summary>
+	private static void BuildSelectedFriendSupport(Popup_SelectedFriendSupport friendSupport)
+	{
+		GameObject card = friendSupport.friendCharObj;
+		card.AddComponent<SelectedFriend_OneSlot>().outOfTimesObj = card.transform.Find("OutOfTimes").gameObject;
+		BuildPages(friendSupport.snapScript, friendSupport.friendCharLayoutObj, card);
+	}
+
+	/// <summary>
+	/// The round and the "complete" banner are hidden templates in the scrolled content.
+	/// </summary>
+	private static void BuildStageSweepResult(Popup_StageSweepResult sweepResult)
+	{
+		foreach (GameObject template in new GameObject[] { sweepResult.sweepOneSlotObj, sweepResult.sweepCompleteObj })
+		{
+			template.transform.SetParent(sweepResult.contentRectTransform, false);
+			template.SetActive(false);
+		}
+	}
+
+	/// <summary>
+	/// A paged list: the hidden row template is a page of the snap scroll, and the hidden slot
+	/// template sits in the row.
+	/// </summary>
+	private static void BuildPages(UnityEngine.UI.Extensions.ScrollSnap snap, GameObject rowTemplate, GameObject slotTemplate)
+	{
+		rowTemplate.transform.SetParent(snap.transform, false);
+		slotTemplate.transform.SetParent(rowTemplate.transform, false);
+		slotTemplate.SetActive(false);
+		rowTemplate.SetActive(false);
+	}
+
+	private static void PutInGroup(string groupName, Transform child)
+	{
+		Transform group = new GameObject(groupName, typeof(RectTransform)).transform;
+		group.SetParent(child.parent, false);
+		child.SetParent(group, false);
+	}
+
+	private static T NewChild<T>(string name, Transform parent) where T : Component
+	{
+		GameObject child = new GameObject(name, typeof(RectTransform), typeof(T));
+		child.transform.SetParent(parent, false);
+		return child.GetComponent<T>();
 	}
 }

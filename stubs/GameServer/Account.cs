@@ -82,6 +82,13 @@ public sealed class Account
     public long ShopMysticExpiredAt;
     /// <summary>Local notifications wanted (system/set_setting).</summary>
     public bool Notification = true;
+    /// <summary>Friends' uids: their leaders are offered first as stage helpers.</summary>
+    [JsonProperty("friends")] public List<string> Friends = new List<string>();
+    /// <summary>Helpers taken into a stage: helper uid → the day (yyyy-MM-dd) last taken.</summary>
+    public Dictionary<string, string> SupportUsed = new Dictionary<string, string>();
+    /// <summary>Friend points earned from helpers on SupportPointDay.</summary>
+    public int SupportPoints;
+    public string SupportPointDay;
     /// <summary>Values last told to the client (player/me); the next reply pushes what changed since.</summary>
     public Dictionary<string, long> Reported;
 }
@@ -110,6 +117,8 @@ public sealed class StageProgress
     public int Star;
     public int SweepCount;
     public int ChargeSweepCount;
+    /// <summary>The day (yyyy-MM-dd) SweepCount and ChargeSweepCount count for.</summary>
+    public string SweepDay;
 }
 
 public sealed class Mail

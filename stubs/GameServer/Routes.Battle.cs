@@ -24,8 +24,9 @@ public sealed partial class Server
     }
 
     /// <summary>
-    /// Body stage_id, party_id, support_uid ("0" = no helper). The stage must be open and the party
-    /// saved; its ap_cost is taken (refused with NotEnoughAp when short) and the stage is
+    /// Body stage_id, party_id, support_uid ("0" = no helper). The stage must be open (StageLocked),
+    /// the party saved and an elite stage not played EliteSweepMax times today; the helper is taken
+    /// (Routes.Stage); its ap_cost is taken (refused with NotEnoughAp when short) and the stage is
     /// remembered for the result. Reply support_unit_data.unit_id: the helper's leader unit, "" for none.
     /// </summary>
     JObject EnterStage(Request r)
@@ -34,16 +35,18 @@ public sealed partial class Server
         string id = (string)NeedArg(r, "stage_id");
         JObject row = Data.Row("stage_data", id);
         if (row == null || !StageOpen(a, row) || a.Level < ((int?)row["conditions"]?["user_lv"] ?? 0))
-            throw new ApiError(BadRequest, "stage not open: " + id);
+            throw new ApiError(StageLocked, "stage not open: " + id);
         int party = (int)NeedArg(r, "party_id");
         if (!a.Party.ContainsKey(party.ToString()))
             throw new ApiError(BadParty, "no party " + party);
-        string supportUid = (string)Arg(r, "support_uid") ?? "0";
-        string supportUnit = supportUid == "0" || supportUid == "" ? "" : AccountByUid(supportUid).LeaderUnit.ToString();
-
+        if ((int?)row["type"] == EliteStageType && Progress(a, id).SweepCount >= EliteSweepMax)
+            throw new ApiError(NoSweepsLeft, "no tries left today");
         int cost = (int?)row["ap_cost"] ?? 0;
         if (a.Ap < cost)
             throw new ApiError(NotEnoughAp, "not enough AP");
+        string supportUid = (string)Arg(r, "support_uid") ?? "0";
+        string supportUnit = supportUid == "0" || supportUid == "" ? "" : TakeHelper(a, supportUid).LeaderUnit.ToString();
+
         a.Ap -= cost;
         a.EnteredStage = id;
         return new JObject { ["support_unit_data"] = new JObject { ["unit_id"] = supportUnit } };
@@ -69,9 +72,11 @@ public sealed partial class Server
     void WinStage(Account a, string id, int stars)
     {
         JObject row = Data.Row("stage_data", id) ?? throw new ApiError(BadRequest, "unknown stage " + id);
-        if (!a.Stages.TryGetValue(id, out var progress))
-            a.Stages[id] = progress = new StageProgress();
+        StageProgress progress = Progress(a, id);
         progress.IsFinished = true;
+        // The SSS reward comes with the first three-star clear.
+        if (progress.Star < 3 && stars >= 3 && row["sss_reward"] is JObject sss)
+            AddReward(a, (string)sss["id"], (int)sss["count"], (int)sss["type"]);
         progress.Star = Math.Max(progress.Star, Math.Clamp(stars, 0, 3));
         RecordDone(a, DoneBattle);
         if ((int?)row["type"] == EliteStageType)

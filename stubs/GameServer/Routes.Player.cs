@@ -419,8 +419,7 @@ public sealed partial class Server
 
     JObject StageEntry(Account a, string id)
     {
-        a.Stages.TryGetValue(id, out var p);
-        p ??= new StageProgress();
+        StageProgress p = a.Stages.TryGetValue(id, out var found) ? DailyProgress(found) : new StageProgress();
         return new JObject { ["is_finished"] = p.IsFinished, ["star"] = p.Star, ["sweep_count"] = p.SweepCount, ["charge_sweep_count"] = p.ChargeSweepCount };
     }
 
