@@ -59,7 +59,7 @@ public class DungeonTests
         int gold = s.Account().Currencies["gold"];
 
         string shown = s.Run("tap start_btn@1");
-        Assert.Contains("sweepReward_obj(Clone)/title_text: Sweep 1", shown);
+        Assert.Contains("sweepReward_obj(Clone)/title_text: Round 1", shown);
         Assert.Contains("sweepReward_obj(Clone)/gold_text: + 500", shown);
         Assert.Contains("limit_obj/Value_Text: 0 / 2", shown);
         lock (s.Server.Sync)
