@@ -619,4 +619,29 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
 	}
 
 	#endregion
+
+	#region Cave
+
+	/// <summary>
+	/// The display name of a character (character_data key).
+	/// </summary>
+	public string GetCharacterName(string charId)
+	{
+		Dictionary<string, Character_Data> characterData = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, Character_Data>>(MasterData.character_data);
+		return Localization.GetString(characterData[charId].name);
+	}
+
+	/// <summary>
+	/// Shows the travel-shop hint once, when a stage reply has opened the travel shop.
+	/// </summary>
+	public void CheckShowTravelShopHint()
+	{
+		if (shouldGetTravelShopDataInGameLobby && showTravelShopHint)
+		{
+			showTravelShopHint = false;
+			PanelManager.Instance.ShowToastMessage("travel_shop_open");
+		}
+	}
+
+	#endregion
 }

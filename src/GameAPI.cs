@@ -1718,8 +1718,9 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>{
     HttpRequestToServer(ACTION_SYSTEM_MEND_BUILDING, dataDic, RequestType.POST, pack, lockButton);
   }
 
+  // The reply is the city's defence info after the upgrade, kept as System_Corps_War_Def_City_Info.
   public void System_Corps_War_Defense_Jobs(string city_id, string building_id, OnCallback callback = null, bool lockButton = true, object userData = null){
-    ListenPack pack = createListenPack(null, callback, userData);
+    ListenPack pack = createListenPack(new OnReceive(OnSystem_Corps_War_Def_City_Info), callback, userData);
 
     Dictionary<string, object> dataDic = new Dictionary<string, object>();
     dataDic.Add("city_id", city_id);
@@ -1961,6 +1962,11 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>{
 
   // Replies whose request is not sent from the code yet
 
+  public void Cave_Sweep(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnCave_Sweep), callback, userData);
+
+    HttpRequestToServer(ACTION_CAVE_SWEEP, null, RequestType.POST, pack, lockButton);
+  }
   private APIClass.Cave_Sweep mCave_Sweep = null;
   private void OnCave_Sweep(DataPack pack){
     mCave_Sweep = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Cave_Sweep>(pack.apiText, typeof(APIClass.Cave_Sweep), null) as APIClass.Cave_Sweep;
@@ -1985,6 +1991,14 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>{
     return mSystem_Corps_Building_Fund;
   }
 
+  public void System_Corps_War_Atk_City_Info(string city_id, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnSystem_Corps_War_Atk_City_Info), callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("city_id", city_id);
+
+    HttpRequestToServer(ACTION_SYSTEM_CORPS_WAR_ATK_CITY_INFO, dataDic, RequestType.POST, pack, lockButton);
+  }
   private APIClass.System_Corps_War_Atk_City_Info mSystem_Corps_War_Atk_City_Info = null;
   private void OnSystem_Corps_War_Atk_City_Info(DataPack pack){
     mSystem_Corps_War_Atk_City_Info = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.System_Corps_War_Atk_City_Info>(pack.apiText, typeof(APIClass.System_Corps_War_Atk_City_Info), null) as APIClass.System_Corps_War_Atk_City_Info;
@@ -1993,6 +2007,14 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>{
     return mSystem_Corps_War_Atk_City_Info;
   }
 
+  public void System_Corps_War_Def_City_Info(string city_id, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnSystem_Corps_War_Def_City_Info), callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("city_id", city_id);
+
+    HttpRequestToServer(ACTION_SYSTEM_CORPS_WAR_DEF_CITY_INFO, dataDic, RequestType.POST, pack, lockButton);
+  }
   private APIClass.System_Corps_War_Def_City_Info mSystem_Corps_War_Def_City_Info = null;
   private void OnSystem_Corps_War_Def_City_Info(DataPack pack){
     mSystem_Corps_War_Def_City_Info = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.System_Corps_War_Def_City_Info>(pack.apiText, typeof(APIClass.System_Corps_War_Def_City_Info), null) as APIClass.System_Corps_War_Def_City_Info;

@@ -11,4 +11,11 @@ public class IAP_Main : GamePanel
 		IAP,
 		Vip,
 	}
+
+	private Type m_Page = Type.IAP;
+
+	public override void SetInfo(params object[] data)
+	{
+		m_Page = (Type)data[0];
+	}
 }

@@ -30,6 +30,14 @@ public static class PanelLayout
 		{
 			BuildSelectUnit(selectUnit);
 		}
+		foreach (Popup_CaveStrongEnemy strongEnemy in panel.GetComponents<Popup_CaveStrongEnemy>())
+		{
+			strongEnemy.strongEnemy_Obj.SetActive(false);
+		}
+		foreach (Popup_CaveSweepResult sweepResult in panel.GetComponents<Popup_CaveSweepResult>())
+		{
+			BuildCaveSweepResult(sweepResult);
+		}
 	}
 
 	private static void BuildOptions(Popup_Options options)
@@ -74,5 +82,16 @@ public static class PanelLayout
 		scroll.haveLRButton = true;
 		scroll.isCanScrol = true;
 		scroll.item_width = PARTY_PAGE_WIDTH;
+	}
+
+	/// <summary>
+	/// The run row template sits in the scrolled content and is hidden, like the complete banner
+	/// template.
+	/// </summary>
+	private static void BuildCaveSweepResult(Popup_CaveSweepResult sweepResult)
+	{
+		sweepResult.sweepOneSlotObj.transform.SetParent(sweepResult.contentRectTransform, false);
+		sweepResult.sweepOneSlotObj.SetActive(false);
+		sweepResult.sweepCompleteObj.SetActive(false);
 	}
 }

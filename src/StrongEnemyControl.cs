@@ -34,7 +34,7 @@ public class StrongEnemyControl : MonoBehaviour, IReset
         {
             // Rereads the expiry every frame from the current cave data; the stage key must still
             // be in the enemy list.
-            CLASS.TimeLeftInfo timeLeftInfo = GameManager.Instance.CheckTimeLeft(GameAPI.Instance.GetCave_Current().enemy_list[m_stage].expired_at);
+            CLASS.TimeLeftInfo timeLeftInfo = GameManager.Instance.CheckTimeLeft(GameAPI.Instance.GetCave_Current().enemy_list[m_stage].expired_at, true);
             time_Text.text = Localization.GetString("001000043") + ":" + timeLeftInfo.displayString;
             if (timeLeftInfo.timeOut)
             {

@@ -114,12 +114,19 @@ public sealed partial class Server
         return null;
     }
 
-    /// <summary>Body is_finish (1 = the floor's condition was met): today's floor moves on while cave_data has the next one.</summary>
+    /// <summary>
+    /// Body is_finish (1 = the floor's condition was met): today's floor moves on while cave_data
+    /// has the next one, and may bring a strong enemy; a won strong-enemy fight drives it away.
+    /// </summary>
     JObject CaveFightEnd(Request r)
     {
         Account a = r.Account;
-        if ((int)NeedArg(r, "is_finish") == 1 && Data.Row("cave_data", (a.CaveFloor + 1).ToString()) != null)
+        bool finished = (int)NeedArg(r, "is_finish") == 1;
+        if (!EndStrongEnemyFight(a, finished) && finished && Data.Row("cave_data", (a.CaveFloor + 1).ToString()) != null)
+        {
             a.CaveFloor++;
+            AddStrongEnemy(a);
+        }
         a.EnteredStage = null;
         return null;
     }

@@ -75,6 +75,8 @@ public sealed partial class Server : IDisposable
         RegisterProfileRoutes();
         RegisterGuildRoutes();
         RegisterPurchaseRoutes();
+        RegisterCaveRoutes();
+        RegisterGuildWarRoutes();
     }
 
     /// <summary>Adds a route; needsSession makes the dispatcher find the account by X-Session (602 if none).</summary>

@@ -121,7 +121,7 @@ public class GuildTests
     {
         using var game = Lobby();
         Island(game);
-        lock (game.Server.Sync) GuildNamed(game, "Moonlight").Castles.Add("1");
+        lock (game.Server.Sync) GuildNamed(game, "Moonlight").Castles.Add("castle_1");
         game.Run("open GuildIsland", "wait 2");
 
         Assert.Contains("[Popup_CommonObtain]", game.Run("tap guild_gift"));

@@ -1,0 +1,91 @@
+using GameServer;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Game.Tests;
+
+public class CaveTests
+{
+    /// <summary>
+    /// A player in the lobby whose cave holds the given strong enemies (stage → seconds left) and
+    /// who has fetched the cave's state, as the cave screen does when it opens.
+    /// </summary>
+    private static GameSession Cave(Action<Account> change = null, params (string stage, int seconds)[] enemies)
+    {
+        var game = new GameSession();
+        game.IntoLobby(account =>
+        {
+            change?.Invoke(account);
+            game.Server.CaveEnemies[account.Uid] = enemies.ToDictionary(e => e.stage,
+                e => new StrongEnemy { ExpiredAt = Server.Now() + e.seconds, FightsLeft = 3 });
+        });
+        GameAPI.Instance.Cave_Current(PanelManager.Instance.GetPanelScript<Cave_Main>(ENUM.GamePanelType.Cave).OnCaveCurrent);
+        game.Run("wait 1");
+        return game;
+    }
+
+    [Fact]
+    public void AStrongEnemyIsFought()
+    {
+        using var game = Cave(null, ("1001", 3600));
+        string shown = game.Run("open CaveStrongEnemy");
+        Assert.Contains("strongEnemy_Obj(Clone)/name_Text: Shadow Beast", shown);
+        Assert.Contains("strongEnemy_Obj(Clone)/tip_Text: Fights left: 3", shown);
+
+        game.Run("tap start_Btn");
+        Assert.Equal("Gameplay", SceneManager.GetActiveScene().name);
+        Assert.Equal("cave_1001", DataManager.Instance.CurrentStageID);
+        lock (game.Server.Sync)
+        {
+            Assert.Equal(2, game.Server.CaveEnemies[game.Account().Uid]["1001"].FightsLeft);
+            Assert.Equal("cave_1001", game.Account().EnteredStage);
+        }
+    }
+
+    [Fact]
+    public void AStrongEnemyWhoseTimeIsUpLeavesTheList()
+    {
+        using var game = Cave(null, ("1001", 2));
+        Thread.Sleep(2500);
+        string shown = game.Run("open CaveStrongEnemy");
+        Assert.Contains("title_Text: Strong Enemies", shown);
+        Assert.DoesNotContain("strongEnemy_Obj(Clone)", shown);
+
+        // A Fight sent after the time is up, from a row that had not yet gone, is refused.
+        GameAPI.Instance.Cave_Special_Fight_Start(1001);
+        Assert.Contains("This strong enemy is gone.", game.Run("wait 1"));
+        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void TheSweepResultPlaysEachFloor()
+    {
+        using var game = Cave(account => account.CaveFloor = 3);
+        int gold = game.Account().Currencies["gold"];
+        GameAPI.Instance.Cave_Sweep();
+        string shown = game.Run("wait 1", "open CaveSweepResult", "wait 2");
+        Assert.Contains("sweepOneSlotObj(Clone)/Title/Text: Floor 1", shown);
+        Assert.Contains("sweepOneSlotObj(Clone)/Title/Text: Floor 2", shown);
+        Assert.Contains("sweepCompleteObj(Clone)/Text: Sweep Complete", shown);
+        lock (game.Server.Sync)
+            Assert.InRange(game.Account().Currencies["gold"] - gold, 1300, 3800);
+
+        Assert.DoesNotContain("[Popup_CaveSweepResult]", game.Run("tap confirmBtnObj"));
+        Assert.Equal(3, GameAPI.Instance.GetCave_Current().today_floor);
+        GameAPI.Instance.Cave_Sweep();
+        Assert.Contains("There is nothing to sweep today.", game.Run("wait 1"));
+    }
+
+    [Fact]
+    public void AFloorShowsItsRewards()
+    {
+        using var game = Cave();
+        var rewards = new GameObject("rewards").AddComponent<RewardListControl>();
+        rewards.transform.SetParent(GamePanelManager.Instance.CurrentPanel.transform);
+        rewards.SetRewardInfo(2);
+        string shown = game.Run("wait 1");
+        Assert.Contains("rewards/title_Text: Floor 2 Rewards", shown);
+        Assert.Contains("rewards/item_Obj(Clone)/count_Text: 800", shown);
+        Assert.Contains("rewards/ranItem_Obj/count_Text: 3", shown);
+    }
+}
