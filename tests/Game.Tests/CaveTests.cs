@@ -13,12 +13,10 @@ public class CaveTests
     private static GameSession Cave(Action<Account> change = null, params (string stage, int seconds)[] enemies)
     {
         var game = new GameSession();
-        game.IntoLobby(account =>
-        {
-            change?.Invoke(account);
-            game.Server.CaveEnemies[account.Uid] = enemies.ToDictionary(e => e.stage,
+        game.IntoLobby(change);
+        lock (game.Server.Sync)
+            game.Server.CaveEnemies[game.Account().Uid] = enemies.ToDictionary(e => e.stage,
                 e => new StrongEnemy { ExpiredAt = Server.Now() + e.seconds, FightsLeft = 3 });
-        });
         GameAPI.Instance.Cave_Current(PanelManager.Instance.GetPanelScript<Cave_Main>(ENUM.GamePanelType.Cave).OnCaveCurrent);
         game.Run("wait 1");
         return game;
@@ -46,7 +44,8 @@ public class CaveTests
     public void AStrongEnemyWhoseTimeIsUpLeavesTheList()
     {
         using var game = Cave(null, ("1001", 2));
-        Thread.Sleep(2500);
+        Assert.True(GameAPI.Instance.GetCave_Current().enemy_list.ContainsKey("1001"));
+        Thread.Sleep(3000);
         string shown = game.Run("open CaveStrongEnemy");
         Assert.Contains("title_Text: Strong Enemies", shown);
         Assert.DoesNotContain("strongEnemy_Obj(Clone)", shown);
