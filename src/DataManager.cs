@@ -846,4 +846,17 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
 	}
 
 	#endregion
+
+	#region Cave
+
+	/// <summary>
+	/// The display name of a character (character_data key).
+	/// </summary>
+	public string GetCharacterName(string charId)
+	{
+		Dictionary<string, Character_Data> characterData = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, Character_Data>>(MasterData.character_data);
+		return Localization.GetString(characterData[charId].name);
+	}
+
+	#endregion
 }

@@ -62,6 +62,14 @@ public static class PanelLayout
 		{
 			BuildPages(treasureBox.itemSnap, treasureBox.itemLayoutObj, treasureBox.itemObj);
 		}
+		foreach (Popup_CaveStrongEnemy strongEnemy in panel.GetComponents<Popup_CaveStrongEnemy>())
+		{
+			strongEnemy.strongEnemy_Obj.SetActive(false);
+		}
+		foreach (Popup_CaveSweepResult sweepResult in panel.GetComponents<Popup_CaveSweepResult>())
+		{
+			BuildCaveSweepResult(sweepResult);
+		}
 	}
 
 	private static void BuildOptions(Popup_Options options)
@@ -213,5 +221,16 @@ public static class PanelLayout
 		GameObject child = new GameObject(name, typeof(RectTransform), typeof(T));
 		child.transform.SetParent(parent, false);
 		return child.GetComponent<T>();
+	}
+
+	/// <summary>
+	/// The run row template sits in the scrolled content and is hidden, like the complete banner
+	/// template.
+	/// </summary>
+	private static void BuildCaveSweepResult(Popup_CaveSweepResult sweepResult)
+	{
+		sweepResult.sweepOneSlotObj.transform.SetParent(sweepResult.contentRectTransform, false);
+		sweepResult.sweepOneSlotObj.SetActive(false);
+		sweepResult.sweepCompleteObj.SetActive(false);
 	}
 }

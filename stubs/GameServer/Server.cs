@@ -78,6 +78,8 @@ public sealed partial class Server : IDisposable
         RegisterTrainingRoutes();
         RegisterDungeonRoutes();
         RegisterStageRoutes();
+        RegisterCaveRoutes();
+        RegisterGuildWarRoutes();
     }
 
     /// <summary>Adds a route; needsSession makes the dispatcher find the account by X-Session (602 if none).</summary>
