@@ -68,6 +68,13 @@ public class BattleTests
         // Stars: won, within 60 s, all alive.
         int stars = 1 + (GameplayManager.Instance.GameTimer <= 60 ? 1 : 0) + (ElneRo.MonoBehaviourSingleton<AIManager>.Instance.IsAllAlive() ? 1 : 0);
         Assert.Equal(stars, Read(game, a => a.Stages["main_0101"].Star));
+
+        // OK goes back to the menu, which reopens the stage screen the battle was entered from.
+        game.Run("tap ok_btn");
+        for (int i = 0; i < 30 && GamePanelManager.Instance.CurrentPanel?.type != ENUM.GamePanelType.Stage; i++)
+            game.Run("wait 1");
+        Assert.Equal("Menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal(ENUM.GamePanelType.Stage, GamePanelManager.Instance.CurrentPanel?.type);
     }
 
     [Fact]
