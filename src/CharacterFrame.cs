@@ -55,7 +55,7 @@ public class CharacterFrame : MonoBehaviour, IReset
         SetCharacterActive(true);
         // The portrait image is hidden here until the head load that follows.
         char_RawImage.gameObject.SetActive(false);
-        frame_Image.sprite = SpriteManager.Instance.LoadSprite(CONST.CHARACTER_FRAME_BASE_SPRITE_NAME + DataManager.Instance.GetQualityDispData(UnitData.quality_lv).equip_frame);
+        frame_Image.sprite = SpriteManager.Instance.LoadSprite(CONST.CHARACTER_FRAME_BASE_SPRITE_NAME + DataManager.Instance.GetQualityDispData(UnitData != null ? UnitData.quality_lv : 1).equip_frame);
         AssetBundleManager.Instance.LoadCharacterHead(id, char_RawImage);
 
 

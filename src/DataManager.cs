@@ -674,4 +674,81 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
 	}
 
 	#endregion
+
+	#region Gacha
+
+	/// <summary>
+	/// Prefix of the fragment that the server gives instead of a unit the player already has.
+	/// </summary>
+	private const string FRAG_PREFIX = "frag_";
+
+	/// <summary>
+	/// The state number of a draw as the server sends it is the GACHA_STATE value; an unknown
+	/// number counts as stopped.
+	/// </summary>
+	public GACHA_STATE GetGahaState(int state)
+	{
+		return System.Enum.IsDefined(typeof(GACHA_STATE), state) ? (GACHA_STATE)state : GACHA_STATE.Stop;
+	}
+
+	/// <summary>
+	/// Reward type 1 is a unit; every other type is an item.
+	/// </summary>
+	public GACHA_REWARD_TYPE GetRewardType(int rewardType)
+	{
+		return rewardType == 1 ? GACHA_REWARD_TYPE.Unit : GACHA_REWARD_TYPE.Item;
+	}
+
+	/// <summary>
+	/// A drawn item "frag_&lt;unit id&gt;" of a unit in character_data is a unit the player already
+	/// had, turned into its fragments.
+	/// </summary>
+	public bool CheckRePlaceFrag(Gacha_Draw.Draw_List draw)
+	{
+		if (GetRewardType(draw.reward_type) != GACHA_REWARD_TYPE.Item || draw.reward_id == null || !draw.reward_id.StartsWith(FRAG_PREFIX))
+		{
+			return false;
+		}
+		Dictionary<string, Character_Data> characterData = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, Character_Data>>(MasterData.character_data);
+		return characterData.ContainsKey(draw.reward_id.Substring(FRAG_PREFIX.Length));
+	}
+
+	public string GetCharacterName(string charId)
+	{
+		return Localization.GetString(GetCharacterData(charId).name);
+	}
+
+	public Item_Data GetItemData(string itemId)
+	{
+		Dictionary<string, Item_Data> itemData = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, Item_Data>>(MasterData.item_data);
+		return itemData[itemId];
+	}
+
+	public string GetItemName(string itemId)
+	{
+		return Localization.GetString(GetItemData(itemId).name);
+	}
+
+	public int GetItemTalent(string itemId)
+	{
+		return GetItemData(itemId).talent;
+	}
+
+	/// <summary>
+	/// Translation id "currency_" + the Currency member name, e.g. "currency_quartz".
+	/// </summary>
+	public string GetCurrencyName(int currency)
+	{
+		return Localization.GetString("currency_" + ((Currency)currency).ToString());
+	}
+
+	/// <summary>
+	/// What a message shows in place of the currency's icon: texts carry no icons, so its name.
+	/// </summary>
+	public string GetCurrencyIconKey(int currency)
+	{
+		return GetCurrencyName(currency);
+	}
+
+	#endregion
 }

@@ -1,4 +1,5 @@
 using ElneRo;
+using DG.Tweening;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -53,7 +53,7 @@ namespace ElneRo
 
 		#region Conversions
 
-		public static string LoadString(object value, string defaultValue = "")
+		public static string LoadString(this object value, string defaultValue = "")
 		{
 			return value == null ? defaultValue : Convert.ToString(value, CultureInfo.InvariantCulture);
 		}
@@ -80,7 +80,7 @@ namespace ElneRo
 		/// <summary>
 		/// Booleans as they are, "true"/"false" text, and numbers (non-zero is true).
 		/// </summary>
-		public static bool LoadBool(object value)
+		public static bool LoadBool(this object value)
 		{
 			if (value is bool)
 			{

@@ -55,6 +55,8 @@ public sealed class GameData
     public JObject PlayerStart { get; }
     /// <summary>Server-side event and offer settings (data/events.json): first purchase, seven-day, push times, banners.</summary>
     public JObject Events { get; }
+    /// <summary>Gacha machines with their draws and reward pools (data/gacha.json).</summary>
+    public JObject Gacha { get; }
 
     public GameData(string dir)
     {
@@ -70,6 +72,7 @@ public sealed class GameData
         Settings = JObject.Parse(File.ReadAllText(Path.Combine(dir, "server.json")));
         PlayerStart = JObject.Parse(File.ReadAllText(Path.Combine(dir, "player_start.json")));
         Events = JObject.Parse(File.ReadAllText(Path.Combine(dir, "events.json")));
+        Gacha = JObject.Parse(File.ReadAllText(Path.Combine(dir, "gacha.json")));
     }
 
     /// <summary>A dictionary-shaped master table (id → row); empty when the table has no file.</summary>

@@ -77,6 +77,7 @@ public sealed partial class Server : IDisposable
         RegisterPurchaseRoutes();
         RegisterTrainingRoutes();
         RegisterDungeonRoutes();
+        RegisterGachaRoutes();
     }
 
     /// <summary>Adds a route; needsSession makes the dispatcher find the account by X-Session (602 if none).</summary>
