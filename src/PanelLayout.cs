@@ -25,6 +25,21 @@ public static class PanelLayout
 	/// <summary> Gift buttons of Popup_Relationship (the gifts of a unit's material_list) </summary>
 	private const int RELATIONSHIP_GIFTS = 3;
 
+	/// <summary> Red points of GachaInfo_Main's tabs: unit, friend, awake, soul weapon, soul </summary>
+	private const int GACHA_TABS = 5;
+
+	/// <summary> Bells on the rope of GachaShow_Main </summary>
+	private const int GACHA_BELLS = 3;
+
+	/// <summary> Effects of an egg of GachaShow_Main, one for each rarity </summary>
+	private const int EGG_PARTICLES = 3;
+
+	/// <summary> Names of Popup_GachaInfo's tabs, in the order of its tab_Objs: all, units, fragments, items </summary>
+	private static readonly string[] GACHA_INFO_TABS = { "All_Tab", "Unit_Tab", "Fragment_Tab", "Item_Tab" };
+
+	/// <summary> Light images of Popup_GetNewUnit, shown by turns </summary>
+	private const int NEW_UNIT_LIGHTS = 2;
+
 	public static void Build(GameObject panel)
 	{
 		// GetComponents, because GetComponent on a blank prefab copy would add the component.
@@ -43,6 +58,22 @@ public static class PanelLayout
 		foreach (Popup_Relationship relationship in panel.GetComponents<Popup_Relationship>())
 		{
 			BuildRelationship(relationship);
+		}
+		foreach (GachaInfo_Main gachaInfo in panel.GetComponents<GachaInfo_Main>())
+		{
+			BuildGachaInfo(gachaInfo);
+		}
+		foreach (GachaShow_Main gachaShow in panel.GetComponents<GachaShow_Main>())
+		{
+			BuildGachaShow(gachaShow);
+		}
+		foreach (Popup_GachaInfo gachaInfoPopup in panel.GetComponents<Popup_GachaInfo>())
+		{
+			BuildGachaInfoPopup(gachaInfoPopup);
+		}
+		foreach (Popup_GetNewUnit getNewUnit in panel.GetComponents<Popup_GetNewUnit>())
+		{
+			BuildGetNewUnit(getNewUnit);
 		}
 	}
 
@@ -127,5 +158,103 @@ public static class PanelLayout
 			relationship.relationship_obj[i] = gift;
 			relationship.gift_exp_text[i] = expText.GetComponent<Text>();
 		}
+	}
+
+	/// <summary>
+	/// The machine view sits in the view root; each tab button carries its red point, and the
+	/// unit preview hangs under the unit root (the preview shows and hides its parent).
+	/// </summary>
+	private static void BuildGachaInfo(GachaInfo_Main gachaInfo)
+	{
+		GameObject view = new GameObject("GachaView", typeof(RectTransform));
+		view.transform.SetParent(gachaInfo.gachaView_obj.transform, false);
+		gachaInfo.gachaView = new GachaView[] { view.AddComponent<GachaView>() };
+
+		GameObject[] tabs = { gachaInfo.unitTab_btn, gachaInfo.friendTab_btn, gachaInfo.awakeTab_btn, gachaInfo.soulWeaponTab_btn, gachaInfo.soulTab_btn };
+		gachaInfo.redPoints_obj = new GameObject[GACHA_TABS];
+		for (int i = 0; i < GACHA_TABS; i++)
+		{
+			GameObject redPoint = new GameObject("RedPoint", typeof(RectTransform), typeof(Image));
+			redPoint.transform.SetParent(tabs[i].transform, false);
+			gachaInfo.redPoints_obj[i] = redPoint;
+		}
+
+		gachaInfo.unitView.transform.SetParent(gachaInfo.unit_root.transform, false);
+	}
+
+	/// <summary>
+	/// The bells hang from the rope root; the flowers and the two rows of units are images of the
+	/// panel; the egg template carries its slot with one background and one opening effect for
+	/// each rarity.
+	/// </summary>
+	private static void BuildGachaShow(GachaShow_Main gachaShow)
+	{
+		gachaShow.bells_obj = new GameObject[GACHA_BELLS];
+		for (int i = 0; i < GACHA_BELLS; i++)
+		{
+			GameObject bell = new GameObject("Bell" + i, typeof(RectTransform), typeof(Image));
+			bell.transform.SetParent(gachaShow.ropeRoot_obj.transform, false);
+			gachaShow.bells_obj[i] = bell;
+		}
+		FillImages(gachaShow.portentFlowers_obj, "Flower", gachaShow.transform);
+		FillImages(gachaShow.Units1_obj, "Units1_", gachaShow.transform);
+		FillImages(gachaShow.Units2_obj, "Units2_", gachaShow.transform);
+
+		// The egg template is hidden; the show turns on each copy it places.
+		gachaShow.gachaEgg_obj.SetActive(false);
+		Egg_Slot egg = gachaShow.gachaEgg_obj.GetComponent<Egg_Slot>();
+		for (int i = 0; i < EGG_PARTICLES; i++)
+		{
+			egg.bg_Particle[i] = NewParticle("Bg_Particle" + i, egg.transform);
+			egg.open_Particle[i] = NewParticle("Open_Particle" + i, egg.transform);
+		}
+	}
+
+	/// <summary>
+	/// Each tab is a toggle with its label, its icon and the text beside the icon.
+	/// </summary>
+	private static void BuildGachaInfoPopup(Popup_GachaInfo gachaInfoPopup)
+	{
+		gachaInfoPopup.tab_Objs = new GameObject[GACHA_INFO_TABS.Length];
+		for (int i = 0; i < GACHA_INFO_TABS.Length; i++)
+		{
+			GameObject tab = new GameObject(GACHA_INFO_TABS[i], typeof(RectTransform), typeof(Toggle));
+			tab.transform.SetParent(gachaInfoPopup.transform, false);
+			new GameObject("Label", typeof(RectTransform), typeof(Text)).transform.SetParent(tab.transform, false);
+			new GameObject("Image", typeof(RectTransform), typeof(Image)).transform.SetParent(tab.transform, false);
+			new GameObject("Text", typeof(RectTransform), typeof(Text)).transform.SetParent(tab.transform, false);
+			gachaInfoPopup.tab_Objs[i] = tab;
+		}
+	}
+
+	private static void BuildGetNewUnit(Popup_GetNewUnit getNewUnit)
+	{
+		getNewUnit.lights_rawImage = new RawImage[NEW_UNIT_LIGHTS];
+		for (int i = 0; i < NEW_UNIT_LIGHTS; i++)
+		{
+			GameObject light = new GameObject("Light" + i, typeof(RectTransform), typeof(RawImage));
+			light.transform.SetParent(getNewUnit.transform, false);
+			getNewUnit.lights_rawImage[i] = light.GetComponent<RawImage>();
+		}
+	}
+
+	/// <summary>
+	/// Fills the array (its length set by the script) with images named name + index under parent.
+	/// </summary>
+	private static void FillImages(RectTransform[] images, string name, Transform parent)
+	{
+		for (int i = 0; i < images.Length; i++)
+		{
+			GameObject image = new GameObject(name + i, typeof(RectTransform), typeof(Image));
+			image.transform.SetParent(parent, false);
+			images[i] = image.GetComponent<RectTransform>();
+		}
+	}
+
+	private static ParticleSystem NewParticle(string name, Transform parent)
+	{
+		GameObject particle = new GameObject(name, typeof(ParticleSystem));
+		particle.transform.SetParent(parent, false);
+		return particle.GetComponent<ParticleSystem>();
 	}
 }

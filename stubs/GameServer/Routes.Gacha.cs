@@ -78,9 +78,9 @@ public sealed partial class Server
     /// <summary>
     /// Body gacha_series_id, gacha_id: pays with the day's free draws (state free), the machine's
     /// ticket (state use-item, one a draw, at most 10) or the machine's currency (the cost), then
-    /// draws frequency rewards from the pool by weight. A unit already owned comes as its
-    /// fragments ("frag_&lt;id&gt;", frag_replace of them). Replies draw_list and is_wards (a unit of
-    /// talent 13 or more was drawn).
+    /// draws frequency rewards from the pool by weight, counted for the draw missions. A unit
+    /// already owned comes as its fragments ("frag_&lt;id&gt;", frag_replace of them). Replies
+    /// draw_list and is_wards (a unit of talent 13 or more was drawn).
     /// </summary>
     JObject GachaDraw(Request r)
     {
@@ -150,6 +150,7 @@ public sealed partial class Server
                 a.Items[id] = a.Items.GetValueOrDefault(id) + qty;
             drawn.Add(new JObject { ["reward_id"] = id, ["reward_type"] = type, ["reward_qty"] = qty, ["reward_lv"] = lv });
         }
+        RecordDone(a, DoneGachaDraw, count);
         return new JObject { ["draw_list"] = drawn, ["is_wards"] = wards };
     }
 }

@@ -79,8 +79,8 @@ public class MissionTests
         using var s = new GameSession();
         OpenMissions(s);
         Assert.Contains("[Popup_EnterStageConfirm]", s.Run("tap 2/confirm_Btn"));
-        // The gacha list is asked for first; the machine opens even when that fails.
-        string shown = s.Run("tap 1/confirm_Btn", "tap OK_Button");
+        // The gacha list is asked for first, then the machine opens.
+        string shown = s.Run("tap 1/confirm_Btn");
         Assert.Contains("[GachaInfo_Main]", shown);
         Assert.DoesNotContain("[Mission_Main]", shown);
     }
