@@ -80,6 +80,7 @@ public sealed partial class Server : IDisposable
         RegisterStageRoutes();
         RegisterCaveRoutes();
         RegisterGuildWarRoutes();
+        RegisterGachaRoutes();
     }
 
     /// <summary>Adds a route; needsSession makes the dispatcher find the account by X-Session (602 if none).</summary>
