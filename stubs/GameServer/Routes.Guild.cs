@@ -114,6 +114,7 @@ public sealed partial class Server
         Player("system/corps_application_query", CorpsApplicationQuery);
         Player("system/corps_approved_all", CorpsApprovedAll);
         Player("system/corps_info_setting", CorpsInfoSetting);
+        Player("system/corps_edit", CorpsEdit);
         Player("system/corps_exit", CorpsExit);
         Player("system/corps_get_message", r => MessageBoard(MyGuild(r.Account)));
         Player("system/corps_send_message", CorpsSendMessage);
@@ -377,6 +378,25 @@ public sealed partial class Server
         if (Utf8Bytes(info) > GuildInfoMaxBytes)
             throw new ApiError(GuildTextTooLong, "text too long");
         g.Info = info;
+        return null;
+    }
+
+    /// <summary>Body corps_name: the leader renames the guild for corps_name_change_cost quartz; the members' guild name follows.</summary>
+    JObject CorpsEdit(Request r)
+    {
+        Account a = r.Account;
+        Guild g = MyGuild(a, Guild.Leader);
+        string name = ((string)Arg(r, "corps_name") ?? "").Trim();
+        if (name.Length == 0)
+            throw new ApiError(GuildNameBad, "bad guild name");
+        if (Guilds.Values.Any(o => o != g && string.Equals(o.Name, name, StringComparison.OrdinalIgnoreCase)))
+            throw new ApiError(GuildNameTaken, "guild name taken");
+        if (Currency(a, "quartz") < Setting("corps_name_change_cost", 0))
+            throw new ApiError(QuartzShort, "not enough quartz");
+        a.Currencies["quartz"] = Currency(a, "quartz") - Setting("corps_name_change_cost", 0);
+        g.Name = name;
+        foreach (Account member in Accounts.Values.Where(m => g.Members.ContainsKey(m.Uid)))
+            member.GuildName = name;
         return null;
     }
 

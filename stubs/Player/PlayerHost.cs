@@ -83,7 +83,7 @@ public sealed class PlayerHost
                 break;
             case "type":
                 GameObject field = FindActive(arg);
-                InputField input = field != null ? field.GetComponentInChildren<InputField>() : null;
+                InputField input = field != null ? field.GetComponentsInChildren<InputField>().FirstOrDefault() : null;
                 if (input == null) { m_Out.WriteLine("no input field " + arg); return; }
                 string[] typed = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
                 input.Type(typed.Length > 2 ? typed[2] : "");

@@ -42,6 +42,18 @@ public class ProfileTests
         return JObject.Parse(http.Send(request).Content.ReadAsStringAsync().Result);
     }
 
+    // 89
+    [Fact]
+    public void TheLeaderRenamesTheGuildForItsCost()
+    {
+        using var game = Lobby(a => a.Level = 20);
+        game.Run("open ALLGuildList", "tap createGuild_tabBtn", "type create_input Moonlight", "tap create_btn", "tap OK_Button", "tap OK_Button", "wait 7", "tap castle");
+        Assert.Contains("Message_Text: Change your name for 50 gems?", game.Run("tap changeGuildName_btn", "type Popup_ChangeName/name_text Starlight", "tap ok_btn"));
+
+        Assert.Contains("Message_Text: The guild name was changed.", game.Run("tap OK_Button"));
+        Assert.Equal(("Starlight", 150), Read(game, a => (a.GuildName, a.Currencies["quartz"])));
+    }
+
     [Fact]
     public void RenameIsStoredAndShownToOthers()
     {
