@@ -42,6 +42,18 @@ public static class PanelLayout
 	/// <summary> Light images of Popup_GetNewUnit, shown by turns </summary>
 	private const int NEW_UNIT_LIGHTS = 2;
 
+	/// <summary>
+	/// The buildings of GuildIsland_Main's island (their names are the keys of its building tables)
+	/// and where each stands; those left of x -366 zoom to the left with the menu on the right.
+	/// </summary>
+	private static readonly string[] GUILD_BUILDINGS = { "Guild_Dining", "Guild_Cloth", "Guild_Bath", "Guild_Temple", "Guild_Play", "Guild_Dorm", "Guild_Dessert", "Guild_Shop" };
+	private static readonly Vector2[] GUILD_BUILDING_POSITIONS =
+	{
+		new Vector2(-720f, 120f), new Vector2(-520f, -180f), new Vector2(-300f, 210f), new Vector2(300f, 220f),
+		new Vector2(-120f, -230f), new Vector2(520f, -160f), new Vector2(160f, -250f), new Vector2(720f, 100f)
+	};
+	private static readonly Vector2 GUILD_CASTLE_POSITION = new Vector2(0f, 60f);
+
 	public static void Build(GameObject panel)
 	{
 		// GetComponents, because GetComponent on a blank prefab copy would add the component.
@@ -100,6 +112,10 @@ public static class PanelLayout
 		foreach (Popup_GetNewUnit getNewUnit in panel.GetComponents<Popup_GetNewUnit>())
 		{
 			BuildGetNewUnit(getNewUnit);
+		}
+		foreach (GuildIsland_Main guildIsland in panel.GetComponents<GuildIsland_Main>())
+		{
+			BuildGuildIsland(guildIsland);
 		}
 	}
 
@@ -361,5 +377,47 @@ public static class PanelLayout
 		GameObject particle = new GameObject(name, typeof(ParticleSystem));
 		particle.transform.SetParent(parent, false);
 		return particle.GetComponent<ParticleSystem>();
+	}
+
+	/// <summary>
+	/// The island scrolls its content, which holds the world that zooms: the buildings, the castle
+	/// and the mask (a tapped building is raised above it). Each building has its title, its base,
+	/// its attention mark (hidden) and its spine named after it. The menu and the mask are hidden;
+	/// the menu's parts sit in its Content.
+	/// </summary>
+	private static void BuildGuildIsland(GuildIsland_Main guildIsland)
+	{
+		guildIsland.content.transform.SetParent(guildIsland.island_scrollview.transform, false);
+		guildIsland.world_pos.transform.SetParent(guildIsland.content.transform, false);
+		Transform world = guildIsland.world_pos.transform;
+
+		guildIsland.building = new GameObject[GUILD_BUILDINGS.Length];
+		guildIsland.spine_skeleton = new Spine.Unity.SkeletonGraphic[GUILD_BUILDINGS.Length];
+		for (int i = 0; i < GUILD_BUILDINGS.Length; i++)
+		{
+			GameObject building = new GameObject(GUILD_BUILDINGS[i], typeof(RectTransform));
+			building.transform.SetParent(world, false);
+			building.transform.localPosition = GUILD_BUILDING_POSITIONS[i];
+			NewChild<Image>("Base_Image", building.transform);
+			guildIsland.spine_skeleton[i] = NewChild<Spine.Unity.SkeletonGraphic>(GUILD_BUILDINGS[i] + "_Spine", building.transform);
+			NewChild<Image>("Title_Image", building.transform);
+			NewChild<Text>("Title_Text", building.transform);
+			NewChild<Image>("AttentionMark", building.transform).gameObject.SetActive(false);
+			guildIsland.building[i] = building;
+		}
+		guildIsland.castle.transform.SetParent(world, false);
+		guildIsland.castle.transform.localPosition = GUILD_CASTLE_POSITION;
+		guildIsland.mask.transform.SetParent(world, false);
+		guildIsland.mask.gameObject.SetActive(false);
+
+		Transform menuContent = new GameObject("Content", typeof(RectTransform)).transform;
+		menuContent.SetParent(guildIsland.menu_with_enter.transform, false);
+		foreach (GameObject part in new GameObject[] { guildIsland.menu_title, guildIsland.menu_effect, guildIsland.menu_effect1, guildIsland.menu_invest_bar, guildIsland.menu_invest_btn, guildIsland.menu_enter_btn })
+		{
+			part.transform.SetParent(menuContent, false);
+		}
+		guildIsland.menu_right_bg.transform.SetParent(guildIsland.menu_with_enter.transform, false);
+		guildIsland.menu_left_bg.transform.SetParent(guildIsland.menu_with_enter.transform, false);
+		guildIsland.menu_with_enter.SetActive(false);
 	}
 }

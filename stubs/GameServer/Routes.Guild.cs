@@ -99,6 +99,8 @@ public sealed partial class Server
 
     /// <summary>Uid → day (yyyy-MM-dd) the guild treasure was last received.</summary>
     readonly Dictionary<string, string> m_TreasureDay = new Dictionary<string, string>();
+    /// <summary>Uid → day (yyyy-MM-dd) and number of the player's building investments that day (investing is the missing GuildIslandInvestment popup's).</summary>
+    public readonly Dictionary<string, (string Day, int Times)> BuildingFunds = new Dictionary<string, (string Day, int Times)>();
     /// <summary>Uids that have fetched the last war's reports.</summary>
     readonly HashSet<string> m_WarReportRead = new HashSet<string>();
 
@@ -419,7 +421,7 @@ public sealed partial class Server
         return null;
     }
 
-    /// <summary>The island: buildings (level, exp), and whether the guild's treasure is there and already received today.</summary>
+    /// <summary>The island: buildings (level, exp), the player's investments today, and whether the guild's treasure is there and already received today.</summary>
     JObject CorpsBuildingList(Request r)
     {
         Guild g = MyGuild(r.Account);
@@ -430,7 +432,7 @@ public sealed partial class Server
         {
             ["corps_treasure_visible"] = g.Castles.Count > 0,
             ["corps_treasure_received_today"] = m_TreasureDay.TryGetValue(r.Account.Uid, out string day) && day == Today(),
-            ["corps_building_fund_times_today"] = 0,
+            ["corps_building_fund_times_today"] = BuildingFunds.TryGetValue(r.Account.Uid, out var fund) && fund.Day == Today() ? fund.Times : 0,
             ["corps_building_list"] = buildings,
         };
     }

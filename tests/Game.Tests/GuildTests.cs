@@ -103,6 +103,64 @@ public class GuildTests
         Assert.Contains("gem_text: 200", shown);
     }
 
+    // 63
+    [Fact]
+    public void ABuildingZoomsInToItsMenuAfterItsLevelUp()
+    {
+        using var game = Lobby();
+        Island(game);
+        lock (game.Server.Sync) GuildNamed(game, "Moonlight").Buildings["Guild_Dining"] = new GuildBuilding { Level = 2, Exp = 100 };
+        game.Run("open GuildIsland", "wait 2");
+
+        // The level-up since the last visit plays first; the next tap opens the menu.
+        Assert.DoesNotContain("menu_title", game.Run("tap Guild_Dining", "wait 3"));
+        string shown = game.Run("tap Guild_Dining", "wait 2");
+        Assert.Contains("menu_title/BuildingName_Text: Dining Hall", shown);
+        Assert.Contains("menu_title/BuildingLv_Text: Lv. 2", shown);
+        Assert.Contains("menu_invest_bar/InvestmentBar_Text: 100/270", shown);
+        Assert.DoesNotContain("menu_title", game.Run("tap mask", "wait 2"));
+    }
+
+    // 64
+    [Fact]
+    public void TheTempleAndTheShopCanBeEntered()
+    {
+        using var game = Lobby();
+        Island(game);
+        Assert.Contains("[MythEquip_Main]", game.Run("tap Guild_Temple", "wait 2", "tap menu_enter_btn", "wait 2"));
+        Assert.Contains("[Shop_Main]", game.Run("back", "wait 2", "tap Guild_Shop", "wait 2", "tap menu_enter_btn", "wait 2"));
+    }
+
+    // 65
+    [Fact]
+    public void InvestingNeedsALevelLeftATryLeftAndTheGems()
+    {
+        using var game = Lobby();
+        Island(game);
+        string today = DateTime.Now.ToString("yyyy-MM-dd");
+        string Invest()
+        {
+            string shown = game.Run("open GuildIsland", "wait 2", "tap Guild_Dorm", "wait 2", "tap menu_invest_btn");
+            game.Run("tap mask", "wait 2");
+            return shown;
+        }
+
+        Assert.Contains("[Popup_GuildIslandInvestment]", Invest());
+        game.Run("back");
+        lock (game.Server.Sync) game.Server.BuildingFunds[game.Account().Uid] = (today, 5);
+        Assert.Contains("No more investments today.", Invest());
+        lock (game.Server.Sync)
+        {
+            game.Server.BuildingFunds[game.Account().Uid] = (today, 4);
+            game.Account().Currencies["quartz"] = 150;
+        }
+        Assert.Contains("Message_Text: Not enough gems.", Invest());
+
+        // At the highest level (a level-up since the last visit plays at the first tap).
+        lock (game.Server.Sync) GuildNamed(game, "Moonlight").Buildings["Guild_Bath"].Level = 10;
+        Assert.Contains("This building is at its highest level.", game.Run("tap OK_Button", "open GuildIsland", "wait 2", "tap Guild_Bath", "wait 3", "tap Guild_Bath", "wait 2", "tap menu_invest_btn"));
+    }
+
     // 66
     [Fact]
     public void TheCastleOpensTheGuildHall()
@@ -137,8 +195,9 @@ public class GuildTests
         using var game = Lobby();
         Island(game);
         Assert.Contains("[Popup_Information]", game.Run("tap question_btn"));
-        // The first back closes the building menu (open in a blank prefab), the second leaves.
-        string shown = game.Run("back", "tap back_btn", "wait 2", "tap back_btn", "wait 2");
+        // With a building's menu open, back only closes the menu; then it leaves.
+        Assert.DoesNotContain("menu_title", game.Run("back", "tap Guild_Dining", "wait 2", "tap back_btn", "wait 2"));
+        string shown = game.Run("tap back_btn", "wait 2");
         Assert.DoesNotContain("[GuildIsland_Main]", shown);
         Assert.Contains("[GameLobby_Main]", shown);
     }
