@@ -38,7 +38,14 @@ public class GachaTests
         return s.Output.ToString().Substring(from);
     }
 
-    static readonly string[] PullRope = { "wait 4", "tap _drag" };
+    /// <summary>Pulls the rope once the bell waits for it (a pull before that does nothing, so it is pulled again) and lets the eggs come.</summary>
+    static string PullRope(GameSession s)
+    {
+        string shown = "";
+        for (int i = 0; i < 4 && !shown.Contains("[button] gachaEgg_obj(Clone)"); i++)
+            shown = s.Run("wait 4", "tap _drag", "wait 8", "show");
+        return shown;
+    }
 
     [Fact]
     public void Job45_BrowseMachinesByTab()
@@ -124,7 +131,7 @@ public class GachaTests
         string before = s.Run("back", "show");
         Assert.Contains("tip_text: Pull the rope to ring the bell", before);
         Assert.DoesNotContain("gachaEgg_obj(Clone)", before);
-        Assert.Contains("[button] gachaEgg_obj(Clone)", s.Run("tap _drag", "wait 8", "show"));
+        Assert.Contains("[button] gachaEgg_obj(Clone)", PullRope(s));
     }
 
     [Fact]
@@ -132,8 +139,7 @@ public class GachaTests
     {
         using var s = OnGachaScreen((a, m) => OnlyUnit(m, "unit_01", "1001"));
         s.Run("tap GachaView/oneGacha_btn/gacha_btn", "tap CommonMessage_Panel/OK_Button");
-        s.Run(PullRope);
-        Assert.DoesNotContain("Draw 1 again", s.Run("wait 8", "show"));
+        Assert.DoesNotContain("Draw 1 again", PullRope(s));
         // With the draw tutorial (check point newbie008) not recorded, every opened egg is celebrated.
         Assert.Contains("[Popup_GetNewUnit]", s.Run("tap gachaEgg_obj(Clone)", "wait 5", "show"));
         string show = s.Run("tap ok_btn", "wait 1", "show");
@@ -148,8 +154,8 @@ public class GachaTests
     {
         using var s = OnGachaScreen();
         s.Run("tap GachaView/tenGacha_btn/gacha_btn", "tap CommonMessage_Panel/OK_Button");
-        s.Run(PullRope);
-        string show = s.Run("wait 25", "tap skip_btn", "wait 3", "show");
+        PullRope(s);
+        string show = s.Run("wait 17", "tap skip_btn", "wait 3", "show");
         Assert.Contains("tenGacha_btn/gacha_btn/Btn_Text: Draw 10 again", show);
         Assert.DoesNotContain("[Popup_GetNewUnit]", show);
     }
@@ -159,8 +165,8 @@ public class GachaTests
     {
         using var s = OnGachaScreen((a, m) => OnlyUnit(m, "unit_01", "1001"));
         s.Run("tap GachaView/oneGacha_btn/gacha_btn", "tap CommonMessage_Panel/OK_Button");
-        s.Run(PullRope);
-        s.Run("wait 8", "tap gachaEgg_obj(Clone)", "wait 5", "tap ok_btn", "wait 1");
+        PullRope(s);
+        s.Run("tap gachaEgg_obj(Clone)", "wait 5", "tap ok_btn", "wait 1");
         Assert.Contains("Message_Text: Draw for Gems 30?", s.Run("tap oneGacha_btn/gacha_btn", "show"));
         Assert.Contains("tip_text: Pull the rope to ring the bell", s.Run("tap CommonMessage_Panel/OK_Button", "show"));
         lock (s.Server.Sync)
@@ -175,8 +181,8 @@ public class GachaTests
     {
         using var s = OnGachaScreen((a, m) => OnlyUnit(m, "unit_01", "1002"));
         s.Run("tap GachaView/oneGacha_btn/gacha_btn", "tap CommonMessage_Panel/OK_Button");
-        s.Run(PullRope);
-        s.Run("wait 8", "tap gachaEgg_obj(Clone)", "wait 5", "tap ok_btn", "wait 1");
+        PullRope(s);
+        s.Run("tap gachaEgg_obj(Clone)", "wait 5", "tap ok_btn", "wait 1");
         Assert.Contains("GachaView/title_text: Hero Summon", s.Run("tap close_btn", "wait 2", "show"));
         Assert.True(GameAPI.Instance.GetPlayer_Unit().unit_data.ContainsKey("1002"));
     }
@@ -196,8 +202,8 @@ public class GachaTests
     {
         using var s = OnGachaScreen((a, m) => OnlyUnit(m, "unit_01", "1003"));
         s.Run("tap GachaView/oneGacha_btn/gacha_btn", "tap CommonMessage_Panel/OK_Button");
-        s.Run(PullRope);
-        string show = s.Run("wait 16", "tap gachaEgg_obj(Clone)", "wait 5", "show");
+        PullRope(s);
+        string show = s.Run("wait 4", "tap gachaEgg_obj(Clone)", "wait 5", "show");
         Assert.Contains("[Popup_GetNewUnit]", show);
         Assert.Contains("cv_text: CV：CV: Voice Three", show);
         Assert.DoesNotContain("[Popup_GetNewUnit]", s.Run("tap ok_btn", "wait 1", "show"));
