@@ -127,13 +127,7 @@ public sealed partial class Server
         int type = (int)reward["type"];
         string id = (string)reward["item_id"];
         int count = (int)reward["count"];
-        if (type == 3)
-        {
-            string currency = PushedCurrencies.First(c => c.Value.ToString() == id).Key;
-            a.Currencies[currency] = Currency(a, currency) + count;
-        }
-        else
-            a.Items[id] = a.Items.GetValueOrDefault(id) + count;
+        AddReward(a, id, count, type);
         return new JObject { ["reward_id"] = id, ["quantity"] = count, ["reward_type"] = type };
     }
 }

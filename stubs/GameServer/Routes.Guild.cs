@@ -480,14 +480,7 @@ public sealed partial class Server
             int type = (int)reward["type"];
             string id = (string)reward["item_id"];
             int count = (int)reward["count"];
-            // 3 = a currency by its ENUM.Currency number, 2 = an item.
-            if (type == 3)
-            {
-                string currency = PushedCurrencies.First(c => c.Value.ToString() == id).Key;
-                a.Currencies[currency] = Currency(a, currency) + count;
-            }
-            else
-                a.Items[id] = (a.Items.TryGetValue(id, out int have) ? have : 0) + count;
+            AddReward(a, id, count, type);
             list.Add(new JObject { ["reward_type"] = type, ["reward_id"] = id, ["quantity"] = count, ["reward_lv"] = 0 });
         }
         return new JObject { ["reward_list"] = list };

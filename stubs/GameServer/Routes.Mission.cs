@@ -92,13 +92,7 @@ public sealed partial class Server
         {
             string itemId = (string)reward["item_id"];
             int count = (int)reward["count"];
-            if ((int)reward["type"] == 3)
-            {
-                string currency = PushedCurrencies.First(c => c.Value.ToString() == itemId).Key;
-                a.Currencies[currency] = Currency(a, currency) + count;
-            }
-            else
-                a.Items[itemId] = a.Items.GetValueOrDefault(itemId) + count;
+            AddReward(a, itemId, count, (int)reward["type"]);
             received.Add(new JObject
             {
                 ["reward_id"] = itemId,
