@@ -56,66 +56,32 @@ public static class PanelLayout
 
 	public static void Build(GameObject panel)
 	{
-		// GetComponents, because GetComponent on a blank prefab copy would add the component.
-		foreach (Popup_Options options in panel.GetComponents<Popup_Options>())
+		BuildEach<Popup_Options>(panel, BuildOptions);
+		BuildEach<Popup_SelectUnit>(panel, BuildSelectUnit);
+		BuildEach<Practice_Main>(panel, BuildPractice);
+		BuildEach<Popup_Relationship>(panel, BuildRelationship);
+		BuildEach<Popup_EnterStageConfirm>(panel, BuildEnterStageConfirm);
+		BuildEach<Popup_SelectedFriendSupport>(panel, BuildSelectedFriendSupport);
+		BuildEach<Popup_StageSweepResult>(panel, BuildStageSweepResult);
+		BuildEach<Popup_TreasureBoxConfirm>(panel, treasureBox => BuildPages(treasureBox.itemSnap, treasureBox.itemLayoutObj, treasureBox.itemObj));
+		BuildEach<Popup_CaveStrongEnemy>(panel, strongEnemy => strongEnemy.strongEnemy_Obj.SetActive(false));
+		BuildEach<Popup_CaveSweepResult>(panel, BuildCaveSweepResult);
+		BuildEach<GachaInfo_Main>(panel, BuildGachaInfo);
+		BuildEach<GachaShow_Main>(panel, BuildGachaShow);
+		BuildEach<Popup_GachaInfo>(panel, BuildGachaInfoPopup);
+		BuildEach<Popup_GetNewUnit>(panel, BuildGetNewUnit);
+		BuildEach<GuildIsland_Main>(panel, BuildGuildIsland);
+	}
+
+	/// <summary>
+	/// Runs build on each component T of the panel: GetComponents, because GetComponent on a blank
+	/// prefab copy would add the component.
+	/// </summary>
+	private static void BuildEach<T>(GameObject panel, System.Action<T> build)
+	{
+		foreach (T component in panel.GetComponents<T>())
 		{
-			BuildOptions(options);
-		}
-		foreach (Popup_SelectUnit selectUnit in panel.GetComponents<Popup_SelectUnit>())
-		{
-			BuildSelectUnit(selectUnit);
-		}
-		foreach (Practice_Main practice in panel.GetComponents<Practice_Main>())
-		{
-			BuildPractice(practice);
-		}
-		foreach (Popup_Relationship relationship in panel.GetComponents<Popup_Relationship>())
-		{
-			BuildRelationship(relationship);
-		}
-		foreach (Popup_EnterStageConfirm enterStage in panel.GetComponents<Popup_EnterStageConfirm>())
-		{
-			BuildEnterStageConfirm(enterStage);
-		}
-		foreach (Popup_SelectedFriendSupport friendSupport in panel.GetComponents<Popup_SelectedFriendSupport>())
-		{
-			BuildSelectedFriendSupport(friendSupport);
-		}
-		foreach (Popup_StageSweepResult sweepResult in panel.GetComponents<Popup_StageSweepResult>())
-		{
-			BuildStageSweepResult(sweepResult);
-		}
-		foreach (Popup_TreasureBoxConfirm treasureBox in panel.GetComponents<Popup_TreasureBoxConfirm>())
-		{
-			BuildPages(treasureBox.itemSnap, treasureBox.itemLayoutObj, treasureBox.itemObj);
-		}
-		foreach (Popup_CaveStrongEnemy strongEnemy in panel.GetComponents<Popup_CaveStrongEnemy>())
-		{
-			strongEnemy.strongEnemy_Obj.SetActive(false);
-		}
-		foreach (Popup_CaveSweepResult sweepResult in panel.GetComponents<Popup_CaveSweepResult>())
-		{
-			BuildCaveSweepResult(sweepResult);
-		}
-		foreach (GachaInfo_Main gachaInfo in panel.GetComponents<GachaInfo_Main>())
-		{
-			BuildGachaInfo(gachaInfo);
-		}
-		foreach (GachaShow_Main gachaShow in panel.GetComponents<GachaShow_Main>())
-		{
-			BuildGachaShow(gachaShow);
-		}
-		foreach (Popup_GachaInfo gachaInfoPopup in panel.GetComponents<Popup_GachaInfo>())
-		{
-			BuildGachaInfoPopup(gachaInfoPopup);
-		}
-		foreach (Popup_GetNewUnit getNewUnit in panel.GetComponents<Popup_GetNewUnit>())
-		{
-			BuildGetNewUnit(getNewUnit);
-		}
-		foreach (GuildIsland_Main guildIsland in panel.GetComponents<GuildIsland_Main>())
-		{
-			BuildGuildIsland(guildIsland);
+			build(component);
 		}
 	}
 
