@@ -1,19 +1,7 @@
-using UnityEngine;
-using ElneRo;
-
 /// <summary>
-/// The result of a lost battle. Its screen is not among these files; the OK button goes back to
-/// the menu, where the scene action set at the stage entry reopens the screen the battle came from.
+/// The result of a lost battle: as after a won one, the OK button goes back to the menu, where the
+/// scene action set at the stage entry reopens the screen the battle came from.
 /// </summary>
-public class Popup_BattleLose : GamePanel
+public class Popup_BattleLose : Popup_BattleWin
 {
-	public GameObject ok_btn;
-
-	void Start()
-	{
-		EventListener.Get(ok_btn).onClick = delegate (GameObject btn)
-		{
-			GameManager.Instance.LoadScenes("Menu");
-		};
-	}
 }
