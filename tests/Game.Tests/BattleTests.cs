@@ -5,11 +5,6 @@ public class BattleTests
     /// <summary>A new account logs in from the title (its prologue not recorded).</summary>
     static readonly string[] NewAccount = { "wait 15", "tap touchButton_Obj", "tap OK_Button" };
 
-    static T Read<T>(GameSession game, Func<GameServer.Account, T> read)
-    {
-        lock (game.Server.Sync) return read(game.Account());
-    }
-
     /// <summary>
     /// Enters a main stage from the lobby and waits until its battle is on. The test plays the
     /// stage-entry popup's part (it comes with another issue): Player_Enter_Stage with the used
@@ -54,7 +49,7 @@ public class BattleTests
         Assert.Contains("title_Text: Prologue", Until(game, ENUM.GamePanelType.Gameplay, NewAccount));
         string s = Until(game, ENUM.GamePanelType.GameLobby);
         Assert.Contains("name_Text: Player", s);
-        Assert.True(Read(game, a => a.Story.ContainsKey(GameServer.Server.PrologueCheckPoint)));
+        Assert.True(game.Read(a => a.Story.ContainsKey(GameServer.Server.PrologueCheckPoint)));
     }
 
     [Fact]
@@ -64,10 +59,10 @@ public class BattleTests
         game.IntoLobby();
         string s = Fight(game, "main_0101");
         Assert.Contains("[Popup_BattleWin]", s);
-        Assert.Equal((true, 44, 5100), Read(game, a => (a.Stages["main_0101"].IsFinished, a.Ap, a.Currencies["gold"])));
+        Assert.Equal((true, 44, 5100), game.Read(a => (a.Stages["main_0101"].IsFinished, a.Ap, a.Currencies["gold"])));
         // Stars: won, within 60 s, all alive.
         int stars = 1 + (GameplayManager.Instance.GameTimer <= 60 ? 1 : 0) + (ElneRo.MonoBehaviourSingleton<AIManager>.Instance.IsAllAlive() ? 1 : 0);
-        Assert.Equal(stars, Read(game, a => a.Stages["main_0101"].Star));
+        Assert.Equal(stars, game.Read(a => a.Stages["main_0101"].Star));
 
         // OK goes back to the menu, which reopens the stage screen the battle was entered from.
         game.Run("tap ok_btn");
@@ -88,7 +83,7 @@ public class BattleTests
         });
         string s = Fight(game, "main_0103");
         Assert.Contains("[Popup_BattleLose]", s);
-        Assert.Equal((false, 44, 5000), Read(game, a => (a.Stages.ContainsKey("main_0103"), a.Ap, a.Currencies["gold"])));
+        Assert.Equal((false, 44, 5000), game.Read(a => (a.Stages.ContainsKey("main_0103"), a.Ap, a.Currencies["gold"])));
     }
 
     [Fact]

@@ -64,6 +64,12 @@ public sealed class GameSession : IDisposable
         lock (Server.Sync) return Server.Accounts.Values.FirstOrDefault();
     }
 
+    /// <summary>Reads the server account's state under the server's lock.</summary>
+    public T Read<T>(Func<GameServer.Account, T> read)
+    {
+        lock (Server.Sync) return read(Account());
+    }
+
     public void Dispose()
     {
         EngineLoop.Reset();

@@ -2,11 +2,6 @@ namespace Game.Tests;
 
 public class LobbyTests
 {
-    static T Read<T>(GameSession game, Func<GameServer.Account, T> read)
-    {
-        lock (game.Server.Sync) return read(game.Account());
-    }
-
     [Fact]
     public void TheLobbyShowsTheAccountAndAServerPushRefreshesIt()
     {
@@ -74,7 +69,7 @@ public class LobbyTests
         Assert.Contains("title_text: My Profile", s);
         Assert.Contains("name_text: Aoi", s);
         Assert.Contains("lv_obj/Value_Text: 3", s);
-        Assert.Contains("playerId_obj/Value_Text: " + Read(game, a => a.Uid), s);
+        Assert.Contains("playerId_obj/Value_Text: " + game.Read(a => a.Uid), s);
     }
 
     [Fact]
@@ -83,11 +78,11 @@ public class LobbyTests
         using var game = new GameSession();
         game.IntoLobby();
         game.Run("tap playerInfo_btn", "type signature_text Hello there");
-        Assert.Equal("Hello there", Read(game, a => a.Signature));
+        Assert.Equal("Hello there", game.Read(a => a.Signature));
 
         string s = game.Run("type signature_text " + new string('A', 91));
         Assert.Contains("The signature is too long.", s);
-        Assert.Equal("Hello there", Read(game, a => a.Signature));
+        Assert.Equal("Hello there", game.Read(a => a.Signature));
         s = game.Run("back", "back", "tap playerInfo_btn");
         Assert.Contains("[input] signature_text = \"Hello there\"", s);
     }

@@ -22,11 +22,6 @@ public class ProfileTests
         return game;
     }
 
-    static T Read<T>(GameSession game, Func<GameServer.Account, T> read)
-    {
-        lock (game.Server.Sync) return read(game.Account());
-    }
-
     /// <summary>Posts a route of the server as another client with its own platform id would.</summary>
     static JObject Post(GameSession game, string route, JObject body, string platformId, string session = "")
     {
@@ -51,7 +46,7 @@ public class ProfileTests
         Assert.Contains("Message_Text: Change your name for 50 gems?", game.Run("tap changeGuildName_btn", "type Popup_ChangeName/name_text Starlight", "tap ok_btn"));
 
         Assert.Contains("Message_Text: The guild name was changed.", game.Run("tap OK_Button"));
-        Assert.Equal(("Starlight", 150), Read(game, a => (a.GuildName, a.Currencies["quartz"])));
+        Assert.Equal(("Starlight", 150), game.Read(a => (a.GuildName, a.Currencies["quartz"])));
     }
 
     [Fact]
@@ -63,10 +58,10 @@ public class ProfileTests
         s = game.Run("tap OK_Button", "show");
         Assert.Contains("Your name was changed.", s);
         Assert.DoesNotContain("[Popup_ChangeName]", s);
-        Assert.Equal(("Hero", 0, 300), Read(game, a => (a.Nickname, a.NicknameFree, a.Currencies["quartz"])));
+        Assert.Equal(("Hero", 0, 300), game.Read(a => (a.Nickname, a.NicknameFree, a.Currencies["quartz"])));
 
         // Another player sees the new name on the profile.
-        string serverId = Read(game, a => a.ServerId), uid = Read(game, a => a.Uid);
+        string serverId = game.Read(a => a.ServerId), uid = game.Read(a => a.Uid);
         var body = new JObject { ["server_id"] = serverId };
         Post(game, "player/create", body, "other");
         string session = (string)Post(game, "login", body, "other")["session"];
@@ -86,7 +81,7 @@ public class ProfileTests
         Assert.Contains("The text is too long.", s);
         s = game.Run("tap OK_Button", "type name_text Admin", "tap ok_btn", "tap OK_Button", "show");
         Assert.Contains("The text contains a word that is not allowed.", s);
-        Assert.Equal(("Player", 1), Read(game, a => (a.Nickname, a.NicknameFree)));
+        Assert.Equal(("Player", 1), game.Read(a => (a.Nickname, a.NicknameFree)));
     }
 
     [Fact]
@@ -96,11 +91,11 @@ public class ProfileTests
         string s = game.Run("open ChangeName ChangeNameType.Player", "type name_text Hero", "tap ok_btn", "show");
         Assert.Contains("Change your name for 100 gems?", s);
         game.Run("tap OK_Button", "tap OK_Button");
-        Assert.Equal(("Hero", 50), Read(game, a => (a.Nickname, a.Currencies["quartz"])));
+        Assert.Equal(("Hero", 50), game.Read(a => (a.Nickname, a.Currencies["quartz"])));
 
         s = game.Run("open ChangeName ChangeNameType.Player", "type name_text Rook", "tap ok_btn", "show");
         Assert.Contains("Not enough gems.", s);
-        Assert.Equal(("Hero", 50), Read(game, a => (a.Nickname, a.Currencies["quartz"])));
+        Assert.Equal(("Hero", 50), game.Read(a => (a.Nickname, a.Currencies["quartz"])));
     }
 
     [Fact]
@@ -126,7 +121,7 @@ public class ProfileTests
         Assert.DoesNotContain("[Popup_ChangeName]", s);
         Assert.DoesNotContain("Your name was changed.", s);
         Assert.True(EventManager.Instance.isFirstSetName);
-        Assert.Equal("Hero", Read(game, a => a.Nickname));
+        Assert.Equal("Hero", game.Read(a => a.Nickname));
     }
 
     [Fact]
@@ -135,7 +130,7 @@ public class ProfileTests
         using var game = Lobby();
         string s = game.Run("open ChangeName ChangeNameType.Player", "type name_text Hero", "tap cancel_btn", "show");
         Assert.DoesNotContain("[Popup_ChangeName]", s);
-        Assert.Equal("Player", Read(game, a => a.Nickname));
+        Assert.Equal("Player", game.Read(a => a.Nickname));
     }
 
     [Fact]
@@ -143,7 +138,7 @@ public class ProfileTests
     {
         using var game = Lobby();
         string s = game.Run("open Options", "show");
-        Assert.Contains("UID：" + Read(game, a => a.Uid), s);
+        Assert.Contains("UID：" + game.Read(a => a.Uid), s);
         Assert.DoesNotContain("Service_Button", s);
         s = game.Run("tap Setting_Button", "show");
         Assert.Contains("title_text: Game Settings", s);
@@ -152,7 +147,7 @@ public class ProfileTests
         Assert.Contains("notification_btn/State_Text: OFF", s);
         s = game.Run("tap Popup_Setting/close_btn", "show");
         Assert.DoesNotContain("[Popup_Setting]", s);
-        Assert.False(Read(game, a => a.Notification));
+        Assert.False(game.Read(a => a.Notification));
     }
 
     [Fact]
@@ -209,7 +204,7 @@ public class ProfileTests
         Assert.DoesNotContain("listRoot_obj/1001/leader_obj", s);
         s = game.Run("tap Popup_SelectUnit/close_btn", "show");
         Assert.DoesNotContain("[Popup_SelectUnit]", s);
-        Assert.Equal(1002, Read(game, a => a.LeaderUnit));
+        Assert.Equal(1002, game.Read(a => a.LeaderUnit));
     }
 
     [Fact]
@@ -223,12 +218,12 @@ public class ProfileTests
         Assert.Contains("partys_obj/Value_Text: 5 / 5", s);
         Assert.DoesNotContain("listRoot_obj/1006/party_obj", s);
         game.Run("tap Popup_SelectUnit/close_btn");
-        Assert.Equal(new[] { 1001, 1002, 1003, 1004, 1005 }, Read(game, a => a.Party["1"]));
+        Assert.Equal(new[] { 1001, 1002, 1003, 1004, 1005 }, game.Read(a => a.Party["1"]));
 
         s = game.Run("open SelectUnit SelectType.SPParty", "tap 1001", "tap 1002", "tap 1003", "tap 1004", "tap 1005", "tap Popup_SelectUnit/close_btn", "show");
         Assert.Contains("A party needs at least one member.", s);
         Assert.Contains("[Popup_SelectUnit]", s);
-        Assert.Equal(new[] { 1001, 1002, 1003, 1004, 1005 }, Read(game, a => a.Party["1"]));
+        Assert.Equal(new[] { 1001, 1002, 1003, 1004, 1005 }, game.Read(a => a.Party["1"]));
     }
 
     [Fact]
@@ -238,7 +233,7 @@ public class ProfileTests
         string s = game.Run("open SelectUnit SelectType.PvPDef", "tap 1002", "show");
         Assert.Contains("listRoot_obj/1002/party_obj/Party_Text", s);
         game.Run("tap Popup_SelectUnit/close_btn");
-        Assert.Contains(1002, Read(game, a => a.Party["6"]));
+        Assert.Contains(1002, game.Read(a => a.Party["6"]));
     }
 
     [Fact]

@@ -24,11 +24,6 @@ public class StageTests
         return game;
     }
 
-    static T Read<T>(GameSession game, Func<Account, T> read)
-    {
-        lock (game.Server.Sync) return read(game.Account());
-    }
-
     static string Today() => DateTime.Now.ToString("yyyy-MM-dd");
 
     [Fact]
@@ -65,9 +60,9 @@ public class StageTests
     {
         using var game = Stage("elite_0101", null, ("main_0101", 3), ("elite_0101", 3));
         game.Run("tap sweepOnceBtnObj");
-        Assert.Equal(Read(game, a => a.Items["exp_water_01"]), DataManager.Instance.GetPlayerItem("exp_water_01"));
+        Assert.Equal(game.Read(a => a.Items["exp_water_01"]), DataManager.Instance.GetPlayerItem("exp_water_01"));
         Assert.Equal(1, DataManager.Instance.GetStageAreadySweepTimes("elite_0101"));
-        Assert.Equal(1, Read(game, a => a.Stages["elite_0101"].SweepCount));
+        Assert.Equal(1, game.Read(a => a.Stages["elite_0101"].SweepCount));
     }
 
     [Fact]
@@ -76,13 +71,13 @@ public class StageTests
         using var game = Stage("main_0101", null, ("main_0101", 2));
         string shown = game.Run("tap sweepOnceBtnObj");
         Assert.Contains("Message_Text: Clear the stage with three stars to sweep it.", shown);
-        Assert.Equal(50, Read(game, a => a.Ap));
+        Assert.Equal(50, game.Read(a => a.Ap));
 
         game.Account().Stages["main_0101"].Star = 3;
         shown = game.Run("tap OK_Button", "tap sweepOnceBtnObj", "wait 3");
         Assert.Contains("sweepOneSlotObj(Clone)/Title/Text: Round 1", shown);
         Assert.DoesNotContain("Round 2", shown);
-        Assert.Equal(44, Read(game, a => a.Ap));
+        Assert.Equal(44, game.Read(a => a.Ap));
     }
 
     [Fact]
@@ -97,13 +92,13 @@ public class StageTests
         shown = vip.Run("tap sweepMultipleBtnObj", "wait 5");
         Assert.Contains("Round 3", shown);
         Assert.DoesNotContain("Round 4", shown);
-        Assert.Equal(2, Read(vip, a => a.Ap));
+        Assert.Equal(2, vip.Read(a => a.Ap));
 
         // Not enough AP for one: the AP popup opens and the stage popup closes, nothing is sent.
         shown = vip.Run("tap confirmBtnObj", "tap sweepOnceBtnObj");
         Assert.Contains("[Popup_BuyAp]", shown);
         Assert.DoesNotContain("[Popup_EnterStageConfirm]", shown);
-        Assert.Equal(2, Read(vip, a => a.Ap));
+        Assert.Equal(2, vip.Read(a => a.Ap));
     }
 
     [Fact]
@@ -119,12 +114,12 @@ public class StageTests
         Assert.Contains("Message_Text: Spend <color=#60fdfbff>30</color> gems to refresh the elite tries?", shown);
         shown = game.Run("tap OK_Button");
         Assert.Contains("Message_Text: Not enough gems.", shown);
-        Assert.Equal(0, Read(game, a => a.Stages["elite_0101"].ChargeSweepCount));
+        Assert.Equal(0, game.Read(a => a.Stages["elite_0101"].ChargeSweepCount));
 
         lock (game.Server.Sync) game.Account().Currencies["quartz"] = 100;
         GameAPI.Instance.Player_Query_Quartz();
         game.Run("tap Cancel_Button", "tap refreshSweepTimesBtnObj", "tap OK_Button");
-        Assert.Equal((70, 1, 0), Read(game, a => (a.Currencies["quartz"], a.Stages["elite_0101"].ChargeSweepCount, a.Stages["elite_0101"].SweepCount)));
+        Assert.Equal((70, 1, 0), game.Read(a => (a.Currencies["quartz"], a.Stages["elite_0101"].ChargeSweepCount, a.Stages["elite_0101"].SweepCount)));
         shown = game.Run("show");
         Assert.DoesNotContain("[button] refreshSweepTimesBtnObj", shown);
         Assert.Contains("sweepRemainingTimesObj/Value_Text: 3", shown);
@@ -145,8 +140,8 @@ public class StageTests
         Assert.Contains("Message_Text: No helpers are available.", shown);
         shown = alone.Run("tap confirmBtnObj", "wait 60");
         Assert.Contains("[Popup_BattleWin]", shown);
-        Assert.True(Read(alone, a => a.Stages["main_0101"].IsFinished));
-        Assert.Equal(44, Read(alone, a => a.Ap));
+        Assert.True(alone.Read(a => a.Stages["main_0101"].IsFinished));
+        Assert.Equal(44, alone.Read(a => a.Ap));
 
         using var game = Stage("main_0101", a =>
         {
@@ -168,7 +163,7 @@ public class StageTests
         // A helper used today cannot be picked; another one is.
         Assert.Contains("[Popup_SelectedFriendSupport]", game.Run("tap friendCharLayoutObj(Clone)/1"));
         game.Run("tap friendCharLayoutObj(Clone)/0");
-        Assert.Equal(("1002", Today(), 10), (GameAPI.Instance.GetPlayer_Enter_Stage().support_unit_data.unit_id, Read(game, a => a.SupportUsed["uid-mika"]), Read(game, a => a.Currencies["friend_point"])));
+        Assert.Equal(("1002", Today(), 10), (GameAPI.Instance.GetPlayer_Enter_Stage().support_unit_data.unit_id, game.Read(a => a.SupportUsed["uid-mika"]), game.Read(a => a.Currencies["friend_point"])));
         Assert.Equal("Gameplay", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
     }
 
@@ -181,14 +176,14 @@ public class StageTests
         string shown = game.Run("tap confirmBtnObj");
         Assert.Contains("[Popup_StageSweepResult]", shown);
         Assert.Contains("Round 8", shown);
-        Assert.Equal(2, Read(game, a => a.Ap));
+        Assert.Equal(2, game.Read(a => a.Ap));
 
         lock (game.Server.Sync) game.Account().Ap = 12;
         GameAPI.Instance.Player_Me();
         shown = game.Run("wait 1", "tap reSweepBtnObj", "wait 3");
         Assert.Contains("Round 2", shown);
         Assert.DoesNotContain("Round 3", shown);
-        Assert.Equal(0, Read(game, a => a.Ap));
+        Assert.Equal(0, game.Read(a => a.Ap));
         shown = game.Run("tap confirmBtnObj");
         Assert.DoesNotContain("[Popup_StageSweepResult]", shown);
         Assert.Contains("[Popup_EnterStageConfirm]", shown);
@@ -217,12 +212,12 @@ public class StageTests
         box.RefreshAreaBoxUI();
         shown = game.Run("tap area_box_1", "tap confirmBtnObj");
         Assert.Contains("[Popup_CommonObtain]", shown);
-        Assert.Equal((5, 320, true), Read(game, a => (a.Items["exp_water_01"], a.Currencies["quartz"], a.Treasures.Contains("area_box_1"))));
+        Assert.Equal((5, 320, true), game.Read(a => (a.Items["exp_water_01"], a.Currencies["quartz"], a.Treasures.Contains("area_box_1"))));
 
         shown = game.Run("tap area_box_1");
         Assert.Contains("confirmBtnObj/Text: Received", shown);
         Assert.Contains("AlreadyReceive/Text: Received", shown);
         game.Run("tap confirmBtnObj");
-        Assert.Equal(5, Read(game, a => a.Items["exp_water_01"]));
+        Assert.Equal(5, game.Read(a => a.Items["exp_water_01"]));
     }
 }

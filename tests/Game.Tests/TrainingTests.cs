@@ -26,11 +26,6 @@ public class TrainingTests
     /// <summary>The bond popup of unit 1001, over the party unit screen it belongs to.</summary>
     private static string OpenBond(GameSession game) => game.Run("open PartyUnitSelect", "open Relationship 1001");
 
-    private static T Locked<T>(GameSession game, Func<GameServer.Account, T> read)
-    {
-        lock (game.Server.Sync) return read(game.Account());
-    }
-
     [Fact]
     public void ChoosingAnAttributeShowsItsLevelBonusAndCost()
     {
@@ -54,15 +49,15 @@ public class TrainingTests
         string shown = game.Run("tap practiceBtnObj");
         Assert.Contains("practiceLvText: Level 1 / 10", shown);
         Assert.Contains("power_show_obj/plusValue_Text: ＋5", shown);
-        Assert.Equal((1, 15), Locked(game, a => (a.Practice["1001"]["1"], a.Items["practice_item_1"])));
+        Assert.Equal((1, 15), game.Read(a => (a.Practice["1001"]["1"], a.Items["practice_item_1"])));
 
         Assert.Contains("[Popup_ItemGetWay]", game.Run("tap practiceBtnObj"));
-        Assert.Equal((1, 15), Locked(game, a => (a.Practice["1001"]["1"], a.Items["practice_item_1"])));
+        Assert.Equal((1, 15), game.Read(a => (a.Practice["1001"]["1"], a.Items["practice_item_1"])));
 
         shown = game.Run("open Practice 1001", "tap 3", "tap practiceBtnObj");
         Assert.Contains("maxPracticeLvText: MAX", shown);
         Assert.Contains("This attribute is at the highest level.", shown);
-        Assert.Equal((10, 15), Locked(game, a => (a.Practice["1001"]["3"], a.Items["practice_item_1"])));
+        Assert.Equal((10, 15), game.Read(a => (a.Practice["1001"]["3"], a.Items["practice_item_1"])));
     }
 
     [Fact]
@@ -83,14 +78,14 @@ public class TrainingTests
         Assert.Contains("level_text: 1", shown);
         Assert.Contains("relationship_obj0/count_Text: 1", shown);
         Assert.Contains("add_value_text: HP+20 Physical attack+2", shown);
-        Assert.Equal((1, 0, 1), Locked(game, a => (a.Units["1001"].FavoriteLv, a.Units["1001"].FavoriteExp, a.Items["gift_01"])));
+        Assert.Equal((1, 0, 1), game.Read(a => (a.Units["1001"].FavoriteLv, a.Units["1001"].FavoriteExp, a.Items["gift_01"])));
 
         Assert.Contains("[Popup_ItemGetWay]", game.Run("tap relationship_obj1"));
 
         shown = game.Run("tap right_char_btn", "tap relationship_obj0");
         Assert.Contains("level_text: 10", shown);
         Assert.Contains("The bond is at the highest level.", shown);
-        Assert.Equal(1, Locked(game, a => a.Items["gift_01"]));
+        Assert.Equal(1, game.Read(a => a.Items["gift_01"]));
     }
 
     [Fact]
@@ -106,7 +101,7 @@ public class TrainingTests
         string shown = game.Run("wait 1");
 
         // Level 2 to 3 takes 30 exp, 3 gifts of 10.
-        var (lv, exp, left) = Locked(game, a => (a.Units["1001"].FavoriteLv, a.Units["1001"].FavoriteExp, a.Items["gift_01"]));
+        var (lv, exp, left) = game.Read(a => (a.Units["1001"].FavoriteLv, a.Units["1001"].FavoriteExp, a.Items["gift_01"]));
         Assert.InRange(20 - left, 4, 6);
         Assert.Equal((3, (20 - left) * 10 - 30), (lv, exp));
         Assert.Contains("level_text: 3", shown);
@@ -128,7 +123,7 @@ public class TrainingTests
         Assert.DoesNotContain("[Popup_RelationOneClick]", shown);
         Assert.Contains("level_text: 6", shown);
         Assert.Contains("relationship_obj0/count_Text: 0", shown);
-        Assert.Equal((6, 20, 0, 0), Locked(game, a => (a.Units["1001"].FavoriteLv, a.Units["1001"].FavoriteExp, a.Items["gift_01"], a.Items["gift_02"])));
+        Assert.Equal((6, 20, 0, 0), game.Read(a => (a.Units["1001"].FavoriteLv, a.Units["1001"].FavoriteExp, a.Items["gift_01"], a.Items["gift_02"])));
 
         shown = game.Run("tap close_btn", "open Relationship 1001", "tap one_click_obj");
         Assert.Contains("There are no gifts to give.", shown);
@@ -158,7 +153,7 @@ public class TrainingTests
 
         game.Run("tap relationship_obj0");
         Assert.DoesNotContain("[Popup_Relationship]", game.Run("tap close_btn"));
-        int serverPower = Locked(game, a => game.Server.Power("1001", a.Units["1001"], a));
+        int serverPower = game.Read(a => game.Server.Power("1001", a.Units["1001"], a));
         Assert.Equal(serverPower, GameAPI.Instance.GetPlayer_Unit().unit_data["1001"].power);
         Assert.True(PanelManager.Instance.GetPanelScript<PartyUnitInfo_Main>(ENUM.GamePanelType.PartyUnitInfo).isChangeStat);
     }
