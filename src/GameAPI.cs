@@ -1799,6 +1799,16 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>{
     HttpRequestToServer(ACTION_SYSTEM_CORPS_APPROVED_ALL, dataDic, RequestType.POST, pack, lockButton);
   }
 
+  public void System_Corps_Approved(string uid, int type, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("uid", uid);
+    dataDic.Add("type", type);
+
+    HttpRequestToServer(ACTION_SYSTEM_CORPS_APPROVED, dataDic, RequestType.POST, pack, lockButton);
+  }
+
   public void System_Corps_Join_Quickly(OnCallback callback = null, bool lockButton = true, object userData = null){
     ListenPack pack = createListenPack(new OnReceive(OnSystem_Corps_Join_Quickly), callback, userData);
 
@@ -1841,6 +1851,34 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>{
     HttpRequestToServer(ACTION_SYSTEM_CORPS_EDIT, dataDic, RequestType.POST, pack, lockButton);
   }
 
+  public void System_Corps_Edit_Icon(string icon_id, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("icon_id", icon_id);
+
+    HttpRequestToServer(ACTION_SYSTEM_CORPS_EDIT_ICON, dataDic, RequestType.POST, pack, lockButton);
+  }
+
+  public void System_Corps_Edit_Position(string uid, int position, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("uid", uid);
+    dataDic.Add("position", position);
+
+    HttpRequestToServer(ACTION_SYSTEM_CORPS_EDIT_POSITION, dataDic, RequestType.POST, pack, lockButton);
+  }
+
+  public void System_Corps_Kick_Member(string uid, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("uid", uid);
+
+    HttpRequestToServer(ACTION_SYSTEM_CORPS_KICK_MEMBER, dataDic, RequestType.POST, pack, lockButton);
+  }
+
   public void System_Corps_Info_Setting(string corps_info, OnCallback callback = null, bool lockButton = true, object userData = null){
     ListenPack pack = createListenPack(null, callback, userData);
 
@@ -1848,6 +1886,16 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>{
     dataDic.Add("corps_info", corps_info);
 
     HttpRequestToServer(ACTION_SYSTEM_CORPS_INFO_SETTING, dataDic, RequestType.POST, pack, lockButton);
+  }
+
+  public void System_Corps_Setting(int corps_type, int level_limit, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(null, callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("corps_type", corps_type);
+    dataDic.Add("level_limit", level_limit);
+
+    HttpRequestToServer(ACTION_SYSTEM_CORPS_SETTING, dataDic, RequestType.POST, pack, lockButton);
   }
 
   public void System_Corps_Exit(OnCallback callback = null, bool lockButton = true, object userData = null){
@@ -1983,6 +2031,14 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>{
     return mExplore_Get_Explore_List;
   }
 
+  public void System_Corps_Building_Fund(string building_id, OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnSystem_Corps_Building_Fund), callback, userData);
+
+    Dictionary<string, object> dataDic = new Dictionary<string, object>();
+    dataDic.Add("building_id", building_id);
+
+    HttpRequestToServer(ACTION_SYSTEM_CORPS_BUILDING_FUND, dataDic, RequestType.POST, pack, lockButton);
+  }
   private APIClass.System_Corps_Building_Fund mSystem_Corps_Building_Fund = null;
   private void OnSystem_Corps_Building_Fund(DataPack pack){
     mSystem_Corps_Building_Fund = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.System_Corps_Building_Fund>(pack.apiText, typeof(APIClass.System_Corps_Building_Fund), null) as APIClass.System_Corps_Building_Fund;
