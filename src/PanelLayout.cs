@@ -54,6 +54,9 @@ public static class PanelLayout
 	};
 	private static readonly Vector2 GUILD_CASTLE_POSITION = new Vector2(0f, 60f);
 
+	/// <summary> Icons of Popup_SetGuildIcon (guild_icon_guild1 and on) </summary>
+	private const int GUILD_ICONS = 8;
+
 	public static void Build(GameObject panel)
 	{
 		BuildEach<Popup_Options>(panel, BuildOptions);
@@ -71,6 +74,7 @@ public static class PanelLayout
 		BuildEach<Popup_GachaInfo>(panel, BuildGachaInfoPopup);
 		BuildEach<Popup_GetNewUnit>(panel, BuildGetNewUnit);
 		BuildEach<GuildIsland_Main>(panel, BuildGuildIsland);
+		BuildEach<Popup_SetGuildIcon>(panel, BuildSetGuildIcon);
 	}
 
 	/// <summary>
@@ -385,5 +389,17 @@ public static class PanelLayout
 		guildIsland.menu_right_bg.transform.SetParent(guildIsland.menu_with_enter.transform, false);
 		guildIsland.menu_left_bg.transform.SetParent(guildIsland.menu_with_enter.transform, false);
 		guildIsland.menu_with_enter.SetActive(false);
+	}
+
+	/// <summary>
+	/// The icon buttons, one image each, named icon_btn1 and on by their icon id.
+	/// </summary>
+	private static void BuildSetGuildIcon(Popup_SetGuildIcon setGuildIcon)
+	{
+		setGuildIcon.icon_btns = new GameObject[GUILD_ICONS];
+		for (int i = 0; i < GUILD_ICONS; i++)
+		{
+			setGuildIcon.icon_btns[i] = NewChild<Image>("icon_btn" + (i + 1), setGuildIcon.transform).gameObject;
+		}
 	}
 }

@@ -82,6 +82,9 @@ public sealed partial class Server
     /// <summary>Longest description and board message, in UTF-8 bytes (the client's limits).</summary>
     const int GuildInfoMaxBytes = 210;
     const int GuildMessageMaxBytes = 135;
+    /// <summary>Quartz an investment costs for each investment the player made before it today, and the exp it gives the building.</summary>
+    const int GuildFundCost = 50;
+    const int GuildFundExp = 30;
     /// <summary>Messages kept on a board.</summary>
     const int GuildMessagesKept = 50;
     /// <summary>Guild war stage of the sign-up (System_Corps_War_City_List.stage).</summary>
@@ -99,7 +102,7 @@ public sealed partial class Server
 
     /// <summary>Uid → day (yyyy-MM-dd) the guild treasure was last received.</summary>
     readonly Dictionary<string, string> m_TreasureDay = new Dictionary<string, string>();
-    /// <summary>Uid → day (yyyy-MM-dd) and number of the player's building investments that day (investing is the missing GuildIslandInvestment popup's).</summary>
+    /// <summary>Uid → day (yyyy-MM-dd) and number of the player's building investments that day.</summary>
     public readonly Dictionary<string, (string Day, int Times)> BuildingFunds = new Dictionary<string, (string Day, int Times)>();
     /// <summary>Uids that have fetched the last war's reports.</summary>
     readonly HashSet<string> m_WarReportRead = new HashSet<string>();
@@ -115,12 +118,18 @@ public sealed partial class Server
         Player("system/corps_query_member", CorpsQueryMember);
         Player("system/corps_application_query", CorpsApplicationQuery);
         Player("system/corps_approved_all", CorpsApprovedAll);
+        Player("system/corps_approved", CorpsApproved);
+        Player("system/corps_edit_position", CorpsEditPosition);
+        Player("system/corps_kick_member", CorpsKickMember);
+        Player("system/corps_setting", CorpsSetting);
         Player("system/corps_info_setting", CorpsInfoSetting);
         Player("system/corps_edit", CorpsEdit);
+        Player("system/corps_edit_icon", r => { MyGuild(r.Account, Guild.Leader).Icon = (string)NeedArg(r, "icon_id"); return null; });
         Player("system/corps_exit", CorpsExit);
         Player("system/corps_get_message", r => MessageBoard(MyGuild(r.Account)));
         Player("system/corps_send_message", CorpsSendMessage);
         Player("system/corps_building_list", CorpsBuildingList);
+        Player("system/corps_building_fund", CorpsBuildingFund);
         Player("system/receive_systemreward", ReceiveSystemReward);
         Player("system/corps_war_city_list", CorpsWarCityList);
         Player("system/corps_war_register", CorpsWarRegister);
@@ -372,6 +381,78 @@ public sealed partial class Server
         return null;
     }
 
+    /// <summary>Officers only; body uid, type 2 takes that applicant while there is room, 3 refuses them.</summary>
+    JObject CorpsApproved(Request r)
+    {
+        Guild g = MyGuild(r.Account, 2);
+        string uid = (string)NeedArg(r, "uid");
+        int type = (int)NeedArg(r, "type");
+        if (!g.Applicants.Contains(uid))
+            throw new ApiError(NoApplication, "no application");
+        if (type == 2)
+        {
+            if (g.Members.Count >= GuildMax)
+                throw new ApiError(GuildFull, "guild full");
+            Join(g, AccountByUid(uid), Guild.Member);
+        }
+        else if (type == 3)
+            g.Applicants.Remove(uid);
+        else
+            throw new ApiError(BadRequest, "unknown type");
+        return null;
+    }
+
+    /// <summary>Body uid: the member of the player's guild placed below the player (a higher position).</summary>
+    Account MemberBelow(Guild g, Account a, Request r)
+    {
+        string uid = (string)NeedArg(r, "uid");
+        if (!g.Members.TryGetValue(uid, out int position))
+            throw new ApiError(BadRequest, "not a member");
+        if (position <= g.Members[a.Uid])
+            throw new ApiError(GuildNoRight, "position too low");
+        return AccountByUid(uid);
+    }
+
+    /// <summary>
+    /// Body uid, position: gives a member placed below the player a position below the player's,
+    /// or, from the leader, the lead; the old leader then takes the first rank with room, as the
+    /// hall shows it: senior officer while fewer than 3, officer while fewer than 3, else member.
+    /// </summary>
+    JObject CorpsEditPosition(Request r)
+    {
+        Account a = r.Account;
+        Guild g = MyGuild(a);
+        Account m = MemberBelow(g, a, r);
+        int position = (int)NeedArg(r, "position");
+        int mine = g.Members[a.Uid];
+        if (position > Guild.Member || (position <= mine && !(position == Guild.Leader && mine == Guild.Leader)))
+            throw new ApiError(GuildNoRight, "position too low");
+        g.Members[m.Uid] = position;
+        if (position == Guild.Leader)
+            g.Members[a.Uid] = g.Members.Values.Count(p => p == 2) < 3 ? 2 : g.Members.Values.Count(p => p == 3) < 3 ? 3 : Guild.Member;
+        return null;
+    }
+
+    /// <summary>Body uid: takes a member placed below the player out of the guild.</summary>
+    JObject CorpsKickMember(Request r)
+    {
+        Guild g = MyGuild(r.Account);
+        Leave(g, MemberBelow(g, r.Account, r));
+        return null;
+    }
+
+    /// <summary>Officers only (they answer the applications); body corps_type (1 closed, 2 reviewed, 3 free), level_limit.</summary>
+    JObject CorpsSetting(Request r)
+    {
+        Guild g = MyGuild(r.Account, 2);
+        int type = (int)NeedArg(r, "corps_type");
+        if (type < Guild.Closed || type > Guild.Free)
+            throw new ApiError(BadRequest, "unknown corps_type");
+        g.Type = type;
+        g.LevelLimit = (int)NeedArg(r, "level_limit");
+        return null;
+    }
+
     /// <summary>Leader only; body corps_info (at most 210 UTF-8 bytes) becomes the description.</summary>
     JObject CorpsInfoSetting(Request r)
     {
@@ -474,6 +555,12 @@ public sealed partial class Server
             throw new ApiError(TreasureReceived, "already received today");
         m_TreasureDay[a.Uid] = Today();
 
+        return new JObject { ["reward_list"] = GiveRewards(a, rewards) };
+    }
+
+    /// <summary>Adds the rewards (type, item_id, count) → their list: reward_type, reward_id, quantity, reward_lv.</summary>
+    JArray GiveRewards(Account a, JArray rewards)
+    {
         var list = new JArray();
         foreach (JToken reward in rewards)
         {
@@ -483,7 +570,32 @@ public sealed partial class Server
             AddReward(a, id, count, type);
             list.Add(new JObject { ["reward_type"] = type, ["reward_id"] = id, ["quantity"] = count, ["reward_lv"] = 0 });
         }
-        return new JObject { ["reward_list"] = list };
+        return list;
+    }
+
+    /// <summary>
+    /// Body building_id: the player invests in a building of the island for GuildFundCost quartz
+    /// for each investment made before it today. The building gains GuildFundExp exp and goes up a
+    /// level for each 30 + 60 × level² exp, up to guild_building_lv → receive_list: the rewards of
+    /// data/events.json system_rewards.guild_building_fund, added.
+    /// </summary>
+    JObject CorpsBuildingFund(Request r)
+    {
+        Account a = r.Account;
+        if (!MyGuild(a).Buildings.TryGetValue((string)NeedArg(r, "building_id"), out GuildBuilding b))
+            throw new ApiError(BadRequest, "unknown building");
+        int times = BuildingFunds.TryGetValue(a.Uid, out var fund) && fund.Day == Today() ? fund.Times : 0;
+        if (Currency(a, "quartz") < times * GuildFundCost)
+            throw new ApiError(QuartzShort, "not enough quartz");
+        a.Currencies["quartz"] = Currency(a, "quartz") - times * GuildFundCost;
+        BuildingFunds[a.Uid] = (Today(), times + 1);
+        b.Exp += GuildFundExp;
+        while (b.Level < Setting("guild_building_lv", 10) && b.Exp >= 30 + 60 * b.Level * b.Level)
+        {
+            b.Exp -= 30 + 60 * b.Level * b.Level;
+            b.Level++;
+        }
+        return new JObject { ["receive_list"] = GiveRewards(a, (JArray)Data.Events["system_rewards"]["guild_building_fund"]) };
     }
 
     /// <summary>

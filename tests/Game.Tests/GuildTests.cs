@@ -161,6 +161,22 @@ public class GuildTests
         Assert.Contains("This building is at its highest level.", game.Run("tap OK_Button", "open GuildIsland", "wait 2", "tap Guild_Bath", "wait 3", "tap Guild_Bath", "wait 2", "tap menu_invest_btn"));
     }
 
+    // 65
+    [Fact]
+    public void AnInvestmentTakesTheDaysCostAndRaisesTheBuilding()
+    {
+        using var game = Lobby();
+        lock (game.Server.Sync) game.Server.BuildingFunds[game.Account().Uid] = (DateTime.Now.ToString("yyyy-MM-dd"), 1);
+        Island(game);
+        Assert.Contains("cost_text: Investing costs 50 gems.", game.Run("tap Guild_Dorm", "wait 2", "tap menu_invest_btn"));
+        string shown = game.Run("tap confirm_btn", "wait 2");
+        Assert.Contains("menu_title/BuildingLv_Text: Lv. 1", shown);
+        Assert.Contains("menu_invest_bar/InvestmentBar_Text: 0/90", shown);
+        Assert.Contains("gem_text: 150", shown);
+        Assert.Contains("guild_coin_text: 20", shown);
+        Assert.Equal(2, game.Server.BuildingFunds[game.Account().Uid].Times);
+    }
+
     // 66
     [Fact]
     public void TheCastleOpensTheGuildHall()
@@ -345,13 +361,15 @@ public class GuildTests
         Assert.Equal("We meet on Sundays.", GuildNamed(game, "Moonlight").Info);
     }
 
-    // 79
+    // 73, 79
     [Fact]
-    public void TheLeaderOpensTheIconPicker()
+    public void TheIconIsPickedWhenFoundingAndChangedByTheLeader()
     {
         using var game = Lobby();
-        Island(game);
-        Assert.Contains("[Popup_SetGuildIcon]", game.Run("tap castle", "tap guild_view/icon_image"));
+        game.Run("open ALLGuildList", "tap createGuild_tabBtn", "tap IconSelect_btn", "tap icon_btn3", "type create_input Moonlight", "tap create_btn", "tap OK_Button", "tap OK_Button", "wait 7");
+        Assert.Equal("3", GuildNamed(game, "Moonlight").Icon);
+        Assert.DoesNotContain("[Popup_SetGuildIcon]", game.Run("tap castle", "tap guild_view/icon_image", "tap icon_btn5"));
+        Assert.Equal("5", GuildNamed(game, "Moonlight").Icon);
     }
 
     // 80
@@ -416,6 +434,40 @@ public class GuildTests
         Assert.Contains("There are no applications.", game.Run("tap OK_Button", "tap allCancel_btn"));
         Assert.Empty(GuildNamed(game, "Moonlight").Applicants);
         Assert.Equal("", second.Account().GuildName);
+    }
+
+    // 77
+    [Fact]
+    public void MembersArePromotedRemovedAndAccepted()
+    {
+        using var game = Lobby();
+        Island(game);
+        Remote member = new Remote(game.Server).Create(3);
+        member.Call("system/corps_join_quickly");
+        Remote applicant = new Remote(game.Server).Create(3);
+        applicant.Call("system/corps_application", new { corps_id = GuildNamed(game, "Moonlight").Id });
+
+        Assert.Contains("1/position_text: Officer", game.Run("open GuildIsland", "wait 2", "tap castle", "tap 1/promote_btn"));
+        Assert.Equal(3, GuildNamed(game, "Moonlight").Members[member.Account().Uid]);
+        Assert.Contains("memberCount_obj/Value_Text: 1/30", game.Run("tap 1/kick_btn"));
+        Assert.Equal("", member.Account().GuildName);
+        string shown = game.Run("tap settingTab_btn", "tap 0/accept_btn");
+        Assert.Contains("memberCount_obj/Value_Text: 2/30", shown);
+        Assert.Equal("Moonlight", applicant.Account().GuildName);
+    }
+
+    // 82, 70
+    [Fact]
+    public void TheSettingOpensTheGuildToAllFromALevel()
+    {
+        using var game = Lobby();
+        Island(game);
+        string shown = game.Run("tap castle", "tap settingTab_btn", "tap setting_btn", "tap free_btn", "tap plus_btn", "tap ok_btn");
+        Assert.Contains("settingTip_text: <color=#60fdfb>Open</color>", shown);
+        Assert.Equal(2, GuildNamed(game, "Moonlight").LevelLimit);
+        Remote player = new Remote(game.Server).Create(3);
+        player.Call("system/corps_application", new { corps_id = GuildNamed(game, "Moonlight").Id });
+        Assert.Equal("Moonlight", player.Account().GuildName);
     }
 
     // 83
