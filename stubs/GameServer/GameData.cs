@@ -49,7 +49,7 @@ public sealed class GameData
     public Dictionary<string, JToken> Tables { get; } = new Dictionary<string, JToken>();
     /// <summary>Translation id → text (data/trans.json).</summary>
     public JObject Trans { get; }
-    /// <summary>Server settings (data/server.json): ab_version, server_name, system_guard.</summary>
+    /// <summary>Server settings (data/server.json): ab_version, servers (id → name id), system_guard.</summary>
     public JObject Settings { get; }
     /// <summary>A new character's state (data/player_start.json), in Account's JSON names.</summary>
     public JObject PlayerStart { get; }

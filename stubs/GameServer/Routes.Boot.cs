@@ -6,7 +6,7 @@ namespace GameServer;
 
 public sealed partial class Server
 {
-    /// <summary>The one game server this stand-in lists.</summary>
+    /// <summary>The first game server this stand-in lists (data/server.json servers).</summary>
     public const string ServerId = "1";
 
     long m_NextUid = 100000001;
@@ -27,22 +27,35 @@ public sealed partial class Server
         Register("save_token", true, SaveToken);
     }
 
+    /// <summary>
+    /// The account key of a character: the platform id on the first server, "server/platform id"
+    /// on another.
+    /// </summary>
+    static string AccountKey(string platformId, string serverId) =>
+        serverId == ServerId ? platformId : serverId + "/" + platformId;
+
+    /// <summary>Every server of data/server.json; server_last_login lists the player's, the latest first.</summary>
     JObject ServerList(Request r)
     {
+        var servers = new JObject();
+        var logins = new List<Account>();
+        foreach (var server in ((JObject)Data.Settings["servers"]).Properties())
+        {
+            servers[server.Name] = new JObject
+            {
+                ["api_url"] = BaseUrl,
+                ["photon_app_id"] = "",
+                ["server_name"] = (string)server.Value,
+            };
+            if (Accounts.TryGetValue(AccountKey(r.PlatformId, server.Name), out var account) && account.LastLoginAt != 0)
+                logins.Add(account);
+        }
         var lastLogin = new JObject();
-        if (Accounts.TryGetValue(r.PlatformId, out var account) && account.LastLoginAt != 0)
+        foreach (Account account in logins.OrderByDescending(a => a.LastLoginAt))
             lastLogin[account.ServerId] = account.LastLoginAt;
         return new JObject
         {
-            ["server_list_data"] = new JObject
-            {
-                [ServerId] = new JObject
-                {
-                    ["api_url"] = BaseUrl,
-                    ["photon_app_id"] = "",
-                    ["server_name"] = (string)Data.Settings["server_name"],
-                },
-            },
+            ["server_list_data"] = servers,
             ["server_last_login"] = lastLogin,
         };
     }
@@ -75,7 +88,7 @@ public sealed partial class Server
     JObject Login(Request r)
     {
         string serverId = (string)r.Body["server_id"];
-        if (!Accounts.TryGetValue(r.PlatformId, out var account) || account.ServerId != serverId)
+        if (!Accounts.TryGetValue(AccountKey(r.PlatformId, serverId), out var account))
             throw new ApiError(NoCharacter, "no character on this server");
         if (account.Session != null)
             Sessions.Remove(account.Session);
@@ -96,7 +109,8 @@ public sealed partial class Server
     JObject PlayerCreate(Request r)
     {
         string serverId = (string)r.Body["server_id"];
-        if (!Accounts.ContainsKey(r.PlatformId))
+        string key = AccountKey(r.PlatformId, serverId);
+        if (!Accounts.ContainsKey(key))
         {
             var account = new Account
             {
@@ -106,7 +120,7 @@ public sealed partial class Server
                 CreatedAt = DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
             };
             JsonConvert.PopulateObject(Data.PlayerStart.ToString(), account);
-            Accounts[r.PlatformId] = account;
+            Accounts[key] = account;
         }
         return null;
     }

@@ -52,7 +52,7 @@ public sealed partial class Server : IDisposable
     public string BaseUrl => $"http://127.0.0.1:{Port}/";
     public GameData Data { get; }
 
-    /// <summary>Accounts by platform id (X-Platform-Id).</summary>
+    /// <summary>Accounts by platform id (X-Platform-Id); a character on another server than the first by AccountKey.</summary>
     public Dictionary<string, Account> Accounts { get; } = new Dictionary<string, Account>();
     /// <summary>Open sessions: session string → account.</summary>
     public Dictionary<string, Account> Sessions { get; } = new Dictionary<string, Account>();

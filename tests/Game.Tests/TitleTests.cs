@@ -65,4 +65,15 @@ public class TitleTests
         game.Run("wait 15", "tap clearSaveButton_Obj", "tap OK_Button", "wait 15");
         Assert.Contains("[AssetMessage_Panel]", game.Run("tap touchButton_Obj"));
     }
+
+    [Fact]
+    public void APickedServerIsShownAndLoggedInto()
+    {
+        using var game = new GameSession();
+        string shown = game.Run("wait 15", "tap serverButton_Obj", "tap server_obj(Clone)@2");
+        Assert.Contains("Server_Text: 2 server_name_2", shown);
+        Assert.DoesNotContain("[Popup_ChoiceServer]", shown);
+        game.Run("tap touchButton_Obj");
+        Assert.Equal("2", game.Read(a => a.ServerId));
+    }
 }
