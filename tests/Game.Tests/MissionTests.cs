@@ -84,4 +84,17 @@ public class MissionTests
         Assert.Contains("[GachaInfo_Main]", shown);
         Assert.DoesNotContain("[Mission_Main]", shown);
     }
+
+    [Fact]
+    public void ObtainedRewardsAreListedAndPutInTheBagAndOkCloses()
+    {
+        using var s = new GameSession();
+        OpenMissions(s);
+        string shown = s.Run("tap Ache_Btn", "tap oneKeyGetMission_Btn");
+        Assert.Contains("item_obj(Clone)/count_Text: 100", shown);
+        Assert.Contains("item_obj(Clone)/Name_Text: Gems", shown);
+        Assert.Contains("item_obj(Clone)/Name_Text: Experience Potion", shown);
+        Assert.Equal(1, DataManager.Instance.GetPlayerItem("exp_water_01"));
+        Assert.DoesNotContain("[Popup_CommonObtain]", s.Run("tap ok_btn"));
+    }
 }
