@@ -220,4 +220,14 @@ public class StageTests
         game.Run("tap confirmBtnObj");
         Assert.Equal(5, game.Read(a => a.Items["exp_water_01"]));
     }
+
+    [Fact]
+    public void ASweepThatLevelsUpShowsTheLevelsOnce()
+    {
+        using var game = Stage("main_0101", a => a.Exp = 20, ("main_0101", 3));
+        string shown = game.Run("tap sweepOnceBtnObj", "wait 3");
+        Assert.Contains("before_lv_text: 1", shown);
+        Assert.Contains("after_lv_text: 2", shown);
+        Assert.DoesNotContain("[Popup_PlayerLevelUp]", game.Run("tap ok_btn", "tap reSweepBtnObj", "wait 3"));
+    }
 }
