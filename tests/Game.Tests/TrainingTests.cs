@@ -157,4 +157,15 @@ public class TrainingTests
         Assert.Equal(serverPower, GameAPI.Instance.GetPlayer_Unit().unit_data["1001"].power);
         Assert.True(PanelManager.Instance.GetPanelScript<PartyUnitInfo_Main>(ENUM.GamePanelType.PartyUnitInfo).isChangeStat);
     }
+
+    [Fact]
+    public void AGradeUpShowsTheNewGradeAndOnceClosedPowerGainsShowAgain()
+    {
+        using var game = InLobby(a => { a.Units["1001"].FavoriteLv = 1; a.Units["1001"].FavoriteExp = 10; }, ("gift_01", 1), ("gift_02", 1));
+        OpenBond(game);
+        string shown = game.Run("tap relationship_obj0");
+        Assert.Contains("[Popup_RelationshipGradeUp]", shown);
+        Assert.Contains("grade_text: Acquainted", shown);
+        Assert.Contains("power_show_obj/plusValue_Text", game.Run("tap ok_btn", "tap relationship_obj1"));
+    }
 }
