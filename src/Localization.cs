@@ -5,13 +5,14 @@ using ElneRo;
 using UnityEngine;
 
 /// <summary>
-/// Texts by id from the translation table that GameAPI loads (Trans_Data). While GameAPI holds
-/// none, the table downloaded at an earlier start is loaded once. An id the table lacks, or any id
-/// before a table is there, gives the id itself.
+/// Texts by id from the translation table that GameAPI loads (Trans_Data). Whenever GameAPI holds
+/// none, the table downloaded at an earlier start is loaded, else the bundled one (the texts
+/// shown before the first download). An id the table lacks gives the id itself.
 /// </summary>
 public static class Localization
 {
-	private static GameAPI m_LoadedBy = null;
+	/// <summary> A load is running: a failed load shows a message, whose texts must not load again </summary>
+	private static bool m_IsLoading = false;
 
 	/// <summary>
 	/// The text of key, string.Format-ed with args when any are given; with no args the text comes
@@ -54,10 +55,12 @@ public static class Localization
 		GameAPI api = MonoBehaviourSingleton<GameAPI>.Instance;
 		APIClass.Trans_Data table = api.GetTrans_Data();
 		string path = Application.persistentDataPath + MasterDataManager.DATA + CONST.TRANS_DATA;
-		if (table == null && m_LoadedBy != api && File.Exists(path))
+		if (table == null && !m_IsLoading)
 		{
-			m_LoadedBy = api;
-			api.LoadTrans_Data(path, true);
+			m_IsLoading = true;
+			bool isDownload = File.Exists(path);
+			api.LoadTrans_Data(isDownload ? path : MasterDataManager.DATA + CONST.TRANS_DATA, isDownload);
+			m_IsLoading = false;
 			table = api.GetTrans_Data();
 		}
 		string text;

@@ -32,12 +32,28 @@ public class TitleTests
     }
 
     [Fact]
+    public void ANewInstallShowsTheTitleAndTheDownloadPromptInWords()
+    {
+        using var game = new GameSession();
+        Assert.Contains("Touch_Text: Touch to start", game.Run("wait 15"));
+        Assert.Contains("Message_Text: New game data must be downloaded (", game.Run("tap touchButton_Obj"));
+    }
+
+    [Fact]
+    public void TheTitleShowsItsWordsAgainAfterTheSaveIsCleared()
+    {
+        using var game = new GameSession();
+        game.Run("wait 15", "tap clearSaveButton_Obj", "tap OK_Button");
+        Assert.Contains("Touch_Text: Touch to start", game.Run("wait 15"));
+    }
+
+    [Fact]
     public void ServerDownShowsTheRetryDialogAndRetrySendsAgain()
     {
         using var game = new GameSession(boot: false);
         game.Server.Stop();
         game.Player.Boot();
-        Assert.Contains("目前沒有網路", game.Run("wait 15"));
+        Assert.Contains("No network connection.", game.Run("wait 15"));
 
         game.Server.Start();
         string shown = game.Run("tap OK_Button", "tap touchButton_Obj");
@@ -51,7 +67,7 @@ public class TitleTests
         using var game = new GameSession();
         Assert.Contains("[Popup_News]", game.Run("wait 15"));
         Assert.Contains("[Popup_ChoiceServer]", game.Run("tap serverButton_Obj"));
-        Assert.Contains("015000049", game.Run("tap accountButton_Obj"));
+        Assert.Contains("The account could not be switched or bound.", game.Run("tap accountButton_Obj"));
     }
 
     [Fact]
