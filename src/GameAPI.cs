@@ -1900,8 +1900,12 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>{
   private void OnSystem_Corps_War_City_List(DataPack pack){
     mSystem_Corps_War_City_List = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.System_Corps_War_City_List.System_Corps_War_City_List>(pack.apiText, typeof(APIClass.System_Corps_War_City_List.System_Corps_War_City_List), null) as APIClass.System_Corps_War_City_List.System_Corps_War_City_List;
   }
+  /// <summary>
+  /// Before it is fetched (never, for a player without a guild) a blank list: the lobby's guild-war
+  /// button reads its stage before it sends a player without a guild to the guild list.
+  /// </summary>
   public APIClass.System_Corps_War_City_List.System_Corps_War_City_List GetSystem_Corps_War_City_List(){
-    return mSystem_Corps_War_City_List;
+    return mSystem_Corps_War_City_List ?? new APIClass.System_Corps_War_City_List.System_Corps_War_City_List();
   }
 
   public void System_Corps_War_Register(OnCallback callback = null, bool lockButton = true, object userData = null){

@@ -53,7 +53,7 @@ public sealed class GameData
     public JObject Settings { get; }
     /// <summary>A new character's state (data/player_start.json), in Account's JSON names.</summary>
     public JObject PlayerStart { get; }
-    /// <summary>Server-side event and offer settings (data/events.json): first purchase, seven-day, push times, banners.</summary>
+    /// <summary>Server-side event and offer settings (data/events.json): first purchase, limited offers, seven-day, push times, banners.</summary>
     public JObject Events { get; }
     /// <summary>Gacha machines with their draws and reward pools (data/gacha.json).</summary>
     public JObject Gacha { get; }

@@ -11,6 +11,7 @@ public sealed partial class Server
         Player("system/collect_info", r => new JObject { ["collect_reward_receive"] = new JArray(r.Account.CollectRewards) });
         Player("event/first_transaction", FirstTransaction);
         Player("event/firstv2_transaction", Firstv2Transaction);
+        Player("event/get_iap_list", GetIapList);
         Player("event/get_push_at", GetPushAt);
         Player("event/get_sign_in_form", r => new JObject
         {
@@ -62,19 +63,24 @@ public sealed partial class Server
         };
     }
 
-    /// <summary>time: the coming event-AP hand-out times (push_hours, local time) of the next 7 days.</summary>
+    /// <summary>is_activity: the limited-time offers are on now (iap_activity's start_at..end_at).</summary>
+    JObject GetIapList(Request r)
+    {
+        JToken e = Data.Events["iap_activity"];
+        long now = Now();
+        return new JObject { ["is_activity"] = now >= (long)e["start_at"] && now <= (long)e["end_at"] };
+    }
+
+    /// <summary>
+    /// time: today's event-AP hand-out times (push_hours, local time), each once, passed ones too:
+    /// the client registers each for the next 7 days itself, from tomorrow for a time passed today.
+    /// </summary>
     JObject GetPushAt(Request r)
     {
         var times = new JArray();
         DateTime today = DateTime.Now.Date;
-        long now = Now();
-        for (int day = 0; day < 7; day++)
-            foreach (int hour in Data.Events["push_hours"].Values<int>())
-            {
-                long at = new DateTimeOffset(today.AddDays(day).AddHours(hour)).ToUnixTimeSeconds();
-                if (at > now)
-                    times.Add(at);
-            }
+        foreach (int hour in Data.Events["push_hours"].Values<int>())
+            times.Add(new DateTimeOffset(today.AddHours(hour)).ToUnixTimeSeconds());
         return new JObject { ["time"] = times };
     }
 

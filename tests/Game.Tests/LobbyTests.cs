@@ -106,4 +106,31 @@ public class LobbyTests
         Assert.Equal("Menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         Assert.Contains("gold_Text: 999", s);
     }
+
+    [Fact]
+    public void TheOffersButtonOpensTheLimitedOffers()
+    {
+        using var game = new GameSession();
+        game.IntoLobby();
+        Assert.Contains("[EventIAP_Main]", game.Run("tap iap_btn"));
+    }
+
+    [Fact]
+    public void TheGuildWarButtonSendsAPlayerWithoutAGuildToTheGuildList()
+    {
+        using var game = new GameSession();
+        game.IntoLobby(a => a.Level = 10);
+        Assert.Contains("[Popup_ALLGuildList]", game.Run("tap guildBattle_btn"));
+    }
+
+    [Fact]
+    public void FocusOffRegistersEachEventApReminderOncePerDay()
+    {
+        using var game = new GameSession();
+        game.IntoLobby();
+        game.Run("focus off");
+        var delays = ElneRo.API.LocalNotifications.Where(n => n.title == "Event stamina").Select(n => n.delaySeconds).ToList();
+        Assert.InRange(delays.Count, 12, 14);
+        Assert.Equal(delays.Count, delays.Distinct().Count());
+    }
 }
