@@ -1877,6 +1877,8 @@ public class GameManager : MonoBehaviourSingleton<GameManager> {
 
 						if (userLvSoc >= needLvSoc)
 						{
+							// The bond popup belongs over the unit list and closes itself without it.
+							PanelManager.Instance.ShowPanel(GamePanelType.PartyUnitSelect, 0f);
 							PanelManager.Instance.SetPopPanelInfo(PopPanelType.Relationship, new object[] { charId });
 							PanelManager.Instance.ShowPopPanel(PopPanelType.Relationship);
 						}

@@ -84,4 +84,23 @@ public class MissionTests
         Assert.Contains("[GachaInfo_Main]", shown);
         Assert.DoesNotContain("[Mission_Main]", shown);
     }
+
+    [Fact]
+    public void GoToArenaBelowItsLevelShowsItsToast()
+    {
+        using var s = new GameSession();
+        lock (s.Server.Sync) s.Server.Data.Table("mission_data")["achieve_battle_10"]["movevalue"] = "1";
+        OpenMissions(s);
+        Assert.Contains("Message_Text: Arena unlocks at level 14.", s.Run("tap Ache_Btn", "tap 3/confirm_Btn"));
+    }
+
+    [Fact]
+    public void GoToBondLeavesThePopupOpenOverTheUnitList()
+    {
+        using var s = new GameSession();
+        s.IntoLobby(a => a.Level = 3);
+        string shown = s.Run("open Mission", "tap Ache_Btn", "tap 4/confirm_Btn", "wait 1");
+        Assert.Contains("[PartyUnitSelect_Main]", shown);
+        Assert.Contains("[Popup_Relationship]", shown);
+    }
 }
