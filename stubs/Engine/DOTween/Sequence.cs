@@ -24,6 +24,9 @@ namespace DG.Tweening
 
         internal override float Duration => duration;
 
+        // As in DOTween's safe mode, a sequence goes with a nested tween whose target was destroyed.
+        internal override bool TargetDestroyed => base.TargetDestroyed || steps.Exists(s => s.tween != null && s.tween.TargetDestroyed);
+
         // A sequence can no longer be changed once it has started.
         bool Locked => started;
 

@@ -69,7 +69,7 @@ namespace DG.Tweening
         // Delay plus every loop; a tween inside a sequence counts one loop when it loops forever.
         internal float FullDuration => delay + Duration * (loops < 0 ? 1 : loops);
 
-        internal bool TargetDestroyed => target is UnityEngine.Object o && o == null;
+        internal virtual bool TargetDestroyed => target is UnityEngine.Object o && o == null;
 
         internal virtual void Startup() { }
 

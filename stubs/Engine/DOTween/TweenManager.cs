@@ -23,7 +23,7 @@ namespace DG.Tweening
             foreach (Tween t in tweens.ToArray())
             {
                 if (!t.active || t.isNested || !t.playing) continue;
-                // A tween whose target was destroyed stops without completing.
+                // A tween whose target was destroyed (a sequence: of a nested tween) stops without completing.
                 if (t.TargetDestroyed)
                 {
                     t.active = false;
