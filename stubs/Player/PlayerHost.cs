@@ -16,7 +16,8 @@ public sealed class PlayerHost
         m_Out = output;
     }
 
-    public bool Quitted { get; private set; }
+    /// <summary>The game called Application.Quit, or `quit` was typed.</summary>
+    public bool Quitted => EngineLoop.QuitRequested;
 
     /// <summary>Installs the build's StreamingAssets, makes the first scene with the start class and runs its first frames.</summary>
     public void Boot()
@@ -43,7 +44,7 @@ public sealed class PlayerHost
     {
         var limit = DateTime.UtcNow.AddSeconds(60);
         float quiet = 0f;
-        while (quiet < 1f && DateTime.UtcNow < limit)
+        while (quiet < 1f && DateTime.UtcNow < limit && !Quitted)
         {
             EngineLoop.Frame();
             if (UnityWebRequest.PendingCount > 0)
@@ -67,8 +68,21 @@ public sealed class PlayerHost
         }
     }
 
-    /// <summary>Plays one typed command.</summary>
+    /// <summary>Plays one typed command. A game script's exception is logged and the frames go on, as in Unity.</summary>
     public void Run(string line)
+    {
+        try
+        {
+            Play(line);
+        }
+        catch (Exception e)
+        {
+            Debug.LogException(e);
+            Settle();
+        }
+    }
+
+    private void Play(string line)
     {
         line = line.Trim();
         if (line.Length == 0 || line.StartsWith("#")) return;
@@ -80,6 +94,13 @@ public sealed class PlayerHost
                 GameObject target = FindActive(arg);
                 if (target == null) { m_Out.WriteLine("no active object " + arg); return; }
                 EventSystem.Tap(target);
+                break;
+            case "hold":
+                GameObject held = FindActive(arg);
+                if (held == null) { m_Out.WriteLine("no active object " + arg); return; }
+                PointerEventData press = EventSystem.Press(held);
+                EngineLoop.Run(float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture));
+                EventSystem.Release(held, press);
                 break;
             case "type":
                 GameObject field = FindActive(arg);
@@ -105,7 +126,6 @@ public sealed class PlayerHost
                 break;
             case "quit":
                 EngineLoop.Quit();
-                Quitted = true;
                 return;
             default:
                 m_Out.WriteLine("unknown command " + words[0]);

@@ -38,7 +38,7 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; } = -1;
 
-        public static void Quit() => EngineLoop.QuitRequested = true;
+        public static void Quit() => EngineLoop.Quit();
 
         public static void OpenURL(string url) => EngineLoop.LastOpenedUrl = url;
     }

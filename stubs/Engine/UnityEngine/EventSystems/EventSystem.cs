@@ -8,13 +8,22 @@ namespace UnityEngine.EventSystems
 		// Non-Unity: a tap on target. The mouse goes down at the target's position; pointer down, up and click
 		// each go to the nearest object, from target up its parents, that has an enabled handler of that kind
 		// (as ExecuteEvents.ExecuteHierarchy does). A handler's exception is logged, as Unity does.
-		public static void Tap(GameObject target)
+		public static void Tap(GameObject target) => Release(target, Press(target));
+
+		// Non-Unity: the pointer goes down on target (the first half of Tap); Release lets it go.
+		public static PointerEventData Press(GameObject target)
 		{
 			Vector3 at = target.transform.position;
 			EngineLoop.PressMouse(at);
 			PointerEventData data = new PointerEventData(null) { position = at, pressPosition = at, button = PointerEventData.InputButton.Left };
 			GameObject pressed = ExecuteHierarchy<IPointerDownHandler>(target, h => h.OnPointerDown(data));
 			data.pointerPress = pressed ?? HandlerOf<IPointerClickHandler>(target);
+			return data;
+		}
+
+		// Non-Unity: pointer up and click on target, released where it was pressed.
+		public static void Release(GameObject target, PointerEventData data)
+		{
 			ExecuteHierarchy<IPointerUpHandler>(target, h => h.OnPointerUp(data));
 			ExecuteHierarchy<IPointerClickHandler>(target, h => h.OnPointerClick(data));
 		}
