@@ -4,7 +4,7 @@ using ElneRo;
 /// <summary>
 /// The cave screen. Its screen is not among these files: it keeps the party it shows, read again
 /// from the party data after the unit picker saved it, and the cave's floor and strong enemies of
-/// the last Cave_Current reply.
+/// the last Cave_Current reply, which it asks for when shown.
 /// </summary>
 public class Cave_Main : GamePanel
 {
@@ -14,6 +14,12 @@ public class Cave_Main : GamePanel
 	private int[] m_Party = new int[5];
 	private int m_TodayFloor = 0;
 	private List<string> m_EnemyStages = new List<string>();
+
+	public override void In()
+	{
+		MonoBehaviourSingleton<GameAPI>.Instance.Cave_Current(OnCaveCurrent);
+		base.In();
+	}
 
 	public void SetPartyInfo()
 	{

@@ -7,8 +7,8 @@ namespace Game.Tests;
 public class CaveTests
 {
     /// <summary>
-    /// A player in the lobby whose cave holds the given strong enemies (stage → seconds left) and
-    /// who has fetched the cave's state, as the cave screen does when it opens.
+    /// A player in the lobby whose cave holds the given strong enemies (stage → seconds left), on
+    /// the cave screen, which fetches the cave's state when it opens.
     /// </summary>
     private static GameSession Cave(Action<Account> change = null, params (string stage, int seconds)[] enemies)
     {
@@ -17,8 +17,7 @@ public class CaveTests
         lock (game.Server.Sync)
             game.Server.CaveEnemies[game.Account().Uid] = enemies.ToDictionary(e => e.stage,
                 e => new StrongEnemy { ExpiredAt = Server.Now() + e.seconds, FightsLeft = 3 });
-        GameAPI.Instance.Cave_Current(PanelManager.Instance.GetPanelScript<Cave_Main>(ENUM.GamePanelType.Cave).OnCaveCurrent);
-        game.Run("wait 1");
+        game.Run("open Cave");
         return game;
     }
 
