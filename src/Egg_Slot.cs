@@ -168,12 +168,12 @@ public class Egg_Slot : MonoBehaviour, ElneRo.IReset
     }
 
     /// <summary>
-    /// True while the STORYDATA_CHECK_KEY event is unfinished, or when the reward is shown as a
-    /// character with talent 12 or more; OpenEgg then shows the GetNewUnit popup unless skipped.
+    /// True when the reward is shown as a character and the STORYDATA_CHECK_KEY event is
+    /// unfinished or its talent is 12 or more; OpenEgg then shows the GetNewUnit popup unless skipped.
     /// </summary>
     bool CheckSpAnimation()
     {
-        if (!MonoBehaviourSingleton<EventManager>.Instance.IsEventFinished(STORYDATA_CHECK_KEY) || ((DataManager.Instance.GetRewardType(eggData.reward_type) == ENUM.GACHA_REWARD_TYPE.Unit || isChange) && DataManager.Instance.GetCharacterData(reward_id).talent >= 12))
+        if ((DataManager.Instance.GetRewardType(eggData.reward_type) == ENUM.GACHA_REWARD_TYPE.Unit || isChange) && (!MonoBehaviourSingleton<EventManager>.Instance.IsEventFinished(STORYDATA_CHECK_KEY) || DataManager.Instance.GetCharacterData(reward_id).talent >= 12))
         {
             return true;
         }
