@@ -19,6 +19,9 @@ public class GamePanel : MonoBehaviour
 
 	private Coroutine m_Transition;
 
+	/// <summary> The in animation is playing </summary>
+	public bool IsComingIn { get; private set; }
+
 	/// <summary>
 	/// Shows the panel and plays the in animation; a pending out animation is dropped.
 	/// </summary>
@@ -26,6 +29,7 @@ public class GamePanel : MonoBehaviour
 	{
 		gameObject.SetActive(true);
 		StartTransition(InRoutine());
+		IsComingIn = true;
 	}
 
 	/// <summary>
@@ -75,6 +79,7 @@ public class GamePanel : MonoBehaviour
 		{
 			StopCoroutine(m_Transition);
 		}
+		IsComingIn = false;
 		MonoBehaviourSingleton<GamePanelManager>.Instance.SetTransition(this, true);
 		m_Transition = StartCoroutine(routine);
 	}
@@ -83,6 +88,7 @@ public class GamePanel : MonoBehaviour
 	{
 		yield return new WaitForSecondsRealtime(TRANSITION_TIME);
 		m_Transition = null;
+		IsComingIn = false;
 		MonoBehaviourSingleton<GamePanelManager>.Instance.SetTransition(this, false);
 		OnIn();
 	}

@@ -261,11 +261,17 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
 			}
 		}
 
+		// Showing the current panel again while it is still coming in (its SetInfo has started it) does not start it twice.
+		bool again = m_CurrentType == type;
 		m_CurrentType = type;
 		MonoBehaviourSingleton<GamePanelManager>.Instance.SetCurrentPanel(parts[MainIndex(names)]);
 		foreach (GamePanel part in parts)
 		{
 			part.type = type;
+			if (again && part.IsComingIn)
+			{
+				continue;
+			}
 			part.In();
 		}
 	}
