@@ -466,8 +466,12 @@ public class GachaInfo_Main : GamePanel
     void ChangeTab(int type)
     {
         nowTabType = type;
-        // Assumes the tab holds at least one machine; an empty or missing entry throws here.
-        m_MachineID = newGachaDataList[nowTabType][0].gacha_series_id;
+        // Assumes the tab holds at least one machine; an empty or missing entry throws here. The
+        // requested machine stays when this tab holds it.
+        if (!newGachaDataList[nowTabType].Exists(data => data.gacha_series_id == m_MachineID))
+        {
+            m_MachineID = newGachaDataList[nowTabType][0].gacha_series_id;
+        }
         viewIndex = 0;
 
         if(isPlayAutoScrol)

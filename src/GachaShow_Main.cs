@@ -1019,7 +1019,7 @@ public class GachaShow_Main : GamePanel
         {
 			AudioManager.Instance.PlayEffect ("sys_ui_clo");
             PanelManager.Instance.SetPanelInfo(ENUM.GamePanelType.GachaInfo, ENUM.PanelType.Main,
-                GameAPI.Instance.GetGacha_List().gacha_list[gachaIndex].gacha_series_id, gachaTabType);
+                gachaListData.gacha_series_id, gachaTabType);
             PanelManager.Instance.ShowPanel(ENUM.GamePanelType.GachaInfo);
         }
 
