@@ -43,6 +43,8 @@ public class GachaInfo_Main : GamePanel
     int gridIndex = 1;
     float autoCoolTime = 5f;
     Sequence autoSequence;
+    /// <summary> The running slide of ChangeGachaAnimation; OnOut kills it before it reaches the cleared list </summary>
+    Sequence slideSequence;
     bool isHaveStop = false;
     public RawImage backghround_rawImage;
 
@@ -128,8 +130,14 @@ public class GachaInfo_Main : GamePanel
         fourAnchorScrollSnap.Reset();
         gachaView[0].Reset();
         newGachaDataList.Clear();
-        // Kill(true) completes the pending callback, which only runs ChangeGachaAnimation when the
-        // tab holds more than one machine.
+        // A slide still running is dropped with the buttons lock it holds.
+        if (slideSequence.IsPlaying())
+        {
+            slideSequence.Kill();
+            MonoBehaviourSingleton<GameManager>.Instance.SetButtonLock(false);
+        }
+        // Kill(true) ends the timer without its callback (a sequence's callbacks run only as it
+        // plays), so no slide starts.
         autoSequence.Kill(true);
     }
 
@@ -507,6 +515,7 @@ public class GachaInfo_Main : GamePanel
     void ChangeGachaAnimation(int dir)
     {
         Sequence seq = DOTween.Sequence();
+        slideSequence = seq;
         seq.Append(gachaView_obj.GetComponent<RectTransform>().DOAnchorPosX(-256, 0.25f))
             .AppendCallback(() => 
             {
