@@ -298,10 +298,13 @@ public static class PanelLayout
 	}
 
 	/// <summary>
-	/// Each tab is a toggle with its label, its icon and the text beside the icon.
+	/// Each tab is a toggle of one group with its label, its icon and the text beside the icon; a
+	/// change of a toggle colours its label (ChangeButton) and shows its tab (SetNowTab with the
+	/// tab's GACHA_TAB_TYPE, which is its index).
 	/// </summary>
 	private static void BuildGachaInfoPopup(Popup_GachaInfo gachaInfoPopup)
 	{
+		ToggleGroup group = gachaInfoPopup.gameObject.AddComponent<ToggleGroup>();
 		gachaInfoPopup.tab_Objs = new GameObject[GACHA_INFO_TABS.Length];
 		for (int i = 0; i < GACHA_INFO_TABS.Length; i++)
 		{
@@ -311,6 +314,15 @@ public static class PanelLayout
 			new GameObject("Image", typeof(RectTransform), typeof(Image)).transform.SetParent(tab.transform, false);
 			new GameObject("Text", typeof(RectTransform), typeof(Text)).transform.SetParent(tab.transform, false);
 			gachaInfoPopup.tab_Objs[i] = tab;
+
+			Toggle toggle = tab.GetComponent<Toggle>();
+			toggle.group = group;
+			int tabType = i;
+			toggle.onValueChanged.AddListener(isOn =>
+			{
+				gachaInfoPopup.ChangeButton(toggle);
+				gachaInfoPopup.SetNowTab(tabType);
+			});
 		}
 	}
 
