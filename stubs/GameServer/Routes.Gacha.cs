@@ -14,7 +14,7 @@ public sealed partial class Server
     public const int GachaShortQuartz = 810000002;
 
     /// <summary>ENUM.GACHA_STATE values as the state numbers of a draw.</summary>
-    const int GachaStateFree = 1, GachaStateUseItem = 2, GachaStateStop = 4;
+    const int GachaStateFree = 1, GachaStateUseItem = 2, GachaStateNormal = 3, GachaStateStop = 4;
     /// <summary>Gacha_List.Reward_List / Draw_List reward types.</summary>
     const int RewardUnit = 1, RewardItem = 2;
 
@@ -64,6 +64,10 @@ public sealed partial class Server
                 machine[key] = m[key].DeepClone();
             machine["daily_free_count"] = free;
             machine["daily_free_last_count"] = Math.Max(0, free - day.FreeUsed);
+            // A free draw is free only while the free count left covers it (as GachaDraw pays it).
+            foreach (JObject g in machine["gachas"])
+                if ((int)g["state"] == GachaStateFree && free - day.FreeUsed < Math.Min((int)g["frequency"], 10))
+                    g["state"] = GachaStateNormal;
             machine["daily_limit_count"] = limit;
             machine["daily_limit_last_count"] = limit == -1 ? -1 : Math.Max(0, limit - day.LimitUsed);
             machine["reward_list"] = new JArray(m["pool"].Select(p => new JObject
