@@ -10,7 +10,7 @@ public class GachaTests
     /// then on the gacha screen. A tab with several machines slides to the next one every 5 s and
     /// ignores taps meanwhile, and simulated time runs on while requests are out, so the second
     /// unit machine is left out unless slides are wanted. No tutorial check point is recorded: as
-    /// for a real account here, each egg opened one by one shows the new unit popup.
+    /// for a real account here, each unit egg opened one by one shows the new unit popup.
     /// </summary>
     static GameSession OnGachaScreen(Action<GameServer.Account, JObject> setup = null, bool slides = false)
     {
@@ -26,9 +26,20 @@ public class GachaTests
         return s;
     }
 
-    /// <summary>Makes a machine's pool the one unit given.</summary>
-    static void OnlyUnit(JObject machines, string machine, string unitId) =>
-        machines[machine]["pool"] = new JArray(new JObject { ["id"] = unitId, ["type"] = 1, ["quantity"] = 1, ["lv"] = 0, ["sequence"] = 1, ["weight"] = 1 });
+    /// <summary>Makes a machine's pool the one unit (or with type 2 the item) given.</summary>
+    static void OnlyUnit(JObject machines, string machine, string unitId, int type = 1) =>
+        machines[machine]["pool"] = new JArray(new JObject { ["id"] = unitId, ["type"] = type, ["quantity"] = 1, ["lv"] = 0, ["sequence"] = 1, ["weight"] = 1 });
+
+    /// <summary>Plays and answers what the game logged meanwhile (Debug writes to standard error).</summary>
+    static string Logged(Action play)
+    {
+        var log = new StringWriter();
+        TextWriter was = Console.Error;
+        Console.SetError(log);
+        try { play(); }
+        finally { Console.SetError(was); }
+        return log.ToString();
+    }
 
     /// <summary>What `show` prints right after the commands (before the second Run settles).</summary>
     static string Shown(GameSession s, params string[] commands)
@@ -140,13 +151,24 @@ public class GachaTests
         using var s = OnGachaScreen((a, m) => OnlyUnit(m, "unit_01", "1001"));
         s.Run("tap GachaView/oneGacha_btn/gacha_btn", "tap CommonMessage_Panel/OK_Button");
         Assert.DoesNotContain("Draw 1 again", PullRope(s));
-        // With the draw tutorial (check point newbie008) not recorded, every opened egg is celebrated.
+        // With the draw tutorial (check point newbie008) not recorded, every opened unit egg is celebrated.
         Assert.Contains("[Popup_GetNewUnit]", s.Run("tap gachaEgg_obj(Clone)", "wait 5", "show"));
         string show = s.Run("tap ok_btn", "wait 1", "show");
         Assert.Contains("Already owned: turned into fragments", show);
         Assert.Contains("oneGacha_btn/gacha_btn/Btn_Text: Draw 1 again", show);
         lock (s.Server.Sync)
             Assert.Equal(10, s.Account().Items["frag_1001"]);
+    }
+
+    [Fact]
+    public void Job52_AnItemEggOpensWithoutTheNewUnitPopup()
+    {
+        using var s = OnGachaScreen((a, m) => OnlyUnit(m, "unit_01", "exp_water_01", 2));
+        s.Run("tap GachaView/oneGacha_btn/gacha_btn", "tap CommonMessage_Panel/OK_Button");
+        PullRope(s);
+        string show = s.Run("tap gachaEgg_obj(Clone)", "wait 5", "show");
+        Assert.DoesNotContain("[Popup_GetNewUnit]", show);
+        Assert.Contains("oneGacha_btn/gacha_btn/Btn_Text: Draw 1 again", show);
     }
 
     [Fact]
@@ -168,7 +190,10 @@ public class GachaTests
         PullRope(s);
         s.Run("tap gachaEgg_obj(Clone)", "wait 5", "tap ok_btn", "wait 1");
         Assert.Contains("Message_Text: Draw for Gems 30?", s.Run("tap oneGacha_btn/gacha_btn", "show"));
-        Assert.Contains("tip_text: Pull the rope to ring the bell", s.Run("tap CommonMessage_Panel/OK_Button", "show"));
+        string show = null;
+        // The replayed show is built once (a second build throws when it adds its rope hint).
+        Assert.DoesNotContain("Exception", Logged(() => show = s.Run("tap CommonMessage_Panel/OK_Button", "wait 4")));
+        Assert.Contains("tip_text: Pull the rope to ring the bell", show);
         lock (s.Server.Sync)
         {
             Assert.Equal(270, s.Account().Currencies["quartz"]);
@@ -179,11 +204,18 @@ public class GachaTests
     [Fact]
     public void Job55_CloseGoesBackWithTheNewUnits()
     {
-        using var s = OnGachaScreen((a, m) => OnlyUnit(m, "unit_01", "1002"));
-        s.Run("tap GachaView/oneGacha_btn/gacha_btn", "tap CommonMessage_Panel/OK_Button");
+        // The gold machine, second of its tab, comes last in the server's list.
+        using var s = OnGachaScreen((a, m) =>
+        {
+            var gold = m["unit_02"];
+            m.Remove("unit_02");
+            m.Add("unit_02", gold);
+            OnlyUnit(m, "unit_02", "1002");
+        }, slides: true);
+        s.Run("tap buttons_obj/Right_Btn", "wait 1", "tap GachaView/oneGacha_btn/gacha_btn", "tap CommonMessage_Panel/OK_Button");
         PullRope(s);
         s.Run("tap gachaEgg_obj(Clone)", "wait 5", "tap ok_btn", "wait 1");
-        Assert.Contains("GachaView/title_text: Hero Summon", s.Run("tap close_btn", "wait 2", "show"));
+        Assert.Contains("GachaView/title_text: Gold Summon", s.Run("tap close_btn", "wait 2", "show"));
         Assert.True(GameAPI.Instance.GetPlayer_Unit().unit_data.ContainsKey("1002"));
     }
 
@@ -194,6 +226,7 @@ public class GachaTests
         string show = s.Run("tap awakeTab_btn", "tap GachaView/rewardList_btn", "wait 1", "show");
         Assert.Contains("Fragment_Tab/Label: Fragments", show);
         Assert.Contains("item_Obj(Clone)/item_obj/count_Text: 5", show);
+        Assert.DoesNotContain("item_Obj(Clone)/item_obj/count_Text: 5", s.Run("tap Item_Tab", "show"));
         Assert.DoesNotContain("[Popup_GachaInfo]", s.Run("tap confirm_Obj", "wait 1", "show"));
     }
 
