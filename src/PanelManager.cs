@@ -266,6 +266,7 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
 		foreach (GamePanel part in parts)
 		{
 			part.type = type;
+			part.gameObject.SetActive(true);
 			part.In();
 		}
 	}
@@ -385,6 +386,7 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
 	{
 		MonoBehaviourSingleton<GamePanelManager>.Instance.PushPopPanel(type);
 		panel.transform.SetAsLastSibling();
+		panel.gameObject.SetActive(true);
 		panel.In();
 	}
 

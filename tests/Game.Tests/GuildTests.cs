@@ -103,6 +103,16 @@ public class GuildTests
         Assert.Contains("gem_text: 200", shown);
     }
 
+    // 62: a panel is active while its In runs, so the castle's idle animation starts on a later visit.
+    [Fact]
+    public void TheCastleIdlesOnTheNextVisit()
+    {
+        using var game = Lobby();
+        Island(game);
+        game.Run("tap back_btn", "wait 2", "tap guild_btn", "wait 5");
+        Assert.Equal(1f, PanelManager.Instance.GetPanelScript<GuildIsland_Main>(ENUM.GamePanelType.GuildIsland).castle_spine_skeleton.color.a);
+    }
+
     // 63
     [Fact]
     public void ABuildingZoomsInToItsMenuAfterItsLevelUp()
