@@ -454,6 +454,7 @@ public class Loading_Main : GamePanel {
                         }
                         MonoBehaviourSingleton<GameAPI>.Instance.Player_Item();
                         MonoBehaviourSingleton<GameAPI>.Instance.Player_Unit();
+                        MonoBehaviourSingleton<GameAPI>.Instance.Player_Stage();
                         MonoBehaviourSingleton<GameAPI>.Instance.Player_Me((success, code, userdata) => {
                             OutAnimation(MonoBehaviourSingleton<GameManager>.Instance.TargetPanelType);
                         });

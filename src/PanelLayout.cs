@@ -71,6 +71,7 @@ public static class PanelLayout
 		BuildEach<Popup_GachaInfo>(panel, BuildGachaInfoPopup);
 		BuildEach<Popup_GetNewUnit>(panel, BuildGetNewUnit);
 		BuildEach<GuildIsland_Main>(panel, BuildGuildIsland);
+		BuildEach<Stage_Main>(panel, stage => stage.areaBoxObj.SetActive(false));
 	}
 
 	/// <summary>

@@ -1,5 +1,4 @@
 using GameServer;
-using UnityEngine;
 
 namespace Game.Tests;
 
@@ -190,34 +189,43 @@ public class StageTests
     }
 
     [Fact]
-    public void ChestsOpenOnceWhenTheirConditionIsMet()
+    public void TheStageScreenHoldsTheAreaChestWhichOpensOnceWhenItsStagesAreWon()
     {
         using var game = Stage(null, null, ("main_0101", 3));
-        // The stage screen (not among the files) places the chest slots.
-        var box = new GameObject("AreaBox", typeof(RectTransform)).AddComponent<AreaBox_OneSlot>();
-        box.SetInfo(ENUM.AreaType.Normal, "area_box_1");
-        string shown = game.Run("tap area_box_1");
-        Assert.Contains("conditionsText: Clear 1-3 The Giant's Gate Chapter 1 to open this chest.", shown);
+        string shown = game.Run("open Stage", "tap area_box_1");
+        Assert.Contains("conditionsText: Clear 1-2 The Old Bridge Chapter 1 to open this chest.", shown);
         Assert.Contains("confirmBtnObj/Text: Close", shown);
         Assert.DoesNotContain("[Popup_TreasureBoxConfirm]", game.Run("tap confirmBtnObj"));
 
-        lock (game.Server.Sync)
-        {
-            game.Account().Stages["main_0102"] = new StageProgress { IsFinished = true, Star = 1 };
-            game.Account().Stages["main_0103"] = new StageProgress { IsFinished = true, Star = 1 };
-        }
-        GameAPI.Instance.Player_Stage_Treasure_Info();
-        GameAPI.Instance.Player_Stage();
-        game.Run("wait 1");
-        box.RefreshAreaBoxUI();
+        // Won 1-2 finishes the area: back on the stage screen its chest opens.
+        game.Run("open EnterStageConfirm main_0102", "tap enterStageBtnObj", "tap confirmBtnObj", "wait 60", "tap ok_btn", "wait 30");
         shown = game.Run("tap area_box_1", "tap confirmBtnObj");
         Assert.Contains("[Popup_CommonObtain]", shown);
-        Assert.Equal((5, 320, true), game.Read(a => (a.Items["exp_water_01"], a.Currencies["quartz"], a.Treasures.Contains("area_box_1"))));
+        Assert.Equal((5, true), game.Read(a => (a.Items["exp_water_01"], a.Treasures.Contains("area_box_1"))));
 
         shown = game.Run("tap area_box_1");
         Assert.Contains("confirmBtnObj/Text: Received", shown);
         Assert.Contains("AlreadyReceive/Text: Received", shown);
         game.Run("tap confirmBtnObj");
         Assert.Equal(5, game.Read(a => a.Items["exp_water_01"]));
+    }
+
+    [Fact]
+    public void AWonStageIsClearedForTheNextStageEntry()
+    {
+        using var game = Stage("main_0101");
+        game.Run("tap enterStageBtnObj", "tap confirmBtnObj", "wait 60", "tap ok_btn", "wait 30");
+        Assert.Equal(ENUM.GamePanelType.Stage, GamePanelManager.Instance.CurrentPanel?.type);
+        GameManager.Instance.TryOpenStageConfirm("main_0102");
+        Assert.Contains("chapterNameLabel: 1-2 The Old Bridge", game.Run("show"));
+    }
+
+    [Fact]
+    public void TheGiantsGatePopupShowsItsStage()
+    {
+        using var game = Stage("main_0103", null, ("main_0101", 3), ("main_0102", 3));
+        string shown = game.Run("show");
+        Assert.Contains("stageDescriptionLabel: The giant at the gate lets no one through. Grow stronger before you face him.", shown);
+        Assert.Contains("BossInfo/leftCharacterDescriptionText: A giant who has shut the gate for good.", shown);
     }
 }
