@@ -52,7 +52,7 @@ public class GachaTests
     {
         using var s = OnGachaScreen();
         Assert.Contains("GachaView/title_text: Hero Summon", s.Run("show"));
-        Assert.Contains("Message_Text: Opens at level 15.", Shown(s, "tap soulTab_btn"));
+        Assert.Contains("Message_Text: Opens at level 3.", Shown(s, "tap soulTab_btn"));
         Assert.Contains("GachaView/title_text: Friend Summon", s.Run("tap friendTab_btn", "show"));
     }
 

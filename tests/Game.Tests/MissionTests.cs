@@ -68,7 +68,7 @@ public class MissionTests
         using var s = new GameSession();
         OpenMissions(s);
         string shown = s.Run("tap Ache_Btn", "tap 3/confirm_Btn");
-        Assert.Contains("Message_Text: Gold Dungeon unlocks at level 10.", shown);
+        Assert.Contains("Message_Text: Gold Dungeon unlocks at level 2.", shown);
         Assert.DoesNotContain("[SPStage_Main]", shown);
         Assert.Contains("[Mission_Main]", shown);
     }
