@@ -75,6 +75,7 @@ public static class PanelLayout
 		BuildEach<Popup_GetNewUnit>(panel, BuildGetNewUnit);
 		BuildEach<GuildIsland_Main>(panel, BuildGuildIsland);
 		BuildEach<Popup_SetGuildIcon>(panel, BuildSetGuildIcon);
+		BuildEach<Stage_Main>(panel, stage => stage.areaBoxObj.SetActive(false));
 	}
 
 	/// <summary>

@@ -272,6 +272,7 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
 			{
 				continue;
 			}
+			part.gameObject.SetActive(true);
 			part.In();
 		}
 	}
@@ -391,6 +392,7 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
 	{
 		MonoBehaviourSingleton<GamePanelManager>.Instance.PushPopPanel(type);
 		panel.transform.SetAsLastSibling();
+		panel.gameObject.SetActive(true);
 		panel.In();
 	}
 

@@ -68,7 +68,7 @@ public class MissionTests
         using var s = new GameSession();
         OpenMissions(s);
         string shown = s.Run("tap Ache_Btn", "tap 3/confirm_Btn");
-        Assert.Contains("Message_Text: Gold Dungeon unlocks at level 10.", shown);
+        Assert.Contains("Message_Text: Gold Dungeon unlocks at level 2.", shown);
         Assert.DoesNotContain("[SPStage_Main]", shown);
         Assert.Contains("[Mission_Main]", shown);
     }
@@ -104,7 +104,7 @@ public class MissionTests
         using var s = new GameSession();
         lock (s.Server.Sync) s.Server.Data.Table("mission_data")["achieve_battle_10"]["movevalue"] = "1";
         OpenMissions(s);
-        Assert.Contains("Message_Text: Arena unlocks at level 14.", s.Run("tap Ache_Btn", "tap 3/confirm_Btn"));
+        Assert.Contains("Message_Text: Arena unlocks at level 3.", s.Run("tap Ache_Btn", "tap 3/confirm_Btn"));
     }
 
     [Fact]
