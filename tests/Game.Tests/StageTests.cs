@@ -198,7 +198,8 @@ public class StageTests
         Assert.DoesNotContain("[Popup_TreasureBoxConfirm]", game.Run("tap confirmBtnObj"));
 
         // Won 1-2 finishes the area: back on the stage screen its chest opens.
-        game.Run("open EnterStageConfirm main_0102", "tap enterStageBtnObj", "tap confirmBtnObj", "wait 60", "tap ok_btn", "wait 30");
+        // The return's requests may only come back after the wait; the stage screen comes in a second after them.
+        game.Run("open EnterStageConfirm main_0102", "tap enterStageBtnObj", "tap confirmBtnObj", "wait 60", "tap ok_btn", "wait 30", "wait 2");
         shown = game.Run("tap area_box_1", "tap confirmBtnObj");
         Assert.Contains("[Popup_CommonObtain]", shown);
         Assert.Equal((5, true), game.Read(a => (a.Items["exp_water_01"], a.Treasures.Contains("area_box_1"))));
@@ -224,7 +225,7 @@ public class StageTests
     public void AWonStageIsClearedForTheNextStageEntry()
     {
         using var game = Stage("main_0101");
-        game.Run("tap enterStageBtnObj", "tap confirmBtnObj", "wait 60", "tap ok_btn", "wait 30");
+        game.Run("tap enterStageBtnObj", "tap confirmBtnObj", "wait 60", "tap ok_btn", "wait 30", "wait 2");
         Assert.Equal(ENUM.GamePanelType.Stage, GamePanelManager.Instance.CurrentPanel?.type);
         GameManager.Instance.TryOpenStageConfirm("main_0102");
         Assert.Contains("chapterNameLabel: 1-2 The Old Bridge", game.Run("show"));
