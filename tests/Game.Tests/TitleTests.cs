@@ -87,7 +87,7 @@ public class TitleTests
     {
         using var game = new GameSession();
         string shown = game.Run("wait 15", "tap serverButton_Obj", "tap server_obj(Clone)@2");
-        Assert.Contains("Server_Text: 2 server_name_2", shown);
+        Assert.Contains("Server_Text: 2 Second Server", shown);
         Assert.DoesNotContain("[Popup_ChoiceServer]", shown);
         game.Run("tap touchButton_Obj");
         Assert.Equal("2", game.Read(a => a.ServerId));
