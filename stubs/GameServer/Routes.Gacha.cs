@@ -47,6 +47,10 @@ public sealed partial class Server
         return day;
     }
 
+    /// <summary>The machine's free count left today covers the draw (one ticket a draw, ten at most).</summary>
+    static bool FreeCovers(JObject m, JToken gacha, GachaDay day) =>
+        (int)m["daily_free_count"] - day.FreeUsed >= Math.Min((int)gacha["frequency"], 10);
+
     static string CurrencyName(int consumption) =>
         PushedCurrencies.FirstOrDefault(c => c.Value == consumption).Key ?? "";
 
@@ -64,9 +68,9 @@ public sealed partial class Server
                 machine[key] = m[key].DeepClone();
             machine["daily_free_count"] = free;
             machine["daily_free_last_count"] = Math.Max(0, free - day.FreeUsed);
-            // A free draw is free only while the free count left covers it (as GachaDraw pays it).
+            // A free draw is free only while the free count left covers it, as GachaDraw pays it.
             foreach (JObject g in machine["gachas"])
-                if ((int)g["state"] == GachaStateFree && free - day.FreeUsed < Math.Min((int)g["frequency"], 10))
+                if ((int)g["state"] == GachaStateFree && !FreeCovers(m, g, day))
                     g["state"] = GachaStateNormal;
             machine["daily_limit_count"] = limit;
             machine["daily_limit_last_count"] = limit == -1 ? -1 : Math.Max(0, limit - day.LimitUsed);
@@ -102,7 +106,7 @@ public sealed partial class Server
 
         int tickets = Math.Min(count, 10);
         string ticket = (string)m["reception_item_id"];
-        if (state == GachaStateFree && (int)m["daily_free_count"] - day.FreeUsed >= tickets)
+        if (state == GachaStateFree && FreeCovers(m, gacha, day))
         {
             day.FreeUsed += count;
         }

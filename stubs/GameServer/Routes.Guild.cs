@@ -558,21 +558,6 @@ public sealed partial class Server
         return new JObject { ["reward_list"] = GiveRewards(a, rewards) };
     }
 
-    /// <summary>Adds the rewards (type, item_id, count) → their list: reward_type, reward_id, quantity, reward_lv.</summary>
-    JArray GiveRewards(Account a, JArray rewards)
-    {
-        var list = new JArray();
-        foreach (JToken reward in rewards)
-        {
-            int type = (int)reward["type"];
-            string id = (string)reward["item_id"];
-            int count = (int)reward["count"];
-            AddReward(a, id, count, type);
-            list.Add(new JObject { ["reward_type"] = type, ["reward_id"] = id, ["quantity"] = count, ["reward_lv"] = 0 });
-        }
-        return list;
-    }
-
     /// <summary>
     /// Body building_id: the player invests in a building of the island for GuildFundCost quartz
     /// for each investment made before it today. The building gains GuildFundExp exp and goes up a

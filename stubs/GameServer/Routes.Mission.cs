@@ -88,18 +88,6 @@ public sealed partial class Server
     void ReceiveMission(Account a, string id, JObject row, JArray received)
     {
         a.MissionsClaimed[id] = Today();
-        foreach (JToken reward in Data.Row("cmn_reward_data", (string)row["reward"])?["reward_list"] ?? new JArray())
-        {
-            string itemId = (string)reward["item_id"];
-            int count = (int)reward["count"];
-            AddReward(a, itemId, count, (int)reward["type"]);
-            received.Add(new JObject
-            {
-                ["reward_id"] = itemId,
-                ["reward_type"] = (int)reward["type"],
-                ["quantity"] = count,
-                ["reward_lv"] = (int?)reward["lv"] ?? 0,
-            });
-        }
+        received.Merge(GiveRewards(a, Data.Row("cmn_reward_data", (string)row["reward"])?["reward_list"] ?? new JArray()));
     }
 }

@@ -82,6 +82,21 @@ public sealed partial class Server
         }
     }
 
+    /// <summary>Adds the rewards (type, item_id, count, lv) → their list: reward_type, reward_id, quantity, reward_lv.</summary>
+    JArray GiveRewards(Account a, IEnumerable<JToken> rewards)
+    {
+        var list = new JArray();
+        foreach (JToken reward in rewards)
+        {
+            int type = (int)reward["type"];
+            string id = (string)reward["item_id"];
+            int count = (int)reward["count"];
+            AddReward(a, id, count, type);
+            list.Add(new JObject { ["reward_type"] = type, ["reward_id"] = id, ["quantity"] = count, ["reward_lv"] = (int?)reward["lv"] ?? 0 });
+        }
+        return list;
+    }
+
     /// <summary>
     /// Body stage_id, count. The stage must be open with three stars; more than one at once needs a
     /// VIP level with stage_sweep_10; an elite stage has EliteSweepMax a day; ap_cost × count is
