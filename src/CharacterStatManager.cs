@@ -166,8 +166,9 @@ public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
 	}
 
 	/// <summary>
-	/// What the player's own unit gained by training and bond: each trained attribute adds its
-	/// level times practice_data lv_value_addition; the bond adds DataManager's state values.
+	/// What the player's own unit gained by training, bond and the guild: each trained attribute
+	/// adds its level times practice_data lv_value_addition; the bond adds DataManager's state
+	/// values; each building of the last guild building list adds its stat (GuildBuildingInfo).
 	/// </summary>
 	private void AddTrainingBonus(Data data)
 	{
@@ -190,6 +191,16 @@ public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
 		{
 			StatType type = (StatType)(int)pair.Key;
 			data.stat[type] = data.GetStat(type) + pair.Value;
+		}
+
+		System_Corps_Building_List buildingList = GameAPI.Instance.GetSystem_Corps_Building_List();
+		if (buildingList != null && buildingList.corps_building_list != null)
+		{
+			foreach (string buildingName in buildingList.corps_building_list.Keys)
+			{
+				StatType type = (StatType)new CLASS.GuildBuildingInfo(buildingName).building_state_type;
+				data.stat[type] = data.GetStat(type) + DataManager.Instance.SetGuildBuildingStat(buildingName);
+			}
 		}
 	}
 

@@ -5,6 +5,8 @@ using ElneRo;
 /// The guild-war screen. Its screen is not among these files: it keeps the party it shows, read
 /// again from the party data after the unit picker saved it, the defence levels and repairs left
 /// of the last city info, whether its building menu is open, and the battle it came back from.
+/// When shown it asks for its city's info: camp 0 is the guild's own castle (defence info), any
+/// other camp a castle of another guild (attack info).
 /// </summary>
 public class GuildWar_Main : GamePanel
 {
@@ -27,6 +29,22 @@ public class GuildWar_Main : GamePanel
 		m_Camp = Utility.LoadInt(data[1], 0);
 		m_AtkHp = Utility.LoadInt(data[2], 0);
 		m_BuildingKey = Utility.LoadString(data[3], string.Empty);
+	}
+
+	public override void In()
+	{
+		if (m_CityID != string.Empty)
+		{
+			if (m_Camp == 0)
+			{
+				MonoBehaviourSingleton<GameAPI>.Instance.System_Corps_War_Def_City_Info(m_CityID);
+			}
+			else
+			{
+				MonoBehaviourSingleton<GameAPI>.Instance.System_Corps_War_Atk_City_Info(m_CityID);
+			}
+		}
+		base.In();
 	}
 
 	public void SetPartyInfo()

@@ -96,9 +96,14 @@ public sealed partial class Server
 
     /// <summary>
     /// The guild war's stage for every guild: 1 sign-up, 2 preparation, 3 ongoing, 4 counting
-    /// (reports); the war itself moves it on.
+    /// (reports); the war itself moves it on: the second sign-up starts it, WarEndsAt ends it.
     /// </summary>
-    public int WarStage = WarStageSignUp;
+    public int WarStage
+    {
+        get => m_WarStage == WarStageOngoing && WarEndsAt > 0 && Now() >= WarEndsAt ? m_WarStage = WarStageCounting : m_WarStage;
+        set => m_WarStage = value;
+    }
+    int m_WarStage = WarStageSignUp;
 
     /// <summary>Uid → day (yyyy-MM-dd) the guild treasure was last received.</summary>
     readonly Dictionary<string, string> m_TreasureDay = new Dictionary<string, string>();
@@ -605,13 +610,14 @@ public sealed partial class Server
         };
     }
 
-    /// <summary>Officers, during the sign-up: signs the guild up for the war.</summary>
+    /// <summary>Officers, during the sign-up: signs the guild up for the war (StartWar).</summary>
     JObject CorpsWarRegister(Request r)
     {
         Guild g = MyGuild(r.Account, 2);
         if (WarStage != WarStageSignUp)
             throw new ApiError(WarSignUpClosed, "sign-up closed");
         g.WarRegistered = true;
+        StartWar(g);
         return null;
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for the game server's guild-war routes: the castles' buildings, attacks and repairs counted per day, defence levels bought with quartz.
+// Stand-in for the game server's guild-war routes and the war itself: castles held from the second sign-up, the castles' buildings, attacks (each a report) and repairs counted per day, defence levels bought with quartz.
 using Newtonsoft.Json.Linq;
 
 namespace GameServer;
@@ -21,6 +21,8 @@ public sealed partial class Server
 
     /// <summary>The guild war's stage while the castles can be attacked.</summary>
     public const int WarStageOngoing = 3;
+    /// <summary>The guild war's stage once it is over: the reports are read.</summary>
+    public const int WarStageCounting = 4;
     /// <summary>Hit points of a whole building.</summary>
     public const int WarBuildingHp = 100;
     /// <summary>Hit points an attack takes before the defence bonus (lv / 3 percent): a draw from this range.</summary>
@@ -31,6 +33,10 @@ public sealed partial class Server
     /// <summary>Uid → today's attacks and repairs.</summary>
     readonly Dictionary<string, WarCounts> m_WarCounts = new Dictionary<string, WarCounts>();
     readonly Random m_WarRandom = new Random();
+    /// <summary>Guilds signed up for the war, in sign-up order.</summary>
+    readonly List<Guild> m_WarGuilds = new List<Guild>();
+    /// <summary>Unix seconds at which the war is over (stage 4); 0 while it has not started.</summary>
+    public long WarEndsAt;
 
     sealed class WarCounts
     {
@@ -49,6 +55,24 @@ public sealed partial class Server
     }
 
     // ---- helpers ----
+
+    /// <summary>
+    /// The second guild signed up starts the war: each guild signed up holds the next castle of
+    /// guild_castle_data, in sign-up order, and the war is on for data/events.json
+    /// guild_war.war_seconds.
+    /// </summary>
+    void StartWar(Guild g)
+    {
+        if (!m_WarGuilds.Contains(g))
+            m_WarGuilds.Add(g);
+        if (m_WarGuilds.Count < 2)
+            return;
+        var castles = Data.Table("guild_castle_data").Properties().Select(p => p.Name).ToList();
+        for (int i = 0; i < m_WarGuilds.Count && i < castles.Count; i++)
+            m_WarGuilds[i].Castles.Add(castles[i]);
+        WarStage = WarStageOngoing;
+        WarEndsAt = Now() + (int)Data.Events["guild_war"]["war_seconds"];
+    }
 
     /// <summary>Attacks and repairs a day: the battle_ap of the player's vip_data row.</summary>
     int WarDailyCount(Account a) => (int?)Data.Row("vip_data", a.VipLevel.ToString())?["battle_ap"] ?? 0;
@@ -126,7 +150,8 @@ public sealed partial class Server
     /// <summary>
     /// Body city_id, building_key: while the war is on (2105), a castle of another guild (2107)
     /// takes one of today's attacks (2103 when none is left); the building loses a drawn number of
-    /// hit points, less its defence bonus → atk_hp: the hit points the attack took.
+    /// hit points, less its defence bonus → atk_hp: the hit points the attack took. The attack is
+    /// a report for the attacking guild and for the guild holding the castle.
     /// </summary>
     JObject AttackBuilding(Request r)
     {
@@ -144,6 +169,9 @@ public sealed partial class Server
         counts.Attacks++;
         int damage = Math.Min(b.Hp, Math.Max(1, (int)MathF.Round(m_WarRandom.Next(AttackDamageMin, AttackDamageMax + 1) * (1f - b.Lv / 300f))));
         b.Hp -= damage;
+        var report = new JObject { ["uid"] = a.Uid, ["city_id"] = city, ["building_key"] = (string)NeedArg(r, "building_key"), ["atk_hp"] = damage, ["at"] = Now() };
+        g.AtkReports.Add(report);
+        Guilds.Values.FirstOrDefault(o => o.Castles.Contains(city))?.DefReports.Add(report);
         return new JObject { ["atk_hp"] = damage };
     }
 

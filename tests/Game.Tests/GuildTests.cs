@@ -1,5 +1,6 @@
 using System.Net.Http;
 using System.Text;
+using System.Text.RegularExpressions;
 using GameServer;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -185,6 +186,20 @@ public class GuildTests
         Assert.Contains("gem_text: 150", shown);
         Assert.Contains("guild_coin_text: 20", shown);
         Assert.Equal(2, game.Server.BuildingFunds[game.Account().Uid].Times);
+    }
+
+    // 65
+    [Fact]
+    public void ABuildingsStatAddsToThePower()
+    {
+        using var game = Lobby();
+        static int Power(string shown) => int.Parse(Regex.Match(shown, @"power_Text: (\d+)").Groups[1].Value);
+        int before = Power(game.Run());
+        Island(game);
+        string shown = game.Run("tap Guild_Dining", "wait 2", "tap menu_invest_btn", "tap confirm_btn", "wait 2", "tap ok_btn", "wait 1");
+        // Lv. 1 adds HP 50 to the party's one unit: 50 × 0.1 power.
+        Assert.Contains("showPower_Obj/plusValue_Text: ＋5", shown);
+        Assert.Equal(before + 5, Power(game.Run("wait 3", "tap back_btn", "wait 2", "tap back_btn", "wait 2")));
     }
 
     // 66
@@ -493,8 +508,43 @@ public class GuildTests
         Assert.Contains("guild_view/registerBattle_btn/Btn_Text: Signed Up", shown);
         Assert.True(GuildNamed(game, "Moonlight").WarRegistered);
 
-        lock (game.Server.Sync) game.Server.WarStage = 4;
-        Assert.Contains("There are no war reports.", game.Run("tap memberListTab_btn", "tap guildBattleTab_btn"));
+        lock (game.Server.Sync)
+        {
+            GuildNamed(game, "Moonlight").DefReports.Add(new JObject());
+            game.Server.WarStage = 4;
+        }
+        shown = game.Run("tap memberListTab_btn", "tap guildBattleTab_btn");
+        Assert.Contains("def_text: Attacks on your guild's castle were reported.", shown);
+        Assert.DoesNotContain("atk_text", shown);
+        // OK turns the hall to its Guild page; the reports are read once.
+        shown = game.Run("tap ok_btn");
+        Assert.DoesNotContain("[Popup_GuildWarResult]", shown);
+        Assert.Contains("guild_view/leave_btn", shown);
+        Assert.Contains("There are no war reports.", game.Run("tap guildBattleTab_btn"));
+    }
+
+    // 67, 83
+    [Fact]
+    public void TheSecondSignUpStartsTheWarForItsSeconds()
+    {
+        using var game = Lobby();
+        Island(game);
+        Remote starfall = LeaderOf(game, "Starfall");
+        starfall.Call("system/corps_war_register");
+        game.Run("tap castle", "tap guildBattleTab_btn", "tap registerBattle_btn");
+        lock (game.Server.Sync)
+        {
+            Assert.Equal(Server.WarStageOngoing, game.Server.WarStage);
+            Assert.Equal(new[] { "castle_1" }, GuildNamed(game, "Starfall").Castles);
+            Assert.Equal(new[] { "castle_2" }, GuildNamed(game, "Moonlight").Castles);
+            Assert.InRange(game.Server.WarEndsAt - Server.Now(), 118, 120);
+        }
+        Assert.Equal(200, (int)starfall.Call("system/attack_building", new { city_id = "castle_2", building_key = "bld_1" })["status"]);
+        Assert.Single(GuildNamed(game, "Moonlight").DefReports);
+        Assert.Contains("[Popup_CommonObtain]", game.Run("tap close_btn", "open GuildIsland", "wait 2", "tap guild_gift"));
+
+        lock (game.Server.Sync) game.Server.WarEndsAt = Server.Now();
+        Assert.Contains("[Popup_GuildWarResult]", game.Run("tap ok_btn", "tap castle", "tap guildBattleTab_btn"));
     }
 
     // 84

@@ -6,8 +6,8 @@ namespace Game.Tests;
 public class GuildWarTests
 {
     /// <summary>
-    /// A player in the lobby whose guild holds castle_1 while the guild war is on, who has fetched
-    /// the attack info of castle_2 and the defence info of castle_1, as the guild-war screen does.
+    /// A player in the lobby whose guild holds castle_1 while the guild war is on, on the guild-war
+    /// screen of castle_1 (its defence info).
     /// </summary>
     private static GameSession War(Action<Account> change = null)
     {
@@ -22,9 +22,7 @@ public class GuildWarTests
             account.GuildName = guild.Name;
             change?.Invoke(account);
         });
-        GameAPI.Instance.System_Corps_War_Atk_City_Info("castle_2");
-        GameAPI.Instance.System_Corps_War_Def_City_Info("castle_1");
-        game.Run("wait 1");
+        game.Run("open GuildWar castle_1 0 0 bld_1");
         return game;
     }
 
@@ -37,7 +35,7 @@ public class GuildWarTests
     public void AnEnemyBuildingIsAttacked()
     {
         using var game = War();
-        string shown = game.Run("open AttackBuildingConfirm castle_2 bld_1 guild_war_bld_1 1");
+        string shown = game.Run("open GuildWar castle_2 1 0 bld_1", "open AttackBuildingConfirm castle_2 bld_1 guild_war_bld_1 1");
         Assert.Contains("message1_Text: Attack Gate", shown);
         Assert.Contains("message2_Text: Attacks left today: 1/1", shown);
 
@@ -46,8 +44,12 @@ public class GuildWarTests
         Assert.Equal("castle_1_2", DataManager.Instance.CurrentStageID);
         Assert.Equal(Server.WarBuildingHp - GameAPI.Instance.GetSystem_Attack_Building().atk_hp, Building(game, "castle_2", "bld_1").Hp);
 
+        lock (game.Server.Sync) Assert.Single(game.Server.Guilds["1"].AtkReports);
+
         game.Run("wait 40");
         Assert.Equal(ENUM.GamePanelType.GuildWar, GamePanelManager.Instance.CurrentPanel.type);
+        // The war screen, back from the battle, asked for the attacks left again.
+        Assert.Equal(0, GameAPI.Instance.GetSystem_Corps_War_Atk_City_Info().remaining_count);
     }
 
     [Fact]
