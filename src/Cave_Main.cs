@@ -1,19 +1,28 @@
 using System.Collections.Generic;
+using UnityEngine;
 using ElneRo;
 
 /// <summary>
 /// The cave screen. Its screen is not among these files: it keeps the party it shows, read again
 /// from the party data after the unit picker saved it, and the cave's floor and strong enemies of
-/// the last Cave_Current reply, which it asks for when shown.
+/// the last Cave_Current reply, which it asks for when shown, with today's floor's rewards. Its
+/// sweep button sweeps the cleared floors and shows the result.
 /// </summary>
 public class Cave_Main : GamePanel
 {
 	/// <summary> The strong-enemy list has been opened since a new enemy came </summary>
 	public bool isAlreadySeeEnemy = false;
+	public GameObject sweep_btn;
+	public RewardListControl rewardList;
 
 	private int[] m_Party = new int[5];
 	private int m_TodayFloor = 0;
 	private List<string> m_EnemyStages = new List<string>();
+
+	void Start()
+	{
+		EventListener.Get(sweep_btn).onClick = OnClickFunction;
+	}
 
 	public override void In()
 	{
@@ -47,5 +56,23 @@ public class Cave_Main : GamePanel
 			}
 		}
 		m_EnemyStages = new List<string>(caveCurrent.enemy_list.Keys);
+		rewardList.SetRewardInfo(m_TodayFloor);
+	}
+
+	void OnClickFunction(GameObject btn)
+	{
+		if (btn == sweep_btn)
+		{
+			AudioManager.Instance.PlayEffect("sys_ui_con02");
+			MonoBehaviourSingleton<GameAPI>.Instance.Cave_Sweep(OnCaveSweep);
+		}
+	}
+
+	void OnCaveSweep(bool isSuccess, int errorCode, object userData)
+	{
+		if (isSuccess)
+		{
+			MonoBehaviourSingleton<PanelManager>.Instance.ShowPopPanel(ENUM.PopPanelType.CaveSweepResult);
+		}
 	}
 }

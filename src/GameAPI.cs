@@ -2012,8 +2012,6 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>{
     HttpRequestToServer(ACTION_STORY_CHECK_POINT, dataDic, RequestType.POST, pack, lockButton);
   }
 
-  // Replies whose request is not sent from the code yet
-
   public void Cave_Sweep(OnCallback callback = null, bool lockButton = true, object userData = null){
     ListenPack pack = createListenPack(new OnReceive(OnCave_Sweep), callback, userData);
 
@@ -2027,6 +2025,11 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>{
     return mCave_Sweep;
   }
 
+  public void Explore_Get_Explore_List(OnCallback callback = null, bool lockButton = true, object userData = null){
+    ListenPack pack = createListenPack(new OnReceive(OnExplore_Get_Explore_List), callback, userData);
+
+    HttpRequestToServer(ACTION_EXPLORE_GET_EXPLORE_LIST, null, RequestType.GET, pack, lockButton);
+  }
   private APIClass.Explore_Get_Explore_List mExplore_Get_Explore_List = null;
   private void OnExplore_Get_Explore_List(DataPack pack){
     mExplore_Get_Explore_List = MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate<APIClass.Explore_Get_Explore_List>(pack.apiText, typeof(APIClass.Explore_Get_Explore_List), null) as APIClass.Explore_Get_Explore_List;

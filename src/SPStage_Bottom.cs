@@ -4,7 +4,9 @@ using ElneRo;
 
 /// <summary>
 /// The party bar under the special stage screen. Its screen is not among these files: it shows the
-/// number of the party that fights and opens the unit picker, which hands back the party it chose.
+/// number of the party that fights and opens the unit picker, which hands back the party it chose
+/// (on the exploration screen, the exploration team). When shown it asks which units are out
+/// exploring.
 /// </summary>
 public class SPStage_Bottom : GamePanel
 {
@@ -23,6 +25,7 @@ public class SPStage_Bottom : GamePanel
 	{
 		APIClass.Player_Party playerParty = GameAPI.Instance.GetPlayer_Party();
 		UpdateParty(playerParty.use_party, playerParty.party_data[playerParty.use_party.ToString()]);
+		GameAPI.Instance.Explore_Get_Explore_List();
 		base.In();
 	}
 

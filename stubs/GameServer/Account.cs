@@ -57,6 +57,8 @@ public sealed class Account
     public string EnteredStage;
     /// <summary>Today's cave floor (cave_data key); cave/fight_end moves it on when the floor is finished.</summary>
     public int CaveFloor = 1;
+    /// <summary>Unit ids out exploring (explore/get_explore_list); nothing among the files starts an exploration.</summary>
+    public List<string> Exploring = new List<string>();
     /// <summary>Arena challenges won and lost (player/ranking_realtime_challengeresult).</summary>
     public int ArenaWins;
     public int ArenaLosses;

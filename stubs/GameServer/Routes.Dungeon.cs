@@ -1,4 +1,4 @@
-// Stand-in for the game server's daily dungeon routes: difficulties and today's attempts, starting a fight, sweeping.
+// Stand-in for the game server's daily dungeon routes: difficulties and today's attempts, starting a fight, sweeping; the units out exploring.
 using Newtonsoft.Json.Linq;
 
 namespace GameServer;
@@ -15,6 +15,7 @@ public sealed partial class Server
         Player("dungeon/list", DungeonList);
         Player("dungeon/fight_start", DungeonFightStart);
         Player("dungeon/sweep", DungeonSweep);
+        Player("explore/get_explore_list", r => new JObject { ["unit_id_list"] = new JArray(r.Account.Exploring) });
     }
 
     /// <summary>

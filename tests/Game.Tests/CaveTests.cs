@@ -1,5 +1,4 @@
 using GameServer;
-using UnityEngine;
 using UnityEngine.SceneManagement;
 
 namespace Game.Tests;
@@ -60,8 +59,7 @@ public class CaveTests
     {
         using var game = Cave(account => account.CaveFloor = 3);
         int gold = game.Account().Currencies["gold"];
-        GameAPI.Instance.Cave_Sweep();
-        string shown = game.Run("wait 1", "open CaveSweepResult", "wait 2");
+        string shown = game.Run("tap sweep_btn", "wait 2");
         Assert.Contains("sweepOneSlotObj(Clone)/Title/Text: Round 1", shown);
         Assert.Contains("sweepOneSlotObj(Clone)/Title/Text: Round 2", shown);
         Assert.Contains("sweepCompleteObj(Clone)/Text: Sweep Complete", shown);
@@ -70,20 +68,20 @@ public class CaveTests
 
         Assert.DoesNotContain("[Popup_CaveSweepResult]", game.Run("tap confirmBtnObj"));
         Assert.Equal(3, GameAPI.Instance.GetCave_Current().today_floor);
-        GameAPI.Instance.Cave_Sweep();
-        Assert.Contains("There is nothing to sweep today.", game.Run("wait 1"));
+        Assert.Contains("There is nothing to sweep today.", game.Run("tap sweep_btn"));
     }
 
     [Fact]
-    public void AFloorShowsItsRewards()
+    public void TodaysFloorShowsItsRewardsAndANewAccountHasNothingToSweep()
     {
         using var game = Cave();
-        var rewards = new GameObject("rewards").AddComponent<RewardListControl>();
-        rewards.transform.SetParent(GamePanelManager.Instance.CurrentPanel.transform);
-        rewards.SetRewardInfo(2);
-        string shown = game.Run("wait 1");
-        Assert.Contains("rewards/title_Text: Floor 2 Rewards", shown);
-        Assert.Contains("rewards/item_Obj(Clone)/count_Text: 800", shown);
-        Assert.Contains("rewards/ranItem_Obj/count_Text: 3", shown);
+        string shown = game.Run("show");
+        Assert.Contains("rewardList/title_Text: Floor 1 Rewards", shown);
+        Assert.Contains("rewardList/item_Obj(Clone)/count_Text: 500", shown);
+        Assert.Contains("rewardList/ranItem_Obj/count_Text: 2", shown);
+
+        shown = game.Run("tap sweep_btn");
+        Assert.Contains("There is nothing to sweep today.", shown);
+        Assert.DoesNotContain("[Popup_CaveSweepResult]", shown);
     }
 }

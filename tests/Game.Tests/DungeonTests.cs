@@ -81,4 +81,28 @@ public class DungeonTests
         Assert.Contains("info_text: Challenge Dungeon: defeat the boss. Each finish condition met is a star.", shown);
         Assert.Contains("limit_obj/Value_Text: 3 / 3", shown);
     }
+
+    [Fact]
+    public void TheExplorationTeamLeavesOutTheUnitsAwayAndGoesToTheBar()
+    {
+        using var s = new GameSession();
+        OpenDungeon(s, 6, a =>
+        {
+            a.Units["1002"] = new GameServer.Unit { Lv = 1 };
+            a.Units["1003"] = new GameServer.Unit { Lv = 1 };
+            a.Exploring.Add("1003");
+        });
+        string shown = s.Run("open SelectUnit SelectType.Explore");
+        Assert.Contains("listRoot_obj/1003/explore_obj/Explore_Text: Exploring", shown);
+
+        Assert.Contains("partys_obj/Value_Text: 2 / 5", s.Run("tap listRoot_obj/1002"));
+        Assert.Contains("partys_obj/Value_Text: 1 / 5", s.Run("tap listRoot_obj/1001"));
+        shown = s.Run("tap listRoot_obj/1003");
+        Assert.Contains("partys_obj/Value_Text: 1 / 5", shown);
+        Assert.DoesNotContain("listRoot_obj/1003/party_obj", shown);
+
+        s.Run("tap close_btn");
+        var bottom = PanelManager.Instance.GetPanelScript<SPStage_Bottom>(ENUM.GamePanelType.SPStage, ENUM.PanelType.Bottom);
+        Assert.Equal(new[] { 1002, 0, 0, 0, 0 }, typeof(SPStage_Bottom).GetField("m_Party", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(bottom));
+    }
 }
