@@ -1,4 +1,4 @@
-// Stand-in for the publisher SDK behind ElneRo.API: sign-in succeeds with a uid and token kept in the data folder; billing, account switch/bind/transfer and web login fail; clipboard and local notifications stay in memory.
+// Stand-in for the publisher SDK behind ElneRo.API: sign-in succeeds with a uid and token kept in the data folder; billing answers the product query and refuses purchases (unpaid); account switch/bind/transfer and web login fail; clipboard and local notifications stay in memory.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -51,6 +51,9 @@ namespace ElneRo
 
 		/// <summary>Local notifications registered and not cleared.</summary>
 		public static readonly List<LocalNotification> LocalNotifications = new List<LocalNotification>();
+
+		/// <summary>The products of the last query.</summary>
+		ProductInfo m_ProductInfo = new ProductInfo();
 
 		static API()
 		{
@@ -152,15 +155,20 @@ namespace ElneRo
 			Answer(cb, false, userData);
 		}
 
-		/// <summary>The store is not reached: the query fails and no product is known.</summary>
+		/// <summary>The query succeeds: the queried ids become the known products, with no price or currency.</summary>
 		public void QueryProductInfo(string[] productIds, string publicKey, Callback cb)
 		{
-			Answer(cb, false, null);
+			m_ProductInfo = new ProductInfo();
+			foreach (string id in productIds)
+			{
+				m_ProductInfo.products.Add(new Product { id = id });
+			}
+			Answer(cb, true, null);
 		}
 
 		public ProductInfo GetProductInfo()
 		{
-			return new ProductInfo();
+			return m_ProductInfo;
 		}
 
 		/// <summary>Nothing is paid: the purchase fails.</summary>

@@ -6,24 +6,15 @@ public class PurchaseTests
 {
     private const string Failure = "The purchase could not be completed.";
 
-    // The IAP screen is not among the files: the test calls GameManager as its product button would.
     [Fact]
-    public void BuyingGemsEndsInTheFailureMessageAndTheServerGrantsNothing()
+    public void TappingTheShopsProductEndsInTheFailureMessageAndTheServerGrantsNothing()
     {
         using var game = new GameSession();
         game.IntoLobby();
-        int quartz;
-        lock (game.Server.Sync) quartz = game.Account().Currencies["quartz"];
-        bool queried = false, bought = false;
+        int quartz = game.Read(a => a.Currencies["quartz"]);
 
-        GameManager.Instance.InitIAPInfo(new[] { "quartz_60" }, () => queried = true);
-        Assert.Contains(Failure, game.Run("wait 1"));
-        Assert.DoesNotContain(Failure, game.Run("tap OK_Button"));
-
-        GameManager.Instance.Purchase("1", "quartz_60", () => bought = true);
-        Assert.Contains(Failure, game.Run("wait 1"));
-        Assert.False(queried);
-        Assert.False(bought);
+        Assert.Contains("quartz_60/Text: 60", game.Run("tap diamond_btn"));
+        Assert.Contains(Failure, game.Run("tap quartz_60"));
         Assert.False(GameManager.Instance.IsButtonLocked);
         lock (game.Server.Sync)
         {
