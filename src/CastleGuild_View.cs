@@ -36,8 +36,8 @@ public class CastleGuild_View : MonoBehaviour
     private bool isRegisterGuildBattle;  //공회전 신청
 
     /// <summary>
-    /// Hides every action button when the panel closes, so the next SetButtons starts from a blank
-    /// row.
+    /// Hides every action button but the rank button when the panel closes, so the next SetButtons
+    /// starts from a blank row.
     /// </summary>
     private void OnDisable()
     {
@@ -109,11 +109,12 @@ public class CastleGuild_View : MonoBehaviour
                 return;
             }
 
-            // The local copy is updated before the server answers, so if the request fails the
-            // panel still shows the new text.
+            // The local copy is updated before the server answers; the saved text goes along so
+            // that a failed request puts it back.
+            string saved_info = guildData.corps_info;
             guildData.corps_info = target.text;
             SetGuildInfo(guildData.corps_info);
-            GameAPI.Instance.System_Corps_Info_Setting(info_input.text, OnSystem_Corps_Info_Setting);
+            GameAPI.Instance.System_Corps_Info_Setting(info_input.text, OnSystem_Corps_Info_Setting, true, saved_info);
         }
     }
 
@@ -148,18 +149,19 @@ public class CastleGuild_View : MonoBehaviour
 
     public void SetButtons(ENUM.PageType type = ENUM.PageType.Guild)
     {
-        // Buttons start hidden and only the ones the current page needs are switched back on.
+        // Buttons but the rank button start hidden and only the ones the current page needs are
+        // switched back on.
         ButtonsInit();
         // The rank button stays clickable when greyed out. The click handler repeats the same
         // level check.
         Utility.SetColor(rank_btn.transform, GameAPI.Instance.GetPlayer_Me().user_data.level >= rankAct_lv ? Color.white : Color.gray);
 
-        // On the guild page, leave and rename show only when application_type is 2. Rename becomes
-        // visible even without authority, unlike in SetGuildViewInfo.
+        // On the guild page, leave shows only when application_type is 2, and rename too, for a
+        // member with authority, as in SetGuildViewInfo.
         if (guildData.application_type == 2 && type == ENUM.PageType.Guild)
         {
             leave_btn.SetActive(true);
-            changeGuildName_btn.SetActive(true);
+            changeGuildName_btn.SetActive(isHaveAuthority);
             icon_image.raycastTarget = isHaveAuthority;
             info_input.enabled = isHaveAuthority;
         }
@@ -206,7 +208,8 @@ public class CastleGuild_View : MonoBehaviour
         leave_btn.SetActive(false);
         registerBattle_btn.SetActive(false);
         buttons_group.gameObject.SetActive(false);
-        rank_btn.SetActive(false);
+        // The rank button is kept visible on both pages; its clicks are gated by level instead.
+        rank_btn.SetActive(true);
     }
 
     private void ShowMessage(string msg, ENUM.MsgType msg_type, UnityEngine.Events.UnityAction action = null)
@@ -233,6 +236,11 @@ public class CastleGuild_View : MonoBehaviour
         if (isSuccess)
         {
             ShowMessage(Localization.GetString("024000114"), ENUM.MsgType.Common);
+        }
+        else
+        {
+            guildData.corps_info = Utility.LoadString(userData, string.Empty);
+            SetGuildInfo(guildData.corps_info);
         }
     }
 

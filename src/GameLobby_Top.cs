@@ -910,9 +910,10 @@ public class GameLobby_Top : GamePanel
         // leave the button greyed and not scalable.
         guildBattle_btn.SetActive(true);
         guildBattle_btn.GetComponent<ButtonScale>().enabled = true;
-        // Reset before the city count so counts do not add up across calls. isShowGuildBattle is
-        // never reset here, so once set it stays true.
+        // Reset before the city count so counts and an earlier update's flag do not carry over
+        // across calls.
         temp_count = 0;
+        isShowGuildBattle = false;
 
         if (GameAPI.Instance.GetSystem_Corps_War_City_List().stage == (int)GameAPI.SystemStage.Ongoing)    //是否為正在進行中
         {

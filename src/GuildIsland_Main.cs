@@ -439,13 +439,18 @@ public class GuildIsland_Main : GamePanel
         start_spine.startingAnimation = spine_lv + "_start";
         start_spine.AnimationState.SetAnimation(0, spine_lv + "_start", false);
         start_spine.AnimationState.AddAnimation(0, spine_lv + "_idle", true, 0);
-        start_spine.AnimationState.End += delegate
+        // The handler removes itself, so a later start animation of the same building does not
+        // run it again.
+        Spine.AnimationState.TrackEntryDelegate on_start_end = null;
+        on_start_end = delegate
         {
+            start_spine.AnimationState.End -= on_start_end;
             zoom_in_sequence = DOTween.Sequence()
             .Append(world_pos.transform.DOScale(new Vector3(1f, 1f, 0), 1f))
             .Join(world_pos.transform.DOLocalMove(new Vector2(0, 0), 1f))
             .AppendCallback(() => { RestoreBuildingSiblingIndex(); MonoBehaviourSingleton<GameManager>.Instance.SetButtonLock(false); });
         };
+        start_spine.AnimationState.End += on_start_end;
         // Waits one frame so the new animation is applied before the skeleton becomes visible,
         // hiding a frame of the wrong pose.
         yield return null;
@@ -496,6 +501,8 @@ public class GuildIsland_Main : GamePanel
         {
             MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect("sys_ui_con02");
             KeepBuildingSiblingIndexBeforeMoving(obj);
+            // The zoom target cancels the current scroll offset, as in ZoomIn.
+            content_vector = content.transform.localPosition;
             // Stored values look like "LV2_start"; the part before '_' is the tier prefix
             // PlayStartSpine appends "_start" and "_idle" to.
             string spine_split_name = ObscuredPrefs.GetString(obj.name + CONST.Player_Uid + guild_name).Split('_')[0];
@@ -812,6 +819,10 @@ public class GuildIsland_Main : GamePanel
                     spine_start_action_name = "LV" + (after_building_lv / 3 + 1).ToString() + "_start";
                     Utility.GetComponent<Image>(now_click_building_obj, "AttentionMark").gameObject.SetActive(true);
                     ObscuredPrefs.SetString(_building_name + CONST.Player_Uid + guild_name, spine_start_action_name);
+                    // The tier before this one stays shown until the building is tapped, as in
+                    // SetBuildingState.
+                    if (!ObscuredPrefs.HasKey(_building_name + CONST.Player_Uid + guild_name + "last_state"))
+                        ObscuredPrefs.SetInt(_building_name + CONST.Player_Uid + guild_name + "last_state", after_building_lv / 3);
                     ZoomOut();
                 }
             };

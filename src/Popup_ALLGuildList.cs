@@ -154,7 +154,8 @@ public class Popup_ALLGuildList : GamePanel
         //讀取讀轉
         loading_obj.SetActive(true);
         // The spinner turns one full circle per second, forever. Hiding it with SetActive(false)
-        // does not kill the tween.
+        // does not kill the tween, so the last one is killed before a new one starts.
+        loading_obj.transform.DOKill();
         loading_obj.transform.DOLocalRotate(new Vector3(0, 0, -360), 1, RotateMode.FastBeyond360).SetEase(Ease.Linear).SetLoops(-1);
 
         //Text
@@ -251,9 +252,9 @@ public class Popup_ALLGuildList : GamePanel
     /// <param name="type">工會狀態</param>
     private void UpdateAllGuildList(string index, int type)
     {
-        // Throws KeyNotFoundException if the guild id is not in the All list, for example a guild
-        // found only through search.
-        tempAllList[index].application_type = type;
+        // A guild found only through search may be missing from the All list.
+        if (tempAllList.ContainsKey(index))
+            tempAllList[index].application_type = type;
         CreateALLGuildList();
     }
 
@@ -277,8 +278,8 @@ public class Popup_ALLGuildList : GamePanel
                 EventListenerScroll.Get(spawn_Obj).onClick = OnSelectGuild;
                 spawn_Obj.SetActive(true);
             }
-            // Unlike the All list, which is pinned to the top, this list is set to 0, the bottom.
-            searchGuildList_scrollview.verticalNormalizedPosition = 0f;
+            // Like the All list, this list is pinned to the top (1 = top).
+            searchGuildList_scrollview.verticalNormalizedPosition = 1f;
         }
         else
         {
@@ -292,8 +293,8 @@ public class Popup_ALLGuildList : GamePanel
     /// </summary>
     private void SetCreateGuildUI()
     {
-        // The create tab is never unlocked again here. If the level is met, no controls are reset.
-        // Once locked, they stay grey and disabled until the panel is rebuilt.
+        // Below the create level the controls are locked; once the level is met, an earlier lock
+        // is undone.
         isCanCreate = GameAPI.Instance.GetPlayer_Me().user_data.level >= game_settings_table_data.corps_level_create_init;
 
         // 判斷是否可以創立工會
@@ -304,6 +305,13 @@ public class Popup_ALLGuildList : GamePanel
             Utility.GetComponent<Image>(create_btn, "Image").color = Color.gray;
             Utility.GetComponent<Text>(create_btn, "Text").color = Color.gray;
             create_input.enabled = false;
+        }
+        else
+        {
+            createLockTip_obj.SetActive(false);
+            Utility.GetComponent<Image>(create_btn, "Image").color = Color.white;
+            Utility.GetComponent<Text>(create_btn, "Text").color = Color.white;
+            create_input.enabled = true;
         }
         //placeholder
         Utility.GetComponent<Text>(create_input.gameObject, "Placeholder").text = Localization.GetString("024000103");
@@ -357,7 +365,7 @@ public class Popup_ALLGuildList : GamePanel
         {
             PoolManager.Instance.DespawnList(SEARCH_ITEM_TAG, searchGuildOneSlot_list);
             search_input.text = string.Empty;
-            GameAPI.Instance.System_Corps_Query(ENUM.SearchType.APPLICATION.ToString(), ENUM.SearchType.APPLICATION.ToString(), OnSystemCorpsQueryWaiting);
+            GameAPI.Instance.System_Corps_Query(ENUM.SearchType.APPLICATION.ToString(), ENUM.SearchType.APPLICATION.ToString(), OnSystemCorpsQueryWaiting, true, ENUM.SearchType.APPLICATION.ToString());
         }
     }
 
@@ -707,14 +715,14 @@ public class Popup_ALLGuildList : GamePanel
             corpDataTemp = GameAPI.Instance.GetSystem_Corps_Query().corps_query_data.Values.ElementAt(int.Parse(btn.name));
         }
 
-        // Guards against a click from a slot whose name no longer matches its position in the
-        // active list. An index past the end of the list throws here instead of failing silently.
-        if (btn == nowList[int.Parse(btn.name)])
+        // Guards against a click from a slot that is not in the active list. The name is the
+        // guild's index in the result, not the slot's position: a Waiting filter shows one slot.
+        if (nowList.Contains(btn))
         {
             AudioManager.Instance.PlayEffect("sys_ui_con02");
 
             selectEffect_obj.SetActive(true);
-            nowList[int.Parse(btn.name)].GetComponent<Guild_OneSlot>().SetSelect(selectEffect_obj);
+            btn.GetComponent<Guild_OneSlot>().SetSelect(selectEffect_obj);
 
             guild_view.SetGuildViewInfo(nowGuildID, corpDataTemp);
             guild_view.SetButtons(nowPage);
@@ -800,6 +808,7 @@ public class Popup_ALLGuildList : GamePanel
             selectEffect_obj.SetActive(false);
             listMsg_text.gameObject.SetActive(false);
             loading_obj.SetActive(true);
+            loading_obj.transform.DOKill();
             loading_obj.transform.DOLocalRotate(new Vector3(0, 0, -360), 1, RotateMode.FastBeyond360).SetEase(Ease.Linear).SetLoops(-1);
             if (nowPage == ENUM.PageType.Search)
             {

@@ -22,14 +22,9 @@ public class Popup_AttackBuildingConfirm : GamePanel
     private string buildingKey;
     private int m_camp = 0;
 
-    /// <summary>
-    /// Start runs after SetInfo has stored buildingNameKey, so the building name is resolved here
-    /// once rather than on each In.
-    /// </summary>
     private void Start()
     {
         title_Text.text = Localization.GetString("024000386");
-        message1_Text.text = Localization.GetString("024000221") + Localization.GetString(buildingNameKey);
         confirm_Text.text = Localization.GetString("024000386");
         cancel_Text.text = Localization.GetString("016000006");
         EventListener.Get(confirm_Btn).onClick = OnClickFunction;
@@ -51,8 +46,13 @@ public class Popup_AttackBuildingConfirm : GamePanel
         m_camp = Utility.LoadInt(_data[3], 0);
     }
 
+    /// <summary>
+    /// The building name is resolved on each In, after SetInfo has stored buildingNameKey, since the
+    /// popup is reused for other buildings.
+    /// </summary>
     public override void In()
     {
+        message1_Text.text = Localization.GetString("024000221") + Localization.GetString(buildingNameKey);
         var _vip_data = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, MasterClass.Vip_Data>>(ENUM.MasterData.vip_data, null);
         // The VIP table is keyed by the level as a string, so a level missing from the master data
         // throws here.

@@ -261,7 +261,7 @@ public class Popup_GuildLobby : GamePanel
         {
             double time = Utility.GetTimerInterval(key) % sec;
 
-            image.fillAmount = (int)time;
+            image.fillAmount = (float)(time / sec);
         }
     }
     private void ValueCheck(InputField target)
@@ -731,8 +731,8 @@ public class Popup_GuildLobby : GamePanel
             Utility.GetComponent<Image>(allCancel_btn, "Image").color = waitingList.Count > 0 ? Color.white : Color.gray;
             Utility.GetComponent<Text>(allCancel_btn, "Btn_Text").color = waitingList.Count > 0 ? Color.white : Color.gray;
 
-            // true comes only from approve-all and reject-all. The member count is then adjusted
-            // and the members are reloaded.
+            // true comes only from approve-all. The member count is then adjusted and the members
+            // are reloaded.
             if (Utility.LoadBool(userData))
             {
                 // The number of requests that left the list is added to the head count. For
@@ -755,7 +755,8 @@ public class Popup_GuildLobby : GamePanel
             // anything else means reject all.
             str = Utility.LoadInt(userData) == 2 ? "024000112" : "024000113";
             PanelManager.Instance.ShowCommonMessage(Localization.GetString("016000012"), Localization.GetString(str), MessageType.Confirm);
-            GameAPI.Instance.System_Corps_Application_Query(OnSystem_Corps_Application_Query, true, true);
+            // Only accepting adds members; after a refusal the list is only reloaded.
+            GameAPI.Instance.System_Corps_Application_Query(OnSystem_Corps_Application_Query, true, Utility.LoadInt(userData) == 2);
         }
     }
     //取得軍團戰資訊(營地狀態、訊息)
@@ -860,7 +861,12 @@ public class Popup_GuildLobby : GamePanel
         else if (btn == sendMsg_btn)
         {
             MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect("sys_ui_con02");
-            if (message_input.text != string.Empty)
+            // Over-long text is kept in the field by ValueCheck, so it is checked again here.
+            if (!GameManager.Instance.CheckTextBytes(message_input.text, _byte * max_textCount))
+            {
+                PanelManager.Instance.ShowCommonMessage(Localization.GetString("016000012"), Localization.GetString("024000097"), MessageType.Confirm);
+            }
+            else if (message_input.text != string.Empty)
             {
                 GameAPI.Instance.System_Corps_Send_Message(message_input.text, OnSystem_Corps_Send_Message);
             }

@@ -132,6 +132,21 @@ public class GuildTests
         Assert.DoesNotContain("menu_title", game.Run("tap mask", "wait 2"));
     }
 
+    // 63: the level-up's zoom takes the island's scroll into account.
+    [Fact]
+    public void ALevelUpZoomsToTheBuildingWhereverTheIslandIsScrolled()
+    {
+        using var game = Lobby();
+        Island(game);
+        lock (game.Server.Sync) GuildNamed(game, "Moonlight").Buildings["Guild_Dining"] = new GuildBuilding { Level = 2, Exp = 100 };
+        game.Run("open GuildIsland", "wait 2");
+        GuildIsland_Main island = PanelManager.Instance.GetPanelScript<GuildIsland_Main>(ENUM.GamePanelType.GuildIsland);
+        island.content.transform.localPosition = new Vector3(-200f, 0f, 0f);
+        game.Run("tap Guild_Dining");
+        float x = -island.building.First(b => b.name == "Guild_Dining").transform.localPosition.x * 3f + 200f;
+        Assert.Equal(x, island.world_pos.transform.localPosition.x, 1);
+    }
+
     // 64
     [Fact]
     public void TheTempleAndTheShopCanBeEntered()
@@ -212,6 +227,27 @@ public class GuildTests
         Assert.Contains("[Popup_GuildLobby]", shown);
         Assert.Contains("0/position_text: Leader", shown);
         Assert.Contains("memberCount_obj/Value_Text: 1/30", shown);
+    }
+
+    // 66, 83
+    [Fact]
+    public void TheHallOffersTheRankingOnBothPages()
+    {
+        using var game = Lobby();
+        Island(game);
+        Assert.Contains("guild_view/rank_btn", game.Run("tap castle"));
+        Assert.Contains("guild_view/rank_btn", game.Run("tap guildBattleTab_btn"));
+    }
+
+    // 66: only the leader is offered the rename.
+    [Fact]
+    public void AMemberIsNotOfferedTheRename()
+    {
+        using var game = Lobby(3);
+        LeaderOf(game, "Starfall", Guild.Free);
+        string shown = game.Run("open ALLGuildList", "tap 0", "tap join_btn", "tap OK_Button", "wait 7", "tap castle");
+        Assert.Contains("[Popup_GuildLobby]", shown);
+        Assert.DoesNotContain("changeGuildName_btn", shown);
     }
 
     // 67
@@ -301,6 +337,17 @@ public class GuildTests
         Assert.Empty(GuildNamed(game, "Starfall").Applicants);
     }
 
+    // 70: a guild founded after the list was opened is found by the search and applied to.
+    [Fact]
+    public void AGuildFoundOnlyBySearchIsAppliedTo()
+    {
+        using var game = Lobby(1);
+        game.Run("open ALLGuildList");
+        LeaderOf(game, "Starfall");
+        string shown = game.Run("tap searchGuild_tabBtn", "type search_input star", "tap searchGuild_btn", "tap 0", "tap join_btn", "tap OK_Button");
+        Assert.Contains("0/state_text: Waiting", shown);
+    }
+
     // 73
     [Fact]
     public void CreatingNeedsTheLevelANameAndTheQuartz()
@@ -318,6 +365,18 @@ public class GuildTests
         Assert.Contains("Your guild was founded!", game.Run("tap OK_Button"));
         Assert.Equal(1, GuildNamed(game, "Moonlight").Members[game.Account().Uid]);
         Assert.Equal(200, game.Account().Currencies["quartz"]);
+    }
+
+    // 73: the list opened below the level unlocks founding once the level is reached.
+    [Fact]
+    public void CreatingOpensOnceTheLevelIsReached()
+    {
+        using var game = Lobby(1);
+        game.Run("open ALLGuildList", "tap close_btn");
+        lock (game.Server.Sync) game.Account().Level = 20;
+        GameAPI.Instance.GetPlayer_Me().user_data.level = 20;
+        string shown = game.Run("open ALLGuildList", "tap createGuild_tabBtn", "type create_input Moonlight", "tap create_btn");
+        Assert.Contains("Found the guild \"Moonlight\"?", shown);
     }
 
     // 74
@@ -345,6 +404,35 @@ public class GuildTests
         Assert.Contains("0/name_text: Starfall", shown);
         Assert.DoesNotContain("1/name_text", shown);
         Assert.Contains("listMsg_text: No guild found by that name.", game.Run("type search_input Moonlight", "tap searchGuild_btn"));
+    }
+
+    /// <summary>The player applied to Starfall and then Moonlight and is on the Applied tab.</summary>
+    private static GameSession TwoApplications()
+    {
+        GameSession game = Lobby(1);
+        LeaderOf(game, "Starfall");
+        LeaderOf(game, "Moonlight");
+        game.Run("open ALLGuildList", "tap 0", "tap join_btn", "tap OK_Button", "tap 1", "tap join_btn", "tap OK_Button", "tap waitJoinList_tabBtn");
+        return game;
+    }
+
+    // 75
+    [Fact]
+    public void TheAppliedTabFiltersToAnyApplication()
+    {
+        using var game = TwoApplications();
+        string shown = game.Run("type search_input Moonlight", "tap searchGuild_btn", "tap 1");
+        Assert.Contains("guild_view/guildName_text: Moonlight", shown);
+    }
+
+    // 72, 75
+    [Fact]
+    public void WithdrawingOnTheAppliedTabKeepsTheOtherApplication()
+    {
+        using var game = TwoApplications();
+        string shown = game.Run("tap 0", "tap cancel_btn", "tap OK_Button", "tap OK_Button");
+        Assert.Contains("0/name_text: Moonlight", shown);
+        Assert.DoesNotContain("listMsg_text", shown);
     }
 
     // 76
@@ -455,7 +543,9 @@ public class GuildTests
         Remote second = new Remote(game.Server).Create(3);
         second.Call("system/corps_application", new { corps_id = guildId });
         game.Run("tap OK_Button", "wait 11", "tap refreshList_btn");
-        Assert.Contains("All applications were refused.", game.Run("tap allCancel_btn"));
+        shown = game.Run("tap allCancel_btn");
+        Assert.Contains("All applications were refused.", shown);
+        Assert.Contains("memberCount_obj/Value_Text: 2/30", shown);
         Assert.Contains("There are no applications.", game.Run("tap OK_Button", "tap allCancel_btn"));
         Assert.Empty(GuildNamed(game, "Moonlight").Applicants);
         Assert.Equal("", second.Account().GuildName);

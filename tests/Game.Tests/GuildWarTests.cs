@@ -53,6 +53,14 @@ public class GuildWarTests
     }
 
     [Fact]
+    public void TheAttackPopupNamesEachBuilding()
+    {
+        using var game = War();
+        game.Run("open GuildWar castle_2 1 0 bld_1", "open AttackBuildingConfirm castle_2 bld_1 guild_war_bld_1 1", "tap cancel_Btn");
+        Assert.Contains("message1_Text: Attack Tower", game.Run("open AttackBuildingConfirm castle_2 bld_2 guild_war_bld_2 1"));
+    }
+
+    [Fact]
     public void ADefenceIsUpgraded()
     {
         using var game = War(account => account.Currencies["quartz"] = 150);
