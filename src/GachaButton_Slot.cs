@@ -138,9 +138,9 @@ public class GachaButton_Slot : MonoBehaviour
     {
         // Auto-scroll is paused for the dialog; only the normal path passes SetAutoScrol as the
         // cancel callback to restart it.
-        MonoBehaviourSingleton<PanelManager>.Instance.GetPanelScript<GachaInfo_Main>(ENUM.GamePanelType.GachaInfo, ENUM.PanelType.Main).PauseAutoScrol();
         if (DataManager.Instance.GetGahaState(gacha_Data.gachas[gachaSeries].state) != ENUM.GACHA_STATE.Stop) // 在可抽蛋時間
         {
+            MonoBehaviourSingleton<PanelManager>.Instance.GetPanelScript<GachaInfo_Main>(ENUM.GamePanelType.GachaInfo, ENUM.PanelType.Main).PauseAutoScrol();
             if (isReGacha)
             {
                 MonoBehaviourSingleton<PanelManager>.Instance.ShowCommonMessage(Localization.GetString("016000012"), GetGachaMessage(), GoGacha, null);
@@ -153,8 +153,8 @@ public class GachaButton_Slot : MonoBehaviour
     }
 
     /// <summary>
-    /// Item tickets are deducted locally before the server request, and the deduction is not rolled
-    /// back in OnGachaDraw if the request fails.
+    /// Item tickets are deducted locally before the server request; their count travels as the
+    /// request's userData, so OnGachaDraw gives them back if the request fails.
     /// </summary>
     void CheckCurrencyAmount(int amount, int targetCost, ENUM.GACHA_STATE state)
     {
@@ -165,7 +165,7 @@ public class GachaButton_Slot : MonoBehaviour
                 DataManager.Instance.DeductPlayerItem(gacha_Data.reception_item_id, targetCost);
             }
 
-            MonoBehaviourSingleton<GameAPI>.Instance.Gacha_Draw(gacha_Data.gacha_series_id, gacha_Data.gachas[gachaSeries].gacha_id, 0, OnGachaDraw);
+            MonoBehaviourSingleton<GameAPI>.Instance.Gacha_Draw(gacha_Data.gacha_series_id, gacha_Data.gachas[gachaSeries].gacha_id, 0, OnGachaDraw, true, state == ENUM.GACHA_STATE.UseItem ? targetCost : 0);
         }
         else if (gacha_Data.consumption == 1)
         {
@@ -221,7 +221,8 @@ public class GachaButton_Slot : MonoBehaviour
             amount = gacha_Data.gachas[gachaSeries].cost;
         }
 
-        if (DataManager.Instance.GetGahaState(gacha_Data.gachas[gachaSeries].state) == ENUM.GACHA_STATE.Free && gacha_Data.daily_free_last_count > 0)
+        // Free only while the free draws left cover the draw count, as GoGacha checks them.
+        if (DataManager.Instance.GetGahaState(gacha_Data.gachas[gachaSeries].state) == ENUM.GACHA_STATE.Free && gacha_Data.daily_free_last_count >= (gacha_Data.gachas[gachaSeries].frequency > 10 ? 10 : gacha_Data.gachas[gachaSeries].frequency))
         {
             return Localization.GetString("023000029");
         }
@@ -288,6 +289,10 @@ public class GachaButton_Slot : MonoBehaviour
             MonoBehaviourSingleton<PanelManager>.Instance.SetPanelInfo(ENUM.GamePanelType.GachaShow, ENUM.PanelType.Main, MonoBehaviourSingleton<GameAPI>.Instance.GetGacha_Draw().draw_list, gacha_Data, gachaIndex, gachaTabType, isReGacha);
             MonoBehaviourSingleton<PanelManager>.Instance.ShowPanel(ENUM.GamePanelType.GachaShow);
             MonoBehaviourSingleton<PanelManager>.Instance.ClosePopPanel(ENUM.PopPanelType.CommonMessage);
+        }
+        else if (Utility.LoadInt(userData) > 0)
+        {
+            DataManager.Instance.AddPlayerItem(gacha_Data.reception_item_id, Utility.LoadInt(userData));
         }
     }
 

@@ -105,8 +105,7 @@ public class GachaInfo_Main : GamePanel
 
 	protected override void OnIn()
 	{
-        // CheckRedPoint below indexes tabs 1 to 5 directly, so each of those machine types must
-        // have at least one open machine or the lookup throws.
+        // CheckRedPoint below skips a tab whose machines were all dropped as closed.
         MonoBehaviourSingleton<GamePanelManager>.Instance.RemovePastPanel(ENUM.GamePanelType.GachaInfo); 
         CheckLockLv();
         CheckRedPoint();
@@ -204,10 +203,11 @@ public class GachaInfo_Main : GamePanel
                newGachaDataList[machine_type].Add(MonoBehaviourSingleton<GameAPI>.Instance.GetGacha_List().gacha_list[i]);
             }
 
-            if(isHaveStop || m_MachineID == string.Empty)
+            if(isHaveStop || !MonoBehaviourSingleton<GameAPI>.Instance.GetGacha_List().gacha_list.Any(data => data.gacha_series_id == m_MachineID))
             {
-                // The unit tab is the fallback, so it must hold at least one open machine or
-                // ChangeTab fails on index 0.
+                // No preference, or an id that names no listed machine, also falls back. The unit
+                // tab is the fallback, so it must hold at least one open machine or ChangeTab fails
+                // on index 0.
                 nowTabType = (int)GachaTabType.unit;
             }
             ChangeTab(nowTabType);
@@ -261,14 +261,14 @@ public class GachaInfo_Main : GamePanel
         // 3 and 4 and only once unlocked.
         for(int i = (int)GachaTabType.unit; i <= (int)GachaTabType.weaponAwake; i++)
         {
-            for(int j = 0; j < newGachaDataList[i].Count; j++)
+            for(int j = 0; newGachaDataList.ContainsKey(i) && j < newGachaDataList[i].Count; j++)
             {
                 // Red points are only switched on here; Out is what turns them all off again.
                 if(newGachaDataList[i][j].daily_free_last_count > 0) redPoints_obj[i - 1].SetActive(true);
             }
         }
 
-        if(isSoulWeapon)
+        if(isSoulWeapon && newGachaDataList.ContainsKey((int)GachaTabType.soulWeapon))
         {
             for(int k = 0; k < newGachaDataList[(int)GachaTabType.soulWeapon].Count; k++)
             {
@@ -276,7 +276,7 @@ public class GachaInfo_Main : GamePanel
             }
         }
 
-        if(isSoul)
+        if(isSoul && newGachaDataList.ContainsKey((int)GachaTabType.soul))
         {
             for(int m = 0; m < newGachaDataList[(int)GachaTabType.soul].Count; m++)
             {
@@ -473,9 +473,10 @@ public class GachaInfo_Main : GamePanel
     }
     void ChangeTab(int type)
     {
+        // A tab whose machines were all dropped as closed has no entry and is not switched to.
+        if (!newGachaDataList.ContainsKey(type)) return;
         nowTabType = type;
-        // Assumes the tab holds at least one machine; an empty or missing entry throws here. The
-        // requested machine stays when this tab holds it.
+        // The requested machine stays when this tab holds it.
         if (!newGachaDataList[nowTabType].Exists(data => data.gacha_series_id == m_MachineID))
         {
             m_MachineID = newGachaDataList[nowTabType][0].gacha_series_id;

@@ -240,8 +240,8 @@ public class GachaShow_Main : GamePanel
     }
 
     /// <summary>
-    /// Every call creates a new sequence, but only the first one under a key is recorded, and
-    /// nothing is recorded while skipping; CompleteSequence can only finish the recorded ones.
+    /// Every call creates a new sequence, but only the first one under a key in a show is recorded,
+    /// and nothing is recorded while skipping; CompleteSequence can only finish the recorded ones.
     /// </summary>
     private Sequence CheckNewSequence(string key)
     {
@@ -537,9 +537,8 @@ public class GachaShow_Main : GamePanel
         Sequence markSequence = CheckNewSequence("markSequence");
         markSequence.PrependCallback(() =>
             {
-                // Only loopAnimationList entries are removed; the jump tweens in
-                // UnitsJumpAnimation are not stored under any key.
-                RemoveSequence("Jump1Sequence");
+                // Stops the first unit line's endless jump before PortentThree starts it again.
+                RemoveSequence("jump1Sequence");
             })
             .Append(DOTween.To(() => alpha, x => alpha = x, 1f, 0.25f)
             .SetEase(Ease.OutBack)
@@ -588,9 +587,9 @@ public class GachaShow_Main : GamePanel
 
     private void UnitsJumpAnimation(RectTransform target, float power, float duration, string save_key)
     {
-        // The save_key argument is never read; the looping jump ends only through DOKill on the
-        // root, as in Units2MoveOutAnimation and AnimationInit.
-        target.DOLocalJump(new Vector3(target.localPosition.x, target.localPosition.y + 10, target.localPosition.z), power, 1, duration).SetEase(Ease.Linear).SetLoops(-1);
+        // The looping jump is stored under save_key, so RemoveSequence and OnOut end it; DOKill on
+        // the root, as in Units2MoveOutAnimation and AnimationInit, ends it too.
+        loopAnimationList[save_key] = target.DOLocalJump(new Vector3(target.localPosition.x, target.localPosition.y + 10, target.localPosition.z), power, 1, duration).SetEase(Ease.Linear).SetLoops(-1);
     }
 
     private void Units2MoveOutAnimation()
@@ -763,11 +762,11 @@ public class GachaShow_Main : GamePanel
                 obj.GetComponent<Egg_Slot>().PlayAnima();
                 obj.GetComponent<Egg_Slot>().Egg_image.raycastTarget = true;
                 // eggSequenceList gains one entry per egg before any sequence finishes, so this
-                // holds in every egg's completion callback, not just the last one; the index check
-                // below limits the skip button to the last egg.
+                // holds in every egg's completion callback, not just the last one; the index checks
+                // below limit the tap prompt's endless tween and the skip button to the last egg.
                 if (eggSequenceList.Count == rewardList.Length)
                 {
-                    if (EventManager.Instance.IsPlaying)
+                    if (EventManager.Instance.IsPlaying && index == gachaEggList.Count - 1)
                     {
                         ShowTapAnimation();
                     }
@@ -780,7 +779,7 @@ public class GachaShow_Main : GamePanel
                     {
                         _rope.transform.GetChild(i).GetComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.FreezeAll;
                         _rope.transform.GetChild(i).localPosition = new Vector3(0, _rope.transform.GetChild(i).localPosition.y, 0);
-                        _rope.transform.GetChild(i).localRotation = new Quaternion(0, 0, 0, 0);
+                        _rope.transform.GetChild(i).localRotation = Quaternion.identity;
                     }
                 }
             });
@@ -905,6 +904,9 @@ public class GachaShow_Main : GamePanel
             loopAnimationList[key].Kill(false);
         }
         loopAnimationList.Clear();
+        // Steps recorded by an earlier show that was not finished with the button are forgotten,
+        // so this show's steps are recorded under the same keys.
+        animationList.Clear();
 
         templeWave_obj.SetActive(false);
         templeNormal_obj.SetActive(true);

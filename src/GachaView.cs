@@ -126,9 +126,12 @@ public class GachaView : MonoBehaviour
 		if (mSpriteDic.ContainsKey(this.gachaData.inner_bn))
 		{
 			this.banner_Image.sprite = mSpriteDic[this.gachaData.inner_bn];
+			this.loading_Image.gameObject.SetActive(false);
 		}
 		else
 		{
+			// The spinner's earlier rotation is ended first, so one turns at a time.
+			this.loading_Image.transform.DOKill();
 			this.loading_Image.transform.DOLocalRotate(new Vector3(0f, 0f, -360f), 1f, RotateMode.FastBeyond360).SetEase(Ease.Linear).SetLoops(-1);
 			// alreadyLoad blocks a second download of the same url while one is pending, and the
 			// literal "null" value is never fetched.
@@ -144,12 +147,15 @@ public class GachaView : MonoBehaviour
 
 	/// <summary>
 	/// The view may be destroyed before the download finishes, so failures here are only logged.
+	/// A download that ends after another banner was set leaves that banner's art shown.
 	/// </summary>
 	private void onBannerDownload()
 	{
 		try 
 		{
+			this.banner_Image.sprite = mSpriteDic.ContainsKey(this.gachaData.inner_bn) ? mSpriteDic[this.gachaData.inner_bn] : MonoBehaviourSingleton<SpriteManager>.Instance.LoadSprite("common_bg_textframe");
 			this.loading_Image.gameObject.SetActive(false);
+			this.loading_Image.transform.DOKill();
 		} 
 		catch 
 		{

@@ -97,6 +97,7 @@ public class Popup_GetNewUnit : GamePanel
             // in its final state.
             loopAnimationList[sequenceKey].Kill(true);
         }
+        loopAnimationList.Clear();
 
         unit_rawImage.texture = null;
         // Textures and the skeleton asset are cleared on close, so the next In starts from an
@@ -109,6 +110,10 @@ public class Popup_GetNewUnit : GamePanel
         // Skip calls Complete(true) on this same sequence, which fires all of its remaining
         // callbacks at once.
         unitMoveInSequence.Kill(true);
+        // The idle timer and the attack's return to it stop with the popup; WaitUnitSpine starts
+        // both again once the next In has loaded the spine.
+        m_Sequence.Kill();
+        if (sdUnit_spine.AnimationState != null) sdUnit_spine.AnimationState.Complete -= OnAnimationComplete;
     }
 
     public override void Out(UnityAction action)
@@ -189,6 +194,7 @@ public class Popup_GetNewUnit : GamePanel
     void NormalUnitMoveInAnimation()
     {
         float alpha = 0;
+        float talentAlpha = 0;
 
         unitMoveInSequence = DOTween.Sequence();
         unitMoveInSequence
@@ -220,9 +226,9 @@ public class Popup_GetNewUnit : GamePanel
                 .SetEase(Ease.OutBack)
                 .OnUpdate(() => { name_obj.transform.SetAlpha(alpha); }))
         .Append(talent_image.transform.DOScale(new Vector3(0.7f, 0.7f, 1f), 0.25f).SetEase(Ease.InExpo))
-        .Join(DOTween.To(() => alpha, x => alpha = x, 1, 0.5f)
+        .Join(DOTween.To(() => talentAlpha, x => talentAlpha = x, 1, 0.5f)
                 .SetEase(Ease.OutBack)
-                .OnUpdate(() => { talent_image.transform.SetAlpha(alpha); }))
+                .OnUpdate(() => { talent_image.transform.SetAlpha(talentAlpha); }))
         .InsertCallback(3.3f, () => { MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect("char_get_sound"); })
         .AppendCallback(
             () =>
@@ -248,8 +254,8 @@ public class Popup_GetNewUnit : GamePanel
                            .Join(lights_rawImage[1].DOColor(alphaMax, 0.25f))
                            .SetLoops(-1, LoopType.Yoyo);
 
-        // The first sequence stored under the key is the one kept. If an entry already exists, a
-        // later sequence created here is not recorded, so the move-in callback cannot stop it.
+        // OnOut forgets the sequences it kills, so each opening records its own here and the
+        // move-in callback stops the light that is running.
         if (!loopAnimationList.ContainsKey("lightEffectSequence"))
         {
             loopAnimationList.Add("lightEffectSequence", lightEffectSequence);

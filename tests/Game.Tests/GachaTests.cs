@@ -68,6 +68,22 @@ public class GachaTests
     }
 
     [Fact]
+    public void Job45_AMachineNotListedOpensTheUnitTab()
+    {
+        using var s = new GameSession();
+        s.IntoLobby();
+        Assert.Contains("GachaView/title_text: Hero Summon", s.Run("open GachaInfo no_such_machine", "show"));
+    }
+
+    [Fact]
+    public void Job45_ATabWithEveryMachineClosedIsSkipped()
+    {
+        using var s = OnGachaScreen((a, m) => m["friend_01"]["daily_limit_count"] = 0);
+        Assert.Contains("GachaView/title_text: Hero Summon", s.Run("show"));
+        Assert.DoesNotContain("Exception", Logged(() => s.Run("tap friendTab_btn")));
+    }
+
+    [Fact]
     public void Job46_MachinesSlideEveryFiveSeconds()
     {
         using var s = OnGachaScreen(slides: true);
@@ -202,6 +218,21 @@ public class GachaTests
     }
 
     [Fact]
+    public void Job54_ARedrawThatTheFreeDrawsLeftDoNotCoverAsksForItsCost()
+    {
+        using var s = OnGachaScreen((a, m) =>
+        {
+            m["unit_01"]["daily_free_count"] = 10;
+            m["unit_01"]["gachas"][1]["state"] = 1;
+            OnlyUnit(m, "unit_01", "exp_water_01", 2);
+        });
+        s.Run("tap GachaView/oneGacha_btn/gacha_btn", "tap CommonMessage_Panel/OK_Button");
+        PullRope(s);
+        s.Run("tap gachaEgg_obj(Clone)", "wait 5");
+        Assert.Contains("Message_Text: Draw for Gems 270?", s.Run("tap tenGacha_btn/gacha_btn", "show"));
+    }
+
+    [Fact]
     public void Job55_CloseGoesBackWithTheNewUnits()
     {
         // The gold machine, second of its tab, comes last in the server's list.
@@ -240,5 +271,27 @@ public class GachaTests
         Assert.Contains("[Popup_GetNewUnit]", show);
         Assert.Contains("cv_text: CV：CV: Voice Three", show);
         Assert.DoesNotContain("[Popup_GetNewUnit]", s.Run("tap ok_btn", "wait 1", "show"));
+    }
+
+    [Fact]
+    public void Job57_LightsStopOnceTheUnitIsInAgain()
+    {
+        using var s = new GameSession();
+        s.IntoLobby();
+        s.Run("open GetNewUnit 1003 true", "wait 5", "tap ok_btn", "open GetNewUnit 1003 true", "wait 5");
+        var popup = PanelManager.Instance.GetPopPanelScript<Popup_GetNewUnit>(ENUM.PopPanelType.GetNewUnit);
+        Assert.All(popup.lights_rawImage, light => Assert.Equal(0f, light.color.a));
+    }
+
+    [Fact]
+    public void Job57_TheUnitStopsPosingOnceClosed()
+    {
+        using var s = new GameSession();
+        s.IntoLobby();
+        s.Run("open GetNewUnit 1003 true", "wait 2");
+        bool posed = false;
+        PanelManager.Instance.GetPopPanelScript<Popup_GetNewUnit>(ENUM.PopPanelType.GetNewUnit).sdUnit_spine.AnimationState.End += entry => posed = true;
+        s.Run("tap ok_btn", "wait 6");
+        Assert.False(posed);
     }
 }
