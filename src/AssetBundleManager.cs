@@ -121,7 +121,7 @@ public class AssetBundleManager : MonoBehaviourSingleton<AssetBundleManager>
                 // Drops the loaded object from this callback; LoadAsset only needs the side effect
                 // of the download and its size.
                 _ = null;
-                CheckProgress();
+                CheckProgress(isPreload);
             }, true);
         });
         ExecuteActionPreload(path, action, null, isPreload);
@@ -617,11 +617,11 @@ public class AssetBundleManager : MonoBehaviourSingleton<AssetBundleManager>
     public void LoadAtlas(string id, Action<SpriteAtlas> target = null, UnityAction targetAction = null)
     {
         string path = ATLAS + id + ".spriteatlas";
-        // Only the atlas path sets this flag and nothing here clears it, so IsLoading stays true
-        // after the first atlas request.
+        // Only the atlas path sets this flag; it is cleared when the atlas has loaded.
         m_IsLoading = true;
         AssetbundleLoader.getInstance.Load(path, (obj) =>
         {
+            m_IsLoading = false;
             AtlasCallback(obj, target, targetAction);
             CheckProgress();
         }, false);
@@ -695,7 +695,7 @@ public class AssetBundleManager : MonoBehaviourSingleton<AssetBundleManager>
         else
         {
             // A missing asset either joins the preload queue, to be counted by Preload, or is
-            // fetched at once without progress tracking unless a preload is active.
+            // fetched at once without progress tracking.
             if (isPreload)
             {
                 SetQueue(action);
@@ -707,24 +707,22 @@ public class AssetBundleManager : MonoBehaviourSingleton<AssetBundleManager>
         }
     }
 
-    private void CheckProgress()
+    private void CheckProgress(bool isQueued = false)
     {
-        // Counting happens only during a preload; outside it, the CheckProgress calls from every
-        // Load* callback do nothing.
-        if (m_IsPreLoad)
+        // Only loads taken from the preload queue count, and only during a preload; the
+        // CheckProgress calls from the other Load* callbacks do nothing.
+        if (m_IsPreLoad && isQueued)
         {
             m_LoadCount += 1.0f;
-            // Clamps the slot count at zero so completions from loads started outside the queue
-            // cannot push it negative and let more than DOWNLOADLINE run at once.
+            // Clamps the slot count at zero so it cannot go negative and let more than
+            // DOWNLOADLINE run at once.
             if (m_DownloadLine - 1 >= 0)
             {
                 m_DownloadLine--;
             }
 
-            // m_TotalLoadCount is fixed when Preload starts, so every CheckProgress call while
-            // preloading counts toward it, including one from an unrelated Load* call. Example:
-            // with 4 queued and one LoadUI finishing meanwhile, the fifth completion is not needed
-            // and the finish is reached after four callbacks of any kind.
+            // m_TotalLoadCount is fixed when Preload starts; with 4 queued, the finish is reached
+            // after the fourth queued load, whatever other Load* calls finish meanwhile.
             if (m_LoadCount >= m_TotalLoadCount)
             {
                 m_IsPreLoad = false;
@@ -781,11 +779,11 @@ public class AssetBundleManager : MonoBehaviourSingleton<AssetBundleManager>
         {
             AudioClip clip = (AudioClip)obj;
             clip.LoadAudioData();
-            // The clip is assigned only after its audio data reports Loaded. If loading fails the
-            // state never becomes Loaded, and the wait never ends, nor does targetAction run.
+            // The wait ends when the audio data has loaded or failed; the clip is assigned either
+            // way and targetAction runs.
             yield return new WaitUntil(() =>
             {
-                return clip.loadState == AudioDataLoadState.Loaded;
+                return clip.loadState == AudioDataLoadState.Loaded || clip.loadState == AudioDataLoadState.Failed;
             });
             target.clip = clip;
         }
@@ -804,7 +802,7 @@ public class AssetBundleManager : MonoBehaviourSingleton<AssetBundleManager>
             clip.LoadAudioData();
             yield return new WaitUntil(() =>
             {
-                return clip.loadState == AudioDataLoadState.Loaded;
+                return clip.loadState == AudioDataLoadState.Loaded || clip.loadState == AudioDataLoadState.Failed;
             });
             target.clip = clip;
         }

@@ -56,14 +56,25 @@ public class DownloadManager : ElneRo.MonoBehaviourSingleton<DownloadManager>
         }
         var www = new WWW(url);
         yield return www;
-        // The texture takes the downloaded size, and LoadImageIntoTexture then fills it with the
-        // decoded image.
-        var texture = new Texture2D(www.texture.width, www.texture.height, TextureFormat.DXT1, false);
+        // A failed download shows and caches nothing, so a later request fetches it again.
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            www.Dispose();
+            action?.Invoke();
+            yield break;
+        }
+        // LoadImageIntoTexture resizes the texture to the decoded image; reading www.texture
+        // instead would make a new texture each time.
+        var texture = new Texture2D(2, 2, TextureFormat.DXT1, false);
         www.LoadImageIntoTexture(texture);
         var rec = new Rect(0, 0, texture.width, texture.height);
         // Pivot at the centre and 100 pixels per unit, so a 200x100 picture spans 2x1 world units.
         var spriteToUse = Sprite.Create(texture, rec, new Vector2(0.5f, 0.5f), 100);
-        displayedImage.sprite = spriteToUse;
+        // The image may have been destroyed during the download, e.g. by a scene change.
+        if (displayedImage != null)
+        {
+            displayedImage.sprite = spriteToUse;
+        }
         if (use_cached)
         {
             if (mSpriteCachedDic.ContainsKey(url))
@@ -89,11 +100,20 @@ public class DownloadManager : ElneRo.MonoBehaviourSingleton<DownloadManager>
     {
         var www = new WWW(url);
         yield return www;
-        var texture = new Texture2D(www.texture.width, www.texture.height, TextureFormat.DXT1, false);
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            www.Dispose();
+            action?.Invoke();
+            yield break;
+        }
+        var texture = new Texture2D(2, 2, TextureFormat.DXT1, false);
         www.LoadImageIntoTexture(texture);
         var rec = new Rect(0, 0, texture.width, texture.height);
         var spriteToUse = Sprite.Create(texture, rec, new Vector2(0.5f, 0.5f), 100);
-        displayedImage.sprite = spriteToUse;
+        if (displayedImage != null)
+        {
+            displayedImage.sprite = spriteToUse;
+        }
         // An existing entry for the URL is kept, so the new sprite is shown but not stored.
         if (!mDic.ContainsKey(url))
         {

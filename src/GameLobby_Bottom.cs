@@ -465,8 +465,8 @@ public class GameLobby_Bottom : GamePanel {
                 strItemCount++;
             }
 
-            // The strict "<" means an item one step below equip_quality_max is not offered here.
-            if (tempEquipInfo[i][1] + 1 < master_GameSettingTable.equip_quality_max) {
+            // Only an item below equip_quality_max can rise in quality.
+            if (tempEquipInfo[i][1] < master_GameSettingTable.equip_quality_max) {
                 if (unit_lv >= master_EquipQuality[(tempEquipInfo[i][1] + 1).ToString()].max_lv &&
                 MonoBehaviourSingleton<DataManager>.Instance.GetPlayerItem(strEquipMaterialArray[0]) >= quaData.materials[strEquipMaterialArray[0]] &&
                 MonoBehaviourSingleton<DataManager>.Instance.GetPlayerItem(strEquipMaterialArray[1]) >= quaData.materials[strEquipMaterialArray[1]]) {

@@ -94,9 +94,12 @@ public class InfiniteScroll : MonoBehaviour
 	{
 		// _data[0] is the starting page and _data[1] the page count.
 		viewIndex = Utility.LoadInt(_data[0]);
+		// The callback of an earlier call is replaced, so only the latest one fills the pages.
+		if (updateAction != null)
+		{
+			myEvent.RemoveListener(updateAction);
+		}
 		updateAction = _updateAction;
-		// Each call adds another listener to myEvent, so repeated calls invoke every earlier
-		// callback too.
 		myEvent.AddListener(updateAction);
 		viewCount = Utility.LoadInt(_data[1]);
 		UpdateItem();

@@ -40,9 +40,9 @@ public class PowerUpShow : MonoBehaviour
 
 	public void ShowPower(int beforepower, int plusvalue, bool isAll = false, UnityEngine.Events.UnityAction actionAfterAnimationEnd = null)
 	{
-		// Killing with complete set to true runs the previous callbacks, including its end action
-		// and reset, before this show starts.
-		m_Sequence.Kill(true);
+		// Completing with callbacks runs the previous callbacks, including its end action and
+		// reset, before this show starts; the completed sequence is then killed.
+		m_Sequence.Complete(true);
 
 		totalTitle_Text.text = isAll ? Localization.GetString("033000007") : Localization.GetString("036000043");
 

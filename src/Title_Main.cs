@@ -334,13 +334,13 @@ public class Title_Main : GamePanel {
 		if(!m_IsCreated) {
 			TextSequence = DOTween.Sequence();
 			TextSequence.AppendCallback (() => {
-				// This adds up to three dots, then lets one tick pass with no dot. The text itself
-				// is never trimmed here, so dots keep piling up until SetServerInfo resets it.
+				// This adds up to three dots, then shows the text with no dot for one tick.
 				if (count < 3) {
 					count++;
 					creating_Text.text += ".";
 				} else {
 					count = 0;
+					creating_Text.text = Localization.GetString ("015000060");
 				}
 			}).AppendInterval (0.25f).AppendCallback (() => {
 				CreatingAnimation ();

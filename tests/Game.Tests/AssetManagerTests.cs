@@ -41,6 +41,27 @@ public class AssetManagerTests
     }
 
     [Fact]
+    public void AFailedPictureDownloadIsNotShownNorCachedSoItIsFetchedAgain()
+    {
+        using var game = new GameSession();
+        Image banner = new GameObject("banner").AddComponent<Image>();
+        string url = game.Server.BaseUrl + "banner.png";
+        int done = 0;
+
+        game.Server.Stop();
+        DownloadManager.Instance.DownloadPictureAsSpriteFromUrl(url, banner, true, () => done++);
+        game.Run("wait 1");
+        Assert.Equal(1, done);
+        Assert.Null(banner.sprite);
+
+        game.Server.Start();
+        DownloadManager.Instance.DownloadPictureAsSpriteFromUrl(url, banner, true, () => done++);
+        game.Run("wait 1");
+        Assert.Equal(2, done);
+        Assert.NotNull(banner.sprite);
+    }
+
+    [Fact]
     public void SpriteManagerGivesIconsAndTexturesByName()
     {
         using var game = new GameSession();

@@ -47,6 +47,22 @@ public class LobbyTests
     }
 
     [Fact]
+    public void TheCarouselFillsItsPagesOnlyThroughTheLatestCallback()
+    {
+        using var game = new GameSession(boot: false);
+        InfiniteScroll scroll = new UnityEngine.GameObject("scroll").AddComponent<InfiniteScroll>();
+        for (int i = 0; i < 3; i++)
+            new UnityEngine.GameObject("page").transform.SetParent(scroll.scrollView_grid.transform, false);
+        var first = new List<int>();
+        var second = new List<int>();
+
+        scroll.SetInfo(first.Add, 0, 3);
+        scroll.SetInfo(second.Add, 1, 3);
+        Assert.Equal(new[] { 0, 2, 1 }, first);
+        Assert.Equal(new[] { 1, 0, 2 }, second);
+    }
+
+    [Fact]
     public void BackClosesThePopupAndThenGoesToThePreviousPanel()
     {
         using var game = new GameSession();

@@ -21,6 +21,8 @@ namespace UnityEngine
 
 		public override bool keepWaiting => !request.isDone;
 
+		public string error => request.error;
+
 		// Unity's 8x8 stand-in image, here blank whether or not the download worked.
 		public Texture2D texture => m_Texture ?? (m_Texture = new Texture2D(8, 8));
 
