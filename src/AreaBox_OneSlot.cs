@@ -92,8 +92,9 @@ public class AreaBox_OneSlot : MonoBehaviourExtend, IReset {
 
 	public void Reset () {
 		boxImage.sprite = null;
-		// Kill(true) finishes the sequence at once, so its last callback still runs. boxSequence
-		// stays null until an animation has played.
-		boxSequence.Kill (true);
+		// Kill(false) drops a running animation without its last callback, and the scale goes back
+		// to 1. boxSequence stays null until an animation has played.
+		boxSequence.Kill (false);
+		boxImage.transform.localScale = Vector3.one;
 	}
 }

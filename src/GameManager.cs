@@ -792,13 +792,13 @@ public class GameManager : MonoBehaviourSingleton<GameManager> {
 				}
 
 				APIClass.Player_Stage_Sweep.Stage_Loot[][] sweepStageLoot = GameAPI.Instance.GetPlayer_Stage_Sweep().stage_loot;
-				// Only the first round of loot is checked for null before all rounds are read.
-				// Only item rewards go into the local inventory.
-				if (sweepStageLoot[0] != null)
+				// A round without loot (null) adds nothing. Only item rewards go into the local
+				// inventory.
+				if (sweepStageLoot != null)
 				{
 					for (int i = 0; i < sweepStageLoot.Length; i++)
 					{
-						for (int j = 0; j < sweepStageLoot[i].Length; j++)
+						for (int j = 0; sweepStageLoot[i] != null && j < sweepStageLoot[i].Length; j++)
 						{
 							if(sweepStageLoot[i][j].reward_type == (int)Reward_Type.Item)
 							{

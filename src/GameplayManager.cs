@@ -1217,6 +1217,7 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
         {
             var temp = m_Energy + CharacterStatManager.Instance.EnergyRegen(MonoBehaviourSingleton<AIManager>.Instance.AllPlayerHP, MonoBehaviourSingleton<AIManager>.Instance.AllPlayerMaxHP);
             m_EnergySequence = DOTween.Sequence();
+            m_EnergySequence.timeScale = m_TimeScale;
             m_EnergySequence.Append(DOTween.To(() => m_Energy, x => m_Energy = x, temp, 1f).OnUpdate(() => {
                                 m_Energy = Mathf.Clamp(m_Energy, 0, 10);
                             }))
@@ -1234,6 +1235,7 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
         {
             var temp = m_ArenaEnergy + CharacterStatManager.Instance.EnergyRegen(MonoBehaviourSingleton<AIManager>.Instance.AllEnemyHP, MonoBehaviourSingleton<AIManager>.Instance.AllEnemyMaxHP);
             m_ArenaEnergySequence = DOTween.Sequence();
+            m_ArenaEnergySequence.timeScale = m_TimeScale;
             m_ArenaEnergySequence.Append(DOTween.To(() => m_ArenaEnergy, x => m_ArenaEnergy = x, temp, 1f).OnUpdate(() => {
                 m_ArenaEnergy = Mathf.Clamp(m_ArenaEnergy, 0, 10);
             }))

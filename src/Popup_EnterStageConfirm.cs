@@ -206,9 +206,8 @@ public class Popup_EnterStageConfirm : GamePanel {
 
 			if(this.isDailyStage) {
 				var dailyStageId = GameAPI.Instance.GetPlayer_Stage().deep_id;
-				if(GameAPI.Instance.GetPlayer_Stage().stage_data.ContainsKey(dailyStageId)) {
-					// Indexing stage[stageKey] throws if the daily record lacks this stage; only
-					// the outer deep_id key is checked.
+				if(GameAPI.Instance.GetPlayer_Stage().stage_data.ContainsKey(dailyStageId) && GameAPI.Instance.GetPlayer_Stage().stage_data[dailyStageId].stage.ContainsKey(stageKey)) {
+					// A stage missing from the daily record is not finished yet.
 					if(GameAPI.Instance.GetPlayer_Stage().stage_data[dailyStageId].stage[stageKey].is_finished) {
 						PanelManager.Instance.ShowToastMessage(Localization.GetString("805020212"), 1f);
 						return ;

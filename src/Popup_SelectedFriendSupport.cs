@@ -137,7 +137,7 @@ public class Popup_SelectedFriendSupport : GamePanel
 			CreateFriendCharsAndSetInfo();
 			// The localized label is the format pattern, and the earned friend points fill its
 			// placeholder.
-			getFriendPointText.text = string.Format(getFriendPointText.text, MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Stage_Support().support_friend_point);
+			getFriendPointText.text = string.Format(Localization.GetString("010000065"), MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Stage_Support().support_friend_point);
 
 			// Runs after the slots are built, so the panel opens already filled.
 			base.In();

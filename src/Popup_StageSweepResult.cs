@@ -262,7 +262,7 @@ public class Popup_StageSweepResult : GamePanel
 			GameObject dropItemObj = newObj.transform.Find("ScrollView/Content/Item_Obj").gameObject;
 			newObj.SetActive(true);
 			yield return new WaitForSeconds(timeGapOfSweepTitleAndSweepDropItem);
-			if (playerStageSweep[0] != null)
+			if (playerStageSweep[i] != null)
 			{
 				for (int j = 0; j < playerStageSweep[i].Length; j++)
 				{
@@ -302,7 +302,7 @@ public class Popup_StageSweepResult : GamePanel
 		lightSequence = DOTween.Sequence();
 		lightSequence.PrependCallback(() =>
 		{
-			newObj3.transform.Find("Light").transform.localRotation = new Quaternion(0, 0, 0, 0);
+			newObj3.transform.Find("Light").transform.localRotation = Quaternion.identity;
 		})
 					  .Append(newObj3.transform.Find("Light").DOLocalRotate(new Vector3(0, 0, 360), 3, RotateMode.FastBeyond360).SetEase(Ease.Linear))
 					  .AppendCallback(() =>

@@ -70,11 +70,11 @@ public class SPStage_OneSlot : MonoBehaviour, IReset
             if (DataManager.Instance.GetDungeonData(index).state != 0)
             {
                 star_obj.SetActive(true);
-                // got_star is used as a child index, so it must not be more than the number of
-                // star children under star_obj.
-                for (int i = 0; i < DataManager.Instance.GetDungeonData(index).got_star; i++)
+                // The first got_star stars are lit and the rest unlit, as a pooled row may have lit
+                // more before.
+                for (int i = 0; i < star_obj.transform.childCount; i++)
                 {
-                    star_obj.transform.GetChild(i).GetComponent<Image>().sprite = SpriteManager.Instance.LoadSprite(CONST.LIGHT_STAR_SPRITE_NAME);
+                    star_obj.transform.GetChild(i).GetComponent<Image>().sprite = SpriteManager.Instance.LoadSprite(i < DataManager.Instance.GetDungeonData(index).got_star ? CONST.LIGHT_STAR_SPRITE_NAME : CONST.DARK_STAR_SPRITE_NAME);
                 }
 
                 string enemyGroupID = DataManager.Instance.GetDungeonData(index).enemy_group;

@@ -122,7 +122,7 @@ public class SweepReward_OneSlot : MonoBehaviour, IReset
 
                 item.SetActive(true);
             }
-            else
+            else if (GameAPI.Instance.GetDungeon_Sweep().bonus_loot[i].reward_type == 2)
             {
                 GameObject item = PoolManager.Instance.SpawnInList(ITEM_TAG, itemOneSlot_obj, itemList);
 
@@ -131,6 +131,9 @@ public class SweepReward_OneSlot : MonoBehaviour, IReset
                     ENUM.ItemOneSlotType.Item, null);
 
                 item.SetActive(true);
+
+                // 增加物品數量
+                DataManager.Instance.AddPlayerItem(GameAPI.Instance.GetDungeon_Sweep().bonus_loot[i].reward_id, GameAPI.Instance.GetDungeon_Sweep().bonus_loot[i].quantity);
             }
 
             yield return new WaitForSeconds(0.25f);

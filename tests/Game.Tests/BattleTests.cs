@@ -109,4 +109,22 @@ public class BattleTests
         Assert.Equal((false, 1.5f), (battle.IsPause, battle.TimeScale));
         Assert.True(battle.GameTimer > timer);
     }
+
+    [Fact]
+    public void BothSidesRegenerateEnergyAtTheGameSpeed()
+    {
+        using var game = new GameSession();
+        game.IntoLobby();
+        Enter(game, "main_0101");
+        GameplayManager battle = GameplayManager.Instance;
+        AIManager ai = ElneRo.MonoBehaviourSingleton<AIManager>.Instance;
+        game.Run("tap Speed_Button", "tap Speed_Button");
+        (float energy, float arena, float time) = (battle.Energy, battle.ArenaEnergy, UnityEngine.Time.time);
+        game.Run("wait 0.1");
+        // At x2 a second brings twice the regen (the regen only falls as the HP falls).
+        float seconds = UnityEngine.Time.time - time;
+        Assert.Equal(2f, battle.TimeScale);
+        Assert.InRange(battle.Energy - energy, 1.6f * CharacterStatManager.Instance.EnergyRegen(ai.AllPlayerHP, ai.AllPlayerMaxHP) * seconds, 10f);
+        Assert.InRange(battle.ArenaEnergy - arena, 1.6f * CharacterStatManager.Instance.EnergyRegen(ai.AllEnemyHP, ai.AllEnemyMaxHP) * seconds, 10f);
+    }
 }

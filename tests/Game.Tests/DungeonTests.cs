@@ -1,3 +1,5 @@
+using Newtonsoft.Json.Linq;
+
 namespace Game.Tests;
 
 /// <summary>Daily dungeons (jobs 107–110): difficulties, fights, sweeps and rules.</summary>
@@ -70,6 +72,26 @@ public class DungeonTests
         Assert.DoesNotContain("[Popup_SPStageSweepResult]", shown);
         lock (s.Server.Sync)
             Assert.Equal(gold + 500, s.Account().Currencies["gold"]);
+    }
+
+    [Fact]
+    public void BonusLootPutsItsItemsInTheBagAndShowsExpOnlyInTheHeader()
+    {
+        using var s = new GameSession();
+        OpenDungeon(s, 6, a =>
+        {
+            a.Stages["dungeon_coin_1"] = new GameServer.StageProgress { IsFinished = true, Star = 3 };
+            GameServer.Server.RecordDone(a, "dungeon_1");
+        });
+        int water = DataManager.Instance.GetPlayerItem("exp_water_01");
+        lock (s.Server.Sync)
+            s.Server.Register("dungeon/sweep", true, r => JObject.Parse("{dungeon_loot: [{reward_type: 4, quantity: 10, reward_id: 'exp'}], bonus_loot: [{reward_type: 4, quantity: 40, reward_id: 'exp'}, {reward_type: 2, quantity: 3, reward_id: 'exp_water_01'}]}"));
+        string shown = s.Run("tap start_btn@1", "wait 2");
+        Assert.Contains("sweepReward_obj(Clone)/exp_text: + 40", shown);
+        Assert.Contains("sweepReward_obj(Clone)/itemOneSlot_obj(Clone)/count_Text: 3", shown);
+        Assert.DoesNotContain("count_Text: 40", shown);
+        Assert.Contains("[button] close_btn", shown);
+        Assert.Equal(water + 3, DataManager.Instance.GetPlayerItem("exp_water_01"));
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using GameServer;
+using Newtonsoft.Json.Linq;
 
 namespace Game.Tests;
 
@@ -186,6 +187,30 @@ public class StageTests
         shown = game.Run("tap confirmBtnObj");
         Assert.DoesNotContain("[Popup_StageSweepResult]", shown);
         Assert.Contains("[Popup_EnterStageConfirm]", shown);
+    }
+
+    [Fact]
+    public void ASweepRoundWithoutLootShowsNothingAndTheResultsEnd()
+    {
+        using var game = Stage("main_0101", null, ("main_0101", 3));
+        int water = DataManager.Instance.GetPlayerItem("exp_water_01");
+        lock (game.Server.Sync)
+            game.Server.Register("player/stage_sweep", true, r => JObject.Parse("{stage_loot: [[{reward_id: 'exp_water_01', quantity: 2, reward_type: 2}], null]}"));
+        string shown = game.Run("tap sweepOnceBtnObj", "wait 3");
+        Assert.Contains("Round 2", shown);
+        Assert.Equal(water + 2, DataManager.Instance.GetPlayerItem("exp_water_01"));
+        Assert.DoesNotContain("[Popup_StageSweepResult]", game.Run("tap confirmBtnObj"));
+    }
+
+    [Fact]
+    public void TheHelperPopupShowsTodaysFriendPointsEachTimeItOpens()
+    {
+        using var game = Stage("main_0101");
+        Assert.Contains("getFriendPointText: Friend points from helpers today: 0/200", game.Run("tap enterStageBtnObj"));
+        lock (game.Server.Sync)
+            (game.Account().SupportPoints, game.Account().SupportPointDay) = (10, Today());
+        string shown = game.Run("tap closeBtnObj", "open EnterStageConfirm main_0101", "tap enterStageBtnObj");
+        Assert.Contains("getFriendPointText: Friend points from helpers today: 10/200", shown);
     }
 
     [Fact]
