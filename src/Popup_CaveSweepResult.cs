@@ -229,7 +229,7 @@ public class Popup_CaveSweepResult : GamePanel
         // 表演完成 Animaiton
         GameObject newComplete = PoolManager.Instance.SpawnInList(SWEEP_COMPLETE_TAG, sweepCompleteObj, m_SweepCompleteObjList);
         // Kills tweens left on a reused pooled banner so the rotation loop is not stacked twice.
-        DOTween.Kill(newComplete, false);
+        DOTween.Kill(newComplete.transform.Find("Light_Image"), false);
         newComplete.SetActive(true);
 
         // Loops forever until the object is killed or despawned.

@@ -416,13 +416,14 @@ public class Popup_Relationship : GamePanel
 	}
 
 	/// <summary>
-	/// Success callback for a single gift: it takes the server's level and exp as authoritative,
-	/// copies them into the cached player unit, then deducts one of gift_name locally. gift_name is
-	/// shared state, so it must still name the tapped gift when the reply arrives.
+	/// Callback for a single gift: on success it takes the server's level and exp as authoritative,
+	/// copies them into the cached player unit, then deducts one of the gift of the tapped slot
+	/// locally. On failure it takes back the exp that the tap added.
 	/// </summary>
 	private void OnUnitIntimacyUp(bool isSuccess, int errorCode, object mObj)
 	{
 		int num = Utility.LoadInt(mObj);
+		string gift_name = char_intimacy_data[unit_id].material_list[num];
 		if (isSuccess)
 		{
 			favorite_Lv = MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Unit_Intimacy_Up().favorite_lv;
@@ -435,6 +436,11 @@ public class Popup_Relationship : GamePanel
 			SetRelationshipPanel();
 			Set_ExpBar(favorite_Exp, favorite_nextExp);
 		}
+		else
+		{
+			favorite_Exp -= (float)gift_exp[num];
+			Set_ExpBar(favorite_Exp, favorite_nextExp);
+		}
 	}
 
 	/// <summary>
@@ -445,6 +451,10 @@ public class Popup_Relationship : GamePanel
 	private void OnPressFunction(GameObject giftObj, bool is_Pressed)
 	{
 		isPressed = is_Pressed;
+		if (isPressed)
+		{
+			press_time = 0f;
+		}
 		for (int i = 0; i < relationship_obj.Length; i++)
 		{
 			if (!(giftObj == relationship_obj[i]))
@@ -462,8 +472,8 @@ public class Popup_Relationship : GamePanel
 			if (favorite_Lv < favorite_maxLv && MonoBehaviourSingleton<DataManager>.Instance.GetPlayerItem(gift_name) > 0)
 			{
 				MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect("sys_ui_su01");
-				// press_time is only reset after a successful batch call, so once a hold has run
-				// past 1 second, later taps take the coroutine path until that reset happens.
+				// press_time restarts at each press, so only a press held past 1 second takes the
+				// coroutine path.
 				if (!isPressed && press_time < 1f)
 				{
 					// The exp is added locally before the server replies so the bar moves at once;
@@ -614,6 +624,7 @@ public class Popup_Relationship : GamePanel
 		if (favorite_Exp >= favorite_nextExp)
 		{
 			favorite_Lv++;
+			favorite_tmpLv = favorite_Lv;
 			// Only one level is consumed per call; the carried-over exp is handled on later calls.
 			favorite_Exp -= favorite_nextExp;
 			favorite_nextExp = Mathf.Ceil((float)intimacy_lv_data[(favorite_Lv + 1).ToString()].exp * talent_magnification);
@@ -670,6 +681,8 @@ public class Popup_Relationship : GamePanel
 		if (favorite_tmpLv != _favorite_lv)
 		{
 			favorite_Lv = _favorite_lv;
+			favorite_tmpLv = favorite_Lv;
+			is_level_up = true;
 			favorite_Exp = MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Unit().unit_data[unit_id].favorite_exp;
 			favorite_nextExp = Mathf.Ceil((float)intimacy_lv_data[(favorite_Lv + 1).ToString()].exp * talent_magnification);
 			level_up_particle.Play();
@@ -1077,10 +1090,22 @@ public class Popup_Relationship : GamePanel
 		sound_panel.SetActive(false);
 		talking_obj.SetActive(false);
 		MonoBehaviourSingleton<PoolManager>.Instance.DespawnList(SOUND_OBJ, m_Sound_Obj_List);
+		// The unit being left keeps the power that its level-ups gave it.
+		if (is_level_up)
+		{
+			MonoBehaviourSingleton<CharacterStatManager>.Instance.ShouldCheckPower(unit_id);
+			MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Unit().unit_data[unit_id].power = MonoBehaviourSingleton<CharacterStatManager>.Instance.GetPower(unit_id);
+		}
 		unit_id = _unit_id;
 		SetCharInfo();
 		Set_ExpBar(favorite_Exp, favorite_nextExp);
 		SetGiftBtnInfo();
+		for (int i = 0; i < relationship_obj.Length; i++)
+		{
+			gift_name = char_intimacy_data[unit_id].material_list[i];
+			gift_exp[i] = item_data[gift_name].exp;
+			gift_exp_text[i].text = "+ " + item_data[gift_name].exp;
+		}
 		SetRelationshipPanel();
 		SetStateValueText();
 		SwitchTab(1);

@@ -44,7 +44,7 @@ public class StrongEnemyControl : MonoBehaviour, IReset
             }
             else
             {
-                time_Text.text = timeLeftInfo.displayString;
+                time_Text.text = Localization.GetString("001000043") + ":" + timeLeftInfo.displayString;
             }
         }
     }

@@ -1,3 +1,4 @@
+using Newtonsoft.Json.Linq;
 using Player;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -89,6 +90,39 @@ public class TrainingTests
     }
 
     [Fact]
+    public void TwoGiftsTappedBeforeTheFirstReplyEachTakeTheirOwnItem()
+    {
+        using var game = InLobby(null, ("gift_01", 2), ("gift_02", 2));
+        OpenBond(game);
+        foreach (string gift in new[] { "relationship_obj0", "relationship_obj1" })
+        {
+            var listener = PlayerHost.FindActive(gift).GetComponent<EventListener>();
+            listener.OnPointerDown(new PointerEventData(null));
+            listener.OnPointerUp(new PointerEventData(null));
+        }
+        string shown = game.Run("wait 1");
+        Assert.Contains("relationship_obj0/count_Text: 1", shown);
+        Assert.Contains("relationship_obj1/count_Text: 1", shown);
+        Assert.Equal((1, 1), (DataManager.Instance.GetPlayerItem("gift_01"), DataManager.Instance.GetPlayerItem("gift_02")));
+    }
+
+    [Fact]
+    public void ShortPressesEachGiveOneGiftHoweverLongTheyAddUpTo()
+    {
+        using var game = InLobby(null, ("gift_01", 5));
+        OpenBond(game);
+        var listener = PlayerHost.FindActive("relationship_obj0").GetComponent<EventListener>();
+        for (int i = 0; i < 3; i++)
+        {
+            listener.OnPointerDown(new PointerEventData(null));
+            EngineLoop.Run(0.4f);
+            listener.OnPointerUp(new PointerEventData(null));
+            game.Run("wait 2");
+        }
+        Assert.Equal(2, game.Read(a => a.Items["gift_01"]));
+    }
+
+    [Fact]
     public void HoldingAGiftGivesOneEveryTenthOfASecondThenSendsThemTogether()
     {
         // The player's tap presses and releases at once, so the hold is pressed and released here.
@@ -131,6 +165,16 @@ public class TrainingTests
     }
 
     [Fact]
+    public void OneClickLevelUpRefreshesThePowerOnClose()
+    {
+        using var game = InLobby(null, ("gift_01", 20));
+        OpenBond(game);
+        game.Run("tap one_click_obj", "tap confirm_btn", "tap close_btn");
+        int serverPower = game.Read(a => game.Server.Power("1001", a.Units["1001"], a));
+        Assert.Equal(serverPower, GameAPI.Instance.GetPlayer_Unit().unit_data["1001"].power);
+    }
+
+    [Fact]
     public void TheUnitSpeaksAndItsVoiceLinesAreListed()
     {
         using var game = InLobby(a => a.Units["1001"].FavoriteLv = 2);
@@ -156,6 +200,19 @@ public class TrainingTests
         int serverPower = game.Read(a => game.Server.Power("1001", a.Units["1001"], a));
         Assert.Equal(serverPower, GameAPI.Instance.GetPlayer_Unit().unit_data["1001"].power);
         Assert.True(PanelManager.Instance.GetPanelScript<PartyUnitInfo_Main>(ENUM.GamePanelType.PartyUnitInfo).isChangeStat);
+    }
+
+    [Fact]
+    public void ArrowsShowTheGiftExpOfTheNewUnit()
+    {
+        using var game = new GameSession();
+        game.IntoLobby(a =>
+        {
+            a.Units["1002"] = new GameServer.Unit { Lv = 1 };
+            game.Server.Data.Table("char_intimacy_data")["1002"]["material_list"] = new JArray("gift_02", "gift_01", "gift_03");
+        });
+        OpenBond(game);
+        Assert.Contains("relationship_obj0/Exp_Text: + 30", game.Run("tap right_char_btn"));
     }
 
     [Fact]
