@@ -92,9 +92,8 @@ public class AreaBox_OneSlot : MonoBehaviourExtend, IReset {
 
 	public void Reset () {
 		boxImage.sprite = null;
-		// Kill(false) drops a running animation without its last callback, and the scale goes back
-		// to 1. boxSequence stays null until an animation has played.
-		boxSequence.Kill (false);
-		boxImage.transform.localScale = Vector3.one;
+		// Kill(true) finishes the sequence at once without its callbacks (a sequence's callbacks run
+		// only as it plays). boxSequence stays null until an animation has played.
+		boxSequence.Kill (true);
 	}
 }
