@@ -116,11 +116,8 @@ public class AssetBundleManager : MonoBehaviourSingleton<AssetBundleManager>
         // once; the size lookup and progress update happen only when the load callback fires.
         UnityAction action = new UnityAction(() => {
             AssetbundleLoader.getInstance.Load(path, (_)=> {
-                var count = DorlezoAssetBundle.Manager.GetData(path);
-                m_CurrentSize += count.size;
-                // Drops the loaded object from this callback; LoadAsset only needs the side effect
-                // of the download and its size.
-                _ = null;
+                var data = DorlezoAssetBundle.Manager.GetData(path);
+                m_CurrentSize += data.size;
                 CheckProgress(isPreload);
             }, true);
         });
