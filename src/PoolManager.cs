@@ -84,14 +84,14 @@ public class PoolManager : MonoBehaviourSingleton<PoolManager>
             go = m_PoolDict[type].Dequeue();
             if (go == null)
             {
-                GameObject temp = Resources.Load(path) as GameObject;
-                go = Instantiate(temp);
+                GameObject prefab = Resources.Load(path) as GameObject;
+                go = Instantiate(prefab);
             }
         }
         else
         {
-            GameObject temp = Resources.Load(path) as GameObject;
-            go = Instantiate(temp);
+            GameObject prefab = Resources.Load(path) as GameObject;
+            go = Instantiate(prefab);
         }
 
         if (go != null)
