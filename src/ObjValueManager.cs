@@ -20,10 +20,10 @@ public class ObjValueManager : MonoBehaviourSingleton<ObjValueManager>
         }
     }
 
-    public void SetText(GameObject go, string title, string content, string content2)
+    public void SetText(GameObject go, string title, string value, string plusValue)
     {
         Utility.GetComponent<Text>(go, "Title_Text").text = title;
-        Utility.GetComponent<Text>(go, "Value_Text").text = content;
-        Utility.GetComponent<Text>(go, "PlusValue_Text").text = content2;
+        Utility.GetComponent<Text>(go, "Value_Text").text = value;
+        Utility.GetComponent<Text>(go, "PlusValue_Text").text = plusValue;
     }
 }
