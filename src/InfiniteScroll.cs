@@ -37,7 +37,7 @@ public class InfiniteScroll : MonoBehaviour
 	private bool isTouch;
 	private Vector3 startScrollPos;
 	private Vector3 endScrollPos;
-	private float duration = 50f;
+	private float moveStep = 50f;
 	private int scrollviewItemCount = 0;
 	private int viewPointItemCount = 0;
 	private int viewCount = 0;
@@ -124,8 +124,8 @@ public class InfiniteScroll : MonoBehaviour
 		{
 			if (isLerp)
 			{
-				// duration is a step distance per frame here, not a time: 50 units each frame.
-				scrollView_grid.GetComponent<RectTransform>().localPosition = Vector3.MoveTowards(scrollView_grid.GetComponent<RectTransform>().localPosition, gridList[gridIndex], duration);
+				// moveStep is a distance per frame: 50 units each frame.
+				scrollView_grid.GetComponent<RectTransform>().localPosition = Vector3.MoveTowards(scrollView_grid.GetComponent<RectTransform>().localPosition, gridList[gridIndex], moveStep);
 				if (Vector3.Distance(scrollView_grid.GetComponent<RectTransform>().localPosition, gridList[gridIndex]) < 0.1f)
 				{
 					scrollView_grid.GetComponent<RectTransform>().localPosition = gridList[gridIndex];
@@ -174,16 +174,16 @@ public class InfiniteScroll : MonoBehaviour
 	}
 
 	//viepoint和LRbtn是否啟用
-	private void SetViewControl(bool flag)
+	private void SetViewControl(bool isEnabled)
 	{
-		viewPoint_grid.SetActive(flag);
+		viewPoint_grid.SetActive(isEnabled);
 		if (haveLRButton)
 		{
-			left_btn.SetActive(flag);
-			right_btn.SetActive(flag);
+			left_btn.SetActive(isEnabled);
+			right_btn.SetActive(isEnabled);
 		}
-		isCanScrol = flag;
-		GetComponent<ScrollRect>().enabled = flag;
+		isCanScrol = isEnabled;
+		GetComponent<ScrollRect>().enabled = isEnabled;
 	}
 
 	private void CreateItems(int count)
