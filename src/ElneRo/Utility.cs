@@ -87,10 +87,10 @@ namespace ElneRo
 				return (bool)value;
 			}
 
-			bool flag;
-			if (value is string && bool.TryParse((string)value, out flag))
+			bool parsed;
+			if (value is string && bool.TryParse((string)value, out parsed))
 			{
-				return flag;
+				return parsed;
 			}
 
 			double number;
