@@ -29,11 +29,11 @@ public class DownloadManager : ElneRo.MonoBehaviourSingleton<DownloadManager>
     /// With a dictionary given, the caller owns the cache and new sprites are stored there,
     /// otherwise nothing is cached.
     /// </summary>
-    public void DownloadPictureAsSpriteFromUrl(string url, Image displayedImage, UnityAction action = null, Dictionary<string, Sprite> mDic = null)
+    public void DownloadPictureAsSpriteFromUrl(string url, Image displayedImage, UnityAction action = null, Dictionary<string, Sprite> spriteCache = null)
     {
-        if (mDic != null)
+        if (spriteCache != null)
         {
-            StartCoroutine(downloadPicture(url, displayedImage, mDic, action));
+            StartCoroutine(downloadPicture(url, displayedImage, spriteCache, action));
         }
         else
         {
@@ -93,10 +93,10 @@ public class DownloadManager : ElneRo.MonoBehaviourSingleton<DownloadManager>
     }
 
     /// <summary>
-    /// This overload never reads from mDic and always downloads, only adding the result when the
+    /// This overload never reads from spriteCache and always downloads, only adding the result when the
     /// URL is absent.
     /// </summary>
-    private IEnumerator downloadPicture(string url, Image displayedImage, Dictionary<string, Sprite> mDic, UnityAction action = null)
+    private IEnumerator downloadPicture(string url, Image displayedImage, Dictionary<string, Sprite> spriteCache, UnityAction action = null)
     {
         var www = new WWW(url);
         yield return www;
@@ -115,9 +115,9 @@ public class DownloadManager : ElneRo.MonoBehaviourSingleton<DownloadManager>
             displayedImage.sprite = spriteToUse;
         }
         // An existing entry for the URL is kept, so the new sprite is shown but not stored.
-        if (!mDic.ContainsKey(url))
+        if (!spriteCache.ContainsKey(url))
         {
-            mDic.Add(url, spriteToUse);
+            spriteCache.Add(url, spriteToUse);
         }
 
         www.Dispose();
