@@ -176,7 +176,7 @@ public class Popup_Relationship : GamePanel
 	/// </summary>
 	public override void In()
 	{
-		SetMasterDate();
+		SetMasterData();
 		GetAllUnitList();
 		is_level_up = false;
 		SetCharInfo();
@@ -190,17 +190,17 @@ public class Popup_Relationship : GamePanel
 		Utility.GetComponent<Image>(sound_tab, "Sound_Tab_Image").sprite = MonoBehaviourSingleton<SpriteManager>.Instance.LoadSprite(CONST.TAB_H_OFF_SPRITE_NAME);
 		Utility.GetComponent<Text>(sound_tab, "Sound_Tab_Text").color = Utility.HexToColor(CONST.TAB_OFF_TEXT_COLOR);
 		character.transform.localPosition = character_position;
-		((Component)character_image).transform.localPosition = new Vector2(0f, 0f);
-		List<int> list = new List<int>();
+		character_image.transform.localPosition = new Vector2(0f, 0f);
+		List<int> giftExpList = new List<int>();
 		// The relationship_obj, gift_exp_text and material_list arrays are indexed together, so
 		// they need matching lengths.
 		for (int i = 0; i < relationship_obj.Length; i++)
 		{
 			gift_name = char_intimacy_data[unit_id].material_list[i];
-			list.Add(item_data[gift_name].exp);
+			giftExpList.Add(item_data[gift_name].exp);
 			gift_exp_text[i].text = "+ " + item_data[gift_name].exp;
 		}
-		gift_exp = list.ToArray();
+		gift_exp = giftExpList.ToArray();
 		MonoBehaviourSingleton<AssetBundleManager>.Instance.LoadCharacter(unit_id, character_image, delegate
 		{
 			MonoBehaviourSingleton<GameManager>.Instance.SetCharTexture(ENUM.CharDisplayType.narrow, unit_id, character_image);
@@ -266,12 +266,12 @@ public class Popup_Relationship : GamePanel
 		talent_magnification = TALENTOFMAGNIFICATION[character_data[unit_id].talent];
 		favorite_Exp = MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Unit().unit_data[unit_id].favorite_exp;
 		// This needs a row for level favorite_Lv + 1, which also applies at max level.
-		favorite_nextExp = Mathf.Ceil((float)intimacy_lv_data[(favorite_Lv + 1).ToString()].exp * talent_magnification);
+		favorite_nextExp = Mathf.Ceil(intimacy_lv_data[(favorite_Lv + 1).ToString()].exp * talent_magnification);
 		favorite_grade = intimacy_lv_data[favorite_Lv.ToString()].grade;
 		favorite_maxLv = game_settings_table_data.role_level_max;
 	}
 
-	private void SetMasterDate()
+	private void SetMasterData()
 	{
 		char_intimacy_data = MonoBehaviourSingleton<MasterDataManager>.Instance.GetMaster_Data<Dictionary<string, Char_Intimacy_Data>>(ENUM.MasterData.char_intimacy_data, resetList);
 		character_data = MonoBehaviourSingleton<MasterDataManager>.Instance.GetMaster_Data<Dictionary<string, Character_Data>>(ENUM.MasterData.character_data, resetList);
@@ -343,15 +343,15 @@ public class Popup_Relationship : GamePanel
 		{
 			// Builds the field names from the current grade, for example "quality_voice_3" and
 			// "quality_3". The voice and word arrays must line up by index.
-			string name = "quality_voice_0";
-			string name2 = "quality_0";
-			name = name.Replace("0", favorite_grade.ToString());
-			name2 = name2.Replace("0", favorite_grade.ToString());
-			string[] value = Utility.GetValue<string[]>(char_intimacy_data[unit_id], name);
-			string[] value2 = Utility.GetValue<string[]>(char_intimacy_data[unit_id], name2);
-			int num = Random.Range(0, value.Length);
-			string voice_field = value[num];
-			string word_field = value2[num];
+			string voiceFieldName = "quality_voice_0";
+			string wordFieldName = "quality_0";
+			voiceFieldName = voiceFieldName.Replace("0", favorite_grade.ToString());
+			wordFieldName = wordFieldName.Replace("0", favorite_grade.ToString());
+			string[] voices = Utility.GetValue<string[]>(char_intimacy_data[unit_id], voiceFieldName);
+			string[] words = Utility.GetValue<string[]>(char_intimacy_data[unit_id], wordFieldName);
+			int lineIndex = Random.Range(0, voices.Length);
+			string voice_field = voices[lineIndex];
+			string word_field = words[lineIndex];
 			if (talking_obj.activeSelf)
 			{
 				talk_sequence.Kill();
@@ -362,24 +362,24 @@ public class Popup_Relationship : GamePanel
 		else if (clickedObj == one_click_obj)
 		{
 			MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect("sys_ui_con01");
-			int num2 = 0;
+			int ownedGiftKinds = 0;
 			for (int i = 0; i < char_intimacy_data[unit_id].material_list.Length; i++)
 			{
 				if (MonoBehaviourSingleton<DataManager>.Instance.GetPlayerItem(char_intimacy_data[unit_id].material_list[i]) != 0)
 				{
-					num2++;
+					ownedGiftKinds++;
 				}
 			}
 			// Levels from one-click are only computed here; the RelationOneClick popup receives
 			// the plan and does the actual send.
-			if (favorite_Lv < favorite_maxLv && num2 != 0)
+			if (favorite_Lv < favorite_maxLv && ownedGiftKinds != 0)
 			{
 				OneClickGiveGifts();
-				object[] mObj = new object[5] { unit_id, favorite_Lv, tmp_oneclick_favorite_lv, tmp_oneclick_favorite_exp, give_gifts_num };
-				MonoBehaviourSingleton<PanelManager>.Instance.SetPopPanelInfo(ENUM.PopPanelType.RelationOneClick, mObj);
+				object[] oneClickInfo = new object[5] { unit_id, favorite_Lv, tmp_oneclick_favorite_lv, tmp_oneclick_favorite_exp, give_gifts_num };
+				MonoBehaviourSingleton<PanelManager>.Instance.SetPopPanelInfo(ENUM.PopPanelType.RelationOneClick, oneClickInfo);
 				MonoBehaviourSingleton<PanelManager>.Instance.ShowPopPanel(ENUM.PopPanelType.RelationOneClick);
 			}
-			else if (num2 == 0)
+			else if (ownedGiftKinds == 0)
 			{
 				MonoBehaviourSingleton<PanelManager>.Instance.ShowToastMessage(Localization.GetString("016000048"));
 			}
@@ -420,10 +420,10 @@ public class Popup_Relationship : GamePanel
 	/// copies them into the cached player unit, then deducts one of the gift of the tapped slot
 	/// locally. On failure it takes back the exp that the tap added.
 	/// </summary>
-	private void OnUnitIntimacyUp(bool isSuccess, int errorCode, object mObj)
+	private void OnUnitIntimacyUp(bool isSuccess, int errorCode, object userData)
 	{
-		int num = Utility.LoadInt(mObj);
-		string gift_name = char_intimacy_data[unit_id].material_list[num];
+		int slotIndex = Utility.LoadInt(userData);
+		string gift_name = char_intimacy_data[unit_id].material_list[slotIndex];
 		if (isSuccess)
 		{
 			favorite_Lv = MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Unit_Intimacy_Up().favorite_lv;
@@ -432,13 +432,13 @@ public class Popup_Relationship : GamePanel
 			MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Unit().unit_data[unit_id].favorite_lv = favorite_Lv;
 			CheckLevel();
 			MonoBehaviourSingleton<DataManager>.Instance.DeductPlayerItem(gift_name, 1);
-			relationship_obj[num].GetComponent<Item_OneSlot>().SetInfo(gift_name, MonoBehaviourSingleton<DataManager>.Instance.GetPlayerItem(gift_name), ENUM.ItemOneSlotType.Item);
+			relationship_obj[slotIndex].GetComponent<Item_OneSlot>().SetInfo(gift_name, MonoBehaviourSingleton<DataManager>.Instance.GetPlayerItem(gift_name), ENUM.ItemOneSlotType.Item);
 			SetRelationshipPanel();
 			Set_ExpBar(favorite_Exp, favorite_nextExp);
 		}
 		else
 		{
-			favorite_Exp -= (float)gift_exp[num];
+			favorite_Exp -= gift_exp[slotIndex];
 			Set_ExpBar(favorite_Exp, favorite_nextExp);
 		}
 	}
@@ -461,14 +461,13 @@ public class Popup_Relationship : GamePanel
 			{
 				continue;
 			}
-			int num = i;
-			gift_name = char_intimacy_data[unit_id].material_list[num];
-			string name = "gift_voice_0";
-			string name2 = "gift_word_0";
-			name = name.Replace("0", (i + 1).ToString());
-			name2 = name2.Replace("0", (i + 1).ToString());
-			string value = Utility.GetValue<string>(char_intimacy_data[unit_id], name);
-			string value2 = Utility.GetValue<string>(char_intimacy_data[unit_id], name2);
+			gift_name = char_intimacy_data[unit_id].material_list[i];
+			string voiceFieldName = "gift_voice_0";
+			string wordFieldName = "gift_word_0";
+			voiceFieldName = voiceFieldName.Replace("0", (i + 1).ToString());
+			wordFieldName = wordFieldName.Replace("0", (i + 1).ToString());
+			string giftVoice = Utility.GetValue<string>(char_intimacy_data[unit_id], voiceFieldName);
+			string giftWord = Utility.GetValue<string>(char_intimacy_data[unit_id], wordFieldName);
 			if (favorite_Lv < favorite_maxLv && MonoBehaviourSingleton<DataManager>.Instance.GetPlayerItem(gift_name) > 0)
 			{
 				MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect("sys_ui_su01");
@@ -478,25 +477,25 @@ public class Popup_Relationship : GamePanel
 				{
 					// The exp is added locally before the server replies so the bar moves at once;
 					// OnUnitIntimacyUp then overwrites it with the server's level and exp.
-					favorite_Exp += (float)gift_exp[num];
+					favorite_Exp += gift_exp[i];
 					Set_ExpBar(favorite_Exp, favorite_nextExp);
 					feed_particle.Play();
-					relationship_obj[num].GetComponent<Item_OneSlot>().SetInfo(gift_name, MonoBehaviourSingleton<DataManager>.Instance.GetPlayerItem(gift_name), ENUM.ItemOneSlotType.Item);
-					GiftsDotween(isPressed, num);
+					relationship_obj[i].GetComponent<Item_OneSlot>().SetInfo(gift_name, MonoBehaviourSingleton<DataManager>.Instance.GetPlayerItem(gift_name), ENUM.ItemOneSlotType.Item);
+					GiftsDotween(isPressed, i);
 					if (talking_obj.activeSelf)
 					{
 						talk_sequence.Kill();
 						talking_obj.SetActive(false);
 					}
-					Show_Message(value, value2);
+					Show_Message(giftVoice, giftWord);
 					// The slot index i is passed as user data so the callback knows which slot to
 					// refresh.
-					MonoBehaviourSingleton<GameAPI>.Instance.Player_Unit_Intimacy_Up(Utility.LoadInt(unit_id), num, OnUnitIntimacyUp, true, i);
+					MonoBehaviourSingleton<GameAPI>.Instance.Player_Unit_Intimacy_Up(Utility.LoadInt(unit_id), i, OnUnitIntimacyUp, true, i);
 				}
 				else
 				{
-					GiftsDotween(isPressed, num);
-					StartCoroutine(GiveGifts(MonoBehaviourSingleton<DataManager>.Instance.GetPlayerItem(gift_name), num, gift_name, value, value2));
+					GiftsDotween(isPressed, i);
+					StartCoroutine(GiveGifts(MonoBehaviourSingleton<DataManager>.Instance.GetPlayerItem(gift_name), i, gift_name, giftVoice, giftWord));
 				}
 			}
 			else if (MonoBehaviourSingleton<DataManager>.Instance.GetPlayerItem(gift_name) <= 0)
@@ -539,11 +538,11 @@ public class Popup_Relationship : GamePanel
 				break;
 			}
 			yield return new WaitForSeconds(0.1f);
-			favorite_Exp += (float)gift_exp[material_Index];
+			favorite_Exp += gift_exp[material_Index];
 			Set_ExpBar(favorite_Exp, favorite_nextExp);
-			GameObject gameObject = MonoBehaviourSingleton<PoolManager>.Instance.SpawnInList(FEED_PARTICLE, feed_effect, m_Feed_Particle_List);
-			gameObject.SetActive(true);
-			gameObject.GetComponent<ParticleSystem>().Play();
+			GameObject feedEffect = MonoBehaviourSingleton<PoolManager>.Instance.SpawnInList(FEED_PARTICLE, feed_effect, m_Feed_Particle_List);
+			feedEffect.SetActive(true);
+			feedEffect.GetComponent<ParticleSystem>().Play();
 			gift_Nums[material_Index]++;
 			MonoBehaviourSingleton<DataManager>.Instance.DeductPlayerItem(_gift_name, 1);
 			relationship_obj[material_Index].GetComponent<Item_OneSlot>().SetInfo(_gift_name, MonoBehaviourSingleton<DataManager>.Instance.GetPlayerItem(_gift_name), ENUM.ItemOneSlotType.Item);
@@ -564,7 +563,7 @@ public class Popup_Relationship : GamePanel
 				favorite_Lv = MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Unit_Intimacy_Batch_Up().favorite_lv;
 				favorite_Exp = MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Unit_Intimacy_Batch_Up().favorite_exp;
 				press_time = 0f;
-				favorite_nextExp = Mathf.Ceil((float)intimacy_lv_data[(favorite_Lv + 1).ToString()].exp * talent_magnification);
+				favorite_nextExp = Mathf.Ceil(intimacy_lv_data[(favorite_Lv + 1).ToString()].exp * talent_magnification);
 				SetRelationshipPanel();
 				Set_ExpBar(favorite_Exp, favorite_nextExp);
 				if (talking_obj.activeSelf)
@@ -600,7 +599,7 @@ public class Popup_Relationship : GamePanel
 			// The threshold is the table exp for the next level times the talent factor, rounded
 			// up. Example: table 45 with talent 3 needs 135. This lookup needs a table row for
 			// favorite_Lv + 1.
-			favorite_nextExp = Mathf.Ceil((float)intimacy_lv_data[(favorite_Lv + 1).ToString()].exp * talent_magnification);
+			favorite_nextExp = Mathf.Ceil(intimacy_lv_data[(favorite_Lv + 1).ToString()].exp * talent_magnification);
 			level_up_particle.Play();
 			level_up_sequence = DOTween.Sequence();
 			level_up_sequence.AppendCallback(delegate
@@ -627,7 +626,7 @@ public class Popup_Relationship : GamePanel
 			favorite_tmpLv = favorite_Lv;
 			// Only one level is consumed per call; the carried-over exp is handled on later calls.
 			favorite_Exp -= favorite_nextExp;
-			favorite_nextExp = Mathf.Ceil((float)intimacy_lv_data[(favorite_Lv + 1).ToString()].exp * talent_magnification);
+			favorite_nextExp = Mathf.Ceil(intimacy_lv_data[(favorite_Lv + 1).ToString()].exp * talent_magnification);
 			// The cached unit data keeps exp as an int, so any fractional part is truncated there.
 			MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Unit().unit_data[unit_id].favorite_exp = (int)favorite_Exp;
 			MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Unit().unit_data[unit_id].favorite_lv = favorite_Lv;
@@ -662,29 +661,29 @@ public class Popup_Relationship : GamePanel
 	/// </summary>
 	public void OneClickCheckLv(int _favorite_lv)
 	{
-		string name = "gift_voice_0";
-		string name2 = "gift_word_0";
+		string voiceFieldName = "gift_voice_0";
+		string wordFieldName = "gift_word_0";
 		for (int i = 0; i < char_intimacy_data[unit_id].material_list.Length; i++)
 		{
 			if (MonoBehaviourSingleton<DataManager>.Instance.GetPlayerItem(char_intimacy_data[unit_id].material_list[i]) != 0)
 			{
-				// Replace only takes effect while the name still contains "0", so only the first
+				// Replace only takes effect while voiceFieldName still contains "0", so only the first
 				// slot with stock sets the voice name here.
-				name = name.Replace("0", (i + 1).ToString());
-				name2 = name2.Replace("0", (i + 1).ToString());
+				voiceFieldName = voiceFieldName.Replace("0", (i + 1).ToString());
+				wordFieldName = wordFieldName.Replace("0", (i + 1).ToString());
 			}
 			MonoBehaviourSingleton<DataManager>.Instance.DeductPlayerItem(char_intimacy_data[unit_id].material_list[i], give_gifts_num[i]);
 			relationship_obj[i].GetComponent<Item_OneSlot>().SetInfo(char_intimacy_data[unit_id].material_list[i], MonoBehaviourSingleton<DataManager>.Instance.GetPlayerItem(char_intimacy_data[unit_id].material_list[i]), ENUM.ItemOneSlotType.Item);
 		}
-		string value = Utility.GetValue<string>(char_intimacy_data[unit_id], name);
-		string value2 = Utility.GetValue<string>(char_intimacy_data[unit_id], name2);
+		string giftVoice = Utility.GetValue<string>(char_intimacy_data[unit_id], voiceFieldName);
+		string giftWord = Utility.GetValue<string>(char_intimacy_data[unit_id], wordFieldName);
 		if (favorite_tmpLv != _favorite_lv)
 		{
 			favorite_Lv = _favorite_lv;
 			favorite_tmpLv = favorite_Lv;
 			is_level_up = true;
 			favorite_Exp = MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Unit().unit_data[unit_id].favorite_exp;
-			favorite_nextExp = Mathf.Ceil((float)intimacy_lv_data[(favorite_Lv + 1).ToString()].exp * talent_magnification);
+			favorite_nextExp = Mathf.Ceil(intimacy_lv_data[(favorite_Lv + 1).ToString()].exp * talent_magnification);
 			level_up_particle.Play();
 			level_up_sequence = DOTween.Sequence();
 			level_up_sequence.AppendCallback(delegate
@@ -705,7 +704,7 @@ public class Popup_Relationship : GamePanel
 				.Join(level_text.transform.DOScale(new Vector3(1f, 1f, 1f), 1f).SetEase(Ease.OutSine));
 		}
 		Set_ExpBar(favorite_Exp, favorite_nextExp);
-		Show_Message(value, value2);
+		Show_Message(giftVoice, giftWord);
 		CheckState();
 		SetRelationshipPanel();
 	}
@@ -727,7 +726,7 @@ public class Popup_Relationship : GamePanel
 			MonoBehaviourSingleton<PoolManager>.Instance.DespawnList(FEED_PARTICLE, m_Feed_Particle_List);
 			favorite_grade = intimacy_lv_data[favorite_Lv.ToString()].grade;
 			SetStateValueText();
-			object[] mObj = new object[5]
+			object[] gradeUpInfo = new object[5]
 			{
 				unit_id,
 				favorite_Lv,
@@ -737,12 +736,12 @@ public class Popup_Relationship : GamePanel
 			};
 			if (favorite_grade == intimacy_lv_data[favorite_maxLv.ToString()].grade)
 			{
-				MonoBehaviourSingleton<PanelManager>.Instance.SetPopPanelInfo(ENUM.PopPanelType.RelationshipHigherGradeUp, mObj);
+				MonoBehaviourSingleton<PanelManager>.Instance.SetPopPanelInfo(ENUM.PopPanelType.RelationshipHigherGradeUp, gradeUpInfo);
 				MonoBehaviourSingleton<PanelManager>.Instance.ShowPopPanel(ENUM.PopPanelType.RelationshipHigherGradeUp);
 			}
 			else
 			{
-				MonoBehaviourSingleton<PanelManager>.Instance.SetPopPanelInfo(ENUM.PopPanelType.RelationshipGradeUp, mObj);
+				MonoBehaviourSingleton<PanelManager>.Instance.SetPopPanelInfo(ENUM.PopPanelType.RelationshipGradeUp, gradeUpInfo);
 				MonoBehaviourSingleton<PanelManager>.Instance.ShowPopPanel(ENUM.PopPanelType.RelationshipGradeUp);
 			}
 			Utility.GetComponent<Text>(relationship, "Relationship_Text").text = Localization.GetString(intimacy_lv_data[favorite_Lv.ToString()].grade_name);
@@ -825,15 +824,15 @@ public class Popup_Relationship : GamePanel
 	/// </summary>
 	private void CreatSoundObjButtonAndSetInfo()
 	{
-		int num = 0;
+		int qualityLineIndex = 0;
 		foreach (string key in char_voice_info_data.Keys)
 		{
-			foreach (string key2 in char_voice_info_data[key].voice_data.Keys)
+			foreach (string voiceKey in char_voice_info_data[key].voice_data.Keys)
 			{
-				string text_id = char_voice_info_data[key].voice_data[key2].text_id;
+				string text_id = char_voice_info_data[key].voice_data[voiceKey].text_id;
 				string grade_name;
-				string target_voice_field = char_voice_info_data[key].voice_data[key2].target_voice_field;
-				string target_word_field = char_voice_info_data[key].voice_data[key2].target_word_field;
+				string target_voice_field = char_voice_info_data[key].voice_data[voiceKey].target_voice_field;
+				string target_word_field = char_voice_info_data[key].voice_data[voiceKey].target_word_field;
 				if (favorite_grade >= int.Parse(key))
 				{
 					grade_name = this.grade_name[int.Parse(key) - 1];
@@ -846,37 +845,37 @@ public class Popup_Relationship : GamePanel
 					}
 					else
 					{
-						string[] value = Utility.GetValue<string[]>(char_intimacy_data[unit_id], target_voice_field);
-						string[] value2 = Utility.GetValue<string[]>(char_intimacy_data[unit_id], target_word_field);
-						// num cycles through the quality arrays across all entries so that
+						string[] voices = Utility.GetValue<string[]>(char_intimacy_data[unit_id], target_voice_field);
+						string[] words = Utility.GetValue<string[]>(char_intimacy_data[unit_id], target_word_field);
+						// qualityLineIndex cycles through the quality arrays across all entries so that
 						// repeated quality entries take successive lines.
-						voice_field = value[num];
-						word_field = value2[num];
-						if (num == value.Length - 1)
+						voice_field = voices[qualityLineIndex];
+						word_field = words[qualityLineIndex];
+						if (qualityLineIndex == voices.Length - 1)
 						{
-							num = 0;
+							qualityLineIndex = 0;
 						}
 						else
 						{
-							num++;
+							qualityLineIndex++;
 						}
 					}
-					CreatSoundOneSlot(key2, text_id, key, grade_name, voice_field, word_field);
+					CreatSoundOneSlot(voiceKey, text_id, key, grade_name, voice_field, word_field);
 					continue;
 				}
 				grade_name = this.grade_name[int.Parse(key) - 1];
-				CreatSoundOneSlot(key2, text_id, key, grade_name, null, null);
+				CreatSoundOneSlot(voiceKey, text_id, key, grade_name, null, null);
 			}
 		}
 	}
 
 	private void CreatSoundOneSlot(string _key, string _voice_title, string _grade, string _set_grade_name, string _voice_field_name, string _word_field_text)
 	{
-		GameObject gameObject = MonoBehaviourSingleton<PoolManager>.Instance.SpawnInList(SOUND_OBJ, sound_obj, m_Sound_Obj_List);
-		Sound_OneSlot2 component = gameObject.GetComponent<Sound_OneSlot2>();
-		component.SetInfo(_key, _voice_title, _grade, _set_grade_name, _voice_field_name, _word_field_text);
-		component.OnSoundClick = onSoundClick;
-		gameObject.SetActive(true);
+		GameObject soundSlot = MonoBehaviourSingleton<PoolManager>.Instance.SpawnInList(SOUND_OBJ, sound_obj, m_Sound_Obj_List);
+		Sound_OneSlot2 slot = soundSlot.GetComponent<Sound_OneSlot2>();
+		slot.SetInfo(_key, _voice_title, _grade, _set_grade_name, _voice_field_name, _word_field_text);
+		slot.OnSoundClick = onSoundClick;
+		soundSlot.SetActive(true);
 	}
 
 	private void onSoundClick(string slot_voice_name, string slot_word_name)
@@ -894,16 +893,16 @@ public class Popup_Relationship : GamePanel
 	{
 		add_value_text.text = null;
 		MonoBehaviourSingleton<DataManager>.Instance.SetRelationshipStateValue(unit_id);
-		List<string> list = new List<string>();
-		List<string> list2 = new List<string>();
+		List<string> typeNameValues = new List<string>();
+		List<string> typeNames = new List<string>();
 		foreach (float key in MonoBehaviourSingleton<DataManager>.Instance.state_dic.Keys)
 		{
 			add_value_text.text = add_value_text.text + MonoBehaviourSingleton<DataManager>.Instance.GetValueTypeString((int)key) + "+" + MonoBehaviourSingleton<DataManager>.Instance.GetValueString((int)key, MonoBehaviourSingleton<DataManager>.Instance.state_dic[key]) + " ";
-			list.Add(MonoBehaviourSingleton<DataManager>.Instance.GetValueString((int)key, MonoBehaviourSingleton<DataManager>.Instance.state_dic[key]));
-			list2.Add(MonoBehaviourSingleton<DataManager>.Instance.GetValueTypeString((int)key));
+			typeNameValues.Add(MonoBehaviourSingleton<DataManager>.Instance.GetValueString((int)key, MonoBehaviourSingleton<DataManager>.Instance.state_dic[key]));
+			typeNames.Add(MonoBehaviourSingleton<DataManager>.Instance.GetValueTypeString((int)key));
 		}
-		type_name_value = list.ToArray();
-		type_name = list2.ToArray();
+		type_name_value = typeNameValues.ToArray();
+		type_name = typeNames.ToArray();
 	}
 
 	/// <summary>
@@ -912,19 +911,19 @@ public class Popup_Relationship : GamePanel
 	/// </summary>
 	private void CountMaxLevel()
 	{
-		List<string> list = new List<string>();
-		List<int> list2 = new List<int>();
+		List<string> gradeNames = new List<string>();
+		List<int> gradeMaxLevels = new List<int>();
 		for (int i = 1; i < favorite_maxLv - 1; i++)
 		{
 			if (intimacy_lv_data[i.ToString()].grade != intimacy_lv_data[(i + 1).ToString()].grade)
 			{
-				list2.Add(i);
-				list.Add(intimacy_lv_data[i.ToString()].grade_name);
+				gradeMaxLevels.Add(i);
+				gradeNames.Add(intimacy_lv_data[i.ToString()].grade_name);
 			}
 		}
-		list.Add(intimacy_lv_data[favorite_maxLv.ToString()].grade_name);
-		grade_name = list.ToArray();
-		grade_max_lv = list2.ToArray();
+		gradeNames.Add(intimacy_lv_data[favorite_maxLv.ToString()].grade_name);
+		grade_name = gradeNames.ToArray();
+		grade_max_lv = gradeMaxLevels.ToArray();
 	}
 
 	/// <summary>
@@ -956,63 +955,63 @@ public class Popup_Relationship : GamePanel
 	/// </summary>
 	private void OneClickGiveGifts()
 	{
-		float num = 0f;
-		int num2 = 0;
-		float num3 = favorite_Exp;
-		int num4 = 0;
-		int[] array = new int[char_intimacy_data[unit_id].material_list.Length];
-		// num is the total exp still needed to reach favorite_maxLv, summing each remaining
+		float expToMax = 0f;
+		int ownedGiftExp = 0;
+		float plannedExp = favorite_Exp;
+		int levelsGained = 0;
+		int[] giftCounts = new int[char_intimacy_data[unit_id].material_list.Length];
+		// expToMax is the total exp still needed to reach favorite_maxLv, summing each remaining
 		// level's table exp scaled by talent and rounded up. Example: levels needing 100 and 150
 		// with talent 2 give 200 + 300 = 500.
 		for (int i = favorite_Lv + 1; i <= favorite_maxLv; i++)
 		{
-			num += Mathf.Ceil((float)intimacy_lv_data[i.ToString()].exp * talent_magnification);
+			expToMax += Mathf.Ceil(intimacy_lv_data[i.ToString()].exp * talent_magnification);
 		}
 		for (int j = 0; j < char_intimacy_data[unit_id].material_list.Length; j++)
 		{
-			num2 += MonoBehaviourSingleton<DataManager>.Instance.GetPlayerItem(char_intimacy_data[unit_id].material_list[j]) * gift_exp[j];
+			ownedGiftExp += MonoBehaviourSingleton<DataManager>.Instance.GetPlayerItem(char_intimacy_data[unit_id].material_list[j]) * gift_exp[j];
 		}
 		// If everything owned is worth no more than the remaining need, every owned gift is spent.
-		if (num2 <= num)
+		if (ownedGiftExp <= expToMax)
 		{
 			for (int k = 0; k < char_intimacy_data[unit_id].material_list.Length; k++)
 			{
-				array[k] = MonoBehaviourSingleton<DataManager>.Instance.GetPlayerItem(char_intimacy_data[unit_id].material_list[k]);
+				giftCounts[k] = MonoBehaviourSingleton<DataManager>.Instance.GetPlayerItem(char_intimacy_data[unit_id].material_list[k]);
 			}
-			num3 += (float)num2;
+			plannedExp += ownedGiftExp;
 		}
 		else
 		{
 			// Otherwise gifts are taken from the last slot down, each only while it does not push
 			// the total past the remaining need.
-			for (int num5 = relationship_obj.Length - 1; num5 >= 0; num5--)
+			for (int slot = relationship_obj.Length - 1; slot >= 0; slot--)
 			{
-				for (int l = 1; l <= MonoBehaviourSingleton<DataManager>.Instance.GetPlayerItem(char_intimacy_data[unit_id].material_list[num5]); l++)
+				for (int l = 1; l <= MonoBehaviourSingleton<DataManager>.Instance.GetPlayerItem(char_intimacy_data[unit_id].material_list[slot]); l++)
 				{
-					if (num3 + (float)gift_exp[num5] <= num)
+					if (plannedExp + gift_exp[slot] <= expToMax)
 					{
-						num3 += (float)gift_exp[num5];
-						array[num5]++;
+						plannedExp += gift_exp[slot];
+						giftCounts[slot]++;
 						continue;
 					}
 					break;
 				}
-				if (num3 >= num)
+				if (plannedExp >= expToMax)
 				{
 					break;
 				}
 			}
 			// If the greedy pass still falls short, this tops up from the lower slots, so the plan
 			// can overshoot the cap by at most one gift's exp.
-			if (num3 < num)
+			if (plannedExp < expToMax)
 			{
 				for (int m = 0; m < char_intimacy_data[unit_id].material_list.Length - 1; m++)
 				{
-					if (array[m] < MonoBehaviourSingleton<DataManager>.Instance.GetPlayerItem(char_intimacy_data[unit_id].material_list[m]))
+					if (giftCounts[m] < MonoBehaviourSingleton<DataManager>.Instance.GetPlayerItem(char_intimacy_data[unit_id].material_list[m]))
 					{
-						array[m]++;
-						num3 += (float)gift_exp[m];
-						if (num3 + (float)gift_exp[m] >= num)
+						giftCounts[m]++;
+						plannedExp += gift_exp[m];
+						if (plannedExp + gift_exp[m] >= expToMax)
 						{
 							break;
 						}
@@ -1021,20 +1020,20 @@ public class Popup_Relationship : GamePanel
 			}
 		}
 		// Replays the planned exp against the per-level costs to find how many levels it buys;
-		// num3 ends as the exp left inside the final level.
+		// plannedExp ends as the exp left inside the final level.
 		for (int n = 0; n < favorite_maxLv - favorite_Lv; n++)
 		{
-			if (!(num3 < Mathf.Ceil((float)intimacy_lv_data[(favorite_Lv + num4 + 1).ToString()].exp * talent_magnification)))
+			if (!(plannedExp < Mathf.Ceil(intimacy_lv_data[(favorite_Lv + levelsGained + 1).ToString()].exp * talent_magnification)))
 			{
-				num3 -= Mathf.Ceil((float)intimacy_lv_data[(favorite_Lv + num4 + 1).ToString()].exp * talent_magnification);
-				num4++;
+				plannedExp -= Mathf.Ceil(intimacy_lv_data[(favorite_Lv + levelsGained + 1).ToString()].exp * talent_magnification);
+				levelsGained++;
 				continue;
 			}
 			break;
 		}
-		give_gifts_num = array;
-		tmp_oneclick_favorite_exp = num3;
-		tmp_oneclick_favorite_lv = favorite_Lv + num4;
+		give_gifts_num = giftCounts;
+		tmp_oneclick_favorite_exp = plannedExp;
+		tmp_oneclick_favorite_lv = favorite_Lv + levelsGained;
 	}
 
 	/// <summary>
@@ -1042,12 +1041,12 @@ public class Popup_Relationship : GamePanel
 	/// </summary>
 	public void ShowPowerUp()
 	{
-		int power = MonoBehaviourSingleton<CharacterStatManager>.Instance.GetPower(unit_id);
+		int oldPower = MonoBehaviourSingleton<CharacterStatManager>.Instance.GetPower(unit_id);
 		MonoBehaviourSingleton<CharacterStatManager>.Instance.ShouldCheckPower(unit_id);
-		int power2 = MonoBehaviourSingleton<CharacterStatManager>.Instance.GetPower(unit_id);
-		if (power2 > power)
+		int newPower = MonoBehaviourSingleton<CharacterStatManager>.Instance.GetPower(unit_id);
+		if (newPower > oldPower)
 		{
-			power_show_obj.GetComponent<PowerUpShow>().ShowPower(power, power2 - power);
+			power_show_obj.GetComponent<PowerUpShow>().ShowPower(oldPower, newPower - oldPower);
 		}
 	}
 
@@ -1063,12 +1062,12 @@ public class Popup_Relationship : GamePanel
 	private void GetAllUnitList()
 	{
 		SelectUnit_List.Clear();
-		int[] array = MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Party().party_data[MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Party().use_party.ToString()];
-		for (int i = 0; i < array.Length; i++)
+		int[] party = MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Party().party_data[MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Party().use_party.ToString()];
+		for (int i = 0; i < party.Length; i++)
 		{
-			if (array[i] != 0 && !SelectUnit_List.Contains(array[i].ToString()))
+			if (party[i] != 0 && !SelectUnit_List.Contains(party[i].ToString()))
 			{
-				SelectUnit_List.Add(array[i].ToString());
+				SelectUnit_List.Add(party[i].ToString());
 			}
 		}
 		foreach (string key in MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Unit().unit_data.Keys)
@@ -1110,7 +1109,7 @@ public class Popup_Relationship : GamePanel
 		SetStateValueText();
 		SwitchTab(1);
 		character.transform.localPosition = character_position;
-		((Component)character_image).transform.localPosition = new Vector2(0f, 0f);
+		character_image.transform.localPosition = new Vector2(0f, 0f);
 		MonoBehaviourSingleton<AssetBundleManager>.Instance.LoadCharacter(unit_id, character_image, delegate
 		{
 			MonoBehaviourSingleton<GameManager>.Instance.SetCharTexture(ENUM.CharDisplayType.narrow, unit_id, character_image);
