@@ -131,7 +131,7 @@ public class AIManager : MonoBehaviourSingleton<AIManager>
 	/// <summary>
 	/// The last wave is the boss wave.
 	/// </summary>
-	public void SetFinalWavePower(int waveCount)
+	public void SetWaveCount(int waveCount)
 	{
 		m_WaveCount = waveCount;
 	}

@@ -68,7 +68,7 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
     /// <summary>
     /// float.MaxValue keeps the wave check from firing before a real target is set.
     /// </summary>
-    private float m_TargetDistance = 3.4028235E+38f; // 下一波目標位置
+    private float m_TargetDistance = float.MaxValue; // 下一波目標位置
     private List<GameObject> m_bgObj_List = new List<GameObject>();
     private Dictionary<BackgroundControl.Type, RectTransform> m_BGDict = new Dictionary<BackgroundControl.Type, RectTransform>();
     private Queue<CLASS.QueueInfo> m_QueueInfo = new Queue<CLASS.QueueInfo>();					// 狀態上的 Queue，依者順續執行
@@ -176,15 +176,15 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
         m_StageID = stageID;
         m_StageData = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, MasterClass.Stage_Data>>(ENUM.MasterData.stage_data)[m_StageID];
 
-        Dictionary<string, MasterClass.Stage_Type_Data> dataCollention = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, MasterClass.Stage_Type_Data>>(ENUM.MasterData.stage_type_data, m_ResetList);
+        Dictionary<string, MasterClass.Stage_Type_Data> stageTypes = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, MasterClass.Stage_Type_Data>>(ENUM.MasterData.stage_type_data, m_ResetList);
         // Stage types with no entry in the type table use the entry under key "1".
-        if (dataCollention.ContainsKey(m_StageData.type.ToString()))
+        if (stageTypes.ContainsKey(m_StageData.type.ToString()))
         {
-            m_StageTypeData = dataCollention[m_StageData.type.ToString()];
+            m_StageTypeData = stageTypes[m_StageData.type.ToString()];
         }
         else
         {
-            m_StageTypeData = dataCollention["1"];
+            m_StageTypeData = stageTypes["1"];
         }
         m_FormulaTableData = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, MasterClass.Formula_Table_Data>>(ENUM.MasterData.formula_table_data, m_ResetList);
         m_SkillPowerTableData = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, MasterClass.Skill_Power_Table_Data>>(ENUM.MasterData.skill_power_table_data, m_ResetList);
@@ -400,16 +400,15 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
                     Utility.SetAlpha(tempObj.transform, 0f);
                 }
 
-                int tempCount = mapCount;
                 var tempControl = tempObj.AddComponent<BackgroundControl>();
-                tempControl.SetInfo((BackgroundControl.Type)(tempCount+1), index);
+                tempControl.SetInfo((BackgroundControl.Type)(mapCount+1), index);
                 m_bgObj_List.Add(tempObj);
                 
-                if (!m_BGDict.ContainsKey((BackgroundControl.Type)(tempCount+1)))
+                if (!m_BGDict.ContainsKey((BackgroundControl.Type)(mapCount+1)))
                 {
                     // A new GameObject has no parent, so this relies on SetInfo having placed it
                     // under one. Only the first object's parent per layer is stored for scrolling.
-                    m_BGDict.Add((BackgroundControl.Type)(tempCount+1), tempObj.transform.parent.GetComponent<RectTransform>());
+                    m_BGDict.Add((BackgroundControl.Type)(mapCount+1), tempObj.transform.parent.GetComponent<RectTransform>());
                 }
 
                 //非常奇怪的掛在這，照理來講前面一定會創一個
@@ -537,7 +536,7 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
                 count++;
                 if (count >= m_StageData.ene_group.Length)
                 {
-                    MonoBehaviourSingleton<AIManager>.Instance.SetFinalWavePower(m_StageData.ene_group.Length);
+                    MonoBehaviourSingleton<AIManager>.Instance.SetWaveCount(m_StageData.ene_group.Length);
                     NextQueue();
                 }
             });
@@ -737,27 +736,27 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
                     // The numeric part of the stage id decides the result. For example,
                     // "cave_1003" gives 1003, which is above 1000, so the stage counts as finished
                     // without checking conditions.
-                    int tempInt = Utility.LoadInt(stageID.Replace("cave_", string.Empty), 0);
-                    if (tempInt > 1000)
+                    int caveNumber = Utility.LoadInt(stageID.Replace("cave_", string.Empty), 0);
+                    if (caveNumber > 1000)
                     {
                         isFinishData = 1;
                     }
                     else
                     {
-                        Dictionary<string, MasterClass.Cave_Data> dataCollention = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, MasterClass.Cave_Data>>(ENUM.MasterData.cave_data, m_ResetList);
+                        Dictionary<string, MasterClass.Cave_Data> caveData = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, MasterClass.Cave_Data>>(ENUM.MasterData.cave_data, m_ResetList);
                         // Condition types: 1 always finishes, 2 needs m_Timer under the floor's
                         // value, 3 needs deaths at or below it. Any other type leaves the result
                         // at 0.
-                        switch (dataCollention[GameAPI.Instance.GetCave_Current().today_floor.ToString()].condition_type)
+                        switch (caveData[GameAPI.Instance.GetCave_Current().today_floor.ToString()].condition_type)
                         {
                             case 1:
                                 isFinishData = 1;
                                 break;
                             case 2:
-                                isFinishData = m_Timer < dataCollention[GameAPI.Instance.GetCave_Current().today_floor.ToString()].condition_value ? 1 : 0;
+                                isFinishData = m_Timer < caveData[GameAPI.Instance.GetCave_Current().today_floor.ToString()].condition_value ? 1 : 0;
                                 break;
                             case 3:
-                                isFinishData = MonoBehaviourSingleton<AIManager>.Instance.PlayerDeathCount() <= dataCollention[GameAPI.Instance.GetCave_Current().today_floor.ToString()].condition_value ? 1 : 0;
+                                isFinishData = MonoBehaviourSingleton<AIManager>.Instance.PlayerDeathCount() <= caveData[GameAPI.Instance.GetCave_Current().today_floor.ToString()].condition_value ? 1 : 0;
                                 break;
                         }
                     }
@@ -772,9 +771,9 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
                     int fullHPValue = 1;
                     int time = m_Timer <= 60 ? 1 : 0;
                     int aliveValue = MonoBehaviourSingleton<AIManager>.Instance.IsAllAlive() ? 1 : 0;
-                    int fullHP = fullHPValue + time + aliveValue;
-                    int[] temp = new int[] { fullHPValue, time, aliveValue };
-                    GameAPI.Instance.Dungeon_Fight_Victory(fullHP, OnDungeon_Fight_Victory, true, temp);
+                    int dungeonScore = fullHPValue + time + aliveValue;
+                    int[] finishCondition = new int[] { fullHPValue, time, aliveValue };
+                    GameAPI.Instance.Dungeon_Fight_Victory(dungeonScore, OnDungeon_Fight_Victory, true, finishCondition);
                     break;
                 case ENUM.StageType.GuildWar:
                     MonoBehaviourSingleton<AudioManager>.Instance.FadeOutBGM();
@@ -828,7 +827,7 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
         if (isSuccess)
         {
             bool isVictory = Utility.LoadBool(userData);
-            var arenaResultPopup = PanelManager.Instance.SetPopPanelInfo(ENUM.PopPanelType.ArenaBattleResult, isVictory);
+            PanelManager.Instance.SetPopPanelInfo(ENUM.PopPanelType.ArenaBattleResult, isVictory);
             PanelManager.Instance.ShowPopPanel(ENUM.PopPanelType.ArenaBattleResult);
         }
     }
@@ -843,7 +842,7 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
             Dictionary<string, bool> playerState = MonoBehaviourSingleton<AIManager>.Instance.GetPlayerState();
             int[] finish_condition = (int[])userData;
             // The finish conditions come back through userData from the victory request.
-            var tempPanel = PanelManager.Instance.SetPopPanelInfo(ENUM.PopPanelType.BattleWin, playerState, m_Timer, finish_condition);
+            PanelManager.Instance.SetPopPanelInfo(ENUM.PopPanelType.BattleWin, playerState, m_Timer, finish_condition);
             PanelManager.Instance.ShowPopPanel(ENUM.PopPanelType.BattleWin);
         }
     }
@@ -880,19 +879,19 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
         if (isSuccess)
         {
             int[] finish_condition = (int[])userData;
-            var tempPanel = PanelManager.Instance.SetPopPanelInfo(ENUM.PopPanelType.SPStageFinish, m_Timer, finish_condition, (ENUM.StageType)m_StageData.type);
+            PanelManager.Instance.SetPopPanelInfo(ENUM.PopPanelType.SPStageFinish, m_Timer, finish_condition, (ENUM.StageType)m_StageData.type);
             PanelManager.Instance.ShowPopPanel(ENUM.PopPanelType.SPStageFinish);
         }
     }
-    private void OnCaveFightEnd(bool isSuccess, int errorCode, object mobj)
+    private void OnCaveFightEnd(bool isSuccess, int errorCode, object userData)
     {
         if (isSuccess)
         {
             Dictionary<string, bool> playerState = MonoBehaviourSingleton<AIManager>.Instance.GetPlayerState();
-            int isFinish = Utility.LoadInt(mobj);
+            int isFinish = Utility.LoadInt(userData);
             if (isFinish == 1)
             {
-                var tempPanel = PanelManager.Instance.SetPopPanelInfo(ENUM.PopPanelType.BattleWin, playerState, m_Timer);
+                PanelManager.Instance.SetPopPanelInfo(ENUM.PopPanelType.BattleWin, playerState, m_Timer);
                 PanelManager.Instance.ShowPopPanel(ENUM.PopPanelType.BattleWin);
             }
             else
@@ -1116,22 +1115,22 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
             // except by the snap below.
             foreach (var item in m_BGDict.Keys)
             {
-                float tempValue = 0f;
+                float layerX = 0f;
                 switch(item)
                 {
                     case BackgroundControl.Type.Top:
                         {
-                            tempValue = GetCameraRect().anchoredPosition.x > 0 ? GetCameraRect().anchoredPosition.x - (GetCameraRect().anchoredPosition.x - topValue) * 0.01f : m_BGDict[item].anchoredPosition.x;
+                            layerX = GetCameraRect().anchoredPosition.x > 0 ? GetCameraRect().anchoredPosition.x - (GetCameraRect().anchoredPosition.x - topValue) * 0.01f : m_BGDict[item].anchoredPosition.x;
                             break;
                         }
                     case BackgroundControl.Type.Bottom:
                         {
-                            tempValue = m_BGDict[item].anchoredPosition.x;
+                            layerX = m_BGDict[item].anchoredPosition.x;
                             break;
                         }
                     case BackgroundControl.Type.Middle:
                         {
-                            tempValue = GetCameraRect().anchoredPosition.x > 0 ? GetCameraRect().anchoredPosition.x - (GetCameraRect().anchoredPosition.x - middleValue) * 0.05f : m_BGDict[item].anchoredPosition.x;
+                            layerX = GetCameraRect().anchoredPosition.x > 0 ? GetCameraRect().anchoredPosition.x - (GetCameraRect().anchoredPosition.x - middleValue) * 0.05f : m_BGDict[item].anchoredPosition.x;
                             break;
                         }
                 }
@@ -1154,7 +1153,7 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
                 }
                 else
                 {
-                    m_BGDict[item].anchoredPosition = new Vector2(tempValue, 0);
+                    m_BGDict[item].anchoredPosition = new Vector2(layerX, 0);
                 }
             }
         }
@@ -1178,8 +1177,8 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
                 switch ((ENUM.StageType)m_StageData.type)
                 {
                     case ENUM.StageType.Arena:
-                        float playerScale = (float)MonoBehaviourSingleton<AIManager>.Instance.AllPlayerHP / (float)MonoBehaviourSingleton<AIManager>.Instance.AllPlayerMaxHP;
-                        float enemyScale = (float)MonoBehaviourSingleton<AIManager>.Instance.AllEnemyHP / (float)MonoBehaviourSingleton<AIManager>.Instance.AllEnemyMaxHP;
+                        float playerScale = MonoBehaviourSingleton<AIManager>.Instance.AllPlayerHP / MonoBehaviourSingleton<AIManager>.Instance.AllPlayerMaxHP;
+                        float enemyScale = MonoBehaviourSingleton<AIManager>.Instance.AllEnemyHP / MonoBehaviourSingleton<AIManager>.Instance.AllEnemyMaxHP;
                         // A tie in HP ratio goes to the player. For example, 600/1000 against
                         // 300/500 is 0.6 against 0.6, which is a win.
                         if (playerScale >= enemyScale)
@@ -1215,10 +1214,10 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
         }
         if(m_GameState == State.Start)
         {
-            var temp = m_Energy + CharacterStatManager.Instance.EnergyRegen(MonoBehaviourSingleton<AIManager>.Instance.AllPlayerHP, MonoBehaviourSingleton<AIManager>.Instance.AllPlayerMaxHP);
+            var targetEnergy = m_Energy + CharacterStatManager.Instance.EnergyRegen(MonoBehaviourSingleton<AIManager>.Instance.AllPlayerHP, MonoBehaviourSingleton<AIManager>.Instance.AllPlayerMaxHP);
             m_EnergySequence = DOTween.Sequence();
             m_EnergySequence.timeScale = m_TimeScale;
-            m_EnergySequence.Append(DOTween.To(() => m_Energy, x => m_Energy = x, temp, 1f).OnUpdate(() => {
+            m_EnergySequence.Append(DOTween.To(() => m_Energy, x => m_Energy = x, targetEnergy, 1f).OnUpdate(() => {
                                 m_Energy = Mathf.Clamp(m_Energy, 0, 10);
                             }))
                             .AppendCallback(() => EnergyGeneration());
@@ -1233,10 +1232,10 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
         }
         if (m_GameState == State.Start)
         {
-            var temp = m_ArenaEnergy + CharacterStatManager.Instance.EnergyRegen(MonoBehaviourSingleton<AIManager>.Instance.AllEnemyHP, MonoBehaviourSingleton<AIManager>.Instance.AllEnemyMaxHP);
+            var targetEnergy = m_ArenaEnergy + CharacterStatManager.Instance.EnergyRegen(MonoBehaviourSingleton<AIManager>.Instance.AllEnemyHP, MonoBehaviourSingleton<AIManager>.Instance.AllEnemyMaxHP);
             m_ArenaEnergySequence = DOTween.Sequence();
             m_ArenaEnergySequence.timeScale = m_TimeScale;
-            m_ArenaEnergySequence.Append(DOTween.To(() => m_ArenaEnergy, x => m_ArenaEnergy = x, temp, 1f).OnUpdate(() => {
+            m_ArenaEnergySequence.Append(DOTween.To(() => m_ArenaEnergy, x => m_ArenaEnergy = x, targetEnergy, 1f).OnUpdate(() => {
                 m_ArenaEnergy = Mathf.Clamp(m_ArenaEnergy, 0, 10);
             }))
                             .AppendCallback(() => ArenaEnergyGeneration());
