@@ -92,7 +92,7 @@ public class Popup_SelectUnit : GamePanel
     {
         // UI building waits for the fresh unit list from the server; on failure nothing is built
         // and back is not hooked.
-        MonoBehaviourSingleton<GameAPI>.Instance.Player_Unit((isSuccess, errorCode, mobj) =>
+        MonoBehaviourSingleton<GameAPI>.Instance.Player_Unit((isSuccess, errorCode, userData) =>
         {
             if (isSuccess)
             {
@@ -199,10 +199,10 @@ public class Popup_SelectUnit : GamePanel
     }
     private void SetParty(int index)
     {
-        string tmp_key = index.ToString();
+        string partyKey = index.ToString();
         for (int i = 0; i < 5; i++)
         {
-            string unit_id = MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Party().party_data.ContainsKey(tmp_key) ? MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Party().party_data[tmp_key][i].ToString() : string.Empty;
+            string unit_id = MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Party().party_data.ContainsKey(partyKey) ? MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Party().party_data[partyKey][i].ToString() : string.Empty;
             // Slot containers under the scroll content are named by zero-based party index (party
             // 3 is child "2"), and each frame is only refreshed when its shown ID differs, so
             // unchanged frames are not rebuilt.
@@ -219,7 +219,7 @@ public class Popup_SelectUnit : GamePanel
             nowPartyIndex = int.Parse(party_scrol.transform.GetChild(0).GetChild(1).name) + 1;
             // A party key absent from the cache falls back to the leader alone in slot 0 with four
             // empty slots.
-            partyList = MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Party().party_data.ContainsKey(tmp_key) ? MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Party().party_data[tmp_key] : new int[] { MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Me().user_data.leader_unit, 0, 0, 0, 0 };
+            partyList = MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Party().party_data.ContainsKey(partyKey) ? MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Party().party_data[partyKey] : new int[] { MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Me().user_data.leader_unit, 0, 0, 0, 0 };
             SetPartyNumber();
             memberCount = CheckPartyMemberCount();
             SetMemberCount();
@@ -398,9 +398,9 @@ public class Popup_SelectUnit : GamePanel
     
     private void SortControl(Vector3 size, bool isOpen, Ease ease)
     {
-        var sequensu = DOTween.Sequence();
+        var sequence = DOTween.Sequence();
 
-        sequensu.Append(Sort_obj.GetComponent<RectTransform>().DOScale(size, 0.25f).SetEase(ease));
+        sequence.Append(Sort_obj.GetComponent<RectTransform>().DOScale(size, 0.25f).SetEase(ease));
     }
     private void OnPlayer_Set_Leader(bool isSuccess, int errorCode, object user_data)
     {
@@ -475,7 +475,7 @@ public class Popup_SelectUnit : GamePanel
             case ENUM.SORT_TYPE.Quality: qualitySort_btn.transform.Find("Light_Image").gameObject.SetActive(true); break;
         }
     }
-    private void sortByType(ENUM.SORT_TYPE type, bool inaction = false)
+    private void sortByType(ENUM.SORT_TYPE type, bool isFirstBuild = false)
     {
         MonoBehaviourSingleton<GameManager>.Instance.SortType = type;
         showTabFrame(type);
@@ -495,17 +495,17 @@ public class Popup_SelectUnit : GamePanel
         System.Collections.Generic.List<string> sort = MonoBehaviourSingleton<DataManager>.Instance.SortUnitByType(typeId);
         foreach (string id in sort)
         {
-            GameObject temp_result = MonoBehaviourSingleton<PoolManager>.Instance.SpawnInList(UNIT_ONESLOT_OBJ_TAG, unit_oneSlot_obj, m_unitObjList);
-            temp_result.GetComponent<Unit_OneSlot>().SetInfo(int.Parse(id), nowPartyIndex, select_type, OneSlotOnClickFunction);
-            temp_result.name = id;
-            temp_result.SetActive(true);
+            GameObject unitSlot = MonoBehaviourSingleton<PoolManager>.Instance.SpawnInList(UNIT_ONESLOT_OBJ_TAG, unit_oneSlot_obj, m_unitObjList);
+            unitSlot.GetComponent<Unit_OneSlot>().SetInfo(int.Parse(id), nowPartyIndex, select_type, OneSlotOnClickFunction);
+            unitSlot.name = id;
+            unitSlot.SetActive(true);
             index++;
             // The list is fully spawned when the last sorted ID is placed. Only the first build,
             // from CreateUnitList, runs base.In() at that point; an empty unit list never reaches
             // it.
             if (index == MonoBehaviourSingleton<DataManager>.Instance.SortUnitByType(typeId).Count)
             {
-                if (inaction) { base.In(); }
+                if (isFirstBuild) { base.In(); }
                 scroll_scrollRect.verticalNormalizedPosition = 1f;
             }
         }
