@@ -5,7 +5,6 @@ using ElneRo;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using GameCore;
 
 
 
@@ -363,7 +362,7 @@ public class Popup_EnterStageConfirm : GamePanel {
 		this.stageData				= m_StageData[stageKey];
 		// Three stars enables the single-sweep button, which is only tinted gray, not blocked,
 		// when this is false.
-		this.stageArriveThreeStar	= DataManager.Instance.GetStageStarCount(stageKey) == 3 ? true : false; 
+		this.stageArriveThreeStar	= DataManager.Instance.GetStageStarCount(stageKey) == MAX_STAGE_STAR_COUNT ? true : false; 
 		this.playerVipLv			= playerMe.user_data.vip_level; // 玩家vip信息
 		this.areaType				= DataManager.Instance.GetStageAreaType(stageKey); // 区分区域类型
 		this.playerSweepRefreshMaxTimes		= GameAPI.Instance.GetPlayer_Vip_Status().vip_status.max_buy_elite_stage_count;

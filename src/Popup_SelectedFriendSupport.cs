@@ -145,12 +145,12 @@ public class Popup_SelectedFriendSupport : GamePanel
 	}
 
     private void CreateFriendCharsAndSetInfo(){
-		APIClass.Player_Stage_Support playerAllStageData = MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Stage_Support();
+		APIClass.Player_Stage_Support stageSupport = MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Stage_Support();
 		// A null reply or an empty support list shows a toast and builds no groups.
-		if (playerAllStageData != null && playerAllStageData.support_data.Count > 0){
+		if (stageSupport != null && stageSupport.support_data.Count > 0){
 			int objCount = 0;
 			GameObject newLayOutObj  = null;
-			foreach (string supportUser in playerAllStageData.support_data.Keys){
+			foreach (string supportUser in stageSupport.support_data.Keys){
 				// Every fifth friend (objCount 0, 5, 10...) starts a new group, so seven friends
 				// give groups of five and two. Because objCount starts at 0, newLayOutObj is set
 				// before the first slot is parented to it.
@@ -159,13 +159,13 @@ public class Popup_SelectedFriendSupport : GamePanel
 					newLayOutObj.transform.SetParent(friendCharLayoutObj.transform.parent);
 					newLayOutObj.SetActive(true);
 				}
-				GameObject newObj0 = MonoBehaviourSingleton<PoolManager>.Instance.SpawnInList(FRIEND_CHAR_OBJ_TAG, friendCharObj, m_FriendCharObjList);
-				newObj0.transform.SetParent(newLayOutObj.transform);
-				newObj0.transform.localScale = Vector3.one;
-				newObj0.SetActive(true);
+				GameObject friendSlot = MonoBehaviourSingleton<PoolManager>.Instance.SpawnInList(FRIEND_CHAR_OBJ_TAG, friendCharObj, m_FriendCharObjList);
+				friendSlot.transform.SetParent(newLayOutObj.transform);
+				friendSlot.transform.localScale = Vector3.one;
+				friendSlot.SetActive(true);
 				// The slot name is its order across all groups, counted from 0.
-				newObj0.name = objCount.ToString();
-				newObj0.GetComponent<SelectedFriend_OneSlot>().SetInfo(supportUser, stageId);
+				friendSlot.name = objCount.ToString();
+				friendSlot.GetComponent<SelectedFriend_OneSlot>().SetInfo(supportUser, stageId);
 				objCount++;
 			}
 		}

@@ -282,19 +282,19 @@ public class Popup_StageSweepResult : GamePanel
 				yield return new WaitUntil(() => moveUpDone == true);
 			}
 		}
-		GameObject newObj3 = MonoBehaviourSingleton<PoolManager>.Instance.SpawnInList(SWEEP_COMPLETE_TAG, sweepCompleteObj, m_SweepCompleteObjList);
+		GameObject completeObj = MonoBehaviourSingleton<PoolManager>.Instance.SpawnInList(SWEEP_COMPLETE_TAG, sweepCompleteObj, m_SweepCompleteObjList);
 		// A reused pooled banner may still carry tweens, so they are stopped before it is shown.
-		DOTween.Kill(newObj3.transform);
+		DOTween.Kill(completeObj.transform);
 
-		newObj3.SetActive(true);
+		completeObj.SetActive(true);
 
-		ShowLightAnimation(newObj3);
+		ShowLightAnimation(completeObj);
 
 		if (completeAction != null)
 			completeAction();
 	}
 
-	private void ShowLightAnimation(GameObject newObj3)
+	private void ShowLightAnimation(GameObject completeObj)
 	{
 		lightSequence.Kill(true);
 		// Each 3 s turn of Light ends by calling this again, which resets the rotation to zero.
@@ -302,12 +302,12 @@ public class Popup_StageSweepResult : GamePanel
 		lightSequence = DOTween.Sequence();
 		lightSequence.PrependCallback(() =>
 		{
-			newObj3.transform.Find("Light").transform.localRotation = Quaternion.identity;
+			completeObj.transform.Find("Light").transform.localRotation = Quaternion.identity;
 		})
-					  .Append(newObj3.transform.Find("Light").DOLocalRotate(new Vector3(0, 0, 360), 3, RotateMode.FastBeyond360).SetEase(Ease.Linear))
+					  .Append(completeObj.transform.Find("Light").DOLocalRotate(new Vector3(0, 0, 360), 3, RotateMode.FastBeyond360).SetEase(Ease.Linear))
 					  .AppendCallback(() =>
 				  {
-					  ShowLightAnimation(newObj3);
+					  ShowLightAnimation(completeObj);
 				  });
 	}
 

@@ -195,7 +195,7 @@ public class Popup_TreasureBoxConfirm : GamePanel
 
 	private void SetBoxSprite()
 	{
-		string _temp = boxSpriteName;
+		string _spriteName = boxSpriteName;
 		moneyImage.gameObject.SetActive(false);
 		switch (boxOpenType)
 		{
@@ -210,11 +210,11 @@ public class Popup_TreasureBoxConfirm : GamePanel
 				// "treasurechest2" only shows the money picture.
 				if (boxSpriteName.Contains("_off"))
 				{
-					_temp = boxSpriteName.Replace("_off", "_on");
+					_spriteName = boxSpriteName.Replace("_off", "_on");
 				}
 				else if (boxSpriteName.Contains("treasurechest1"))
 				{
-					_temp = boxSpriteName.Replace("treasurechest1", "treasurechest2");
+					_spriteName = boxSpriteName.Replace("treasurechest1", "treasurechest2");
                     moneyImage.gameObject.SetActive(true);
 				}
 				else if (boxSpriteName.Contains("treasurechest2"))
@@ -230,7 +230,7 @@ public class Popup_TreasureBoxConfirm : GamePanel
 				break;
 		}
 		// The sprite is loaded in every state, even when the box image is hidden for CanNotOpen.
-		treasureBoxImage.sprite = SpriteManager.Instance.LoadSprite(_temp);
+		treasureBoxImage.sprite = SpriteManager.Instance.LoadSprite(_spriteName);
 	}
 
 	private void CreateAttachmentItems()

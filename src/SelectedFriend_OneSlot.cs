@@ -94,9 +94,9 @@ public class SelectedFriend_OneSlot : MonoBehaviour, IReset
             charNameRawImage.SetNativeSize();
         });
 
-        Dictionary<string, MasterClass.Character_Data> _aCharacterData = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, MasterClass.Character_Data>>(ENUM.MasterData.character_data);
+        Dictionary<string, MasterClass.Character_Data> _characterDataDict = MasterDataManager.Instance.GetMaster_Data<Dictionary<string, MasterClass.Character_Data>>(ENUM.MasterData.character_data);
 
-        charNameText.text = Localization.GetString(_aCharacterData[supportData.leader_unit].name.ToString());
+        charNameText.text = Localization.GetString(_characterDataDict[supportData.leader_unit].name.ToString());
         charNameText.color = CONST.characterQualityDic[(ENUM.CharacterQuality)_qualityDispDataDict[supportData.unit_quality_lv.ToString()].equip_frame];
         powerText.text = supportData.unit_power.ToString();
         outOfTimesObj.SetActive(supportData.is_today_used);

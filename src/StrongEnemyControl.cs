@@ -76,7 +76,7 @@ public class StrongEnemyControl : MonoBehaviour, IReset
         GameAPI.Instance.Cave_Special_Fight_Start(Utility.LoadInt(m_stage), OnSpecialFightStart);
     }
 
-    private void OnSpecialFightStart(bool isSuccess, int errorCode, object mobj)
+    private void OnSpecialFightStart(bool isSuccess, int errorCode, object userData)
     {
         if (isSuccess)
         {
