@@ -106,12 +106,12 @@ public class MythMonster_OneSlot : MonoBehaviour, IReset
 
 			// This is 60 * 60 * 12 = 43,200 seconds, the same unit as the timestamps it is
 			// compared with.
-			long minute12H = 60 * 60 * 12;
+			long seconds12H = 60 * 60 * 12;
 			long secDiff = endTime - nowTime;
 
 			// A negative difference, where saturation has already ended, also passes this check,
 			// so the marker stays on after the end time.
-			if (secDiff <= minute12H)
+			if (secDiff <= seconds12H)
 			{
 				// The state is only changed when it differs, so the object is not reactivated
 				// every frame.

@@ -311,11 +311,10 @@ public class Practice_Main : GamePanel
 	
 	string GetCharAttributeStr(object type)
 	{
-		string head = CHARACTER_ATTRIBUTES_HEAD_STR;
 		// The type is formatted to two digits, so 7 becomes "07".
 		string value = Utility.LoadInt(type).ToString("00");
 		
-		return Localization.GetString(head + value);
+		return Localization.GetString(CHARACTER_ATTRIBUTES_HEAD_STR + value);
 	}
 	
 	void SelectState(GameObject stateObjselected)
