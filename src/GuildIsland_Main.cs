@@ -270,18 +270,18 @@ public class GuildIsland_Main : GamePanel
         for (int i = 0; i < building.Length; i++)
         {
             string building_name = building[i].name;
-            GameObject obj = building[i];
+            GameObject building_obj = building[i];
             SkeletonGraphic spine = spine_skeleton[i];
-            Utility.GetComponent<Image>(obj, "Title_Image").gameObject.SetActive(true);
-            Utility.GetComponent<Text>(obj, "Title_Text").gameObject.SetActive(true);
+            Utility.GetComponent<Image>(building_obj, "Title_Image").gameObject.SetActive(true);
+            Utility.GetComponent<Text>(building_obj, "Title_Text").gameObject.SetActive(true);
             if (ObscuredPrefs.HasKey(building_name + CONST.Player_Uid + guild_name))
             {
-                Utility.GetComponent<Image>(obj, "AttentionMark").gameObject.SetActive(true);
+                Utility.GetComponent<Image>(building_obj, "AttentionMark").gameObject.SetActive(true);
                 // The "last_state" value is the tier from before the gain; 0 means the building
                 // had no spine yet, so only the base image shows.
                 if (ObscuredPrefs.GetInt(building_name + CONST.Player_Uid + guild_name + "last_state") == 0)
                 {
-                    Utility.GetComponent<Image>(obj, "Base_Image").gameObject.SetActive(true);
+                    Utility.GetComponent<Image>(building_obj, "Base_Image").gameObject.SetActive(true);
                     spine.color = new Color(0f, 0f, 0f, 0f);
                     continue;
                 }
@@ -296,7 +296,7 @@ public class GuildIsland_Main : GamePanel
                 // 처음 입장시 저장된 값이 없을 경우
                 if (m_system_crops_building_list[building_name].level <= 0)
                 {
-                    Utility.GetComponent<Image>(obj, "Base_Image").gameObject.SetActive(true);
+                    Utility.GetComponent<Image>(building_obj, "Base_Image").gameObject.SetActive(true);
                     continue;
                 }
                 else if (m_system_crops_building_list[building_name].level <= 6)
@@ -309,7 +309,7 @@ public class GuildIsland_Main : GamePanel
             }
             else
             {
-                Utility.GetComponent<Image>(obj, "Base_Image").gameObject.SetActive(true);
+                Utility.GetComponent<Image>(building_obj, "Base_Image").gameObject.SetActive(true);
             }
         }
         castle_spine_skeleton.Initialize(true);
@@ -461,9 +461,9 @@ public class GuildIsland_Main : GamePanel
     /// Level 0 plays plain "idle" (used for the castle); otherwise "LV&lt;n&gt;_idle" with n in
     /// 1..3.
     /// </summary>
-    IEnumerator PlaySpine(SkeletonGraphic obj, int level = 0)
+    IEnumerator PlaySpine(SkeletonGraphic spine, int level = 0)
     {
-        yield return new WaitUntil(() => obj.AnimationState != null);
+        yield return new WaitUntil(() => spine.AnimationState != null);
         string spine_action_name = "";
         if (level == 0)
         {
@@ -474,9 +474,9 @@ public class GuildIsland_Main : GamePanel
             spine_action_name = "LV" + level.ToString() + "_idle";
         }
 
-        obj.AnimationState.SetAnimation(0, spine_action_name, true);
+        spine.AnimationState.SetAnimation(0, spine_action_name, true);
         yield return null;
-        obj.color = new Color(1f, 1f, 1f, 1f);
+        spine.color = new Color(1f, 1f, 1f, 1f);
     }
 
     IEnumerator PlayStartCastle()
@@ -493,46 +493,46 @@ public class GuildIsland_Main : GamePanel
     /// Three cases: a building with a pending level-up plays its start animation, a tap with no
     /// menu open zooms in, and any other tap closes the open menu.
     /// </summary>
-    void OnScrollClickFunction(GameObject obj)
+    void OnScrollClickFunction(GameObject building_obj)
     {
-        now_building = obj.name;
-        obj_original_pos = obj.transform.localPosition;
-        if (Utility.GetComponent<Image>(obj, "AttentionMark").gameObject.activeSelf)
+        now_building = building_obj.name;
+        obj_original_pos = building_obj.transform.localPosition;
+        if (Utility.GetComponent<Image>(building_obj, "AttentionMark").gameObject.activeSelf)
         {
             MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect("sys_ui_con02");
-            KeepBuildingSiblingIndexBeforeMoving(obj);
+            KeepBuildingSiblingIndexBeforeMoving(building_obj);
             // The zoom target cancels the current scroll offset, as in ZoomIn.
             content_vector = content.transform.localPosition;
             // Stored values look like "LV2_start"; the part before '_' is the tier prefix
             // PlayStartSpine appends "_start" and "_idle" to.
-            string spine_split_name = ObscuredPrefs.GetString(obj.name + CONST.Player_Uid + guild_name).Split('_')[0];
+            string spine_split_name = ObscuredPrefs.GetString(building_obj.name + CONST.Player_Uid + guild_name).Split('_')[0];
 
             zoom_in_sequence = DOTween.Sequence()
             .PrependCallback(() => { MonoBehaviourSingleton<GameManager>.Instance.SetButtonLock(true); })
-            .Append(world_pos.transform.DOScale(building_scale[obj.name], 0.75f))
-            .Join(world_pos.transform.DOLocalMove((center_pos - obj_original_pos) * building_scale[obj.name].x - content_vector, 0.75f))
-            .AppendCallback(() => { obj.transform.SetAsLastSibling(); StartCoroutine(PlayStartSpine(Utility.GetComponent<SkeletonGraphic>(obj, obj.name + "_Spine"), spine_split_name)); });
+            .Append(world_pos.transform.DOScale(building_scale[building_obj.name], 0.75f))
+            .Join(world_pos.transform.DOLocalMove((center_pos - obj_original_pos) * building_scale[building_obj.name].x - content_vector, 0.75f))
+            .AppendCallback(() => { building_obj.transform.SetAsLastSibling(); StartCoroutine(PlayStartSpine(Utility.GetComponent<SkeletonGraphic>(building_obj, building_obj.name + "_Spine"), spine_split_name)); });
             // Keys are removed right away so the start animation plays only once per gained tier.
-            ObscuredPrefs.DeleteKey(obj.name + CONST.Player_Uid + guild_name);
-            ObscuredPrefs.DeleteKey(obj.name + CONST.Player_Uid + guild_name + "last_state");
-            Utility.GetComponent<Image>(obj, "AttentionMark").gameObject.SetActive(false);
+            ObscuredPrefs.DeleteKey(building_obj.name + CONST.Player_Uid + guild_name);
+            ObscuredPrefs.DeleteKey(building_obj.name + CONST.Player_Uid + guild_name + "last_state");
+            Utility.GetComponent<Image>(building_obj, "AttentionMark").gameObject.SetActive(false);
         }
         else if (!mask.gameObject.activeSelf)
         {
             MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect("sys_ui_con02");
-            KeepBuildingSiblingIndexBeforeMoving(obj);
+            KeepBuildingSiblingIndexBeforeMoving(building_obj);
             // Scroll offset is captured before the scroll view is disabled so the zoom target
             // cancels it out.
             content_vector = content.transform.localPosition;
             // Buildings at x >= -366 go to the right slot with the menu on the left; those further
             // left go to the left slot with the menu on the right.
-            if (obj.transform.localPosition.x >= -366)
+            if (building_obj.transform.localPosition.x >= -366)
             {
-                ZoomIn(obj, right_pos, left_menu_pos, obj_original_pos, content_vector, now_building);
+                ZoomIn(building_obj, right_pos, left_menu_pos, obj_original_pos, content_vector, now_building);
             }
             else
             {
-                ZoomIn(obj, left_pos, right_menu_pos, obj_original_pos, content_vector, now_building);
+                ZoomIn(building_obj, left_pos, right_menu_pos, obj_original_pos, content_vector, now_building);
             }
             island_scrollview.GetComponent<ScrollRect>().enabled = false;
         }
@@ -548,7 +548,7 @@ public class GuildIsland_Main : GamePanel
     /// scale - content offset, e.g. building at (300, -35), right_pos (150, -35), scale 3 gives x =
     /// -450 before the offset.
     /// </summary>
-    void ZoomIn(GameObject obj, Vector2 building_position, Vector2 menu_position, Vector2 original_position, Vector2 content_position, string _building_name)
+    void ZoomIn(GameObject building_obj, Vector2 building_position, Vector2 menu_position, Vector2 original_position, Vector2 content_position, string _building_name)
     {
         // Finishing the previous sequence first stops two zoom tweens fighting over world_pos.
         zoom_in_sequence.Kill(true);
@@ -558,7 +558,7 @@ public class GuildIsland_Main : GamePanel
         .Prepend(menu_with_enter.transform.DOLocalMove(menu_position, 0))
         .Prepend(menu_with_enter.transform.DOScale(new Vector3(1.3f, 0, 0), 0))
         .Prepend(mask.DOColor(new Color(0f, 0f, 0f, 0f), 0))
-        .PrependCallback(() => { mask.GetComponent<Image>().raycastTarget = false; MonoBehaviourSingleton<GameManager>.Instance.SetButtonLock(true); MonoBehaviourSingleton<GameManager>.Instance.onBack = OnBack; menu_with_enter.SetActive(true); SetMenuInfo(_building_name); obj.transform.SetAsLastSibling(); mask.gameObject.SetActive(true); })
+        .PrependCallback(() => { mask.GetComponent<Image>().raycastTarget = false; MonoBehaviourSingleton<GameManager>.Instance.SetButtonLock(true); MonoBehaviourSingleton<GameManager>.Instance.onBack = OnBack; menu_with_enter.SetActive(true); SetMenuInfo(_building_name); building_obj.transform.SetAsLastSibling(); mask.gameObject.SetActive(true); })
         .Append(world_pos.transform.DOScale(building_scale[_building_name], 0.75f).SetEase(Ease.InOutQuad))
         .Join(world_pos.transform.DOLocalMove((building_position - original_position) * building_scale[_building_name].x - content_position, 0.75f).SetEase(Ease.InOutQuad))
         .Join(mask.DOColor(new Color(0f, 0f, 0f, 177f / 255f), 0.75f))
@@ -582,10 +582,10 @@ public class GuildIsland_Main : GamePanel
         .AppendCallback(() => { mask.GetComponent<Image>().raycastTarget = true; menu_with_enter.SetActive(false); RestoreBuildingSiblingIndex(); mask.gameObject.SetActive(false); island_scrollview.GetComponent<ScrollRect>().enabled = true; MonoBehaviourSingleton<GameManager>.Instance.SetButtonLock(false); MonoBehaviourSingleton<GameManager>.Instance.onBack = null; });
     }
 
-    void MenuClickFunction(GameObject obj)
+    void MenuClickFunction(GameObject btn)
     {
         MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect("sys_ui_con02");
-        if (obj == menu_enter_btn)
+        if (btn == menu_enter_btn)
         {
             if (now_building == "Guild_Temple")
             {
@@ -597,7 +597,7 @@ public class GuildIsland_Main : GamePanel
                 MonoBehaviourSingleton<PanelManager>.Instance.ShowPanel(ENUM.GamePanelType.Shop, 0f);
             }
         }
-        else if (obj == menu_invest_btn)
+        else if (btn == menu_invest_btn)
         {
             // Checks run in order: max building level, daily invest limit, then gem cost.
             if (m_system_crops_building_list[now_building].level >= game_settings_table_data.guild_building_lv)
@@ -628,9 +628,9 @@ public class GuildIsland_Main : GamePanel
         // Fills the menu from the local snapshot, so the level shown is the one stored in
         // m_system_crops_building_list.
         Utility.GetComponent<Text>(menu_title, "BuildingLv_Text").text = Localization.GetString("035000008") + m_system_crops_building_list[_building_name].level.ToString();
-        menu_enter_btn.SetActive((_building_name == "Guild_Temple" || _building_name == "Guild_Shop") ? true : false);
+        menu_enter_btn.SetActive(_building_name == "Guild_Temple" || _building_name == "Guild_Shop");
         Utility.GetComponent<Text>(menu_title, "BuildingName_Text").text = Localization.GetString(building_title[_building_name]);
-        menu_effect1.SetActive((_building_name == "Guild_Temple" || _building_name == "Guild_Dorm") ? true : false);
+        menu_effect1.SetActive(_building_name == "Guild_Temple" || _building_name == "Guild_Dorm");
         if (_building_name == "Guild_Temple")
         {
             Utility.GetComponent<Text>(menu_effect1, "Effect_Text").text = Localization.GetString("024000148");
@@ -782,7 +782,7 @@ public class GuildIsland_Main : GamePanel
         string spine_start_action_name;
         m_system_crops_building_list[_building_name].exp = after_building_exp;
 
-        UnityAction batch = null;
+        UnityAction onObtainClosed = null;
 
         CLASS.ItemInfo[] itemList = new CLASS.ItemInfo[MonoBehaviourSingleton<GameAPI>.Instance.GetSystem_Corps_Building_Fund().receive_list.Length];
         var rewardList = MonoBehaviourSingleton<GameAPI>.Instance.GetSystem_Corps_Building_Fund().receive_list;
@@ -797,10 +797,10 @@ public class GuildIsland_Main : GamePanel
         // 레벨업이 없는 경우
         if (m_system_crops_building_list[_building_name].level == after_building_lv)
         {
-            batch += delegate { DOTween.Sequence().AppendInterval(0.5f).AppendCallback(() => invest_particle.Play()); };
+            onObtainClosed += delegate { DOTween.Sequence().AppendInterval(0.5f).AppendCallback(() => invest_particle.Play()); };
             MonoBehaviourSingleton<GameManager>.Instance.ShowCommonObtain(itemList, true, delegate
             {
-                batch();
+                onObtainClosed();
             });
         }
         // 레벨업이 있는 경우
@@ -826,10 +826,10 @@ public class GuildIsland_Main : GamePanel
                     ZoomOut();
                 }
             };
-            batch += delegate { DOTween.Sequence().AppendInterval(0.5f).AppendCallback(() => { invest_particle.Play(); showPower_Obj.GetComponent<PowerUpShow>().ShowPower(true, actionAfterAnimationEnd); }); };
+            onObtainClosed += delegate { DOTween.Sequence().AppendInterval(0.5f).AppendCallback(() => { invest_particle.Play(); showPower_Obj.GetComponent<PowerUpShow>().ShowPower(true, actionAfterAnimationEnd); }); };
             MonoBehaviourSingleton<GameManager>.Instance.ShowCommonObtain(itemList, true, delegate
             {
-                batch();
+                onObtainClosed();
             });
         }
         // Refreshes the open menu at once with the new exp and level, before the animations play.
