@@ -158,7 +158,7 @@ public class CastleGuild_View : MonoBehaviour
 
         // On the guild page, leave shows only when application_type is 2, and rename too, for a
         // member with authority, as in SetGuildViewInfo.
-        if (guildData.application_type == 2 && type == ENUM.PageType.Guild)
+        if (guildData.application_type == (int)ENUM.GuildState.Joined && type == ENUM.PageType.Guild)
         {
             leave_btn.SetActive(true);
             changeGuildName_btn.SetActive(isHaveAuthority);

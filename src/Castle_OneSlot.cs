@@ -24,8 +24,8 @@ public class Castle_OneSlot : MonoBehaviour
 
 		// button_status: 0 nothing to do, 1 the guild can sign up here, 2 the guild is signed up
 		// (SystemCorpsWarCityListButtonStatus None, Apply, Dissolution).
-		state_text.gameObject.SetActive(city.Value.button_status != 0);
-		state_text.text = Localization.GetString(city.Value.button_status == 2 ? "guild_castle_signed_up" : "guild_castle_open");
+		state_text.gameObject.SetActive(city.Value.button_status != (int)SystemCorpsWarCityListButtonStatus.None);
+		state_text.text = Localization.GetString(city.Value.button_status == (int)SystemCorpsWarCityListButtonStatus.Dissolution ? "guild_castle_signed_up" : "guild_castle_open");
 		Utility.SetColor(state_text.transform, myGuildPosition <= 2 ? Color.white : Color.gray);
 	}
 }

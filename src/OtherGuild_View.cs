@@ -78,7 +78,7 @@ public class OtherGuild_View : MonoBehaviour {
 
 		rankAct_lv = ui_activate_data.act_lv;
 
-		corps_people_max = (int)data.max_persons;
+		corps_people_max = data.max_persons;
 
 		// The grey tint only changes the look; the rank click checks the same level again before
 		// opening.
@@ -126,7 +126,7 @@ public class OtherGuild_View : MonoBehaviour {
 		ButtonsInit ();
 
 		// With application_type 1 only the cancel button is shown, not join or quick join.
-		if (guildData.application_type == 1) 
+		if (guildData.application_type == (int)ENUM.GuildState.Waiting) 
 		{
 			cancel_btn.SetActive (true);
 		}
@@ -193,7 +193,7 @@ public class OtherGuild_View : MonoBehaviour {
 		{
 			// Type 2 guilds review applications, so the list marks this one as waiting; other
 			// types join at once.
-			if (guildData.corps_type == 2) 
+			if (guildData.corps_type == (int)ENUM.GuildSetting.CanJoin) 
 			{//審核
 				str = Localization.GetString ("024000038");
 				ShowMessage (str, ENUM.MsgType.Common);
