@@ -29,7 +29,7 @@ public class CastleGuild_View : MonoBehaviour
 
     public HorizontalLayoutGroup buttons_group;
     private int max_textCount = 70;
-    private int _byte = 3;
+    private int bytesPerChar = 3;
     private int corps_people_max;    //공회 최대인원
     private int rankAct_lv;
     private bool isHaveAuthority;    //직위권한이 있는가
@@ -96,7 +96,7 @@ public class CastleGuild_View : MonoBehaviour
         {
             if (target.text == string.Empty)
                 target.text = Localization.GetString("024000085");
-            else if (!GameManager.Instance.CheckTextBytes(target.text, _byte * max_textCount))
+            else if (!GameManager.Instance.CheckTextBytes(target.text, bytesPerChar * max_textCount))
             {
                 SetGuildInfo(guildData.corps_info);
                 PanelManager.Instance.ShowCommonMessage(Localization.GetString("016000012"), Localization.GetString("024000097"), MessageType.Confirm);

@@ -82,7 +82,7 @@ public class Popup_GuildLobby : GamePanel
     /// </summary>
     private int tempWaitingCount = 0; //前置list數量(暫時用的)
 
-    private Dictionary<int, System_Corps_Get_Message.message_data> mDic = new Dictionary<int, System_Corps_Get_Message.message_data>();
+    private Dictionary<int, System_Corps_Get_Message.message_data> messagesByKey = new Dictionary<int, System_Corps_Get_Message.message_data>();
     private readonly string LIST_ITEM_TAG = "MEMBERLIST_ITEM";
     private readonly string WAIT_ITEM_TAG = "WAITINGLIST_ITEM";
     private readonly string SYSTEM_MSG_ITEM_TAG = "SYSTEM_MSG_ITEM";
@@ -107,7 +107,7 @@ public class Popup_GuildLobby : GamePanel
     /// <summary>
     /// Bytes per character assumed by the length check, so the limit is 3 * 45 = 135 bytes.
     /// </summary>
-    private int _byte = 3;
+    private int bytesPerChar = 3;
 
     private float autoGetMessageTime = 60f;   //自動取得進入頁面訊息時間
     private float refreshMsgCoolTime = 5f;  //訊息在5秒內只能刷新一次
@@ -270,7 +270,7 @@ public class Popup_GuildLobby : GamePanel
         {
             // Checked before the legality test. Over-long text keeps its content so the player can
             // shorten it.
-            if (!GameManager.Instance.CheckTextBytes(target.text, _byte * max_textCount))
+            if (!GameManager.Instance.CheckTextBytes(target.text, bytesPerChar * max_textCount))
             {
                 PanelManager.Instance.ShowCommonMessage(Localization.GetString("016000012"), Localization.GetString("024000097"), MessageType.Confirm);
                 return;
@@ -547,7 +547,7 @@ public class Popup_GuildLobby : GamePanel
         MonoBehaviourSingleton<PoolManager>.Instance.DespawnList(SYSTEM_MSG_ITEM_TAG, systemMsgList);
         MonoBehaviourSingleton<PoolManager>.Instance.DespawnList(PLAYER_MSG_ITEM_TAG, playerMsgList);
 
-        mDic.Clear();
+        messagesByKey.Clear();
 
         string dateString = string.Empty;
         System_Corps_Get_Message.message_data data = new System_Corps_Get_Message.message_data();
@@ -556,16 +556,16 @@ public class Popup_GuildLobby : GamePanel
         {
             // Message keys arrive as strings. Converting them to int lets the sort below order
             // "10" after "9".
-            mDic.Add(Utility.LoadInt(key), GameAPI.Instance.GetSystem_Corps_Get_Message().corps_get_message_data[key]);
+            messagesByKey.Add(Utility.LoadInt(key), GameAPI.Instance.GetSystem_Corps_Get_Message().corps_get_message_data[key]);
         }
 
         // Messages are ordered by numeric key, which sets their display order. The rebuilt
         // dictionary relies on keeping that insertion order when enumerated.
-        mDic = mDic.OrderBy(o => o.Key).ToDictionary(o => o.Key, p => p.Value);
+        messagesByKey = messagesByKey.OrderBy(o => o.Key).ToDictionary(o => o.Key, p => p.Value);
 
-        foreach (int key in mDic.Keys)
+        foreach (int key in messagesByKey.Keys)
         {
-            data = mDic[key];
+            data = messagesByKey[key];
 
             GameObject tempObj = null;
 
@@ -737,9 +737,9 @@ public class Popup_GuildLobby : GamePanel
             {
                 // The number of requests that left the list is added to the head count. For
                 // example, 5 before and 2 after adds 3.
-                int result = tempWaitingCount - GameAPI.Instance.GetSystem_Corps_Application_Query().corps_application_query.Count;
+                int approvedCount = tempWaitingCount - GameAPI.Instance.GetSystem_Corps_Application_Query().corps_application_query.Count;
 
-                UpdateMemberCount(result); //更新軍團人數
+                UpdateMemberCount(approvedCount); //更新軍團人數
                 GameAPI.Instance.System_Corps_Query_Member(OnSystem_Corps_Query_Member, true, false);
             }
         }
@@ -749,12 +749,12 @@ public class Popup_GuildLobby : GamePanel
     {
         if (isSuccess)
         {
-            string str = string.Empty;
+            string messageKey = string.Empty;
 
             // userData carries the action code passed to Approved_All: 2 means accept all,
             // anything else means reject all.
-            str = Utility.LoadInt(userData) == 2 ? "024000112" : "024000113";
-            PanelManager.Instance.ShowCommonMessage(Localization.GetString("016000012"), Localization.GetString(str), MessageType.Confirm);
+            messageKey = Utility.LoadInt(userData) == 2 ? "024000112" : "024000113";
+            PanelManager.Instance.ShowCommonMessage(Localization.GetString("016000012"), Localization.GetString(messageKey), MessageType.Confirm);
             // Only accepting adds members; after a refusal the list is only reloaded.
             GameAPI.Instance.System_Corps_Application_Query(OnSystem_Corps_Application_Query, true, Utility.LoadInt(userData) == 2);
         }
@@ -782,7 +782,7 @@ public class Popup_GuildLobby : GamePanel
     {
         if (isSuccess)
         {
-            UnityEngine.Events.UnityAction unityAction = () =>
+            UnityAction onResultClosed = () =>
             {
                 // Saves the day of the month under a key that includes the uid, so each account on
                 // the device keeps its own value.
@@ -795,17 +795,17 @@ public class Popup_GuildLobby : GamePanel
             // With neither, only a toast is shown.
             if (GameAPI.Instance.GetSystem_Corps_War_Atk_Result().is_data && GameAPI.Instance.GetSystem_Corps_War_Def_Result().is_data)
             {
-                PanelManager.Instance.SetPopPanelInfo(PopPanelType.GuildWarResult, 2, unityAction);
+                PanelManager.Instance.SetPopPanelInfo(PopPanelType.GuildWarResult, 2, onResultClosed);
                 PanelManager.Instance.ShowPopPanel(PopPanelType.GuildWarResult);
             }
             else if (GameAPI.Instance.GetSystem_Corps_War_Atk_Result().is_data)
             {
-                PanelManager.Instance.SetPopPanelInfo(PopPanelType.GuildWarResult, 1, unityAction);
+                PanelManager.Instance.SetPopPanelInfo(PopPanelType.GuildWarResult, 1, onResultClosed);
                 PanelManager.Instance.ShowPopPanel(PopPanelType.GuildWarResult);
             }
             else if (GameAPI.Instance.GetSystem_Corps_War_Def_Result().is_data)
             {
-                PanelManager.Instance.SetPopPanelInfo(PopPanelType.GuildWarResult, 0, unityAction);
+                PanelManager.Instance.SetPopPanelInfo(PopPanelType.GuildWarResult, 0, onResultClosed);
                 PanelManager.Instance.ShowPopPanel(PopPanelType.GuildWarResult);
             }
             else
@@ -862,7 +862,7 @@ public class Popup_GuildLobby : GamePanel
         {
             MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect("sys_ui_con02");
             // Over-long text is kept in the field by ValueCheck, so it is checked again here.
-            if (!GameManager.Instance.CheckTextBytes(message_input.text, _byte * max_textCount))
+            if (!GameManager.Instance.CheckTextBytes(message_input.text, bytesPerChar * max_textCount))
             {
                 PanelManager.Instance.ShowCommonMessage(Localization.GetString("016000012"), Localization.GetString("024000097"), MessageType.Confirm);
             }
