@@ -248,13 +248,13 @@ public class Popup_ALLGuildList : GamePanel
     /// <summary>
     /// 更新工會狀態
     /// </summary>
-    /// <param name="index">工會 index</param>
+    /// <param name="guildID">工會 ID</param>
     /// <param name="type">工會狀態</param>
-    private void UpdateAllGuildList(string index, int type)
+    private void UpdateAllGuildList(string guildID, int type)
     {
         // A guild found only through search may be missing from the All list.
-        if (tempAllList.ContainsKey(index))
-            tempAllList[index].application_type = type;
+        if (tempAllList.ContainsKey(guildID))
+            tempAllList[guildID].application_type = type;
         CreateALLGuildList();
     }
 
@@ -323,7 +323,7 @@ public class Popup_ALLGuildList : GamePanel
         createAmount_text.text = Localization.GetString("024000026", game_settings_table_data.corps_create_cost);
 
         // 讀取Icon圖片
-        guildIcon_image.sprite = SpriteManager.Instance.LoadSprite(string.Format("guild_icon_guild1"));
+        guildIcon_image.sprite = SpriteManager.Instance.LoadSprite("guild_icon_guild1");
 
         Utility.GetComponent<Text>(create_btn, "Text").text = Localization.GetString("024000105");
 
@@ -344,15 +344,15 @@ public class Popup_ALLGuildList : GamePanel
     /// <summary>
     /// 更新列表
     /// </summary>
-    /// <param name="index">工會 index</param>
+    /// <param name="guildID">工會 ID</param>
     /// <param name="state">工會狀態</param>
-    public void UpdateList(string index, ENUM.GuildState state)
+    public void UpdateList(string guildID, ENUM.GuildState state)
     {
         selectEffect_obj.SetActive(false);
         guild_view.gameObject.SetActive(false);
         // The All list is updated and rebuilt even when another tab is showing. The Search and
         // Waiting lists are then fetched again from the server.
-        UpdateAllGuildList(index, (int)state);
+        UpdateAllGuildList(guildID, (int)state);
 
         if (nowPage == ENUM.PageType.Search)
         {
@@ -693,7 +693,7 @@ public class Popup_ALLGuildList : GamePanel
     private void OnSelectGuild(GameObject btn)
     {
         List<GameObject> nowList = new List<GameObject>();
-        APIClass.System_Corps_Query.CorpsList_Data corpDataTemp = new APIClass.System_Corps_Query.CorpsList_Data();
+        APIClass.System_Corps_Query.CorpsList_Data guildData = new APIClass.System_Corps_Query.CorpsList_Data();
 
         if (nowPage == ENUM.PageType.GuildList)
         {
@@ -703,7 +703,7 @@ public class Popup_ALLGuildList : GamePanel
             // is unchanged since the slots were built.
             nowGuildID = tempAllList.ElementAt(int.Parse(btn.name)).Key;
 
-            corpDataTemp = tempAllList.Values.ElementAt(int.Parse(btn.name));
+            guildData = tempAllList.Values.ElementAt(int.Parse(btn.name));
         }
         else
         {
@@ -712,7 +712,7 @@ public class Popup_ALLGuildList : GamePanel
             // finishing after the list was built can point the same index at a different guild.
             nowGuildID = GameAPI.Instance.GetSystem_Corps_Query().corps_query_data.ElementAt(int.Parse(btn.name)).Key;
 
-            corpDataTemp = GameAPI.Instance.GetSystem_Corps_Query().corps_query_data.Values.ElementAt(int.Parse(btn.name));
+            guildData = GameAPI.Instance.GetSystem_Corps_Query().corps_query_data.Values.ElementAt(int.Parse(btn.name));
         }
 
         // Guards against a click from a slot that is not in the active list. The name is the
@@ -724,7 +724,7 @@ public class Popup_ALLGuildList : GamePanel
             selectEffect_obj.SetActive(true);
             btn.GetComponent<Guild_OneSlot>().SetSelect(selectEffect_obj);
 
-            guild_view.SetGuildViewInfo(nowGuildID, corpDataTemp);
+            guild_view.SetGuildViewInfo(nowGuildID, guildData);
             guild_view.SetButtons(nowPage);
 
             guild_view.gameObject.SetActive(true);
@@ -782,10 +782,10 @@ public class Popup_ALLGuildList : GamePanel
             AudioManager.Instance.PlayEffect("sys_ui_con02");
             // Spaces are removed only to test for an all-space name. The original text, spaces
             // included, is what gets sent to the check and create calls.
-            string msg = create_input.text.Replace(" ", string.Empty);
+            string nameWithoutSpaces = create_input.text.Replace(" ", string.Empty);
             if (isCanCreate)
             {
-                if (msg != string.Empty)
+                if (nameWithoutSpaces != string.Empty)
                 {
                     // Creating takes two steps: the server checks the name first, the player
                     // confirms in a dialog, and only then does CreateGuild send the real request.
