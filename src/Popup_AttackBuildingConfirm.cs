@@ -75,17 +75,17 @@ public class Popup_AttackBuildingConfirm : GamePanel
         }
     }
 
-    private void OnAttackBuilding(bool isSuccess, int errorCode, object mobj)
+    private void OnAttackBuilding(bool isSuccess, int errorCode, object userData)
     {
         if (isSuccess)
         {
             // Both IDs must contain an underscore; e.g. city "3_7" and building "b_2" give stage
             // "3_2_7". An ID without one throws on the index.
-            var _cityID = cityID.Split('_');
-            var _buildingID = buildingKey.Split('_');
-            string _stageID = _cityID[0] + "_" + _buildingID[1] + "_" + _cityID[1];
-            DataManager.Instance.SetStageID(_stageID);
-            DataManager.Instance.SetLastEnteredStageInfo(_stageID, ENUM.StageType.GuildWar);
+            var cityIdParts = cityID.Split('_');
+            var buildingKeyParts = buildingKey.Split('_');
+            string stageID = cityIdParts[0] + "_" + buildingKeyParts[1] + "_" + cityIdParts[1];
+            DataManager.Instance.SetStageID(stageID);
+            DataManager.Instance.SetLastEnteredStageInfo(stageID, ENUM.StageType.GuildWar);
             // The panel setup is queued to run once the GuildWar scene is ready, reading atk_hp
             // from the attack response at that time.
             GameManager.Instance.SetSceneAction(() => {

@@ -79,7 +79,7 @@ public class Popup_BuildingConfirm : GamePanel
         }
     }
 
-    private void OnDefJob(bool isSuccess, int errorCode, object mobj)
+    private void OnDefJob(bool isSuccess, int errorCode, object userData)
     {
         if (isSuccess)
         {

@@ -61,7 +61,7 @@ public class Popup_BuildingFixConfirm : GamePanel
         }
     }
 
-    private void OnBuildingMend(bool isSuccess, int errorCode, object mobj)
+    private void OnBuildingMend(bool isSuccess, int errorCode, object userData)
     {
         if (isSuccess)
         {
