@@ -369,7 +369,7 @@ public class GameManager : MonoBehaviourSingleton<GameManager> {
 		}
 	}
 
-	private void OnSystem_Receive_Systemreward(bool isSuccess, int errorCode, object mobj){
+	private void OnSystem_Receive_Systemreward(bool isSuccess, int errorCode, object userData){
 		if(isSuccess){
 			PanelManager.Instance.ShowCommonMessage(Localization.GetString("016000012"), Localization.GetString("015000058"), MessageType.Confirm);;
 		}else{
@@ -637,11 +637,11 @@ public class GameManager : MonoBehaviourSingleton<GameManager> {
 			if (t > 0)
 			{
 				int min = (int)(t / 60),
-					sec2 = (int)(t % 60);
+					seconds = (int)(t % 60);
 
 				if (onStamina != null)
 				{
-					onStamina(string.Format("{0:00}", (int)min) + ":" + string.Format("{0:00}", (int)sec2));
+					onStamina(string.Format("{0:00}", min) + ":" + string.Format("{0:00}", seconds));
 				}
 			}
 		}
@@ -649,8 +649,7 @@ public class GameManager : MonoBehaviourSingleton<GameManager> {
 
 	private void CheckRefreshNotification(string jsonStr) 
     {
-		Dictionary<string, object> dicJson = new Dictionary<string, object>();
-        dicJson = (Dictionary<string, object>)Json.Deserialize(jsonStr);
+		Dictionary<string, object> dicJson = (Dictionary<string, object>)Json.Deserialize(jsonStr);
 
         if(!dicJson.ContainsKey(CONST.Refresh_Notification_Key)){
             return;
@@ -664,8 +663,7 @@ public class GameManager : MonoBehaviourSingleton<GameManager> {
 		if (refreshNotification.ContainsKey(CONST.Refresh_Notification_Key_Currency))
 		{
 			APIClass.Player_Me.User_Data playerMeUserData = GameAPI.Instance.GetPlayer_Me().user_data;
-			Dictionary<string, object> currency = new Dictionary<string, object>();
-			currency = (Dictionary<string, object>)refreshNotification[CONST.Refresh_Notification_Key_Currency];
+			Dictionary<string, object> currency = (Dictionary<string, object>)refreshNotification[CONST.Refresh_Notification_Key_Currency];
 			foreach (ENUM.Currency currencyType in Enum.GetValues(typeof(ENUM.Currency)))
 			{
 				// Currency keys are the numeric enum values as strings. Each currency is written
@@ -1068,9 +1066,9 @@ public class GameManager : MonoBehaviourSingleton<GameManager> {
 
 					if (remainTime > 0)
 					{
-						DateTime epochTime = DateTime.Now.AddSeconds(remainTime);
+						DateTime fullTime = DateTime.Now.AddSeconds(remainTime);
 
-						if (epochTime.Hour >= 9)
+						if (fullTime.Hour >= 9)
 						{
 							string title = Localization.GetString("015000044");
 							string msg = Localization.GetString("015000045");
@@ -1113,13 +1111,13 @@ public class GameManager : MonoBehaviourSingleton<GameManager> {
 				// Each push time is scheduled on the same time of day for 7 consecutive days. Only
 				// days still in the future are registered, so a time that has passed today starts
 				// from tomorrow. rnd.Next(2) picks one of the two messages.
-				long rt0 = GameAPI.Instance.GetEvent_Get_Push_At().time[i] - stamp;
+				long pushDelay = GameAPI.Instance.GetEvent_Get_Push_At().time[i] - stamp;
 
 				for (int j = 0; j < 7; j++)
 				{
-					if (rt0 + CONST.ONE_DAY_SECONDS * j > 0)
+					if (pushDelay + CONST.ONE_DAY_SECONDS * j > 0)
 					{
-						ElneRo.API.Instance.RegisterLocalNotification(title, msg[rnd.Next(2)], (int)rt0 + CONST.ONE_DAY_SECONDS * j);
+						ElneRo.API.Instance.RegisterLocalNotification(title, msg[rnd.Next(2)], (int)pushDelay + CONST.ONE_DAY_SECONDS * j);
 					}
 				}
 			}
@@ -1559,13 +1557,13 @@ public class GameManager : MonoBehaviourSingleton<GameManager> {
 		// The configured key and IV strings are never used directly. Each is hashed with MD5 into
 		// 16 bytes, so the cipher runs AES-128 with CBC and PKCS7 padding, the RijndaelManaged
 		// defaults. Whatever reads these files must derive the key and IV the same way.
-		byte[] key32 = Encoding.UTF8.GetBytes(GameAPI.KEY);
-		byte[] iv16 = Encoding.UTF8.GetBytes(GameAPI.IV);
+		byte[] keyBytes = Encoding.UTF8.GetBytes(GameAPI.KEY);
+		byte[] ivBytes = Encoding.UTF8.GetBytes(GameAPI.IV);
 
 
 		MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
-		byte[] key = md5.ComputeHash(key32);
-		byte[] iv = md5.ComputeHash(iv16);
+		byte[] key = md5.ComputeHash(keyBytes);
+		byte[] iv = md5.ComputeHash(ivBytes);
 
 
 		RijndaelManaged rm = new RijndaelManaged();
