@@ -378,8 +378,7 @@ public class Title_Main : GamePanel {
 			// There are up to 5 tries, 2 s apart. After that the player must confirm a message,
 			// and the cycle restarts from 0.
 			if (count < 5) {
-				Sequence sequence;
-				sequence = DOTween.Sequence ();
+				Sequence sequence = DOTween.Sequence ();
 				sequence.AppendInterval (2f).AppendCallback (() => {
 					Galletec (count);
 				});
@@ -664,11 +663,11 @@ public class Title_Main : GamePanel {
 	private void OnTableVersion(bool isSuccess, int errorCode, object userData){
 		if(isSuccess) {
 			object[] loadedData = (object[])userData;
-			string system = Utility.LoadString (loadedData [0]);
+			string versionKey = Utility.LoadString (loadedData [0]);
 			string version = Utility.LoadString (loadedData [1]);
 			// The version is stored only after success, so a failed table is fetched again next
 			// launch. A failure also never calls NextQueue, so the chain stops.
-			ObscuredPrefs.SetString (system, version);//サーバー最終取得版数を記録
+			ObscuredPrefs.SetString (versionKey, version);//サーバー最終取得版数を記録
 			StartCoroutine (NextQueue());
 		}
 	}
@@ -686,7 +685,7 @@ public class Title_Main : GamePanel {
 		List<Data> tempData = AssetbundleLoader.getInstance.getAllData();
 		// The total is the number of assets plus one, counting the CheckTableSize step, which is
 		// recorded by the UpdateProgress right after it.
-		SetProgress((double)0, tempData.Count + 1); 
+		SetProgress(0d, tempData.Count + 1); 
 		m_AssetSize = 0d;
 		yield return null;
 		CheckTableSize();
@@ -762,9 +761,9 @@ public class Title_Main : GamePanel {
 		if (m_AssetSize > 0 || totalMasterSize > 0) {
 			string msg = Localization.GetString ("016000012");
 			object[] metrics = Conversion (m_AssetSize + totalMasterSize);
-			double byName = (double)metrics [0];
-			string stt = (string)metrics [1];
-			string str = Localization.GetString("015000089", new object[] { byName.ToString ("N2") + stt });
+			double size = (double)metrics [0];
+			string unitString = (string)metrics [1];
+			string str = Localization.GetString("015000089", new object[] { size.ToString ("N2") + unitString });
 			MonoBehaviourSingleton<PanelManager>.Instance.ShowAssetMessage(msg, str, () => {
 				buttons_Obj.SetActive (false);
 				// Bundles go last in the queue, after the table downloads, so the bar's cumulative
@@ -955,26 +954,26 @@ public class Title_Main : GamePanel {
 	/// <summary>
 	/// オブジェクト押下用の処理。
 	/// </summary>
-	/// <param name="obj">タップしたオブジェクト</param>
-	private void OnClick(GameObject obj) {
+	/// <param name="button">タップしたオブジェクト</param>
+	private void OnClick(GameObject button) {
 		// m_CanClick blocks a second tap from starting a second login until a download is
 		// declined.
-		if (obj == touchButton_Obj && m_CanClick) {
+		if (button == touchButton_Obj && m_CanClick) {
 			MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect ("sys_sh_ga04");
 			info_Obj.SetActive (false);
 			m_CanClick = false;
 			buttons_Obj.SetActive (false);
 			DoLogin ();
-		} else if(obj == serverButton_Obj) {
+		} else if(button == serverButton_Obj) {
 			MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect ("sys_ui_ca");
 			MonoBehaviourSingleton<PanelManager>.Instance.ShowPopPanel (ENUM.PopPanelType.ChoiceServer);
-		} else if(obj == newsButton_Obj) {
+		} else if(button == newsButton_Obj) {
 			MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect ("sys_ui_con02");
 			MonoBehaviourSingleton<PanelManager>.Instance.ShowPopPanel (ENUM.PopPanelType.News);
-		} else if(obj == accountButton_Obj) {
+		} else if(button == accountButton_Obj) {
 			MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect("sys_ui_con02");
 			MonoBehaviourSingleton<API>.Instance.AccountSwitchAndBind(OnAccountSwitchAndBind);
-		} else if(obj == clearSaveButton_Obj) {
+		} else if(button == clearSaveButton_Obj) {
 			var action = new UnityEngine.Events.UnityAction (() => {
 				MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect("sys_ui_clo");
 				// All local prefs are wiped, including stored table versions and newsTime, so the
