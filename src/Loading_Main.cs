@@ -133,8 +133,8 @@ public class Loading_Main : GamePanel {
         RectTransform rectTransform = tip_Obj.GetComponent<RectTransform>();
         rectTransform.localScale = Vector3.zero;
 
-        Sequence sequence2 = DOTween.Sequence();
-        sequence2.Append(rectTransform.DOScale(new Vector3(1, 1, 1), 0.25f).SetEase(Ease.OutBack))
+        Sequence sequence = DOTween.Sequence();
+        sequence.Append(rectTransform.DOScale(new Vector3(1, 1, 1), 0.25f).SetEase(Ease.OutBack))
             .AppendCallback(delegate {
                 SetSpine();
             });
@@ -201,14 +201,14 @@ public class Loading_Main : GamePanel {
         var backgroundRect = Utility.GetComponent<RectTransform>(loading_Obj, "Background/Background_Image");
         var tempSkeleton = Utility.GetComponent<SkeletonGraphic>(loading_Obj, "Character_Spine");
         
-        RectTransform rectTmProTransform = tip_Obj.GetComponent<RectTransform>();
+        RectTransform tipRect = tip_Obj.GetComponent<RectTransform>();
         
         var alpha = 1f;
         Sequence sequence = DOTween.Sequence();
         // The tip shrinks within 0.5 s while the bar and alpha take 1 s, so the sequence lasts 1 s
         // before the next panel is shown.
         sequence.Append(backgroundRect.DOSizeDelta(new Vector2(0, 43), 1f).SetEase(Ease.InBack))
-                .Join(rectTmProTransform.DOScale(Vector3.zero, 0.5f).SetEase(Ease.InBack))
+                .Join(tipRect.DOScale(Vector3.zero, 0.5f).SetEase(Ease.InBack))
                 .Join(DOTween.To(() => alpha, x => alpha = x, 0f, 1f)
                 .OnUpdate(() => {
                     Utility.SetAlpha(backgroundRect.transform, alpha);
@@ -228,12 +228,12 @@ public class Loading_Main : GamePanel {
         var backgroundRect = Utility.GetComponent<RectTransform>(loading_Obj, "Background/Background_Image");
         var tempSkeleton = Utility.GetComponent<SkeletonGraphic>(loading_Obj, "Character_Spine");
 
-        RectTransform rectTmProTransform = tip_Obj.GetComponent<RectTransform>();
+        RectTransform tipRect = tip_Obj.GetComponent<RectTransform>();
         
         var alpha = 1f;
         Sequence sequence = DOTween.Sequence();
         sequence.Append(backgroundRect.DOSizeDelta(new Vector2(0, 43), 1f).SetEase(Ease.InBack))
-                .Join(rectTmProTransform.DOScale(Vector3.zero, 0.5f).SetEase(Ease.InBack))
+                .Join(tipRect.DOScale(Vector3.zero, 0.5f).SetEase(Ease.InBack))
                 .Join(DOTween.To(() => alpha, x => alpha = x, 0f, 1f)
                 .OnUpdate(() => {
                     Utility.SetAlpha(backgroundRect.transform, alpha);
@@ -251,12 +251,12 @@ public class Loading_Main : GamePanel {
                 });
     }
     
-    private void SetLoadingCharInfo(string _unit_id) {
-        Utility.GetComponent<Text>(char_info_obj, "Name_Text").text = Localization.GetString(character_data[_unit_id].name);
-        Utility.GetComponent<Text>(char_info_obj, "Position_Text").text = Localization.GetString(char_info_data[_unit_id].position);
-        Utility.GetComponent<Text>(char_info_obj, "Info_Text").text = Localization.GetString(char_info_data[_unit_id].disposition);
-        MonoBehaviourSingleton<AssetBundleManager>.Instance.LoadCharacter(_unit_id, char_rawImage);
-        Utility.GetComponent<Image>(char_info_obj, "Rarity_Image").sprite = MonoBehaviourSingleton<SpriteManager>.Instance.GetTalentImage(_unit_id);
+    private void SetLoadingCharInfo(string unitId) {
+        Utility.GetComponent<Text>(char_info_obj, "Name_Text").text = Localization.GetString(character_data[unitId].name);
+        Utility.GetComponent<Text>(char_info_obj, "Position_Text").text = Localization.GetString(char_info_data[unitId].position);
+        Utility.GetComponent<Text>(char_info_obj, "Info_Text").text = Localization.GetString(char_info_data[unitId].disposition);
+        MonoBehaviourSingleton<AssetBundleManager>.Instance.LoadCharacter(unitId, char_rawImage);
+        Utility.GetComponent<Image>(char_info_obj, "Rarity_Image").sprite = MonoBehaviourSingleton<SpriteManager>.Instance.GetTalentImage(unitId);
     }
     
     private void CharInfoReset() {
