@@ -166,11 +166,11 @@ public class MasterDataManager : MonoBehaviourSingleton<MasterDataManager>
                 var encrypted = Convert.FromBase64String(str);
                 var key = Encoding.UTF8.GetBytes(GameAPI.KEY);
                 var iv = Encoding.UTF8.GetBytes(GameAPI.IV);
-                var mD5 = new MD5CryptoServiceProvider();
-                var key1 = mD5.ComputeHash(key);
-                var iv1 = mD5.ComputeHash(iv);
+                var md5 = new MD5CryptoServiceProvider();
+                var hashedKey = md5.ComputeHash(key);
+                var hashedIv = md5.ComputeHash(iv);
                 var aes = new RijndaelManaged();
-                var decryptTransform = aes.CreateDecryptor(key1, iv1);
+                var decryptTransform = aes.CreateDecryptor(hashedKey, hashedIv);
                 using (MemoryStream ms = new MemoryStream(encrypted))
                 {
                     using (CryptoStream cs = new CryptoStream(ms, decryptTransform, CryptoStreamMode.Read))
@@ -254,12 +254,12 @@ public class MasterDataManager : MonoBehaviourSingleton<MasterDataManager>
 
                 var key = Encoding.UTF8.GetBytes(GameAPI.KEY);
                 var iv = Encoding.UTF8.GetBytes(GameAPI.IV);
-                var mD5 = new MD5CryptoServiceProvider();
-                var key1 = mD5.ComputeHash(key);
-                var iv1 = mD5.ComputeHash(iv);
+                var md5 = new MD5CryptoServiceProvider();
+                var hashedKey = md5.ComputeHash(key);
+                var hashedIv = md5.ComputeHash(iv);
 
                 var aes = new RijndaelManaged();
-                var decryptTransform = aes.CreateDecryptor(key1, iv1);
+                var decryptTransform = aes.CreateDecryptor(hashedKey, hashedIv);
 
                 using (MemoryStream ms = new MemoryStream(encrypted))
                 {
