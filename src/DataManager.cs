@@ -665,17 +665,13 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
 
 	#region Stage Entry
 
-	/// <summary> Sweeps at once on a normal stage, and sweeps a day on an elite stage </summary>
-	private const int NORMAL_STAGE_SWEEP_MAX = 10;
-	private const int ELITE_STAGE_SWEEP_MAX = 3;
-
 	/// <summary>
 	/// Sweeps of one Sweep-many tap on a normal stage; on an elite stage also the sweeps (and
 	/// battles) allowed a day.
 	/// </summary>
 	public int GetStageMaxSweepCount(string stageId)
 	{
-		return GetStageAreaType(stageId) == AreaType.Elite ? ELITE_STAGE_SWEEP_MAX : NORMAL_STAGE_SWEEP_MAX;
+		return GetStageAreaType(stageId) == AreaType.Elite ? CONST.MAX_ELITE_STAGE_SWEEP_COUNT : CONST.MAX_NORMAL_STAGE_SWEEP_COUNT;
 	}
 
 	/// <summary>
