@@ -105,7 +105,7 @@ public class Title_Main : GamePanel {
 	private string m_TargetServer;
 
 	/// <summary> カウント </summary>
-	private int count;
+	private int m_DotCount;
 
 	/// <summary> ダウンロード状態 </summary>
 	private DownloadType m_DownloadType;
@@ -335,11 +335,11 @@ public class Title_Main : GamePanel {
 			TextSequence = DOTween.Sequence();
 			TextSequence.AppendCallback (() => {
 				// This adds up to three dots, then shows the text with no dot for one tick.
-				if (count < 3) {
-					count++;
+				if (m_DotCount < 3) {
+					m_DotCount++;
 					creating_Text.text += ".";
 				} else {
-					count = 0;
+					m_DotCount = 0;
 					creating_Text.text = Localization.GetString ("015000060");
 				}
 			}).AppendInterval (0.25f).AppendCallback (() => {
