@@ -5,6 +5,7 @@ using ElneRo;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using GameCore;
 
 
 
