@@ -119,7 +119,7 @@ public class GameLobby_Top : GamePanel
     /// equals 4, a click on the guild battle button goes to sign-up even if isShowGuildBattle is
     /// false.
     /// </summary>
-    private int temp_count = 0;
+    private int noneStatusCityCount = 0;
     private bool isShowGuildBattle = false;
 
     /// <summary>
@@ -174,7 +174,7 @@ public class GameLobby_Top : GamePanel
         // Clearing the deadline and counter makes the next In() reload them from prefs and the
         // server instead of reusing stale values.
         newFirstPurchaseFakeTimeLeft = 0;
-        temp_count = 0;
+        noneStatusCityCount = 0;
         newFirstPurchaseFakeTimeLeftText.text = string.Empty;
 
         // Purchase and event buttons stay transparent until their AssetBundle icon loads, when the
@@ -571,7 +571,7 @@ public class GameLobby_Top : GamePanel
         {
             // Stages 3 and 4 skip the click sound; those are the states where SetGuildBattleUI
             // greys the button out.
-            if (GameAPI.Instance.GetSystem_Corps_War_City_List().stage != 4 && GameAPI.Instance.GetSystem_Corps_War_City_List().stage != 3)
+            if (GameAPI.Instance.GetSystem_Corps_War_City_List().stage != (int)GameAPI.SystemStage.Count && GameAPI.Instance.GetSystem_Corps_War_City_List().stage != (int)GameAPI.SystemStage.Ongoing)
             {
                 AudioManager.Instance.PlayEffect("sys_ui_con02");
             }
@@ -584,7 +584,7 @@ public class GameLobby_Top : GamePanel
             }
 
             //進入報名頁面
-            if (isShowGuildBattle || temp_count == 4)
+            if (isShowGuildBattle || noneStatusCityCount == 4)
             {
                 GameAPI.Instance.System_Corps_Query(ENUM.SearchType.SELF.ToString(), GameAPI.Instance.GetPlayer_Me().user_data.guild_name, OnSystem_Corps_Query);
             }
@@ -770,11 +770,11 @@ public class GameLobby_Top : GamePanel
         {
             if (isSuccess)
             {
-                foreach (string type1 in GameAPI.Instance.GetMission_List().refresh_type.Keys)
+                foreach (string refreshType in GameAPI.Instance.GetMission_List().refresh_type.Keys)
                 {
-                    foreach (string type2 in GameAPI.Instance.GetMission_List().refresh_type[type1].mission_data.Keys)
+                    foreach (string missionId in GameAPI.Instance.GetMission_List().refresh_type[refreshType].mission_data.Keys)
                     {
-                        if (GameAPI.Instance.GetMission_List().refresh_type[type1].mission_data[type2].status == 1)
+                        if (GameAPI.Instance.GetMission_List().refresh_type[refreshType].mission_data[missionId].status == 1)
                         {
                             if (!missionRedPointObj.activeSelf)
                             {
@@ -912,7 +912,7 @@ public class GameLobby_Top : GamePanel
         guildBattle_btn.GetComponent<ButtonScale>().enabled = true;
         // Reset before the city count so counts and an earlier update's flag do not carry over
         // across calls.
-        temp_count = 0;
+        noneStatusCityCount = 0;
         isShowGuildBattle = false;
 
         if (GameAPI.Instance.GetSystem_Corps_War_City_List().stage == (int)GameAPI.SystemStage.Ongoing)    //是否為正在進行中
@@ -947,7 +947,7 @@ public class GameLobby_Top : GamePanel
                 // quadratic in the number of cities.
                 if (GameAPI.Instance.GetSystem_Corps_War_City_List().corps_city_list.Values.ElementAt(i).button_status == (int)SystemCorpsWarCityListButtonStatus.None)
                 {
-                    temp_count++;
+                    noneStatusCityCount++;
                 }
                 else if (GameAPI.Instance.GetSystem_Corps_War_City_List().corps_city_list.Values.ElementAt(i).button_status == (int)SystemCorpsWarCityListButtonStatus.Apply || GameAPI.Instance.GetSystem_Corps_War_City_List().corps_city_list.Values.ElementAt(i).button_status == (int)SystemCorpsWarCityListButtonStatus.Dissolution)
                 {
@@ -958,13 +958,13 @@ public class GameLobby_Top : GamePanel
 
             // Apply or Dissolution on any city shows sign-up, unless all 4 counted cities are
             // None.
-            if (isShowGuildBattle && temp_count < 4)
+            if (isShowGuildBattle && noneStatusCityCount < 4)
             {
                 guildBattle_btn.SetActive(true);
                 Utility.GetComponent<Image>(guildBattle_btn, "Btn_Image").sprite = SpriteManager.Instance.LoadSprite("lobby_guild_war_Sign");
                 Utility.GetComponent<Text>(guildBattle_btn, "Btn_Text").text = Localization.GetString("024000421");
             }
-            else if (temp_count == 4)
+            else if (noneStatusCityCount == 4)
             {
                 guildBattle_btn.SetActive(true);
                 Utility.GetComponent<Image>(guildBattle_btn, "Btn_Image").sprite = SpriteManager.Instance.LoadSprite("lobby_guild_war");
