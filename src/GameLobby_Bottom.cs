@@ -40,7 +40,7 @@ public class GameLobby_Bottom : GamePanel {
     public Dictionary<string, MasterClass.Char_Quality_Data> master_CharQuality;
     public Dictionary<string, MasterClass.Char_Intimacy_Data> master_CharIntimacy;
     public Dictionary<string, MasterClass.Char_Rarity_Data> master_CharRarity;
-    public Dictionary<string, MasterClass.Skill_Level_Data> master_SlillLv;
+    public Dictionary<string, MasterClass.Skill_Level_Data> master_SkillLv;
     public Dictionary<string, MasterClass.Equip_Data> master_Equip;
     public Dictionary<string, MasterClass.Skill_Data> master_Skill;
     public Dictionary<string, MasterClass.Char_Fate_Data> master_CharFate;
@@ -75,7 +75,7 @@ public class GameLobby_Bottom : GamePanel {
     /// table used by this panel must be fetched through this list.
     /// </summary>
     public override void In() {
-        master_SlillLv = MonoBehaviourSingleton<MasterDataManager>.Instance.GetMaster_Data<Dictionary<string, MasterClass.Skill_Level_Data>>(MasterData.skill_level_data, resetList);
+        master_SkillLv = MonoBehaviourSingleton<MasterDataManager>.Instance.GetMaster_Data<Dictionary<string, MasterClass.Skill_Level_Data>>(MasterData.skill_level_data, resetList);
         master_Equip = MonoBehaviourSingleton<MasterDataManager>.Instance.GetMaster_Data<Dictionary<string, MasterClass.Equip_Data>>(MasterData.equip_data, resetList);
         master_CharQuality = MonoBehaviourSingleton<MasterDataManager>.Instance.GetMaster_Data<Dictionary<string, MasterClass.Char_Quality_Data>>(MasterData.char_quality_data, resetList);
         master_GameSettingTable = MonoBehaviourSingleton<MasterDataManager>.Instance.GetMaster_Data<MasterClass.Game_Settings_Table_Data>(MasterData.game_settings_table_data, resetList);
@@ -279,10 +279,10 @@ public class GameLobby_Bottom : GamePanel {
     }
 
     void CheckEmailBirdAnimation() {
-        MonoBehaviourSingleton<GameAPI>.Instance.Mail_List((r, c, d) => {
+        MonoBehaviourSingleton<GameAPI>.Instance.Mail_List((isSuccess, errorCode, userData) => {
             // On a failed request the bird keeps whatever animation it already had. A single
             // unread mail (state 0) is enough to make it fly.
-            if (r) {
+            if (isSuccess) {
                 foreach (string key in MonoBehaviourSingleton<GameAPI>.Instance.GetMail_List().mail_list_data.Keys) {
                     APIClass.Mail_List.Mail_List_Data data = MonoBehaviourSingleton<GameAPI>.Instance.GetMail_List().mail_list_data[key];
                     if (data.state == 0) {
@@ -375,11 +375,11 @@ public class GameLobby_Bottom : GamePanel {
 
         // Each unit's fragments are stored as an item named "frag_" plus the unit id. For example,
         // unit "105" uses "frag_105".
-        string fannyCandy = "frag_" + unit_ID;
+        string fragItemId = "frag_" + unit_ID;
 
         if (unit_rarity < master_GameSettingTable.char_rarity_max &&
             unit_quality >= rarityData.quality_limit &&
-            MonoBehaviourSingleton<DataManager>.Instance.GetPlayerItem(fannyCandy) >= rarityData.frag_cost &&
+            MonoBehaviourSingleton<DataManager>.Instance.GetPlayerItem(fragItemId) >= rarityData.frag_cost &&
             MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Me().user_data.gold >= rarityData.gold_cost) {
             return true;
         }
@@ -391,23 +391,23 @@ public class GameLobby_Bottom : GamePanel {
             // so it passes the gold test whenever the other conditions hold.
             for (int i = 0; i < MonoBehaviourSingleton<DataManager>.Instance.GetCharacterSkill(unit_ID).Length; i++)
             {
-                int _skillost = 0;
+                int skillGoldCost = 0;
                 switch (i)
                 {
                 case 0:
-                        _skillost = master_SlillLv[(MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Unit().unit_data[unit_ID].skill_info[i] + 1).ToString()].gold_cost_sk0;
+                        skillGoldCost = master_SkillLv[(MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Unit().unit_data[unit_ID].skill_info[i] + 1).ToString()].gold_cost_sk0;
                         break;
                 case 1:
-                        _skillost = master_SlillLv[(MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Unit().unit_data[unit_ID].skill_info[i] + 1).ToString()].gold_cost_sk1;
+                        skillGoldCost = master_SkillLv[(MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Unit().unit_data[unit_ID].skill_info[i] + 1).ToString()].gold_cost_sk1;
                         break;
                 case 2:
-                        _skillost = master_SlillLv[(MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Unit().unit_data[unit_ID].skill_info[i] + 1).ToString()].gold_cost_sk2;
+                        skillGoldCost = master_SkillLv[(MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Unit().unit_data[unit_ID].skill_info[i] + 1).ToString()].gold_cost_sk2;
                         break;
                 case 3:
-                        _skillost = master_SlillLv[(MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Unit().unit_data[unit_ID].skill_info[i] + 1).ToString()].gold_cost_sk3;
+                        skillGoldCost = master_SkillLv[(MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Unit().unit_data[unit_ID].skill_info[i] + 1).ToString()].gold_cost_sk3;
                         break;
                 case 4:
-                        _skillost = master_SlillLv[(MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Unit().unit_data[unit_ID].skill_info[i] + 1).ToString()].gold_cost_sk4;
+                        skillGoldCost = master_SkillLv[(MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Unit().unit_data[unit_ID].skill_info[i] + 1).ToString()].gold_cost_sk4;
                         break;
                 }
                 // Skills at level 0 are skipped. A skill's level must stay below both
@@ -415,7 +415,7 @@ public class GameLobby_Bottom : GamePanel {
                 if (MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Unit().unit_data[unit_ID].skill_info[i] < master_GameSettingTable.char_level_max && 
                     MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Unit().unit_data[unit_ID].skill_info[i] != 0 && 
                     MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Unit().unit_data[unit_ID].skill_info[i] < unit_lv && 
-                    MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Me().user_data.gold >= _skillost) {
+                    MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Me().user_data.gold >= skillGoldCost) {
                     return true;
                 }
             }
