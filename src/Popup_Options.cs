@@ -138,16 +138,16 @@ public class Popup_Options : GamePanel
         API.SwitchAndBindInfo data = ElneRo.API.Instance.GetSwitchAndBindInfo();
         if (isSuccess)
         {
-            // A type other than "Switch" or "Binding" leaves _type as string.Empty for the lookup.
-            string _type = string.Empty;
+            // A type other than "Switch" or "Binding" leaves messageKey as string.Empty for the lookup.
+            string messageKey = string.Empty;
             switch (data.type)
             {
-                case "Switch": _type = "015000048"; break;
-                case "Binding": _type = "015000061"; break;
+                case "Switch": messageKey = "015000048"; break;
+                case "Binding": messageKey = "015000061"; break;
             }
             PanelManager.Instance.ShowCommonMessage
             (Localization.GetString("016000012"),
-               Localization.GetString(_type),
+               Localization.GetString(messageKey),
                MessageType.RestartGame);
         }
         else

@@ -13,7 +13,7 @@ public class Popup_Setting : GamePanel {
     public GameObject webLogin_obj;
     public GameObject close_btn;
     public Text title_text;
-    public bool isChangeNotification;
+    public bool wasNotificationOn;
     void Start()
     {
         EventListener.Get(close_btn).onClick += OnClickFunction;
@@ -21,7 +21,7 @@ public class Popup_Setting : GamePanel {
     public override void In()
     {
         // The notification state is saved on open, so closing sends settings only if it changed.
-        isChangeNotification = GameManager.Instance.IsNotificationOn;
+        wasNotificationOn = GameManager.Instance.IsNotificationOn;
         base.In();
     }
     public override void SetInfo(params object[] _data)
@@ -58,7 +58,7 @@ public class Popup_Setting : GamePanel {
             // The panel closes first, and the settings request is sent only when the toggle
             // differs from the saved state.
             PanelManager.Instance.ClosePopPanel(ENUM.PopPanelType.Setting);
-            if (isChangeNotification != GameManager.Instance.IsNotificationOn)
+            if (wasNotificationOn != GameManager.Instance.IsNotificationOn)
             {
                 GameAPI.Instance.System_Set_Setting(null, true, null);
             }
