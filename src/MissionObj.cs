@@ -59,10 +59,10 @@ public class MissionObj : MonoBehaviour, IReset
         // data through it.
         mission_id = mInfo.id;
         SetButtonStatus();
-        foreach(ItemInfo iinfo in mInfo.itemarray)
+        foreach(ItemInfo itemInfo in mInfo.itemarray)
         {
             GameObject newObj = MonoBehaviourSingleton<PoolManager>.Instance.SpawnInList(MISSIONREWARD, reward_Obj, rewardlist);
-            newObj.GetComponent<Item_OneSlot>().SetInfo(iinfo.id, iinfo.count, iinfo.type);
+            newObj.GetComponent<Item_OneSlot>().SetInfo(itemInfo.id, itemInfo.count, itemInfo.type);
             newObj.SetActive(true);
         }
     }
@@ -90,7 +90,7 @@ public class MissionObj : MonoBehaviour, IReset
                 break;
         }
     }
-    void OnClick(GameObject mbtn)
+    void OnClick(GameObject btn)
     {
         // RECEIVED has no case, so clicking a claimed task does nothing. A status outside 1 to 3
         // also falls through silently.
@@ -110,7 +110,7 @@ public class MissionObj : MonoBehaviour, IReset
         }
     }
     
-    void OnMission_Complete(bool isSuccess, int errorCode, object obj)
+    void OnMission_Complete(bool isSuccess, int errorCode, object userData)
     {
         if (isSuccess)
         {
@@ -127,7 +127,7 @@ public class MissionObj : MonoBehaviour, IReset
         }
     }
     //更新紅點與目前分頁的列表
-    void OnMission_List(bool isSuccess, int errorCode, object obj)
+    void OnMission_List(bool isSuccess, int errorCode, object userData)
     {
         if (isSuccess)
         {

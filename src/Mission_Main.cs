@@ -100,12 +100,12 @@ public class Mission_Main : GamePanel {
     /// Shared callback for every list refresh. Red points are updated before the tab is drawn,
     /// because ChangeTab reads them to tint the claim-all button. On failure, nothing changes.
     /// </summary>
-    void OnMissionList(bool isSuccess, int errorCode, object mobj)
+    void OnMissionList(bool isSuccess, int errorCode, object userData)
     {
         if (isSuccess)
         {
             CheckRedPoint();
-            if (Utility.LoadString(mobj) == "BaseIn")
+            if (Utility.LoadString(userData) == "BaseIn")
             {                
                 base.In();
             }
@@ -127,7 +127,7 @@ public class Mission_Main : GamePanel {
     protected override void OnIn() 
     {
         // Entry always opens the daily tab, scrolled to the top.
-        ChangeTab("1");
+        ChangeTab(DAILYKEY);
         missionScrollRect.verticalNormalizedPosition = 1;
         ChangeScrollPos();
         Daily_Btn.SetActive(true);
@@ -220,17 +220,17 @@ public class Mission_Main : GamePanel {
         //檢查有沒有已完成未領取的任務 有的話要亮redpoint
         Daily_Btn.transform.Find("RedPoint").gameObject.SetActive(false);
         Ache_Btn.transform.Find("RedPoint").gameObject.SetActive(false);
-        foreach (var i in MonoBehaviourSingleton<GameAPI>.Instance.GetMission_List().refresh_type.Keys) 
+        foreach (var refreshType in MonoBehaviourSingleton<GameAPI>.Instance.GetMission_List().refresh_type.Keys) 
         {
-            foreach (var j in MonoBehaviourSingleton<GameAPI>.Instance.GetMission_List().refresh_type[i].mission_data.Keys)
+            foreach (var missionId in MonoBehaviourSingleton<GameAPI>.Instance.GetMission_List().refresh_type[refreshType].mission_data.Keys)
             {
-                if (MonoBehaviourSingleton<GameAPI>.Instance.GetMission_List().refresh_type[i].mission_data[j].status == 1)
+                if (MonoBehaviourSingleton<GameAPI>.Instance.GetMission_List().refresh_type[refreshType].mission_data[missionId].status == 1)
                 {
-                    if (i == DAILYKEY)
+                    if (refreshType == DAILYKEY)
                     {
                         Daily_Btn.transform.Find("RedPoint").gameObject.SetActive(true);
                     }
-                    else if (i == ACHEKEY)
+                    else if (refreshType == ACHEKEY)
                     {
                         Ache_Btn.transform.Find("RedPoint").gameObject.SetActive(true);
                     }
