@@ -63,8 +63,8 @@ public class PowerUpShow : MonoBehaviour
 		plusValue_Text.text = "＋" + plusvalue.ToString();
 
 		float lerp = 0f;
-		int temp = beforepower;
-		float alpha1 = 0f;
+		int shownPower = beforepower;
+		float plusAlpha = 0f;
 
 		Utility.SetAlpha(plusValue_Obj.transform, 0f);
 
@@ -76,24 +76,24 @@ public class PowerUpShow : MonoBehaviour
 		})
 		.Append(DOTween.To(()=> lerp,
 				 x=> lerp = x,
-				 (float)1f,
+				 1f,
 				 1.5f)
 			 .OnUpdate(()=>
 			 {
 				// For example, with 1000 and +250 at lerp 0.5, this shows 1125; the cast truncates
 				// toward zero.
-				temp = (int)((float)beforepower + (float)plusvalue * lerp);
-				power_Text.text = temp.ToString().PadLeft(8,' ');
+				shownPower = (int)(beforepower + plusvalue * lerp);
+				power_Text.text = shownPower.ToString().PadLeft(8,' ');
 			 }))
 		.Join(plusValue_Obj.transform.DOLocalMoveY(-200f, 1f))
-		.Join(DOTween.To(()=> alpha1,
-				 x=> alpha1 = x,
-				 (float)1f,
+		.Join(DOTween.To(()=> plusAlpha,
+				 x=> plusAlpha = x,
+				 1f,
 				 .5f)	
 				.OnUpdate(()=>
 				{
-					Utility.SetAlpha(plusValue_Obj.transform, alpha1);
-					plusValue_Text.GetComponent<BetterOutline>().effectColor = new Color(0, 0, 0, alpha1);
+					Utility.SetAlpha(plusValue_Obj.transform, plusAlpha);
+					plusValue_Text.GetComponent<BetterOutline>().effectColor = new Color(0, 0, 0, plusAlpha);
 				}))
 		.AppendInterval(1.5f)
 		.Append(gameObject.transform.DOScale(new Vector3(0f ,0f , 1), 0.25f).SetEase(Ease.OutExpo))

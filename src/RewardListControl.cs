@@ -76,21 +76,21 @@ public class RewardListControl : MonoBehaviour, IReset
 
         // Only the first entry of the random list is shown, so that list must hold at least one
         // entry.
-        MasterClass.Reward_Data.Reward_List_Data rd = master_giftboxReward[caveKey + stage + "_1"].reward_list[0];
-        if (rd.type == 2)
+        MasterClass.Reward_Data.Reward_List_Data randomReward = master_giftboxReward[caveKey + stage + "_1"].reward_list[0];
+        if (randomReward.type == 2)
         {
-            if (DataManager.Instance.GetItemType(rd.item_id) == 6 || DataManager.Instance.GetItemType(rd.item_id) == 4)
+            if (DataManager.Instance.GetItemType(randomReward.item_id) == 6 || DataManager.Instance.GetItemType(randomReward.item_id) == 4)
             {
-                ranItem_Obj.GetComponent<Item_OneSlot>().SetInfo(rd.item_id, rd.count, rd.lv, (ENUM.ItemOneSlotType)rd.type).EnableLongPressShowItemDetail();
+                ranItem_Obj.GetComponent<Item_OneSlot>().SetInfo(randomReward.item_id, randomReward.count, randomReward.lv, (ENUM.ItemOneSlotType)randomReward.type).EnableLongPressShowItemDetail();
             }
             else
             {
-                ranItem_Obj.GetComponent<Item_OneSlot>().SetInfo(rd.item_id, rd.count, (ENUM.ItemOneSlotType)rd.type).EnableLongPressShowItemDetail();
+                ranItem_Obj.GetComponent<Item_OneSlot>().SetInfo(randomReward.item_id, randomReward.count, (ENUM.ItemOneSlotType)randomReward.type).EnableLongPressShowItemDetail();
             }
         }
-        else if (rd.type == 3)
+        else if (randomReward.type == 3)
         {
-            ranItem_Obj.GetComponent<Item_OneSlot>().SetInfo(rd.item_id, rd.count, (ENUM.ItemOneSlotType)rd.type).EnableLongPressShowItemDetail();
+            ranItem_Obj.GetComponent<Item_OneSlot>().SetInfo(randomReward.item_id, randomReward.count, (ENUM.ItemOneSlotType)randomReward.type).EnableLongPressShowItemDetail();
         }
         ranItem_Obj.SetActive(true);
     }
