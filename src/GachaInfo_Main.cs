@@ -238,7 +238,7 @@ public class GachaInfo_Main : GamePanel
             }
         }
 
-        return stopCnt >= data.gachas.Length ? false : true;;
+        return stopCnt >= data.gachas.Length ? false : true;
     }
 
     void CheckLockLv()
@@ -317,11 +317,11 @@ public class GachaInfo_Main : GamePanel
         }
         // Populate receives the same FocusObject and UpdateObject callbacks that index
         // m_Reward_List, so that list must be rebuilt before this call.
-        GameObject[] obj = fourAnchorScrollSnap.Populate(icon_obj, m_Reward_List.Count, FocusObject, UpdateObject);
+        GameObject[] icons = fourAnchorScrollSnap.Populate(icon_obj, m_Reward_List.Count, FocusObject, UpdateObject);
         
 
-		for (int i = 0; i < obj.Length; i++)
-            UpdateObject(obj[i], i);
+		for (int i = 0; i < icons.Length; i++)
+            UpdateObject(icons[i], i);
 		unit_root.SetActive(!isLerp);
 	}
 
@@ -417,27 +417,27 @@ public class GachaInfo_Main : GamePanel
     void LoadUnitResources(string state)
     {
         List<string> loadNames = new List<string>();
-        foreach(var list in newGachaDataList[nowTabType][viewIndex].reward_list)
+        foreach(var reward in newGachaDataList[nowTabType][viewIndex].reward_list)
         {
             // Type 1 is used as a character id as it stands; items of type 3 and 4 have their
             // "frag_" or "soul_" prefix stripped to get the id.
-            if(list.type == 1 && !loadNames.Contains(list.id))
+            if(reward.type == 1 && !loadNames.Contains(reward.id))
             {
-                loadNames.Add(list.id);
+                loadNames.Add(reward.id);
             }
-            else if(list.type == 2)
+            else if(reward.type == 2)
             {
-                if(MonoBehaviourSingleton<DataManager>.Instance.GetItemData(list.id).type == 3)
+                if(MonoBehaviourSingleton<DataManager>.Instance.GetItemData(reward.id).type == 3)
                 {
-                    string weaponId = Utility.LoadString(list.id, string.Empty).Replace("frag_", string.Empty);
+                    string weaponId = Utility.LoadString(reward.id, string.Empty).Replace("frag_", string.Empty);
                     if(!loadNames.Contains(weaponId))
                     {
                         loadNames.Add(weaponId);
                     }
                 }
-                else if(MonoBehaviourSingleton<DataManager>.Instance.GetItemData(list.id).type == 4)
+                else if(MonoBehaviourSingleton<DataManager>.Instance.GetItemData(reward.id).type == 4)
                 {
-                    string charId = Utility.LoadString(list.id, string.Empty).Replace("soul_", string.Empty);
+                    string charId = Utility.LoadString(reward.id, string.Empty).Replace("soul_", string.Empty);
                     if(!loadNames.Contains(charId))
                     {
                         loadNames.Add(charId);
@@ -496,11 +496,11 @@ public class GachaInfo_Main : GamePanel
 
         // Page numbers must match the GachaTabType values so the selected tab gets the highlighted
         // sprite.
-        SetTabSprite(unitTab_btn, 1);
-        SetTabSprite(friendTab_btn, 2);
-        SetTabSprite(awakeTab_btn, 3);
-        SetTabSprite(soulWeaponTab_btn, 4);
-        SetTabSprite(soulTab_btn, 5);
+        SetTabSprite(unitTab_btn, (int)GachaTabType.unit);
+        SetTabSprite(friendTab_btn, (int)GachaTabType.frind);
+        SetTabSprite(awakeTab_btn, (int)GachaTabType.weaponAwake);
+        SetTabSprite(soulWeaponTab_btn, (int)GachaTabType.soulWeapon);
+        SetTabSprite(soulTab_btn, (int)GachaTabType.soul);
     }
 
     void SetTabSprite(GameObject tab_btn, int targetPage)
