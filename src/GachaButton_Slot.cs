@@ -167,11 +167,11 @@ public class GachaButton_Slot : MonoBehaviour
 
             MonoBehaviourSingleton<GameAPI>.Instance.Gacha_Draw(gacha_Data.gacha_series_id, gacha_Data.gachas[gachaSeries].gacha_id, 0, OnGachaDraw, true, state == ENUM.GACHA_STATE.UseItem ? targetCost : 0);
         }
-        else if (gacha_Data.consumption == 1)
+        else if (gacha_Data.consumption == (int)ENUM.Currency.gold)
         {
             MonoBehaviourSingleton<PanelManager>.Instance.ShowCommonMessage(Localization.GetString("016000012"), Localization.GetString("810000001"), GoBuyGold, null);
         }
-        else if (gacha_Data.consumption == 7)
+        else if (gacha_Data.consumption == (int)ENUM.Currency.quartz)
         {
             MonoBehaviourSingleton<PanelManager>.Instance.ShowCommonMessage(Localization.GetString("016000012"), Localization.GetString("810000002"), GoBuyQuartz, null);
         }

@@ -180,7 +180,7 @@ public class GachaView : MonoBehaviour
 			this.SetAmount(this.gachaData.daily_limit_last_count, this.gachaData.daily_limit_count, Localization.GetString("023000023", false));
 			return;
 		}
-		if (this.gachaData.consumption == 8)
+		if (this.gachaData.consumption == (int)ENUM.Currency.friend_point)
 		{
 			this.SetAmount(MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Me().user_data.friend_point, 0, Localization.GetString("023000041", false));
 			return;
@@ -198,10 +198,10 @@ public class GachaView : MonoBehaviour
 	private void SetAmount(int last_count, int limit_count, string title)
 	{
 		string value = string.Empty;
-		string arg = string.Empty;
-		string arg2 = (limit_count > 0) ? (" / " + limit_count) : string.Empty;
-		arg = ((last_count == 0) ? this.redColor : this.whiteColor);
-		value = arg + last_count + this.endColor + arg2;
+		string countColor = string.Empty;
+		string limitText = (limit_count > 0) ? (" / " + limit_count) : string.Empty;
+		countColor = ((last_count == 0) ? this.redColor : this.whiteColor);
+		value = countColor + last_count + this.endColor + limitText;
 		MonoBehaviourSingleton<ObjValueManager>.Instance.SetText(this.amount_obj, title, value);
 	}
 
