@@ -49,9 +49,9 @@ public class Egg_Slot : MonoBehaviour, ElneRo.IReset
     public void Reset()
     {
         Init();
-        GameObject obj = UnitIcon_obj.transform.Find("Character").gameObject;
-        obj.GetComponent<Image>("Rarity").sprite = null;
-        obj.GetComponent<RawImage>("CharHead_RawImage").texture = null;
+        GameObject character = UnitIcon_obj.transform.Find("Character").gameObject;
+        character.GetComponent<Image>("Rarity").sprite = null;
+        character.GetComponent<RawImage>("CharHead_RawImage").texture = null;
         itemIcon_obj.GetComponent<Item_OneSlot>().Reset();
     }
     #endregion
@@ -173,7 +173,7 @@ public class Egg_Slot : MonoBehaviour, ElneRo.IReset
     /// </summary>
     bool CheckSpAnimation()
     {
-        if ((DataManager.Instance.GetRewardType(eggData.reward_type) == ENUM.GACHA_REWARD_TYPE.Unit || isChange) && (!MonoBehaviourSingleton<EventManager>.Instance.IsEventFinished(STORYDATA_CHECK_KEY) || DataManager.Instance.GetCharacterData(reward_id).talent >= 12))
+        if ((DataManager.Instance.GetRewardType(eggData.reward_type) == ENUM.GACHA_REWARD_TYPE.Unit || isChange) && (!MonoBehaviourSingleton<EventManager>.Instance.IsEventFinished(STORYDATA_CHECK_KEY) || DataManager.Instance.GetCharacterData(reward_id).talent >= (int)ENUM.CharacterTalent.SR))
         {
             return true;
         }
@@ -198,10 +198,10 @@ public class Egg_Slot : MonoBehaviour, ElneRo.IReset
     public void OpenEgg(bool skip)
     {
         //播放音效
-        Sequence opensq = DOTween.Sequence();
+        Sequence openSequence = DOTween.Sequence();
 
         float alpha = 0;
-        opensq.PrependCallback(() =>
+        openSequence.PrependCallback(() =>
         {
             MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect("gacha_open");
             open_Particle[talentIndex].Play(); //開出特效
@@ -216,7 +216,7 @@ public class Egg_Slot : MonoBehaviour, ElneRo.IReset
 
         // The icon grows from the zero scale set in Init to iconSize over 1s while its alpha fades
         // from 0 to 1 alongside.
-        opensq.Append(icon_obj.GetComponent<RectTransform>().DOScale(iconSize, 1f)// 單一ICON尺寸
+        openSequence.Append(icon_obj.GetComponent<RectTransform>().DOScale(iconSize, 1f)// 單一ICON尺寸
             .SetEase(Ease.OutElastic))
             .Join(DOTween.To(() => alpha, (float x) => alpha = x, 1, 1)// 漸顯
             .SetEase(Ease.OutBack).OnUpdate(() => {

@@ -24,7 +24,7 @@ public class GachaShow_Main : GamePanel
     public GameObject shakeTip_obj;
     public GameObject finger_root;
     public GameObject ropeRoot_obj;
-    private GameObject[] _ropeList;
+    private GameObject[] ropeLinks;
     public GameObject[] bells_obj;
 
     public RectTransform Portent1_obj;
@@ -302,12 +302,12 @@ public class GachaShow_Main : GamePanel
     private void SetRope()
     {
 
-        _ropeList = _rope.GenerateRope();
+        ropeLinks = _rope.GenerateRope();
         for (int i = 0; i < bells_obj.Length; i++)
         {
             // The bells hang from the fourth link from the end of the generated rope, so the rope
             // needs at least four links.
-            bells_obj[i].transform.SetParent(_ropeList[_ropeList.Length - 4].transform);
+            bells_obj[i].transform.SetParent(ropeLinks[ropeLinks.Length - 4].transform);
             // bellsNewPos holds three offsets, so bells_obj needs at most three entries.
             bells_obj[i].transform.localPosition = bellsNewPos[i];
         }
@@ -387,7 +387,7 @@ public class GachaShow_Main : GamePanel
         {
             PortentOne();
         }
-        else if (CheckShowPortent(12))
+        else if (CheckShowPortent((int)ENUM.CharacterTalent.SR))
         {
             PortentTwo();
         }
@@ -427,7 +427,7 @@ public class GachaShow_Main : GamePanel
         .AppendCallback(() =>
         {
             Portent1_obj.gameObject.SetActive(false);
-            if (CheckShowPortent(12))
+            if (CheckShowPortent((int)ENUM.CharacterTalent.SR))
             {
                 PortentTwo();
             }
@@ -490,7 +490,7 @@ public class GachaShow_Main : GamePanel
             .AppendInterval(0.8f)
             .AppendCallback(() =>
             {
-                if (CheckShowPortent(13))
+                if (CheckShowPortent((int)ENUM.CharacterTalent.SSR))
                 {
                     SR_To_SSR_Animation();
 
@@ -654,11 +654,11 @@ public class GachaShow_Main : GamePanel
         inShow = true;
         // Item talents are offset by 10 in CheckRewardTalent so they compare on the same scale as
         // unit talents: 12 picks the SR shine and 13 or more the SSR shine.
-        if (CheckRewardTalent() >= 12 && CheckRewardTalent() < 13)
+        if (CheckRewardTalent() >= (int)ENUM.CharacterTalent.SR && CheckRewardTalent() < (int)ENUM.CharacterTalent.SSR)
         {
             srShine_Particle.Play();
         }
-        else if (CheckRewardTalent() >= 13)
+        else if (CheckRewardTalent() >= (int)ENUM.CharacterTalent.SSR)
         {
             ssrShine_Particle.Play();
         }
@@ -671,18 +671,18 @@ public class GachaShow_Main : GamePanel
 
     public void checkEnd()
     {
-        int isOpenNumber = 0;
+        int openCount = 0;
         foreach (GameObject item in gachaEggList)
         {
             if (item.GetComponent<Egg_Slot>().CheckIsEggOpen())
             {
-                isOpenNumber++;
+                openCount++;
             }
         }
 
         // All eggs open means the show is over: redraw buttons update and the finish UI replaces
         // the skip button.
-        if (isOpenNumber == gachaEggList.Count)
+        if (openCount == gachaEggList.Count)
         {
             CheckGachaButtonState(gachaListData);
             finishUI_obj.SetActive(true);
@@ -693,64 +693,64 @@ public class GachaShow_Main : GamePanel
 
     private float[] CheckAngle(int count)
     {
-        float[] tempangle = new float[count];
+        float[] angles = new float[count];
         // Spreads the eggs evenly and maps angles past 180 into the negative range. For 10 eggs
         // the step is 36, giving 0, 36, 72, 108, 144, 180, -144, -108, -72, -36.
         float angle = 360f / count;
         for (int i = 0; i < count; i++)
         {
             if (angle * i > 180)
-                tempangle[i] = angle * i - 360;
+                angles[i] = angle * i - 360;
             else
-                tempangle[i] = angle * i;
+                angles[i] = angle * i;
         }
-        return tempangle;
+        return angles;
     }
 
     IEnumerator ShowEgg(float time, float space)
     {
         // A single egg ends at the centre; two or more end on a ring of radius 390 around it.
-        float diameter = gachaEggList.Count > 1 ? 390 : 0;
+        float radius = gachaEggList.Count > 1 ? 390 : 0;
         for (int i = 0; i < gachaEggList.Count; i++)
         {
             // Egg i starts space*i seconds after the first, so with space 0.5 ten eggs take 4.5 s
             // to all start flying.
-            MainEggShow(i, gachaEggList[i], space * i, time, CheckAngle(gachaEggList.Count)[i], diameter);
+            MainEggShow(i, gachaEggList[i], space * i, time, CheckAngle(gachaEggList.Count)[i], radius);
         }
 
         yield return null;
     }
 
-    private void MainEggShow(int index, GameObject obj, float delay, float time, float angle, float diameter)
+    private void MainEggShow(int index, GameObject obj, float delay, float time, float angle, float radius)
     {
-        float tempangle = 0;
+        float sweptAngle = 0;
         float diff = 100f;
-        float sincri = diameter / diff;
+        float radiusPerDegree = radius / diff;
         obj.SetActive(true);
         obj.GetComponent<Egg_Slot>().PlayBgParticle();
         eggSequenceList.Add(DOTween.Sequence());
-        eggSequenceList[eggSequenceList.Count - 1].SetDelay(delay).Append(DOTween.To(() => tempangle, x => tempangle = x, diff, time)
+        eggSequenceList[eggSequenceList.Count - 1].SetDelay(delay).Append(DOTween.To(() => sweptAngle, x => sweptAngle = x, diff, time)
                     .SetEase(Ease.InOutExpo)
                     .OnUpdate(() =>
                     {
-                        // The egg sweeps through 100 degrees, ending on its slot angle: i runs
-                        // from angle-100 up to angle as tempangle goes 0 to 100.
-                        float i = angle - (diff) + tempangle;
-                        float _currentRadius = 0;
+                        // The egg sweeps through 100 degrees, ending on its slot angle: pathAngle
+                        // runs from angle-100 up to angle as sweptAngle goes 0 to 100.
+                        float pathAngle = angle - (diff) + sweptAngle;
+                        float currentRadius = 0;
                         // With several eggs the radius grows from 0 to 390 (3.9 per degree swept),
-                        // so eggs spiral out to a ring; a single egg has sincri 0 and spirals
+                        // so eggs spiral out to a ring; a single egg has radiusPerDegree 0 and spirals
                         // inward from radius 100 to the centre instead.
-                        if (sincri != 0)
+                        if (radiusPerDegree != 0)
                         {
-                            _currentRadius = sincri * tempangle;
+                            currentRadius = radiusPerDegree * sweptAngle;
                         }
                         else
                         {
-                            _currentRadius = diff - tempangle;
+                            currentRadius = diff - sweptAngle;
                         }
 
-                        float y = _currentRadius * Mathf.Sin(i * Mathf.Deg2Rad);
-                        float x = _currentRadius * Mathf.Cos(i * Mathf.Deg2Rad);
+                        float y = currentRadius * Mathf.Sin(pathAngle * Mathf.Deg2Rad);
+                        float x = currentRadius * Mathf.Cos(pathAngle * Mathf.Deg2Rad);
                         obj.transform.localPosition = new Vector2(x, y);
                     })
             ).Join(obj.transform.DOScale(Vector3.one, time).SetEase(Ease.InOutExpo)).InsertCallback(0.37f * (delay / 0.5f + delay), () =>
@@ -795,13 +795,13 @@ public class GachaShow_Main : GamePanel
 
     private bool CheckShowPortent(int talent)
     {
-        foreach (APIClass.Gacha_Draw.Draw_List _data in rewardList)
+        foreach (APIClass.Gacha_Draw.Draw_List draw in rewardList)
         {
-            string _reward_id = _data.reward_id;
+            string rewardId = draw.reward_id;
             // A fragment reward counts at its character's talent; the character id is the reward
             // id without "frag_".
-            if (DataManager.Instance.GetRewardType(_data.reward_type) == ENUM.GACHA_REWARD_TYPE.Unit && DataManager.Instance.GetCharacterData(_reward_id).talent >= talent
-                || DataManager.Instance.CheckRePlaceFrag(_data) && DataManager.Instance.GetCharacterData(_reward_id.Replace("frag_", string.Empty)).talent >= talent)
+            if (DataManager.Instance.GetRewardType(draw.reward_type) == ENUM.GACHA_REWARD_TYPE.Unit && DataManager.Instance.GetCharacterData(rewardId).talent >= talent
+                || DataManager.Instance.CheckRePlaceFrag(draw) && DataManager.Instance.GetCharacterData(rewardId.Replace("frag_", string.Empty)).talent >= talent)
             {
                 return true;
             }
@@ -811,19 +811,19 @@ public class GachaShow_Main : GamePanel
 
     private int CheckRewardTalent()
     {
-        int _talent = 0;
-        foreach (APIClass.Gacha_Draw.Draw_List _data in rewardList)
+        int maxTalent = 0;
+        foreach (APIClass.Gacha_Draw.Draw_List draw in rewardList)
         {
-            if (DataManager.Instance.GetRewardType(_data.reward_type) == ENUM.GACHA_REWARD_TYPE.Unit && DataManager.Instance.GetCharacterData(_data.reward_id).talent >= _talent)
+            if (DataManager.Instance.GetRewardType(draw.reward_type) == ENUM.GACHA_REWARD_TYPE.Unit && DataManager.Instance.GetCharacterData(draw.reward_id).talent >= maxTalent)
             {
-                _talent = DataManager.Instance.GetCharacterData(_data.reward_id).talent;
+                maxTalent = DataManager.Instance.GetCharacterData(draw.reward_id).talent;
             }
-            else if (DataManager.Instance.GetRewardType(_data.reward_type) == ENUM.GACHA_REWARD_TYPE.Item && DataManager.Instance.GetItemTalent(_data.reward_id) + 10 >= _talent)
+            else if (DataManager.Instance.GetRewardType(draw.reward_type) == ENUM.GACHA_REWARD_TYPE.Item && DataManager.Instance.GetItemTalent(draw.reward_id) + 10 >= maxTalent)
             {
-                _talent = DataManager.Instance.GetItemTalent(_data.reward_id) + 10;
+                maxTalent = DataManager.Instance.GetItemTalent(draw.reward_id) + 10;
             }
         }
-        return _talent;
+        return maxTalent;
     }
 
     private void CompleteSequence()
