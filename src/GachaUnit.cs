@@ -135,8 +135,8 @@ public class GachaUnit : MonoBehaviour
 		// A fresh sequence replaces m_Sequence each cycle; SetInfo and OnDisable kill only the
 		// latest one.
 		m_Sequence = DG.Tweening.DOTween.Sequence();
-        float quitTime = 5f;
-		m_Sequence.AppendInterval(quitTime)
+        float idleTime = 5f;
+		m_Sequence.AppendInterval(idleTime)
 			.AppendCallback(() => {
 				spine_Skeleton.AnimationState.SetAnimation(0, "attack", false);
 			});
@@ -169,8 +169,8 @@ public class GachaUnit : MonoBehaviour
 		{
 			// Random.Range with int bounds excludes the max, so 0..2 picks one of the three
 			// voices.
-			string item = this.voiceList[UnityEngine.Random.Range(0, 3)];
-			MonoBehaviourSingleton<AudioManager>.Instance.PlayVoice(item, null);
+			string voice = this.voiceList[UnityEngine.Random.Range(0, 3)];
+			MonoBehaviourSingleton<AudioManager>.Instance.PlayVoice(voice, null);
 			return;
 		}
 		if (!(btn == this.unitInfo_btn))

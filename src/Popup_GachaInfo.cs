@@ -136,22 +136,22 @@ public class Popup_GachaInfo : GamePanel
 
     private void ReSortBagItem(List<GameObject> itemList)
     {
-        Dictionary<int, List<GameObject>> nDicTemp = new Dictionary<int, List<GameObject>>();
+        Dictionary<int, List<GameObject>> slotsByType = new Dictionary<int, List<GameObject>>();
         // Slots are grouped by Type, and within each group they are ordered by Talent from highest
         // to lowest. Groups follow the dictionary's key order, not a sorted order.
-        nDicTemp = itemList.GroupBy(o => o.GetComponent<Gacha_OneSlot>().Type)
+        slotsByType = itemList.GroupBy(o => o.GetComponent<Gacha_OneSlot>().Type)
                             .ToDictionary(o => o.Key,
                                           o => o.OrderByDescending(oneSlot => oneSlot.GetComponent<Gacha_OneSlot>().Talent)
                                           .ToList());
-        int nValue = 0;
-        foreach (var nKey in nDicTemp.Keys)
+        int siblingIndex = 0;
+        foreach (var slotType in slotsByType.Keys)
         {
-            for (int nIndex = 0; nIndex < nDicTemp[nKey].Count; nIndex++)
+            for (int i = 0; i < slotsByType[slotType].Count; i++)
             {
                 // Sibling indices are numbered from 0 across all groups in sequence. For example,
                 // two Type-1 slots followed by one Type-2 slot get indices 0, 1 and 2.
-                nDicTemp[nKey][nIndex].transform.SetSiblingIndex(nValue);
-                nValue++;
+                slotsByType[slotType][i].transform.SetSiblingIndex(siblingIndex);
+                siblingIndex++;
             }
         }
     }
@@ -163,9 +163,9 @@ public class Popup_GachaInfo : GamePanel
         MonoBehaviourSingleton<PoolManager>.Instance.DespawnList(ITEM_OBJ_TAG, m_ItemObjList);
         for (int i = 0; i < m_RewardList.Length; i++)
         {
-            GameObject Item = MonoBehaviourSingleton<PoolManager>.Instance.SpawnInList(ITEM_OBJ_TAG, item_Obj, m_ItemObjList);
-            Item.GetComponent<Gacha_OneSlot>().SetGachaOneSlotInfo(m_RewardList[i]);
-            Item.SetActive(true);
+            GameObject item = MonoBehaviourSingleton<PoolManager>.Instance.SpawnInList(ITEM_OBJ_TAG, item_Obj, m_ItemObjList);
+            item.GetComponent<Gacha_OneSlot>().SetGachaOneSlotInfo(m_RewardList[i]);
+            item.SetActive(true);
         }
     }
 

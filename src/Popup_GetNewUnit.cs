@@ -126,8 +126,8 @@ public class Popup_GetNewUnit : GamePanel
 
     public override void SetInfo(params object[] _data)
     {
-        Dictionary<string, MasterClass.Char_Info_Data> nDictCharacterData = MonoBehaviourSingleton<MasterDataManager>.Instance.GetMaster_Data<Dictionary<string, MasterClass.Char_Info_Data>>(ENUM.MasterData.char_info_data, resetList);
-        Dictionary<string, MasterClass.Char_Intimacy_Data> nDictCharIntimacyData = MonoBehaviourSingleton<MasterDataManager>.Instance.GetMaster_Data<Dictionary<string, MasterClass.Char_Intimacy_Data>>(ENUM.MasterData.char_intimacy_data, resetList);
+        Dictionary<string, MasterClass.Char_Info_Data> charInfoData = MonoBehaviourSingleton<MasterDataManager>.Instance.GetMaster_Data<Dictionary<string, MasterClass.Char_Info_Data>>(ENUM.MasterData.char_info_data, resetList);
+        Dictionary<string, MasterClass.Char_Intimacy_Data> charIntimacyData = MonoBehaviourSingleton<MasterDataManager>.Instance.GetMaster_Data<Dictionary<string, MasterClass.Char_Intimacy_Data>>(ENUM.MasterData.char_intimacy_data, resetList);
         // _data[0] is the unit id and _data[1] says whether the popup was opened from a draw.
         unitId = _data[0].LoadString();
         isFromGacha = _data[1].LoadBool();
@@ -135,9 +135,9 @@ public class Popup_GetNewUnit : GamePanel
         MonoBehaviourSingleton<AssetBundleManager>.Instance.LoadUI("gachaEffect_bg", lights_rawImage[0]);
         MonoBehaviourSingleton<AssetBundleManager>.Instance.LoadUI("gachaEffect_bg", lights_rawImage[1]);
         talent_image.sprite = MonoBehaviourSingleton<SpriteManager>.Instance.GetTalentImage(unitId);
-        type_text.text = Localization.GetString(nDictCharacterData[unitId].position);
-        voiceKey = nDictCharIntimacyData[unitId].motto_voice_1;
-        cv_text.text = "CV：" + Localization.GetString(nDictCharacterData[unitId].cv);
+        type_text.text = Localization.GetString(charInfoData[unitId].position);
+        voiceKey = charIntimacyData[unitId].motto_voice_1;
+        cv_text.text = "CV：" + Localization.GetString(charInfoData[unitId].cv);
         ok_btn.GetComponent<Text>("Btn_Text").text = Localization.GetString("016000005");
     }
 
