@@ -331,7 +331,7 @@ public class GameLobby_Top : GamePanel
         exp_Text.text = playerMeUserData.exp.ToString() + " / " + master_UserLevel[(playerMeUserData.level + 1).ToString()].exp;
 
         //公式:目前的exp/下一等級的總經驗值
-        exp_image.fillAmount = (float)playerMeUserData.exp / (float)playerMeUserData.next_exp;
+        exp_image.fillAmount = (float)playerMeUserData.exp / playerMeUserData.next_exp;
     }
 
     /// <summary>

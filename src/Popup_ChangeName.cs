@@ -44,9 +44,9 @@ public class Popup_ChangeName : GamePanel
 
     private void Start()
     {
-        EventListener.Get(ok_btn).onClick = OnCickFunction;
-        EventListener.Get(cancel_btn).onClick = OnCickFunction;
-        EventListener.Get(randomName_btn).onClick = OnCickFunction;
+        EventListener.Get(ok_btn).onClick = OnClickFunction;
+        EventListener.Get(cancel_btn).onClick = OnClickFunction;
+        EventListener.Get(randomName_btn).onClick = OnClickFunction;
     }
 
     public override void In()
@@ -301,7 +301,7 @@ public class Popup_ChangeName : GamePanel
         }
     }
 
-    private void OnCickFunction(GameObject btn)
+    private void OnClickFunction(GameObject btn)
     {
         if (btn == ok_btn)
         {
