@@ -177,18 +177,18 @@ public class GachaButton_Slot : MonoBehaviour
         }
         else
         {
-            string name = string.Empty;
+            string costName = string.Empty;
 
             if (DataManager.Instance.GetGahaState(gacha_Data.gachas[gachaSeries].state) == ENUM.GACHA_STATE.UseItem)
             {
-                name = DataManager.Instance.GetItemName(gacha_Data.reception_item_id);
+                costName = DataManager.Instance.GetItemName(gacha_Data.reception_item_id);
             }
             else
             {
-                name = DataManager.Instance.GetCurrencyName(gacha_Data.consumption);
+                costName = DataManager.Instance.GetCurrencyName(gacha_Data.consumption);
             }
 
-            MonoBehaviourSingleton<PanelManager>.Instance.ShowCommonMessage(Localization.GetString("016000012"), string.Format(Localization.GetString("023000030"), name), MessageType.Confirm);
+            MonoBehaviourSingleton<PanelManager>.Instance.ShowCommonMessage(Localization.GetString("016000012"), string.Format(Localization.GetString("023000030"), costName), MessageType.Confirm);
         }
     }
 

@@ -163,8 +163,8 @@ public class GachaInfo_Main : GamePanel
     {
         if(isSuccess)
         {
-            List<Gacha_List.Gacha_List_Data> _gachaInfoData = new List<Gacha_List.Gacha_List_Data>();
-            _gachaInfoData = MonoBehaviourSingleton<GameAPI>.Instance.GetGacha_List().gacha_list.ToList();
+            List<Gacha_List.Gacha_List_Data> openGachaList = new List<Gacha_List.Gacha_List_Data>();
+            openGachaList = MonoBehaviourSingleton<GameAPI>.Instance.GetGacha_List().gacha_list.ToList();
             
             for(int i = 0; i < MonoBehaviourSingleton<GameAPI>.Instance.GetGacha_List().gacha_list.Length; i++)
             {
@@ -180,18 +180,18 @@ public class GachaInfo_Main : GamePanel
                 }
             }
 
-            for (int i = 0; i < _gachaInfoData.Count; i++)
+            for (int i = 0; i < openGachaList.Count; i++)
             {
-                if(_gachaInfoData[i].daily_limit_last_count == 0 || !CheckGachaState(_gachaInfoData[i]))
+                if(openGachaList[i].daily_limit_last_count == 0 || !CheckGachaState(openGachaList[i]))
                 {
-                    _gachaInfoData.RemoveAt(i);
+                    openGachaList.RemoveAt(i);
                     // Step back after RemoveAt so the element moved into slot i is checked too.
                     i--;
                 }
             }
             // Writes the filtered array back to GameAPI, so later readers of GetGacha_List see
             // only open machines.
-            MonoBehaviourSingleton<GameAPI>.Instance.GetGacha_List().gacha_list = _gachaInfoData.ToArray();
+            MonoBehaviourSingleton<GameAPI>.Instance.GetGacha_List().gacha_list = openGachaList.ToArray();
             
             for(int i = 0; i < MonoBehaviourSingleton<GameAPI>.Instance.GetGacha_List().gacha_list.Length; i++)
             {
