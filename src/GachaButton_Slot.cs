@@ -167,28 +167,28 @@ public class GachaButton_Slot : MonoBehaviour
 
             MonoBehaviourSingleton<GameAPI>.Instance.Gacha_Draw(gacha_Data.gacha_series_id, gacha_Data.gachas[gachaSeries].gacha_id, 0, OnGachaDraw, true, state == ENUM.GACHA_STATE.UseItem ? targetCost : 0);
         }
-        else if (gacha_Data.consumption == 1)
+        else if (gacha_Data.consumption == (int)ENUM.Currency.gold)
         {
             MonoBehaviourSingleton<PanelManager>.Instance.ShowCommonMessage(Localization.GetString("016000012"), Localization.GetString("810000001"), GoBuyGold, null);
         }
-        else if (gacha_Data.consumption == 7)
+        else if (gacha_Data.consumption == (int)ENUM.Currency.quartz)
         {
             MonoBehaviourSingleton<PanelManager>.Instance.ShowCommonMessage(Localization.GetString("016000012"), Localization.GetString("810000002"), GoBuyQuartz, null);
         }
         else
         {
-            string name = string.Empty;
+            string costName = string.Empty;
 
             if (DataManager.Instance.GetGahaState(gacha_Data.gachas[gachaSeries].state) == ENUM.GACHA_STATE.UseItem)
             {
-                name = DataManager.Instance.GetItemName(gacha_Data.reception_item_id);
+                costName = DataManager.Instance.GetItemName(gacha_Data.reception_item_id);
             }
             else
             {
-                name = DataManager.Instance.GetCurrencyName(gacha_Data.consumption);
+                costName = DataManager.Instance.GetCurrencyName(gacha_Data.consumption);
             }
 
-            MonoBehaviourSingleton<PanelManager>.Instance.ShowCommonMessage(Localization.GetString("016000012"), string.Format(Localization.GetString("023000030"), name), MessageType.Confirm);
+            MonoBehaviourSingleton<PanelManager>.Instance.ShowCommonMessage(Localization.GetString("016000012"), string.Format(Localization.GetString("023000030"), costName), MessageType.Confirm);
         }
     }
 
