@@ -7,7 +7,7 @@ public class BattleTests
 
     /// <summary>
     /// Enters a main stage from the lobby and waits until its battle is on. The test plays the
-    /// stage-entry popup's part (it comes with another issue): Player_Enter_Stage with the used
+    /// stage-entry popup's part: Player_Enter_Stage with the used
     /// party, then on success SetLastEnterStageInfoAndGotoBattle.
     /// </summary>
     static void Enter(GameSession game, string stageId)

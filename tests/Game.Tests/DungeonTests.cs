@@ -2,7 +2,7 @@ using Newtonsoft.Json.Linq;
 
 namespace Game.Tests;
 
-/// <summary>Daily dungeons (jobs 107–110): difficulties, fights, sweeps and rules.</summary>
+/// <summary>Daily dungeons: difficulties, fights, sweeps and rules.</summary>
 public class DungeonTests
 {
     /// <summary>A new account in the lobby (changed before its data loads) with the dungeon screen of that stage type open.</summary>

@@ -2,7 +2,7 @@ using Newtonsoft.Json.Linq;
 
 namespace Game.Tests;
 
-/// <summary>Jobs 45–57: the gacha screen, draws, the draw show and the gacha popups.</summary>
+/// <summary>The gacha screen, draws, the draw show and the gacha popups.</summary>
 public class GachaTests
 {
     /// <summary>

@@ -93,7 +93,6 @@ public class GuildTests
         return game.Run("wait 7");
     }
 
-    // 62
     [Fact]
     public void TheGuildIslandShowsTheGuild()
     {
@@ -104,7 +103,7 @@ public class GuildTests
         Assert.Contains("gem_text: 200", shown);
     }
 
-    // 62: a panel is active while its In runs, so the castle's idle animation starts on a later visit.
+    // A panel is active while its In runs, so the castle's idle animation starts on a later visit.
     [Fact]
     public void TheCastleIdlesOnTheNextVisit()
     {
@@ -114,7 +113,6 @@ public class GuildTests
         Assert.Equal(1f, PanelManager.Instance.GetPanelScript<GuildIsland_Main>(ENUM.GamePanelType.GuildIsland).castle_spine_skeleton.color.a);
     }
 
-    // 63
     [Fact]
     public void ABuildingZoomsInToItsMenuAfterItsLevelUp()
     {
@@ -132,7 +130,7 @@ public class GuildTests
         Assert.DoesNotContain("menu_title", game.Run("tap mask", "wait 2"));
     }
 
-    // 63: the level-up's zoom takes the island's scroll into account.
+    // The level-up's zoom takes the island's scroll into account.
     [Fact]
     public void ALevelUpZoomsToTheBuildingWhereverTheIslandIsScrolled()
     {
@@ -147,7 +145,6 @@ public class GuildTests
         Assert.Equal(x, island.world_pos.transform.localPosition.x, 1);
     }
 
-    // 64
     [Fact]
     public void TheTempleAndTheShopCanBeEntered()
     {
@@ -157,7 +154,6 @@ public class GuildTests
         Assert.Contains("[Shop_Main]", game.Run("back", "wait 2", "tap Guild_Shop", "wait 2", "tap menu_enter_btn", "wait 2"));
     }
 
-    // 65
     [Fact]
     public void InvestingNeedsALevelLeftATryLeftAndTheGems()
     {
@@ -187,7 +183,6 @@ public class GuildTests
         Assert.Contains("This building is at its highest level.", game.Run("tap OK_Button", "open GuildIsland", "wait 2", "tap Guild_Bath", "wait 3", "tap Guild_Bath", "wait 2", "tap menu_invest_btn"));
     }
 
-    // 65
     [Fact]
     public void AnInvestmentTakesTheDaysCostAndRaisesTheBuilding()
     {
@@ -203,7 +198,6 @@ public class GuildTests
         Assert.Equal(2, game.Server.BuildingFunds[game.Account().Uid].Times);
     }
 
-    // 65
     [Fact]
     public void ABuildingsStatAddsToThePower()
     {
@@ -217,7 +211,6 @@ public class GuildTests
         Assert.Equal(before + 5, Power(game.Run("wait 3", "tap back_btn", "wait 2", "tap back_btn", "wait 2")));
     }
 
-    // 66
     [Fact]
     public void TheCastleOpensTheGuildHall()
     {
@@ -229,7 +222,6 @@ public class GuildTests
         Assert.Contains("memberCount_obj/Value_Text: 1/30", shown);
     }
 
-    // 66, 83
     [Fact]
     public void TheHallOffersTheRankingOnBothPages()
     {
@@ -239,7 +231,7 @@ public class GuildTests
         Assert.Contains("guild_view/rank_btn", game.Run("tap guildBattleTab_btn"));
     }
 
-    // 66: only the leader is offered the rename.
+    // Only the leader is offered the rename.
     [Fact]
     public void AMemberIsNotOfferedTheRename()
     {
@@ -250,7 +242,6 @@ public class GuildTests
         Assert.DoesNotContain("changeGuildName_btn", shown);
     }
 
-    // 67
     [Fact]
     public void TheDailyTreasureIsGivenOnceADay()
     {
@@ -265,7 +256,6 @@ public class GuildTests
         Assert.Equal(100, game.Account().Currencies["guild_gold"]);
     }
 
-    // 68
     [Fact]
     public void IslandHelpOpensAndBackReturnsToTheLobby()
     {
@@ -279,7 +269,6 @@ public class GuildTests
         Assert.Contains("[GameLobby_Main]", shown);
     }
 
-    // 69
     [Fact]
     public void TheListShowsEveryGuildAndItsDetails()
     {
@@ -294,7 +283,6 @@ public class GuildTests
         Assert.Contains("guild_view/join_btn/Btn_Text: Join", shown);
     }
 
-    // 70
     [Fact]
     public void ApplyingToAReviewedGuildWaitsAndToAFreeOneJoins()
     {
@@ -312,7 +300,6 @@ public class GuildTests
         Assert.Equal("Starfall", game.Account().GuildName);
     }
 
-    // 71
     [Fact]
     public void QuickJoinJoinsAGuildTheServerPicks()
     {
@@ -323,7 +310,6 @@ public class GuildTests
         Assert.Equal(2, GuildNamed(game, "Starfall").Members.Count);
     }
 
-    // 72
     [Fact]
     public void AnApplicationCanBeWithdrawn()
     {
@@ -337,7 +323,7 @@ public class GuildTests
         Assert.Empty(GuildNamed(game, "Starfall").Applicants);
     }
 
-    // 70: a guild founded after the list was opened is found by the search and applied to.
+    // A guild founded after the list was opened is found by the search and applied to.
     [Fact]
     public void AGuildFoundOnlyBySearchIsAppliedTo()
     {
@@ -348,7 +334,6 @@ public class GuildTests
         Assert.Contains("0/state_text: Waiting", shown);
     }
 
-    // 73
     [Fact]
     public void CreatingNeedsTheLevelANameAndTheQuartz()
     {
@@ -367,7 +352,7 @@ public class GuildTests
         Assert.Equal(200, game.Account().Currencies["quartz"]);
     }
 
-    // 73: the list opened below the level unlocks founding once the level is reached.
+    // The list opened below the level unlocks founding once the level is reached.
     [Fact]
     public void CreatingOpensOnceTheLevelIsReached()
     {
@@ -379,7 +364,6 @@ public class GuildTests
         Assert.Contains("Found the guild \"Moonlight\"?", shown);
     }
 
-    // 74
     [Fact]
     public void SearchingFindsGuildsByName()
     {
@@ -392,7 +376,6 @@ public class GuildTests
         Assert.Contains("0/name_text: Starfall", shown);
     }
 
-    // 75
     [Fact]
     public void TheAppliedTabListsMyApplications()
     {
@@ -416,7 +399,6 @@ public class GuildTests
         return game;
     }
 
-    // 75
     [Fact]
     public void TheAppliedTabFiltersToAnyApplication()
     {
@@ -425,7 +407,6 @@ public class GuildTests
         Assert.Contains("guild_view/guildName_text: Moonlight", shown);
     }
 
-    // 72, 75
     [Fact]
     public void WithdrawingOnTheAppliedTabKeepsTheOtherApplication()
     {
@@ -435,7 +416,6 @@ public class GuildTests
         Assert.DoesNotContain("listMsg_text", shown);
     }
 
-    // 76
     [Fact]
     public void GuildListHelpAndClose()
     {
@@ -444,7 +424,6 @@ public class GuildTests
         Assert.DoesNotContain("[Popup_ALLGuildList]", game.Run("back", "tap close_btn"));
     }
 
-    // 77
     [Fact]
     public void TheHallListsTheMembers()
     {
@@ -458,7 +437,6 @@ public class GuildTests
         Assert.Contains("1/level_text: 3", shown);
     }
 
-    // 78
     [Fact]
     public void TheLeaderEditsTheDescription()
     {
@@ -474,7 +452,6 @@ public class GuildTests
         Assert.Equal("We meet on Sundays.", GuildNamed(game, "Moonlight").Info);
     }
 
-    // 73, 79
     [Fact]
     public void TheIconIsPickedWhenFoundingAndChangedByTheLeader()
     {
@@ -485,7 +462,6 @@ public class GuildTests
         Assert.Equal("5", GuildNamed(game, "Moonlight").Icon);
     }
 
-    // 80
     [Fact]
     public void LeavingTheGuildGoesBackToTheLobby()
     {
@@ -501,7 +477,6 @@ public class GuildTests
         Assert.Equal(Guild.Leader, GuildNamed(game, "Moonlight").Members[member.Account().Uid]);
     }
 
-    // 81
     [Fact]
     public void TheBoardTakesMessagesOfTheRightLength()
     {
@@ -523,7 +498,6 @@ public class GuildTests
         Assert.Equal(new[] { "Hi all", "Hello guild" }, GuildNamed(game, "Moonlight").Messages.Select(m => m.Text));
     }
 
-    // 82
     [Fact]
     public void TheLeaderAcceptsOrRefusesApplicants()
     {
@@ -551,7 +525,6 @@ public class GuildTests
         Assert.Equal("", second.Account().GuildName);
     }
 
-    // 77
     [Fact]
     public void MembersArePromotedRemovedAndAccepted()
     {
@@ -571,7 +544,6 @@ public class GuildTests
         Assert.Equal("Moonlight", applicant.Account().GuildName);
     }
 
-    // 82, 70
     [Fact]
     public void TheSettingOpensTheGuildToAllFromALevel()
     {
@@ -585,7 +557,6 @@ public class GuildTests
         Assert.Equal("Moonlight", player.Account().GuildName);
     }
 
-    // 83
     [Fact]
     public void TheGuildSignsUpForTheWarAndReadsItsReports()
     {
@@ -613,7 +584,6 @@ public class GuildTests
         Assert.Contains("There are no war reports.", game.Run("tap guildBattleTab_btn"));
     }
 
-    // 67, 83
     [Fact]
     public void TheSecondSignUpStartsTheWarForItsSeconds()
     {
@@ -637,7 +607,6 @@ public class GuildTests
         Assert.Contains("[Popup_GuildWarResult]", game.Run("tap ok_btn", "tap castle", "tap guildBattleTab_btn"));
     }
 
-    // 84
     [Fact]
     public void HallHelpAndClose()
     {

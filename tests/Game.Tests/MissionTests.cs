@@ -1,6 +1,6 @@
 namespace Game.Tests;
 
-/// <summary>Missions (jobs 58–61) and the "go" jumps of GameManager.MoveByTypeAndValue (job 9).</summary>
+/// <summary>Missions and the "go" jumps of GameManager.MoveByTypeAndValue.</summary>
 public class MissionTests
 {
     /// <summary>A new account past its prologue, in the lobby, with the missions screen open on the daily tab.</summary>

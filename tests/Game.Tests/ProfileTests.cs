@@ -37,7 +37,6 @@ public class ProfileTests
         return JObject.Parse(http.Send(request).Content.ReadAsStringAsync().Result);
     }
 
-    // 89
     [Fact]
     public void TheLeaderRenamesTheGuildForItsCost()
     {

@@ -3,7 +3,7 @@ using Newtonsoft.Json.Linq;
 
 namespace Game.Tests;
 
-/// <summary>Stage entry, helpers, sweeps and treasure chests (jobs 10, 12, 100–106).</summary>
+/// <summary>Stage entry, helpers, sweeps and treasure chests.</summary>
 public class StageTests
 {
     /// <summary>
