@@ -59,7 +59,7 @@ public class GachaTests
     }
 
     [Fact]
-    public void Job45_BrowseMachinesByTab()
+    public void BrowseMachinesByTab()
     {
         using var s = OnGachaScreen();
         Assert.Contains("GachaView/title_text: Hero Summon", s.Run("show"));
@@ -68,7 +68,7 @@ public class GachaTests
     }
 
     [Fact]
-    public void Job45_AMachineNotListedOpensTheUnitTab()
+    public void AMachineNotListedOpensTheUnitTab()
     {
         using var s = new GameSession();
         s.IntoLobby();
@@ -76,7 +76,7 @@ public class GachaTests
     }
 
     [Fact]
-    public void Job45_ATabWithEveryMachineClosedIsSkipped()
+    public void ATabWithEveryMachineClosedIsSkipped()
     {
         using var s = OnGachaScreen((a, m) => m["friend_01"]["daily_limit_count"] = 0);
         Assert.Contains("GachaView/title_text: Hero Summon", s.Run("show"));
@@ -84,7 +84,7 @@ public class GachaTests
     }
 
     [Fact]
-    public void Job46_MachinesSlideEveryFiveSeconds()
+    public void MachinesSlideEveryFiveSeconds()
     {
         using var s = OnGachaScreen(slides: true);
         Assert.Contains("[button] buttons_obj/Right_Btn", s.Run("show"));
@@ -92,7 +92,7 @@ public class GachaTests
     }
 
     [Fact]
-    public void Job47_FocusedRewardIsPreviewed()
+    public void FocusedRewardIsPreviewed()
     {
         using var s = OnGachaScreen();
         string show = s.Run("tap friendTab_btn", "tap icon_obj(Clone)@2", "show");
@@ -102,14 +102,14 @@ public class GachaTests
     }
 
     [Fact]
-    public void Job48_UnitInfoOpensTheUnitPanel()
+    public void UnitInfoOpensTheUnitPanel()
     {
         using var s = OnGachaScreen();
         Assert.Contains("[PartyUnitInfo_Main]", s.Run("tap unitView/unitInfo_btn", "show"));
     }
 
     [Fact]
-    public void Job49_CountersAndDropList()
+    public void CountersAndDropList()
     {
         using var s = OnGachaScreen();
         string show = s.Run("show");
@@ -119,7 +119,7 @@ public class GachaTests
     }
 
     [Fact]
-    public void Job50_TenDrawTakesItsCostAndGivesTheRewards()
+    public void TenDrawTakesItsCostAndGivesTheRewards()
     {
         using var s = OnGachaScreen();
         Assert.Contains("Message_Text: Draw for Gems 270?", s.Run("tap GachaView/tenGacha_btn/gacha_btn", "show"));
@@ -137,7 +137,7 @@ public class GachaTests
     }
 
     [Fact]
-    public void Job50_NotEnoughGemsShowsTheMessageAndTheShop()
+    public void NotEnoughGemsShowsTheMessageAndTheShop()
     {
         using var s = OnGachaScreen((a, m) => a.Currencies["quartz"] = 100);
         s.Run("tap GachaView/tenGacha_btn/gacha_btn");
@@ -151,7 +151,7 @@ public class GachaTests
     }
 
     [Fact]
-    public void Job51_RopePullBringsTheEggs()
+    public void RopePullBringsTheEggs()
     {
         using var s = OnGachaScreen();
         s.Run("tap GachaView/oneGacha_btn/gacha_btn", "tap CommonMessage_Panel/OK_Button", "wait 4");
@@ -162,7 +162,7 @@ public class GachaTests
     }
 
     [Fact]
-    public void Job52_OpeningTheLastEggEndsTheShow()
+    public void OpeningTheLastEggEndsTheShow()
     {
         using var s = OnGachaScreen((a, m) => OnlyUnit(m, "unit_01", "1001"));
         s.Run("tap GachaView/oneGacha_btn/gacha_btn", "tap CommonMessage_Panel/OK_Button");
@@ -177,7 +177,7 @@ public class GachaTests
     }
 
     [Fact]
-    public void Job52_AnItemEggOpensWithoutTheNewUnitPopup()
+    public void AnItemEggOpensWithoutTheNewUnitPopup()
     {
         using var s = OnGachaScreen((a, m) => OnlyUnit(m, "unit_01", "exp_water_01", 2));
         s.Run("tap GachaView/oneGacha_btn/gacha_btn", "tap CommonMessage_Panel/OK_Button");
@@ -188,7 +188,7 @@ public class GachaTests
     }
 
     [Fact]
-    public void Job53_SkipOpensEveryEgg()
+    public void SkipOpensEveryEgg()
     {
         using var s = OnGachaScreen();
         s.Run("tap GachaView/tenGacha_btn/gacha_btn", "tap CommonMessage_Panel/OK_Button");
@@ -199,7 +199,7 @@ public class GachaTests
     }
 
     [Fact]
-    public void Job54_DrawAgainFromTheResult()
+    public void DrawAgainFromTheResult()
     {
         using var s = OnGachaScreen((a, m) => OnlyUnit(m, "unit_01", "1001"));
         s.Run("tap GachaView/oneGacha_btn/gacha_btn", "tap CommonMessage_Panel/OK_Button");
@@ -218,7 +218,7 @@ public class GachaTests
     }
 
     [Fact]
-    public void Job54_ARedrawThatTheFreeDrawsLeftDoNotCoverAsksForItsCost()
+    public void ARedrawThatTheFreeDrawsLeftDoNotCoverAsksForItsCost()
     {
         using var s = OnGachaScreen((a, m) =>
         {
@@ -233,7 +233,7 @@ public class GachaTests
     }
 
     [Fact]
-    public void Job55_CloseGoesBackWithTheNewUnits()
+    public void CloseGoesBackWithTheNewUnits()
     {
         // The gold machine, second of its tab, comes last in the server's list.
         using var s = OnGachaScreen((a, m) =>
@@ -251,7 +251,7 @@ public class GachaTests
     }
 
     [Fact]
-    public void Job56_RewardListPopup()
+    public void RewardListPopup()
     {
         using var s = OnGachaScreen();
         string show = s.Run("tap awakeTab_btn", "tap GachaView/rewardList_btn", "wait 1", "show");
@@ -262,7 +262,7 @@ public class GachaTests
     }
 
     [Fact]
-    public void Job57_NewUnitIsCelebrated()
+    public void NewUnitIsCelebrated()
     {
         using var s = OnGachaScreen((a, m) => OnlyUnit(m, "unit_01", "1003"));
         s.Run("tap GachaView/oneGacha_btn/gacha_btn", "tap CommonMessage_Panel/OK_Button");
@@ -274,7 +274,7 @@ public class GachaTests
     }
 
     [Fact]
-    public void Job57_LightsStopOnceTheUnitIsInAgain()
+    public void LightsStopOnceTheUnitIsInAgain()
     {
         using var s = new GameSession();
         s.IntoLobby();
@@ -284,7 +284,7 @@ public class GachaTests
     }
 
     [Fact]
-    public void Job57_TheUnitStopsPosingOnceClosed()
+    public void TheUnitStopsPosingOnceClosed()
     {
         using var s = new GameSession();
         s.IntoLobby();
