@@ -20,8 +20,7 @@ public sealed partial class Server
         Register("player/create", false, PlayerCreate);
         foreach (string group in GameData.Groups.Keys)
         {
-            string g = group;
-            Register("master_data_" + g, true, r => Data.GroupTables(g));
+            Register("master_data_" + group, true, r => Data.GroupTables(group));
         }
         Register("trans_data", true, r => Data.TransFields());
         Register("save_token", true, SaveToken);
