@@ -436,7 +436,7 @@ public sealed partial class Server
         foreach (var row in Data.Table("stage_data").Properties())
         {
             int type = (int?)row.Value["type"] ?? 0;
-            if ((type != 1 && type != 2) || !StageOpen(a, row.Value))
+            if ((type != 1 && type != EliteStageType) || !StageOpen(a, row.Value))
                 continue;
             if (byType[type.ToString()] is not JObject group)
                 byType[type.ToString()] = group = new JObject { ["stage"] = new JObject() };

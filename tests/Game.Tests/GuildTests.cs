@@ -348,7 +348,7 @@ public class GuildTests
         Assert.Contains("Message_Text: Enter a name.", game.Run("open ALLGuildList", "tap createGuild_tabBtn", "type create_input    ", "tap create_btn"));
         Assert.Contains("Found the guild \"Moonlight\"?", game.Run("tap OK_Button", "type create_input Moonlight", "tap create_btn"));
         Assert.Contains("Your guild was founded!", game.Run("tap OK_Button"));
-        Assert.Equal(1, GuildNamed(game, "Moonlight").Members[game.Account().Uid]);
+        Assert.Equal(Guild.Leader, GuildNamed(game, "Moonlight").Members[game.Account().Uid]);
         Assert.Equal(200, game.Account().Currencies["quartz"]);
     }
 
@@ -572,7 +572,7 @@ public class GuildTests
         lock (game.Server.Sync)
         {
             GuildNamed(game, "Moonlight").DefReports.Add(new JObject());
-            game.Server.WarStage = 4;
+            game.Server.WarStage = Server.WarStageCounting;
         }
         shown = game.Run("tap memberListTab_btn", "tap guildBattleTab_btn");
         Assert.Contains("def_text: Attacks on your guild's castle were reported.", shown);
