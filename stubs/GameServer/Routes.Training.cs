@@ -95,7 +95,7 @@ public sealed partial class Server
         int factor = ((int?)Data.Row("character_data", unitId)?["talent"] ?? 11) - 10;
         while (u.FavoriteLv < max)
         {
-            int need = (int)Math.Ceiling((float)(int)Data.Row("intimacy_lv_data", (u.FavoriteLv + 1).ToString())["exp"] * factor);
+            int need = (int)Data.Row("intimacy_lv_data", (u.FavoriteLv + 1).ToString())["exp"] * factor;
             if (exp < need)
                 break;
             exp -= need;
