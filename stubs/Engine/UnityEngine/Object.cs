@@ -59,7 +59,7 @@ namespace UnityEngine
             if (original is GameObject go) return Cloner.CloneTree(go, parent);
             if (original is Component c)
             {
-                GameObject copy = Cloner.CloneTree(c.gameObject, parent, out Dictionary<Object, Object> map);
+                Cloner.CloneTree(c.gameObject, parent, out Dictionary<Object, Object> map);
                 return map[c];
             }
             Object asset = original.ShallowCopy();
