@@ -67,7 +67,7 @@ public class ProfileTests
         JObject info = Post(game, "player/user_info", new JObject { ["uid"] = uid }, "other", session);
         Assert.Equal("Hero", (string)info["userinfo_data"]["nickname"]["str"]);
         // A name of spaces is refused by the server too.
-        Assert.Equal(GameServer.Server.NameEmpty, (int)Post(game, "player/modify_nickname", new JObject { ["nickname"] = "   " }, "other", session)["status"]);
+        Assert.Equal(1501, (int)Post(game, "player/modify_nickname", new JObject { ["nickname"] = "   " }, "other", session)["status"]);
     }
 
     [Fact]
